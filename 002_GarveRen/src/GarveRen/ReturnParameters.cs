@@ -1,0 +1,8 @@
+namespace GarveRen
+{
+    public class ReturnParameters
+    {
+        public string nodeIdFieldName { get; set; }
+
+    }
+}

@@ -1,0 +1,57 @@
+using System.Windows.Forms;
+
+namespace BelneBex.Class
+{
+    public class DDialog
+    {
+        private FrmProgress fpg = null;
+
+        private string _title = "";
+
+        public DDialog(string title)
+        {
+            this._title = title;
+        }
+
+        public void ShowDlg()
+        {
+            if (fpg == null || fpg.IsDisposed)
+            {
+                fpg = new FrmProgress();
+            }
+
+            fpg.ShowDialog();
+        }
+
+        public void CloseDlg()
+        {
+            if (fpg == null) return;
+            
+            if (fpg.InvokeRequired)
+            {
+                fpg.Invoke(new MethodInvoker(delegate ()
+                {
+                    fpg.Close();
+                }));
+            }
+            else
+            {
+                fpg.Close();
+            }
+        }
+
+        public void ChangeTitle(string tlt)
+        {
+            if (fpg == null) return;
+
+            fpg.ChangeTitle(tlt);
+        }
+
+        public void ChangeProgress(string desc)
+        {
+            if (fpg == null) return;
+
+            fpg.ChangeProgress(desc);
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Newtonsoft.Json;
+
+
+namespace BelneBex.GSTR2
+{
+    /// <summary>
+    /// Tax amounts split by integrated, central, state and cess; these come from row 6, the last
+    /// row of the reversal table.
+    /// </summary>
+    public class Other
+    {
+        public decimal iamt { get; set; }
+        public decimal camt { get; set; }
+        public decimal samt { get; set; }
+        public decimal csamt { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace MelriZo.GSP.Adaequare.Response
+{
+    /// <summary>
+    /// Adaequare envelope with a typed result.
+    /// </summary>
+    class A0009 : CommonResponse
+    {
+        public A0009_RESP result { get; set; }
+    }
+}

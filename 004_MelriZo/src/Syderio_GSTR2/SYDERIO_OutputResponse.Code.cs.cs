@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using MelriZo.Syderio_GSTR2.b2b;
+using MelriZo.Syderio_GSTR2.b2bur;
+using MelriZo.Syderio_GSTR2.cdn;
+using MelriZo.Syderio_GSTR2.cdnur;
+using MelriZo.Syderio_GSTR2.hsnsum;
+using MelriZo.Syderio_GSTR2.impg;
+using MelriZo.Syderio_GSTR2.imps;
+using MelriZo.Syderio_GSTR2.nill;
+using MelriZo.Syderio_GSTR2.itcRvsl;
+using MelriZo.Syderio_GSTR2.txi;
+using MelriZo.Syderio_GSTR2.txpd;
+
+namespace MelriZo.Syderio_GSTR2
+{
+
+    public class GSTR2Response
+    {
+        /// <summary>
+        /// Null when the response carries no output; the summary form then reports no records.
+        /// </summary>
+        public G2Message OutputResponse { get; set; }
+    }
+    public class G2Message
+    {
+        public List<G2Action> Actions { get; set; }
+    }
+    public class G2Action
+    {
+        /// <summary>
+        /// Matched exactly, case-sensitive, against section codes; unknown types are skipped.
+        /// </summary>
+        public string ActionType { get; set; }
+        public List<G2Detail> Details { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace RalroMex
+{
+    class HttpClient
+    {
+    }
+}

@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using AxMRDLLST91.MSync;
+
+namespace AxMRDLLST91.MApp
+{
+    public class SyncConfig
+    {
+        public string CustomerID { get; set; }
+        public string NodeID { get; set; }
+
+        public bool SFile { get; set; }
+        public bool SWeb { get; set; }
+        public bool SWifi { get; set; }
+        public string SyncServer { get; set; }
+        public int SyncInterval { get; set; }
+        public bool IsSync { get; set; }
+        public string SyncID { get; set; }
+        public string SyncDisplayID { get; set; }
+        public string CompanyGuid { get; set; }
+
+        public string CompanyName { get; set; }
+        public string CurrentYear { get; set; }
+        public Year CurrentYearObj { get; set; }
+        public string CompanyLangId { get; set; }
+        public string CompanyPath { get; set; }
+        public List<Year> Years { get; set; }
+        public string YearsString { get; set; } = "";
+        public string MiraclePath { get; set; }
+        public bool SoftwareSetupFileExists { get; set; }
+        public bool IsReporAppRights;
+        public bool IsSalesAppRights;
+        public bool IsSalesVoucherSeries;
+        public bool IsConsumerAppRights;
+        public bool IsConsumerVoucherSeries;
+        public bool ServerMethod { get; set; }
+        public bool SapphireCopy;
+        public string MiracleCopyType = "";
+        public string MiracleVersionNo = "";
+        public string Miracle_Version = "";
+
+
+
+        #region INSTANTIATION
+        public SyncConfig()
+        {
+            Years = new List<Year>();
+        }
+        #endregion
+
+
+
+        #region METHODS
+        public void ReadConfig(string exePath, string cmpPath, string cmpYr)
+        {
+            CurrentYear = cmpYr;
+            CompanyPath = cmpPath;
+
+            //Get Software Setup Sync Data
+            System.Data.DataSet reader = new System.Data.DataSet();
+
+            if (File.Exists(Path.Combine(exePath, "sdata", "Msync.config")))
+            {
+                SoftwareSetupFileExists = true;
+                reader.ReadXml(Path.Combine(exePath, "sdata", "Msync.config"));
+                System.Data.DataTable syncSetup = reader.Tables.Count > 0 ? reader.Tables[0].Copy() : null;
+                if (syncSetup != null && syncSetup.Rows.Count == 1)
+                {
+                    CustomerID = syncSetup.Rows[0]["CustomerID"].ToString();
+                    NodeID = syncSetup.Rows[0]["NodeID"].ToString().Trim('"');
+
+                    SFile = syncSetup.Rows[0]["SFile"].ToString() == "1" ? true : false;
+                    SWeb = syncSetup.Rows[0]["SWeb"].ToString() == "1" ? true : false;
+                    SWifi = syncSetup.Rows[0]["SWifi"].ToString() == "1" ? true : false;
+
+                    SyncServer = syncSetup.Rows[0]["SyncServer"].ToString();
+                    int interval = 1;
+                    Int32.TryParse(syncSetup.Rows[0]["SyncInterval"].ToString(), out interval);
+
+                    if (syncSetup.Columns.Contains("ServerMethod"))
+                        ServerMethod = syncSetup.Rows[0]["ServerMethod"].ToString() == "A";
+                    else
+                        ServerMethod = true;
+
+                    SyncInterval = interval;
+                }
+            }
+
+            //Get Company Sync Data
+            reader = new System.Data.DataSet();
+            if (File.Exists(Path.Combine(cmpPath, "Msync.config")))
+            {
+                reader.ReadXml(Path.Combine(cmpPath, "Msync.config"));
+                System.Data.DataTable companyConfig = reader.Tables.Count > 0 ? reader.Tables[0].Copy() : null;
+
+                if (companyConfig != null && companyConfig.Rows.Count == 1)
+                {
+                    IsSync = companyConfig.Rows[0]["IsSync"].ToString() == "1" ? true : false;
+                    SyncID = companyConfig.Rows[0]["SyncID"].ToString();
+                    SyncDisplayID = companyConfig.Rows[0]["SyncDisplayID"].ToString();
+                    CompanyGuid = companyConfig.Rows[0]["CompanyGuid"].ToString();
+
+                    CompanyName = companyConfig.Rows[0]["CompanyName"].ToString();
+                    CompanyLangId = companyConfig.Rows[0]["CompanyLangId"].ToString();
+
+                    IsReporAppRights = true;
+                    if (companyConfig.Columns.Contains("IsSalesApp"))
+                    {
+                        if (MiracleCopyType != "MB")
+                        {
+                            IsSalesAppRights = companyConfig.Rows[0]["IsSalesApp"].ToString() == "1" ? true : false;
+                        }
+                    }
+                    if (IsSalesAppRights)
+                    {
+                        if (companyConfig.Columns.Contains("IsSalesVoucherSeries"))
+                        {
+                            IsSalesVoucherSeries = companyConfig.Rows[0]["IsSalesVoucherSeries"].ToString() == "1" ? true : false;
+                        }
+                    }
+                    if (companyConfig.Columns.Contains("IsConsumerApp"))
+                    {
+                        if (MiracleCopyType != "MB")
+                        {
+                            IsConsumerAppRights = companyConfig.Rows[0]["IsConsumerApp"].ToString() == "1" ? true : false;
+                        }
+                    }
+                    if (IsConsumerAppRights)
+                    {
+                        if (companyConfig.Columns.Contains("IsConsumerVoucherSeries"))
+                        {
+                            IsConsumerVoucherSeries = companyConfig.Rows[0]["IsConsumerVoucherSeries"].ToString() == "1" ? true : false;
+                        }
+                    }
+                    string MSalesmanUserxml = Path.Combine(cmpPath, GlobalClass.FetchStoreFileName(GlobalClass.StoreFile.SalesmanUSER));
+                    if (IsSalesAppRights == false)
+                    {
+                        if (File.Exists(MSalesmanUserxml))
+                        {
+                            System.IO.File.Delete(MSalesmanUserxml);
+                        }
+                    }
+                    MSalesmanUserxml = Path.Combine(cmpPath, GlobalClass.FetchStoreFileName(GlobalClass.StoreFile.ConsumerUSER));
+                    if (IsConsumerAppRights == false)
+                    {
+                        if (File.Exists(MSalesmanUserxml))
+                        {
+                            System.IO.File.Delete(MSalesmanUserxml);
+                        }
+                    }
+                }
+
+            }
+
+            //Get Miracle Version
+            if (File.Exists(Path.Combine(exePath, "Miracle.exe")))
+            {
+                var versionInfo = FileVersionInfo.GetVersionInfo(Path.Combine(exePath, "Miracle.exe"));
+                MiracleVersionNo = versionInfo.FileVersion.Substring(0, 3);
+                Miracle_Version = versionInfo.FileVersion;
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,56 @@
+using System.Windows.Forms;
+
+namespace TelneTo.Class
+{
+    public class DDialog
+    {
+        FrmProgress fpg;
+        string _title = "";
+
+        public DDialog(string title)
+        {
+            this._title = title;
+        }
+
+        public void ShowDlg()
+        {
+            if (fpg == null || fpg.IsDisposed)
+            {
+                fpg = new FrmProgress();
+            }
+            fpg.ShowDialog();
+        }
+        public void CloseDlg()
+        {
+            if (fpg == null)
+                return;
+
+            if (fpg.InvokeRequired)
+            {
+                fpg.Invoke(new MethodInvoker(() =>
+                {
+                    fpg.Close();
+                }));
+                return;
+            }
+            
+            fpg.Close();
+        }
+
+        public void ChangeTitle(string tlt)
+        {
+            if (fpg == null)
+                return;
+
+            fpg.ChangeTitle(tlt);
+        }
+
+        public void ChangeProgress(string desc)
+        {
+            if (fpg == null)
+                return;
+
+            fpg.ChangeProgress(desc);
+        }
+    }
+}

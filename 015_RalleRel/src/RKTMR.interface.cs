@@ -1,0 +1,20 @@
+using System;
+using System.Runtime.InteropServices;
+using RalleRel.Classes;
+
+namespace RalleRel
+{
+	[Guid("EE3DAB08-0ABD-4C9E-9E7D-579756F6FB20")]
+	[InterfaceType(ComInterfaceType.InterfaceIsDual)]
+	[ComVisible(true)]
+	public interface tmrinterface
+	{
+		string AuthToken { set; }
+
+		string QueryToken { get; }
+
+		void StartTimer(string tmid, int interval);
+
+		void StopTimer(string tmid);
+	}
+}
