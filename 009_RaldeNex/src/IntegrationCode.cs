@@ -28,6 +28,7 @@ namespace RaldeNex
             }
 
             wpSessionPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "wpSessions", userID + ".mir");
+            Directory.CreateDirectory(Path.GetDirectoryName(wpSessionPath));
 
             if (Directory.Exists(qrPath))
             {
