@@ -5,6 +5,7 @@ using System;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using MIRCHART;
+using ZedGraph;
 
 namespace RalleRel
 {
@@ -73,7 +74,7 @@ namespace RalleRel
         private float _ylangle = 90;
 
         private IContainer components;
-        private MIRCHART.ZedGraphControl mchartcontrol;
+        private ZedGraphControl mchartcontrol;
 
         #endregion
 
@@ -477,7 +478,7 @@ namespace RalleRel
             if (MainFontName.Trim() != "")
             {
                 FontSpec tspec = new FontSpec(MainFontName, MainFontSize, GetColor(MainFontColor), MainFontBold, MainFontItalic, false);
-                tspec.Border._isVisible = false;
+                tspec.Border.IsVisible = false;
                 tspec.Fill = new Fill(GlobalClass.BColor);
                 mchartcontrol.GraphPane.Title.FontSpec = tspec;
             }
@@ -486,7 +487,7 @@ namespace RalleRel
             if (AxisFontName.Trim() != "")
             {
                 FontSpec xyspec = new FontSpec(AxisFontName, AxisFontSize, GetColor(AxisFontColor), AxisFontBold, AxisFontItalic, false);
-                xyspec.Border._isVisible = false;
+                xyspec.Border.IsVisible = false;
                 xyspec.Fill = new Fill(GlobalClass.BColor);
                 mchartcontrol.GraphPane.XAxis.Title.FontSpec = mchartcontrol.GraphPane.YAxis.Title.FontSpec = xyspec;
             }
@@ -495,7 +496,7 @@ namespace RalleRel
             if (LegendFontName.Trim() != "")
             {
                 FontSpec lgspec = new FontSpec(LegendFontName, LegendFontSize, Color.Black, LegendFontBold, LegendFontItalic, false);
-                lgspec.Border._isVisible = false;
+                lgspec.Border.IsVisible = false;
                 lgspec.Fill = new Fill(GlobalClass.BColor);
                 mchartcontrol.GraphPane.Legend.FontSpec = lgspec;
             }
@@ -504,13 +505,13 @@ namespace RalleRel
             if (ScaleFontName.Trim() != "")
             {
                 FontSpec xylfont = new FontSpec(ScaleFontName, ScaleFontSize, GetColor(ScaleFontColor), ScaleFontBold, ScaleFontItalic, false);
-                xylfont.Border._isVisible = false;
+                xylfont.Border.IsVisible = false;
                 xylfont.Fill = new Fill(GlobalClass.BColor);
                 xylfont.Angle = _xlangle;
                 mchartcontrol.GraphPane.XAxis.Scale.FontSpec = xylfont;
 
                 FontSpec xylfont1 = new FontSpec(ScaleFontName, ScaleFontSize, GetColor(ScaleFontColor), ScaleFontBold, ScaleFontItalic, false);
-                xylfont1.Border._isVisible = false;
+                xylfont1.Border.IsVisible = false;
                 xylfont1.Fill = new Fill(GlobalClass.BColor);
                 xylfont1.Angle = _ylangle;
                 mchartcontrol.GraphPane.YAxis.Scale.FontSpec = xylfont1;
@@ -653,7 +654,7 @@ namespace RalleRel
 
             // Setting Title Property
             FontSpec tspec = new FontSpec(MainFontName, MainFontSize, GetColor(MainFontColor), MainFontBold, MainFontItalic, false);
-            tspec.Border._isVisible = false;
+            tspec.Border.IsVisible = false;
             tspec.Fill = new Fill(GlobalClass.BColor);
             mchartcontrol.MasterPane.Title.FontSpec = tspec;
 
@@ -672,12 +673,12 @@ namespace RalleRel
             myPane.Legend.Position = LegendPos.BottomCenter;
 
             myPane.Legend.FontSpec = new FontSpec(LegendFontName, LegendFontSize, Color.Black, LegendFontBold, LegendFontItalic, false);
-            myPane.Legend.FontSpec.Border._isVisible = false;
+            myPane.Legend.FontSpec.Border.IsVisible = false;
             myPane.Legend.FontSpec.Fill = new Fill(GlobalClass.BColor);
             myPane.Legend.Fill = new Fill(GlobalClass.BColor);
 
             myPane.Title.FontSpec = new FontSpec(LegendFontName, LegendFontSize, Color.Black, LegendFontBold, LegendFontItalic, false);
-            myPane.Title.FontSpec.Border._isVisible = false;
+            myPane.Title.FontSpec.Border.IsVisible = false;
             myPane.Title.Text = Legend;
             myPane.Title.FontSpec.Fill = new Fill(GlobalClass.BColor);
 
@@ -713,7 +714,7 @@ namespace RalleRel
 
             // Setting Title Property
             FontSpec tspec = new FontSpec(MainFontName, MainFontSize, GetColor(MainFontColor), MainFontBold, MainFontItalic, false);
-            tspec.Border._isVisible = false;
+            tspec.Border.IsVisible = false;
             tspec.Fill = new Fill(GlobalClass.BColor);
             mchartcontrol.MasterPane.Title.FontSpec = tspec;
 
@@ -740,12 +741,12 @@ namespace RalleRel
                 myPane.Legend.Position = LegendPos.BottomCenter;
                 
                 myPane.Legend.FontSpec = new FontSpec(LegendFontName, LegendFontSize, Color.Black, LegendFontBold, LegendFontItalic, false);
-                myPane.Legend.FontSpec.Border._isVisible = false;
+                myPane.Legend.FontSpec.Border.IsVisible = false;
                 myPane.Legend.FontSpec.Fill = new Fill(GlobalClass.BColor);
                 myPane.Legend.Fill = new Fill(GlobalClass.BColor);
 
                 myPane.Title.FontSpec = new FontSpec(LegendFontName, LegendFontSize, Color.Black, LegendFontBold, LegendFontItalic, false);
-                myPane.Title.FontSpec.Border._isVisible = false;
+                myPane.Title.FontSpec.Border.IsVisible = false;
                 myPane.Title.Text = _ttl[i];
                 myPane.Title.FontSpec.Fill = new Fill(GlobalClass.BColor);
 

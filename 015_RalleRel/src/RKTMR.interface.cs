@@ -17,4 +17,12 @@ namespace RalleRel
 
 		void StopTimer(string tmid);
 	}
+
+	[Guid("2F6D8E5B-6796-4DEB-B173-F76297A3FACC")]
+	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+	[ComVisible(true)]
+	public interface tmeventinterface
+	{
+		void TimerTicked(string tmid);
+	}
 }

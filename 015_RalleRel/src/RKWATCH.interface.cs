@@ -15,4 +15,12 @@ namespace RalleRel
 
 		void ConfigureWatch(string fpath, string action);
 	}
+
+	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+	[Guid("7486C45F-3775-453D-8325-AB3AD1D058CC")]
+	[ComVisible(true)]
+	public interface fweventinterface
+	{
+		void FileCreated(string wData);
+	}
 }

@@ -13,8 +13,24 @@ namespace RalleRel.WS
 
 		string QueryToken { get; }
 
+		string PortName { get; set; }
+
+		int BaudRate { get; set; }
+
+		int DataBits { get; set; }
+
+		string LastError { get; }
+
 		bool Open();
 
 		bool Close();
+	}
+
+	[ComVisible(true)]
+	[Guid("28CD6273-5F38-4833-BACF-427CA186FE57")]
+	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+	public interface wseventinterface
+	{
+		void DataReceived(string wData);
 	}
 }
