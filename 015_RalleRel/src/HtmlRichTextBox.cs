@@ -103,16 +103,17 @@ namespace RalleRel
                     bool block = tag == "p" || tag == "div" || tag == "center" || tag == "li" || Regex.IsMatch(tag, "^h[1-6]$");
                     if (m.Groups[1].Length > 0)
                     {
-                        if (block && paraStart >= 0)
-                        {
-                            EndParagraph(paraStart, cur.Align);
-                            paraStart = -1;
-                        }
+                        Style inner = cur;
                         while (open.Count > 0)
                         {
                             KeyValuePair<string, Style> top = open.Pop();
                             cur = top.Value;
                             if (top.Key == tag) break;
+                        }
+                        if (block && paraStart >= 0)
+                        {
+                            EndParagraph(paraStart, inner.Align, cur);
+                            paraStart = -1;
                         }
                         continue;
                     }
@@ -154,12 +155,12 @@ namespace RalleRel
                     if (attrs.TryGetValue("style", out style)) ApplyCss(style, cur);
                     if (block)
                     {
-                        if (paraStart >= 0) EndParagraph(paraStart, open.Peek().Value.Align);
+                        if (paraStart >= 0) EndParagraph(paraStart, open.Peek().Value.Align, open.Peek().Value);
                         else if (!AtLineStart()) Insert("\n", cur);
                         paraStart = SelectionStart;
                     }
                 }
-                if (paraStart >= 0) EndParagraph(paraStart, cur.Align);
+                if (paraStart >= 0) EndParagraph(paraStart, cur.Align, cur);
             }
             finally
             {
@@ -278,13 +279,13 @@ namespace RalleRel
             Select(start + text.Length, 0);
         }
 
-        private void EndParagraph(int start, HorizontalAlignment align)
+        private void EndParagraph(int start, HorizontalAlignment align, Style after)
         {
             int end = SelectionStart;
             Select(start, Math.Max(0, end - start));
             SelectionAlignment = align;
             Select(end, 0);
-            SelectedText = "\n";
+            Insert("\n", after);
         }
 
         private static Dictionary<string, string> Attributes(string text)

@@ -189,7 +189,9 @@ namespace RalleRel {
 
 		private void OnReceive(IAsyncResult ar) {
 			try {
-				clientSocket.EndReceive(ar);
+				if(clientSocket.EndReceive(ar) == 0) {
+					return;
+				}
 				object[] oObj = Globalclass.ToData(byteData);
 				if((int)oObj[1] == 0) {
 					// Event 

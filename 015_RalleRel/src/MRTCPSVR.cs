@@ -142,7 +142,9 @@ namespace RalleRel {
 		private void OnReceive(IAsyncResult ar) {
 			try {
                 Socket sClient = (Socket)ar.AsyncState;
-				sClient.EndReceive(ar);
+				if(sClient.EndReceive(ar) == 0) {
+					return;
+				}
 				object[] oObj = Globalclass.ToData(byteData);
 				foreach(ClientInfo ci in clientList) {
 					if(ci.socket == sClient) {
