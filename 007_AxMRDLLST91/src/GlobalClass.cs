@@ -173,6 +173,17 @@ namespace AxMRDLLST91
             }
         }
 
+        // GETURLTEST.txt in the working directory holds the base URL of a URL look-up service to ask
+        // in place of the fixed ones (a test server on this machine).
+        public static string GetURL(string url)
+        {
+            if (File.Exists("GETURLTEST.txt"))
+            {
+                return File.ReadAllText("GETURLTEST.txt").Trim() + url.Substring(url.IndexOf("api/URL/"));
+            }
+            return url;
+        }
+
         public static string FetchStoreFileName(StoreFile FileType)
         {
             string sFileName = "";

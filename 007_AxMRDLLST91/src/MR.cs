@@ -1,10 +1,10 @@
 using AxMRDLLST91.Class;
 using AxMRDLLST91.MApp;
 using AxMRDLLST91.MSync;
-using MREntDBHelper;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Management;
@@ -653,7 +653,7 @@ namespace AxMRDLLST91
 		{
 			try
 			{
-				Dns.GetHostEntry("www.google.com");
+				Dns.GetHostEntry(File.Exists("GETURLTEST.txt") ? new Uri(File.ReadAllText("GETURLTEST.txt").Trim()).Host : "www.google.com");
 				return 1;
 			}
 			catch { return 0; }
@@ -734,6 +734,43 @@ namespace AxMRDLLST91
 		{
 			if (rd == null) rd = new RuntimeDLL(Path.Combine(Application.StartupPath, "AxMRDLLSUB.dll"), "MRSUB");
 			return rd.IsValid();
+		}
+
+		public static DialogResult ShowMessage(string msgID, MessageBoxButtons btn, MessageBoxIcon icon, Color MsgColor, string msg = "")
+		{
+			object retval = null;
+			try
+			{
+				if (CheckSubDLL())
+				{
+					if (!string.IsNullOrWhiteSpace(msgID))
+					{
+						retval = rd.CallDLLMethod("GetMessageFromWeb", new object[] { msgID });
+
+						if (retval != null)
+						{
+							msg = Convert.ToString(retval);
+						}
+					}
+					if (!string.IsNullOrWhiteSpace(msg))
+					{
+						retval = rd.CallDLLMethod("ShowMessage", new object[] { msg, btn, icon, MsgColor });
+					}
+				}
+				else
+				{
+					retval = MessageBox.Show(msg, "", btn, icon);
+				}
+			}
+			catch
+			{
+				retval = MessageBox.Show(msg, "", btn, icon);
+			}
+
+			if (retval != null)
+				return (DialogResult)retval;
+			else
+				return DialogResult.OK;
 		}
 
 		public static string Encrypt(string textToEncr, string key)

@@ -55,19 +55,19 @@ namespace AxMRDLLST91.Class
         {
             try
             {
-                string bURL = MR.OpenURL("https://geturl.example/api/URL/RK002/U0002");
+                string bURL = MR.OpenURL(GlobalClass.GetURL("https://geturl.example/api/URL/RK002/U0002"));
 
                 if (string.IsNullOrWhiteSpace(bURL) || !bURL.StartsWith("http"))
                 {
-                    bURL = MR.OpenURL("https://geturl1.example/api/URL/RK002/U0002");
+                    bURL = MR.OpenURL(GlobalClass.GetURL("https://geturl1.example/api/URL/RK002/U0002"));
                 }
                 if (string.IsNullOrWhiteSpace(bURL) || !bURL.StartsWith("http"))
                 {
-                    bURL = MR.OpenURL("http://geturl.example/api/URL/RK002/U0002");
+                    bURL = MR.OpenURL(GlobalClass.GetURL("http://geturl.example/api/URL/RK002/U0002"));
                 }
                 if (string.IsNullOrWhiteSpace(bURL) || !bURL.StartsWith("http"))
                 {
-                    bURL = MR.OpenURL("http://geturl1.example/api/URL/RK002/U0002");
+                    bURL = MR.OpenURL(GlobalClass.GetURL("http://geturl1.example/api/URL/RK002/U0002"));
                 }
 
                 if (!string.IsNullOrWhiteSpace(bURL) && bURL.StartsWith("http"))

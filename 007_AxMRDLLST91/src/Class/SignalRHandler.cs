@@ -96,7 +96,7 @@ namespace AxMRDLLST91.Class
             {
                 using (System.Net.WebClient client = new System.Net.WebClient())
                 {
-                    liveURL = client.DownloadString("https://geturl.example/api/URL/RK002/U0015");
+                    liveURL = client.DownloadString(GlobalClass.GetURL("https://geturl.example/api/URL/RK002/U0015"));
                 }
             }
             catch { }
@@ -107,7 +107,7 @@ namespace AxMRDLLST91.Class
                 {
                     using (System.Net.WebClient client = new System.Net.WebClient())
                     {
-                        liveURL = client.DownloadString("https://geturl1.example/api/URL/RK002/U0015");
+                        liveURL = client.DownloadString(GlobalClass.GetURL("https://geturl1.example/api/URL/RK002/U0015"));
                     }
                 }
                 catch { }

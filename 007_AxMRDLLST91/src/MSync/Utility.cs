@@ -5,6 +5,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
+using ICSharpCode.SharpZipLib.Core;
 
 namespace AxMRDLLST91.MSync
 {
