@@ -132,6 +132,32 @@ namespace RenteZo
             }
         }
 
+        /// <summary>
+        /// Same as GetData, with the values of the query's ? markers passed as parameters.
+        /// </summary>
+        public DataTable GetData(string query, params object[] values)
+        {
+            try
+            {
+                ReOpenConnection();
+                DataTable dt = new DataTable();
+                using (OleDbCommand cmd = new OleDbCommand(query, con))
+                {
+                    foreach (object value in values)
+                        cmd.Parameters.Add(new OleDbParameter("?", value));
+                    using (OleDbDataAdapter da = new OleDbDataAdapter(cmd))
+                    {
+                        da.Fill(dt);
+                    }
+                }
+                return dt;
+            }
+            finally
+            {
+                Close();
+            }
+        }
+
         public int ExecQuery(string query)
         {
             try

@@ -1,4 +1,3 @@
-using EXCELLIBAT91;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

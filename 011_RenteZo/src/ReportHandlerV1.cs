@@ -100,7 +100,13 @@ namespace RenteZo
                 objParameters.Action = "A";
             }
             else if (objDict[maxVersion].action.ToUpper() == "DELETE")
+            {
+                // A delete with no earlier saved version also needs the "0" column, for the
+                // older side of the grid and the export.
+                if (minVersion == 0)
+                    dtLog.Columns.Add("0");
                 objParameters.Action = "D";
+            }
             else
             {
                 // An edit with only one saved version also gets the empty "0" column, so the grid
