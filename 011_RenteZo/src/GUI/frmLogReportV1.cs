@@ -88,6 +88,7 @@ namespace RenteZo.GUI
             CancelButton = btnClose;
             StartPosition = FormStartPosition.CenterScreen;
             Text = "Audit Trail";
+            Shown += (s, e) => dgvLog.ClearSelection();
         }
 
         /// <summary>
