@@ -1,4 +1,5 @@
 using System; 
+using LorbeDor;
 using System.Data; 
 using System.Windows.Forms; 
 namespace TelneTo.Class 

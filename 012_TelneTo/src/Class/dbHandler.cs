@@ -2,6 +2,7 @@ using TelneTo.Class;
 using System;
 using System.Data;
 using System.IO;
+using LorbeDor;
 
 namespace TelneTo.Class
 {
