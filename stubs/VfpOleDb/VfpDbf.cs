@@ -159,13 +159,13 @@ namespace System.Data.OleDb
                         DateTime dt;
                         if (s.Length == 8 && DateTime.TryParseExact(s, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out dt))
                             return dt.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
-                        return null;
+                        return "";
                     }
                 case 'T':
                     {
                         int jd = BitConverter.ToInt32(rec, f.Offset);
                         int ms = BitConverter.ToInt32(rec, f.Offset + 4);
-                        if (jd == 0) return null;
+                        if (jd == 0) return "";
                         DateTime dt = new DateTime(1, 1, 1).AddDays(jd - 1721426).AddMilliseconds(ms);
                         return dt.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
                     }

@@ -137,6 +137,7 @@ namespace System.Data.OleDb
                 r.Schema = VfpDbf.Load(r.Path, !(appendOnly && r.Target));
             }
             VfpSql tr = new VfpSql(text, conn.Folder, tables, coll);
+            tr.FirstAlias = first.FirstAlias;
             string sql = tr.Translate();
             if (tr.Target != null) conn.CurrentTable = tr.Target.Path;
             if (tr.ParamCount > args.Count) throw new OleDbException("SQL: Statement has " + tr.ParamCount + " parameters, " + args.Count + " given.");
@@ -170,7 +171,7 @@ namespace System.Data.OleDb
             if (v is DateTime)
             {
                 DateTime d = (DateTime)v;
-                if (d.Date == new DateTime(1899, 12, 30) && d.TimeOfDay == TimeSpan.Zero) return DBNull.Value;
+                if (d.Date == new DateTime(1899, 12, 30) && d.TimeOfDay == TimeSpan.Zero) return "";
                 return d.TimeOfDay == TimeSpan.Zero ? d.ToString("yyyy-MM-dd", Inv) : d.ToString("yyyy-MM-dd HH:mm:ss", Inv);
             }
             if (v is bool) return (bool)v ? 1L : 0L;
@@ -492,7 +493,7 @@ namespace System.Data.OleDb
                 case 'B': f.Length = 8; f.Decimals = len >= 0 ? len : 0; break;
                 case 'I': case 'M': case 'G': case 'W': f.Length = 4; break;
             }
-            if (f.Type == 'M' || f.Type == 'G' || f.Type == 'W') f.Flags |= 0x04;
+            if (f.Type == 'W') f.Flags |= 0x04;
             // column options up to the next comma
             int depth = 0;
             while (t[p].Kind != VfpTokKind.End && !((t[p].Is(",") || t[p].Is(")")) && depth == 0))

@@ -287,6 +287,20 @@ namespace System.Data.OleDb
             }
         }
 
+        [SqliteFunction(Name = "fox_datetime", Arguments = -1, FuncType = FunctionType.Scalar)]
+        internal sealed class FoxDateTime : SqliteFunction
+        {
+            public override object Invoke(object[] a)
+            {
+                try
+                {
+                    DateTime d = new DateTime((int)Num(a[0]), (int)Num(a[1]), (int)Num(a[2]), a.Length > 3 ? (int)Num(a[3]) : 0, a.Length > 4 ? (int)Num(a[4]) : 0, a.Length > 5 ? (int)Num(a[5]) : 0);
+                    return d.ToString("yyyy-MM-dd HH:mm:ss", Inv);
+                }
+                catch { return null; }
+            }
+        }
+
         [SqliteFunction(Name = "fox_gomonth", Arguments = 2, FuncType = FunctionType.Scalar)]
         internal sealed class FoxGomonth : SqliteFunction
         {

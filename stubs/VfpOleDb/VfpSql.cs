@@ -177,6 +177,8 @@ namespace System.Data.OleDb
         public VfpTableRef Target;
         public bool InsertValuesOnly = true;
         readonly string collation;
+        public string FirstAlias { get { return firstAlias; } set { firstAlias = value; } }
+        string firstAlias;
 
         public VfpSql(string sql, string folder, List<VfpTableRef> known, string collation)
         {
@@ -215,9 +217,16 @@ namespace System.Data.OleDb
 
         string Statement(bool sub)
         {
-            StringBuilder o = new StringBuilder();
+            // FoxPro takes the clauses of a SELECT in any order; SQLite wants them in this one
+            string[] order = { "HEAD", "FROM", "WHERE", "GROUP", "HAVING", "ORDER" };
+            Dictionary<string, StringBuilder> parts = new Dictionary<string, StringBuilder>();
+            foreach (string b in order) parts[b] = new StringBuilder();
+            StringBuilder done = new StringBuilder();
+            StringBuilder o = parts["HEAD"];
             string clause = "";
             int item = 0;
+            bool colList = false, firstTuple = true;
+            int valuesAt = -1, valueCount = 0;
             string top = null;
             int depth = 0;
             bool first = true;
@@ -228,7 +237,9 @@ namespace System.Data.OleDb
                 if (k.Is(")"))
                 {
                     if (depth == 0 && sub) break;
-                    depth--; o.Append(") "); p++; continue;
+                    depth--; o.Append(") "); p++;
+                    if (clause == "VALUES" && depth == 0) firstTuple = false;
+                    continue;
                 }
                 if (first && !sub && k.Kind == VfpTokKind.Word) Kind = k.Upper;
                 first = false;
@@ -252,6 +263,7 @@ namespace System.Data.OleDb
                             if (Kind == "INSERT") InsertValuesOnly = false;
                             continue;
                         case "FROM":
+                            o = parts["FROM"];
                             o.Append("FROM ");
                             clause = "FROM";
                             if (Kind == "DELETE" && !sub && Target == null) { o.Append(TableRef(true, false)); }
@@ -285,15 +297,30 @@ namespace System.Data.OleDb
                             continue;
                         case "GROUP":
                         case "ORDER":
+                            o = parts[K];
                             o.Append(K + " ");
                             if (Peek().Is("BY")) o.Append(Next().Upper + " ");
                             clause = "ORDER";
                             continue;
                         case "WHERE":
                         case "HAVING":
+                            o = parts[K];
+                            o.Append(K + " ");
+                            clause = K;
+                            continue;
+                        case "UNION":
+                        case "EXCEPT":
+                        case "INTERSECT":
+                            foreach (string b in order) { done.Append(parts[b]); parts[b].Clear(); }
+                            o = parts["HEAD"];
+                            done.Append(K + " ");
+                            if (Peek().Is("ALL")) done.Append(Next().Upper + " ");
+                            clause = "";
+                            continue;
                         case "ON":
                         case "SET":
                         case "VALUES":
+                            if (K == "VALUES" && Kind == "INSERT" && !sub) valuesAt = o.Length;
                             o.Append(K + " ");
                             clause = K;
                             continue;
@@ -318,6 +345,7 @@ namespace System.Data.OleDb
                 }
                 if (k.Is("(") && (clause == "COLS" || clause == "VALUES"))
                 {
+                    if (clause == "COLS") colList = true;
                     p++; depth++; o.Append('(');
                     continue;
                 }
@@ -350,6 +378,7 @@ namespace System.Data.OleDb
                 }
                 VfpExpr x = Expr(0);
                 o.Append(x.Sql).Append(' ');
+                if (clause == "VALUES" && depth == 1 && firstTuple) valueCount++;
                 if (clause == "SELECT")
                 {
                     string alias = null;
@@ -361,8 +390,16 @@ namespace System.Data.OleDb
                     if (name.Length > 0 && !sub && !ColumnTypes.ContainsKey(name)) ColumnTypes[name] = x.Type;
                 }
             }
-            if (top != null) o.Append("LIMIT ").Append(top).Append(' ');
-            return o.ToString();
+            if (valuesAt >= 0 && !colList && Target != null && Target.Schema != null)
+            {
+                // FoxPro fills the first fields from a shorter VALUES list
+                List<string> names = new List<string>();
+                foreach (VfpField f in Target.Schema.DataFields) if (names.Count < valueCount) names.Add(Ident(f.Name));
+                parts["HEAD"].Insert(valuesAt, "(" + string.Join(", ", names.ToArray()) + ") ");
+            }
+            foreach (string b in order) done.Append(parts[b]);
+            if (top != null) done.Append("LIMIT ").Append(top).Append(' ');
+            return done.ToString();
         }
 
         static string AutoName(VfpExpr x, int item)
@@ -402,7 +439,9 @@ namespace System.Data.OleDb
                 if (Peek().Kind == VfpTokKind.Word && !IsKeyword(Peek())) a = " AS " + Ident(Next().Text);
                 return "(" + subq + ")" + a + " ";
             }
-            string name = ReadName(t, ref p);
+            string name;
+            if (k.Is("(") && Peek(1).Kind == VfpTokKind.String && Peek(2).Is(")")) { name = Peek(1).Text; p += 3; }
+            else name = ReadName(t, ref p);
             int bang = name.IndexOf('!');
             if (bang >= 0) name = name.Substring(bang + 1);
             string path = VfpPath.Table(folder, name);
@@ -428,6 +467,7 @@ namespace System.Data.OleDb
             aliases[alias ?? baseAlias] = r;
             if (!aliases.ContainsKey(r.SqlName)) aliases[r.SqlName] = r;
             string s = Ident(r.SqlName);
+            if (firstAlias == null) firstAlias = alias ?? (allowAlias && r.SqlName != baseAlias.ToLowerInvariant() ? baseAlias : r.SqlName);
             if (alias != null) s += " AS " + Ident(alias);
             else if (!string.Equals(r.SqlName, baseAlias, StringComparison.OrdinalIgnoreCase) && allowAlias) s += " AS " + Ident(baseAlias);
             return s + " ";
@@ -561,12 +601,6 @@ namespace System.Data.OleDb
                 case ">=":
                     {
                         string so = o == "==" ? "=" : (o == "!=" || o == "#") ? "<>" : o;
-                        if (r.EmptyDate || l.EmptyDate)
-                        {
-                            VfpExpr x = r.EmptyDate ? l : r;
-                            if (so == "=") return new VfpExpr("(" + x.Sql + " IS NULL)", 'L');
-                            if (so == "<>") return new VfpExpr("(" + x.Sql + " IS NOT NULL)", 'L');
-                        }
                         if (IsStr(l.Type) || IsStr(r.Type) || l.Type == '?' || r.Type == '?')
                             return new VfpExpr("(" + l.Sql + " " + so + " " + r.Sql + " COLLATE " + collation + ")", 'L');
                         return new VfpExpr("(" + l.Sql + " " + so + " " + r.Sql + ")", 'L');
@@ -701,7 +735,7 @@ namespace System.Data.OleDb
         {
             string x = s.TrimStart('^').Trim();
             if (x.Length == 0 || x.Replace("/", "").Replace("-", "").Replace(".", "").Replace(":", "").Trim().Length == 0)
-                return new VfpExpr("NULL", 'D') { EmptyDate = true };
+                return new VfpExpr("''", 'D') { EmptyDate = true };
             DateTime dt;
             string[] strict = { "yyyy-M-d", "yyyy/M/d", "yyyy.M.d", "yyyy-M-d H:m:s", "yyyy/M/d H:m:s", "yyyy-M-d H:m", "yyyy/M/d H:m", "yyyy-M-d h:m:s tt", "yyyy/M/d h:m:s tt", "yyyy-M-d h:m tt", "yyyy/M/d h:m tt" };
             string[] american = { "M/d/yyyy", "M/d/yy", "M-d-yyyy", "M.d.yyyy", "M/d/yyyy H:m:s", "M/d/yyyy H:m", "M/d/yyyy h:m:s tt", "M/d/yyyy h:m tt" };
@@ -775,6 +809,7 @@ namespace System.Data.OleDb
                     default: return new VfpExpr("fox_round(CAST(" + v.Sql + " AS REAL), " + dec + ")", 'N');
                 }
             }
+            name = FullName(name);
             List<VfpExpr> a = Args();
             string all = Join(a);
             VfpExpr a0 = a.Count > 0 ? a[0] : new VfpExpr("NULL", '?');
@@ -805,7 +840,7 @@ namespace System.Data.OleDb
                 case "MONTH": return new VfpExpr("CAST(strftime('%m', " + all + ") AS INTEGER)", 'N');
                 case "DAY": return new VfpExpr("CAST(strftime('%d', " + all + ") AS INTEGER)", 'N');
                 case "DATE": return new VfpExpr(a.Count == 0 ? "date('now', 'localtime')" : "fox_date(" + all + ")", 'D');
-                case "DATETIME": return new VfpExpr("datetime('now', 'localtime')", 'T');
+                case "DATETIME": return new VfpExpr(a.Count == 0 ? "datetime('now', 'localtime')" : "fox_datetime(" + all + ")", 'T');
                 case "IIF":
                     if (a.Count != 3) throw Error("Function IIF needs three arguments.");
                     return new VfpExpr("(CASE WHEN " + a[0].Sql + " THEN " + a[1].Sql + " ELSE " + a[2].Sql + " END)", a[1].Type != '?' ? a[1].Type : a[2].Type);
@@ -835,7 +870,14 @@ namespace System.Data.OleDb
                 case "MOD": return new VfpExpr("fox_mod(" + all + ")", 'N');
                 case "INLIST": return new VfpExpr("(" + a0.Sql + " COLLATE " + collation + " IN (" + Join(a, 1) + "))", 'L');
                 case "BETWEEN": return new VfpExpr("(" + a0.Sql + " COLLATE " + collation + " BETWEEN " + a[1].Sql + " AND " + a[2].Sql + ")", 'L');
-                case "RECNO": return new VfpExpr(a.Count == 0 ? "rowid" : Ident(a0.Sql.Trim('\'')) + ".rowid", 'N');
+                case "RECNO": return new VfpExpr(a.Count == 0 ? (Tables.Count > 1 && firstAlias != null ? Ident(firstAlias) + ".rowid" : "rowid") : Ident(a0.Sql.Trim('\'')) + ".rowid", 'N');
+                case "RECCOUNT":
+                    {
+                        VfpTableRef r = null;
+                        if (a.Count > 0) aliases.TryGetValue(a0.Sql.Trim('\''), out r);
+                        else if (Tables.Count > 0) r = Tables[0];
+                        return new VfpExpr(r != null && r.Schema != null ? r.Schema.Records.Count.ToString(CultureInfo.InvariantCulture) : "0", 'N');
+                    }
                 case "DELETED": return new VfpExpr("0", 'L');
                 case "TRANSFORM": return new VfpExpr("fox_str0(" + a0.Sql + ")", 'C');
                 case "SIGN": return new VfpExpr("fox_sign(" + all + ")", 'N');
@@ -857,6 +899,23 @@ namespace System.Data.OleDb
                     }
             }
             throw Error("Function name is missing ). Unknown function " + name + "().");
+        }
+
+        static readonly string[] FunctionNames =
+        {
+            "ALLTRIM", "TRIM", "RTRIM", "LTRIM", "UPPER", "LOWER", "LEN", "SUBSTR", "SUBSTRING", "LEFT", "RIGHT", "PADL", "PADR", "PADC",
+            "STR", "VAL", "DTOS", "DTOC", "TTOC", "CTOD", "TTOD", "YEAR", "MONTH", "DAY", "DATE", "DATETIME", "IIF", "EMPTY", "ISNULL",
+            "NVL", "EVL", "ROUND", "INT", "CEILING", "FLOOR", "ABS", "MAX", "MIN", "SUM", "AVG", "COUNT", "CHR", "ASC", "AT", "ATC",
+            "STRTRAN", "SPACE", "REPLICATE", "MOD", "INLIST", "BETWEEN", "RECNO", "RECCOUNT", "DELETED", "TRANSFORM", "SIGN", "SQRT",
+            "GOMONTH", "CDOW", "CMONTH", "DOW", "OCCURS", "PROPER", "ICASE"
+        };
+
+        /// <summary>FoxPro takes any function name shortened to four letters or more.</summary>
+        static string FullName(string name)
+        {
+            if (name.Length < 4 || Array.IndexOf(FunctionNames, name) >= 0) return name;
+            foreach (string f in FunctionNames) if (f.StartsWith(name, StringComparison.Ordinal)) return f;
+            return name;
         }
 
         /// <summary>FoxPro field type letter of a type written in CREATE TABLE or CAST.</summary>
