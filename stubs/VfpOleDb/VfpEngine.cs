@@ -421,7 +421,7 @@ namespace System.Data.OleDb
                     case 'B':
                         {
                             double d = v is string ? double.Parse(((string)v).Trim(), NumberStyles.Float, Inv) : Convert.ToDouble(v, Inv);
-                            int dec = c.Type == 'Y' ? 4 : c.Decimals;
+                            int dec = c.Type == 'Y' ? 4 : c.Type == 'B' ? -1 : c.Decimals;
                             if (dec < 0)
                             {
                                 if (v is long) return (decimal)(long)v;
