@@ -63,7 +63,7 @@ namespace Enterprise.Tests.TelneTo
                 "INSERT INTO rkaccm27 (M27F01, M27F02, Ei_guid) VALUES ('SC000001', 'Premium', '" + G3 + "')",
                 "CREATE TABLE rkaccm28 (M28F01 C(8), M28F02 C(40), Ei_guid C(32))",
                 "INSERT INTO rkaccm28 (M28F01, M28F02, Ei_guid) VALUES ('L0000001', 'Main Godown', '" + G1 + "')",
-                "CREATE TABLE rkacct05 (FIELD01 C(12), FIELD02 C(4), FIELD04 C(1), FIELD10 N(14,2), FIELD12 C(10), FIELD21 C(20), FIELD22 D, FIELD23 C(20))",
+                "CREATE TABLE rkacct05 (FIELD01 C(10), FIELD02 C(4), FIELD04 C(1), FIELD10 N(14,2), FIELD12 C(10), FIELD21 C(20), FIELD22 D, FIELD23 C(20))",
                 "CREATE TABLE rkacct11 (FIELD01 C(10), FIELD02 C(20), FIELD03 N(12,2), FIELD04 N(12,3), FIELD08 C(8), FIELD11 D, FIELD12 D, FIELD13 C(8), FIELD14 L)");
             return f;
         }
@@ -129,6 +129,7 @@ namespace Enterprise.Tests.TelneTo
                 "INSERT INTO rkacct01 (FIELD01, FIELD02, FIELD03, FIELD05, FIELD06, FIELD09, FIELD21) VALUES ('BR00000001', {^2024-05-12}, 'A0000001', 118, 'C', '0002', 'PR')",
                 "CREATE TABLE rkacct02 (FIELD01 C(10), FIELD03 C(8), FIELD05 C(1), FIELD06 N(12,3), FIELD07 N(12,2), FIELD08 N(14,2), FIELD09 C(4), FIELD11 C(10), FIELD16 C(8), FIELD19 C(1), FIELD20 C(8), T02F46 N(14,2))",
                 "INSERT INTO rkacct02 (FIELD01, FIELD03, FIELD05, FIELD06, FIELD07, FIELD08, FIELD09, FIELD16, FIELD20) VALUES ('SS00000001', 'I0000001', 'C', 2, 50, 100, '0001', 'A0000002', 'L0000001')",
+                "INSERT INTO rkacct05 (FIELD01, FIELD02, FIELD04, FIELD10, FIELD12, FIELD21) VALUES ('SS00000001', '0001', 'N', 118, '30 Days', 'INV/1')",
                 "CREATE TABLE rkacct65 (FIELD01 C(10), FIELD06 N(12,3), FIELD07 N(12,2), FIELD08 N(14,2), FIELD09 C(4))",
                 "CREATE TABLE rkacct40 (T40F01 C(10), T40F02 C(100))",
                 "INSERT INTO rkacct40 (T40F01, T40F02) VALUES ('SS00000001', 'Rice to Ravi Stores')");
@@ -143,7 +144,10 @@ namespace Enterprise.Tests.TelneTo
             Assert.Equal("Maharashtra", (string)sale.Element("PLACEOFSUPPLY"));
             Assert.Equal("Rice to Ravi Stores", (string)sale.Element("NARRATION"));
             var ledgers = sale.Elements("LEDGERENTRIES.LIST").ToList();
-            Assert.Equal(-118m, Amt(ledgers.Single(l => (string)l.Element("LEDGERNAME") == "Ravi Stores")));
+            var partyLine = ledgers.Single(l => (string)l.Element("LEDGERNAME") == "Ravi Stores");
+            Assert.Equal(-118m, Amt(partyLine));
+            Assert.Equal("INV/1", (string)partyLine.Element("BILLALLOCATIONS.LIST").Element("NAME"));
+            Assert.Equal("New Ref", (string)partyLine.Element("BILLALLOCATIONS.LIST").Element("BILLTYPE"));
             Assert.Equal(18m, Amt(ledgers.Single(l => (string)l.Element("LEDGERNAME") == "Output IGST")));
             var line = sale.Elements("INVENTORYENTRIES.LIST").Single();
             Assert.Equal("Basmati Rice", (string)line.Element("STOCKITEMNAME"));

@@ -606,7 +606,7 @@ namespace TelneTo.Class
                 conManager.GetData(@"SELECT t01.FIELD01 as Vno,t01.FIELD03 as AcctCode,t05.FIELD12 as BillCreditPeriod,
                                             t05.FIELD04 as BillType,t05.FIELD10 as Amount,t05.FIELD21 as Particulars1,t05.FIELD23 as Particulars2
                                             From RKACCT01 t01 
-                                            JOIN RKACCT05 t05 ON (t01.FIELD01+t01.FIELD09) = (t05.FIELD01+t05.FIELD02)  orderby t01.FIELD09 asc", ref t05);
+                                            JOIN RKACCT05 t05 ON (t01.FIELD01+t01.FIELD09) = (t05.FIELD01+t05.FIELD02)  ORDER BY t01.FIELD09 asc", ref t05);
                 return t05;
 
             }
