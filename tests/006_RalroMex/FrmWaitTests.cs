@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Enterprise.Tests.RalroMex
 {
+    [Collection("RalroMex")]
     public class FrmWaitTests
     {
         [Fact]
