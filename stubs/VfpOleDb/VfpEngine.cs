@@ -32,6 +32,7 @@ namespace System.Data.OleDb
     internal static class VfpEngine
     {
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+        static readonly object Gate = new object();
 
         public static VfpResult Execute(OleDbConnection conn, string text, CommandType type, IList<object> args)
         {
@@ -39,6 +40,8 @@ namespace System.Data.OleDb
             if (conn.State != ConnectionState.Open) throw new InvalidOperationException("ExecuteReader requires an open and available Connection. The connection's current state is closed.");
             if (text == null || text.Trim().Length == 0) throw new InvalidOperationException("ExecuteReader: CommandText property has not been initialized");
             VfpFunctions.Register();
+            // one statement at a time: a statement reads and rewrites whole table files
+            lock (Gate)
             try
             {
                 if (type == CommandType.StoredProcedure)

@@ -238,7 +238,7 @@ namespace System.Data.OleDb
             }
         }
 
-        // SET DATE is AMERICAN in the provider: mm/dd/yy
+        // SET DATE AMERICAN with the century: mm/dd/yyyy
         [SqliteFunction(Name = "fox_dtoc", Arguments = -1, FuncType = FunctionType.Scalar)]
         internal sealed class FoxDtoc : SqliteFunction
         {
@@ -246,7 +246,7 @@ namespace System.Data.OleDb
             {
                 DateTime? d = VfpDbf.ToDate(IsNull(a[0]) ? null : a[0]);
                 if (a.Length > 1 && Num(a[1]) == 1) return d == null ? "        " : d.Value.ToString("yyyyMMdd", Inv);
-                return d == null ? "  /  /  " : d.Value.ToString("MM/dd/yy", Inv);
+                return d == null ? "  /  /    " : d.Value.ToString("MM/dd/yyyy", Inv);
             }
         }
 
@@ -258,7 +258,7 @@ namespace System.Data.OleDb
                 DateTime? d = VfpDbf.ToDate(IsNull(a[0]) ? null : a[0]);
                 if (d == null) return null;
                 if (a.Length > 1 && Num(a[1]) == 1) return d.Value.ToString("yyyyMMddHHmmss", Inv);
-                return d.Value.ToString("yyyy-MM-dd HH:mm:ss", Inv);
+                return d.Value.ToString("MM/dd/yyyy hh:mm:ss tt", Inv);
             }
         }
 

@@ -601,7 +601,9 @@ namespace System.Data.OleDb
                 case ">=":
                     {
                         string so = o == "==" ? "=" : (o == "!=" || o == "#") ? "<>" : o;
-                        if (IsStr(l.Type) || IsStr(r.Type) || l.Type == '?' || r.Type == '?')
+                        // a character field compares by its own collation; other text needs it named
+                        bool column = (l.Field != null && IsStr(l.Type)) || (r.Field != null && IsStr(r.Type));
+                        if (!column && (IsStr(l.Type) || IsStr(r.Type) || l.Type == '?' || r.Type == '?'))
                             return new VfpExpr("(" + l.Sql + " " + so + " " + r.Sql + " COLLATE " + collation + ")", 'L');
                         return new VfpExpr("(" + l.Sql + " " + so + " " + r.Sql + ")", 'L');
                     }
@@ -805,7 +807,7 @@ namespace System.Data.OleDb
                     case 'I': return new VfpExpr("CAST(" + v.Sql + " AS INTEGER)", 'I');
                     case 'L': return new VfpExpr("(CASE WHEN fox_empty(" + v.Sql + ") THEN 0 ELSE 1 END)", 'L');
                     case 'D': return new VfpExpr("substr(" + v.Sql + ", 1, 10)", 'D');
-                    case 'T': return new VfpExpr("fox_ttoc(" + v.Sql + ")", 'T');
+                    case 'T': return new VfpExpr("datetime(" + v.Sql + ")", 'T');
                     default: return new VfpExpr("fox_round(CAST(" + v.Sql + " AS REAL), " + dec + ")", 'N');
                 }
             }
