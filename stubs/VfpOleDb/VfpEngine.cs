@@ -569,6 +569,10 @@ namespace System.Data.OleDb
             neu.Header[0] = old.Header[0];
             neu.Header[29] = old.Header[29];
             neu.Header[28] = (byte)(old.Header[28] | neu.Header[28]);
+            for (int i = 0; i < old.Fields.Count; i++)
+                if ((old.Fields[i].Flags & 0x0C) == 0x0C)
+                    for (int j = 0; j < neu.Fields.Count; j++)
+                        if (neu.Fields[j].Name == old.Fields[i].Name) Array.Copy(old.Header, 32 + 32 * i + 19, neu.Header, 32 + 32 * j + 19, 5);
             foreach (byte[] rec in old.Records)
             {
                 byte[] r = neu.NewRecord();
