@@ -368,7 +368,8 @@ namespace System.Data.OleDb
                 else if (tr.ColumnTypes.TryGetValue(rd.GetName(i), out hint) && hint != '?')
                 {
                     c.Type = hint == 'V' ? 'C' : hint;
-                    c.Decimals = -1;
+                    int dec;
+                    c.Decimals = tr.ColumnDecimals.TryGetValue(rd.GetName(i), out dec) ? dec : -1;
                 }
                 else
                 {

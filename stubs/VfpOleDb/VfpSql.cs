@@ -33,8 +33,10 @@ namespace System.Data.OleDb
         public char Type = '?';   // FoxPro type of the value, '?' when not known
         public string Column;     // plain column reference
         public bool EmptyDate;
+        public int Dec = -1;      // decimals of a numeric value, -1 when not known
         public VfpField Field;
         public VfpExpr(string sql, char type) { Sql = sql; Type = type; }
+        public VfpExpr(string sql, char type, int dec) { Sql = sql; Type = type; Dec = dec; }
     }
 
     internal static class VfpLexer
@@ -173,6 +175,7 @@ namespace System.Data.OleDb
         public int ParamCount;
         public readonly List<int> ParamOrder = new List<int>();
         public readonly Dictionary<string, char> ColumnTypes = new Dictionary<string, char>(StringComparer.OrdinalIgnoreCase);
+        public readonly Dictionary<string, int> ColumnDecimals = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
         public string Kind;              // SELECT INSERT UPDATE DELETE
         public VfpTableRef Target;
         public bool InsertValuesOnly = true;
@@ -387,7 +390,7 @@ namespace System.Data.OleDb
                     if (alias == null && x.Column == null) alias = AutoName(x, item);
                     if (alias != null) o.Append("AS ").Append(Ident(alias)).Append(' ');
                     string name = (alias ?? x.Column ?? "").ToLowerInvariant();
-                    if (name.Length > 0 && !sub && !ColumnTypes.ContainsKey(name)) ColumnTypes[name] = x.Type;
+                    if (name.Length > 0 && !sub && !ColumnTypes.ContainsKey(name)) { ColumnTypes[name] = x.Type; ColumnDecimals[name] = x.Dec; }
                 }
             }
             if (valuesAt >= 0 && !colList && Target != null && Target.Schema != null)
@@ -521,6 +524,8 @@ namespace System.Data.OleDb
             return -1;
         }
 
+        static int MaxDec(VfpExpr a, VfpExpr b) { return a.Dec >= 0 && b.Dec >= 0 ? Math.Max(a.Dec, b.Dec) : -1; }
+
         static bool IsNum(char c) { return c == 'N' || c == 'F' || c == 'I' || c == 'Y' || c == 'B'; }
         static bool IsStr(char c) { return c == 'C' || c == 'M' || c == 'V'; }
         static bool IsDate(char c) { return c == 'D' || c == 'T'; }
@@ -611,13 +616,13 @@ namespace System.Data.OleDb
                     return new VfpExpr("(" + l.Sql + " || " + r.Sql + ")", 'C');
                 case "+":
                     if (IsStr(l.Type) && IsStr(r.Type)) return new VfpExpr("(" + l.Sql + " || " + r.Sql + ")", 'C');
-                    if (IsNum(l.Type) && IsNum(r.Type)) return new VfpExpr("(" + l.Sql + " + " + r.Sql + ")", 'N');
+                    if (IsNum(l.Type) && IsNum(r.Type)) return new VfpExpr("(" + l.Sql + " + " + r.Sql + ")", 'N', MaxDec(l, r));
                     return new VfpExpr("fox_add(" + l.Sql + ", " + r.Sql + ")", IsStr(l.Type) || IsStr(r.Type) ? 'C' : IsDate(l.Type) ? l.Type : IsDate(r.Type) ? r.Type : (IsNum(l.Type) || IsNum(r.Type)) ? 'N' : '?');
                 case "-":
-                    if (IsNum(l.Type) && IsNum(r.Type)) return new VfpExpr("(" + l.Sql + " - " + r.Sql + ")", 'N');
+                    if (IsNum(l.Type) && IsNum(r.Type)) return new VfpExpr("(" + l.Sql + " - " + r.Sql + ")", 'N', MaxDec(l, r));
                     return new VfpExpr("fox_sub(" + l.Sql + ", " + r.Sql + ")", IsStr(l.Type) ? 'C' : (IsDate(l.Type) && IsDate(r.Type)) ? 'N' : IsDate(l.Type) ? l.Type : 'N');
                 case "*":
-                    return new VfpExpr("(" + l.Sql + " * " + r.Sql + ")", 'N');
+                    return new VfpExpr("(" + l.Sql + " * " + r.Sql + ")", 'N', l.Dec >= 0 && r.Dec >= 0 ? Math.Min(l.Dec + r.Dec, 18) : -1);
                 case "/":
                     return new VfpExpr("(CAST(" + l.Sql + " AS REAL) / " + r.Sql + ")", 'N');
                 case "%":
@@ -641,7 +646,7 @@ namespace System.Data.OleDb
             {
                 p++;
                 VfpExpr e = Expr(8);
-                return new VfpExpr("(-" + e.Sql + ")", e.Type);
+                return new VfpExpr("(-" + e.Sql + ")", e.Type, e.Dec);
             }
             if (k.Is("+")) { p++; return Expr(8); }
             return Primary();
@@ -653,7 +658,7 @@ namespace System.Data.OleDb
             switch (k.Kind)
             {
                 case VfpTokKind.Number:
-                    return new VfpExpr(k.Text.StartsWith(".") ? "0" + k.Text : k.Text, 'N');
+                    return new VfpExpr(k.Text.StartsWith(".") ? "0" + k.Text : k.Text, 'N', k.Text.Contains("e") || k.Text.Contains("E") ? -1 : k.Text.IndexOf('.') < 0 ? 0 : k.Text.Length - k.Text.IndexOf('.') - 1);
                 case VfpTokKind.String:
                     return new VfpExpr("'" + k.Text.Replace("'", "''") + "'", 'C');
                 case VfpTokKind.Bool:
@@ -683,7 +688,7 @@ namespace System.Data.OleDb
                 }
                 if (!Peek().Is(")")) throw Error("Syntax error: missing ).");
                 p++;
-                return new VfpExpr("(" + e.Sql + ")", e.Type) { EmptyDate = e.EmptyDate };
+                return new VfpExpr("(" + e.Sql + ")", e.Type, e.Dec) { EmptyDate = e.EmptyDate };
             }
             if (k.Is("*")) return new VfpExpr("*", '?');
             if (k.Kind == VfpTokKind.Word)
@@ -728,6 +733,7 @@ namespace System.Data.OleDb
                 if (string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase))
                 {
                     e.Type = f.Type; e.Field = f;
+                    e.Dec = f.Type == 'N' || f.Type == 'F' ? f.Decimals : f.Type == 'Y' ? 4 : f.Type == 'I' ? 0 : -1;
                     return true;
                 }
             return false;
@@ -845,22 +851,26 @@ namespace System.Data.OleDb
                 case "DATETIME": return new VfpExpr(a.Count == 0 ? "datetime('now', 'localtime')" : "fox_datetime(" + all + ")", 'T');
                 case "IIF":
                     if (a.Count != 3) throw Error("Function IIF needs three arguments.");
-                    return new VfpExpr("(CASE WHEN " + a[0].Sql + " THEN " + a[1].Sql + " ELSE " + a[2].Sql + " END)", a[1].Type != '?' ? a[1].Type : a[2].Type);
+                    return new VfpExpr("(CASE WHEN " + a[0].Sql + " THEN " + a[1].Sql + " ELSE " + a[2].Sql + " END)", a[1].Type != '?' ? a[1].Type : a[2].Type, MaxDec(a[1], a[2]));
                 case "EMPTY": return new VfpExpr("fox_empty(" + all + ")", 'L');
                 case "ISNULL":
                     if (a.Count == 2) return new VfpExpr("ifnull(" + all + ")", a0.Type);
                     return new VfpExpr("(" + all + " IS NULL)", 'L');
                 case "NVL":
-                case "EVL": return new VfpExpr((name == "NVL" ? "ifnull(" : "fox_evl(") + all + ")", a0.Type != '?' ? a0.Type : a[1].Type);
-                case "ROUND": return new VfpExpr("fox_round(" + all + ")", 'N');
-                case "INT": return new VfpExpr("fox_int(" + all + ")", 'N');
-                case "CEILING": return new VfpExpr("fox_ceiling(" + all + ")", 'N');
-                case "FLOOR": return new VfpExpr("fox_floor(" + all + ")", 'N');
-                case "ABS": return new VfpExpr("abs(" + all + ")", a0.Type == '?' ? 'N' : a0.Type);
+                case "EVL": return new VfpExpr((name == "NVL" ? "ifnull(" : "fox_evl(") + all + ")", a0.Type != '?' ? a0.Type : a[1].Type, MaxDec(a0, a[1]));
+                case "ROUND":
+                    {
+                        int n;
+                        return new VfpExpr("fox_round(" + all + ")", 'N', a.Count > 1 && int.TryParse(a[1].Sql, NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? Math.Max(n, 0) : -1);
+                    }
+                case "INT": return new VfpExpr("fox_int(" + all + ")", 'N', 0);
+                case "CEILING": return new VfpExpr("fox_ceiling(" + all + ")", 'N', 0);
+                case "FLOOR": return new VfpExpr("fox_floor(" + all + ")", 'N', 0);
+                case "ABS": return new VfpExpr("abs(" + all + ")", a0.Type == '?' ? 'N' : a0.Type, a0.Dec);
                 case "MAX":
-                case "MIN": return new VfpExpr(name.ToLowerInvariant() + "(" + all + ")", a0.Type);
-                case "SUM":
-                case "AVG": return new VfpExpr(name.ToLowerInvariant() + "(" + all + ")", 'N');
+                case "MIN": return new VfpExpr(name.ToLowerInvariant() + "(" + all + ")", a0.Type, a.Count == 1 ? a0.Dec : -1);
+                case "SUM": return new VfpExpr("sum(" + all + ")", 'N', a0.Dec);
+                case "AVG": return new VfpExpr("avg(" + all + ")", 'N');
                 case "COUNT": return new VfpExpr("count(" + (a.Count == 0 ? "*" : all) + ")", 'I');
                 case "CHR": return new VfpExpr("char(" + all + ")", 'C');
                 case "ASC": return new VfpExpr("unicode(" + all + ")", 'N');
