@@ -341,14 +341,26 @@ namespace System.Data.OleDb
                 for (int i = 0; i < n; i++) v[i] = rd.IsDBNull(i) ? null : rd.GetValue(i);
                 raw.Add(v);
             }
+            // a name that occurs more than once gets _a, _b, ... as FoxPro names them
+            Dictionary<string, int> count = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
             Dictionary<string, int> seen = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+            for (int i = 0; i < n; i++)
+            {
+                int k;
+                count.TryGetValue(rd.GetName(i), out k);
+                count[rd.GetName(i)] = k + 1;
+            }
             for (int i = 0; i < n; i++)
             {
                 VfpColumn c = new VfpColumn();
                 c.Name = rd.GetName(i).ToLowerInvariant();
-                int dup;
-                if (seen.TryGetValue(c.Name, out dup)) { seen[c.Name] = dup + 1; c.Name = c.Name + "_" + (dup + 1); }
-                else seen[c.Name] = 1;
+                if (count[c.Name] > 1)
+                {
+                    int dup;
+                    seen.TryGetValue(c.Name, out dup);
+                    seen[c.Name] = dup + 1;
+                    c.Name = c.Name + "_" + (char)('a' + Math.Min(dup, 25));
+                }
                 string decl = rd.GetDataTypeName(i) ?? "";
                 char hint;
                 if (decl.Length > 4 && decl.IndexOf('(') > 0 && decl.EndsWith(")") && "CVNFDTLIYBMGWQ".IndexOf(decl[0]) >= 0)
