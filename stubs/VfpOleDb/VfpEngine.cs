@@ -32,6 +32,7 @@ namespace System.Data.OleDb
     internal static class VfpEngine
     {
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+        static readonly object Gate = new object();
 
         public static VfpResult Execute(OleDbConnection conn, string text, CommandType type, IList<object> args)
         {
@@ -39,6 +40,8 @@ namespace System.Data.OleDb
             if (conn.State != ConnectionState.Open) throw new InvalidOperationException("ExecuteReader requires an open and available Connection. The connection's current state is closed.");
             if (text == null || text.Trim().Length == 0) throw new InvalidOperationException("ExecuteReader: CommandText property has not been initialized");
             VfpFunctions.Register();
+            // one statement at a time: a statement reads and rewrites whole table files
+            lock (Gate)
             try
             {
                 if (type == CommandType.StoredProcedure)
@@ -338,14 +341,26 @@ namespace System.Data.OleDb
                 for (int i = 0; i < n; i++) v[i] = rd.IsDBNull(i) ? null : rd.GetValue(i);
                 raw.Add(v);
             }
+            // a name that occurs more than once gets _a, _b, ... as FoxPro names them
+            Dictionary<string, int> count = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
             Dictionary<string, int> seen = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+            for (int i = 0; i < n; i++)
+            {
+                int k;
+                count.TryGetValue(rd.GetName(i), out k);
+                count[rd.GetName(i)] = k + 1;
+            }
             for (int i = 0; i < n; i++)
             {
                 VfpColumn c = new VfpColumn();
                 c.Name = rd.GetName(i).ToLowerInvariant();
-                int dup;
-                if (seen.TryGetValue(c.Name, out dup)) { seen[c.Name] = dup + 1; c.Name = c.Name + "_" + (dup + 1); }
-                else seen[c.Name] = 1;
+                if (count[c.Name] > 1)
+                {
+                    int dup;
+                    seen.TryGetValue(c.Name, out dup);
+                    seen[c.Name] = dup + 1;
+                    c.Name = c.Name + "_" + (char)('a' + Math.Min(dup, 25));
+                }
                 string decl = rd.GetDataTypeName(i) ?? "";
                 char hint;
                 if (decl.Length > 4 && decl.IndexOf('(') > 0 && decl.EndsWith(")") && "CVNFDTLIYBMGWQ".IndexOf(decl[0]) >= 0)
@@ -365,7 +380,8 @@ namespace System.Data.OleDb
                 else if (tr.ColumnTypes.TryGetValue(rd.GetName(i), out hint) && hint != '?')
                 {
                     c.Type = hint == 'V' ? 'C' : hint;
-                    c.Decimals = -1;
+                    int dec;
+                    c.Decimals = tr.ColumnDecimals.TryGetValue(rd.GetName(i), out dec) ? dec : -1;
                 }
                 else
                 {
@@ -566,6 +582,10 @@ namespace System.Data.OleDb
             neu.Header[0] = old.Header[0];
             neu.Header[29] = old.Header[29];
             neu.Header[28] = (byte)(old.Header[28] | neu.Header[28]);
+            for (int i = 0; i < old.Fields.Count; i++)
+                if ((old.Fields[i].Flags & 0x0C) == 0x0C)
+                    for (int j = 0; j < neu.Fields.Count; j++)
+                        if (neu.Fields[j].Name == old.Fields[i].Name) Array.Copy(old.Header, 32 + 32 * i + 19, neu.Header, 32 + 32 * j + 19, 5);
             foreach (byte[] rec in old.Records)
             {
                 byte[] r = neu.NewRecord();
