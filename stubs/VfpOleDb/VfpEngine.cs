@@ -156,12 +156,17 @@ namespace System.Data.OleDb
                     cmd.CommandText = sql;
                     for (int i = 0; i < tr.ParamCount; i++)
                         cmd.Parameters.Add(new SqliteParameter { Value = Bind(args[i]) });
+                    VfpFunctions.Error = null;
                     if (tr.Kind == "SELECT")
                     {
+                        VfpResult res;
                         using (SqliteDataReader rd = cmd.ExecuteReader())
-                            return Read(rd, tr, tables);
+                            res = Read(rd, tr, tables);
+                        if (VfpFunctions.Error != null) throw new OleDbException(VfpFunctions.Error);
+                        return res;
                     }
                     int n = cmd.ExecuteNonQuery();
+                    if (VfpFunctions.Error != null) throw new OleDbException(VfpFunctions.Error);
                     if (tr.Target != null) WriteBack(db, tr.Target, loaded[tr.Target], appendOnly);
                     return new VfpResult { RecordsAffected = n };
                 }

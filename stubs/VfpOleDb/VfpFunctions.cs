@@ -17,12 +17,29 @@ namespace System.Data.OleDb
             {
                 if (registered) return;
                 foreach (Type t in typeof(VfpFunctions).GetNestedTypes(Reflection.BindingFlags.NonPublic | Reflection.BindingFlags.Public))
-                    if (t.IsSubclassOf(typeof(SqliteFunction))) SqliteFunction.RegisterFunction(t);
+                    if (t.IsSubclassOf(typeof(SqliteFunction)) && !t.IsAbstract) SqliteFunction.RegisterFunction(t);
                 registered = true;
             }
         }
 
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+
+        /// <summary>The first error a function met in the running statement; the statement then fails with it.</summary>
+        [ThreadStatic] internal static string Error;
+
+        internal abstract class VfpFn : SqliteFunction
+        {
+            public sealed override object Invoke(object[] args)
+            {
+                try { return Call(args); }
+                catch (Exception ex)
+                {
+                    if (Error == null) Error = ex is OverflowException ? "Numeric overflow. Data was lost." : ex.Message;
+                    return null;
+                }
+            }
+            protected abstract object Call(object[] a);
+        }
 
         static bool IsNum(object v) { return v is long || v is double || v is int || v is decimal; }
         static double Num(object v)
@@ -63,9 +80,9 @@ namespace System.Data.OleDb
         }
 
         [SqliteFunction(Name = "fox_add", Arguments = 2, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxAdd : SqliteFunction
+        internal sealed class FoxAdd : VfpFn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 if (IsNull(a[0]) || IsNull(a[1])) return null;
                 if (a[0] is string && IsNum(a[1]) && LooksDate((string)a[0])) return AddDays((string)a[0], Num(a[1]));
@@ -83,9 +100,9 @@ namespace System.Data.OleDb
         }
 
         [SqliteFunction(Name = "fox_sub", Arguments = 2, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxSub : SqliteFunction
+        internal sealed class FoxSub : VfpFn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 if (IsNull(a[0]) || IsNull(a[1])) return null;
                 if (a[0] is string && a[1] is string && LooksDate((string)a[0]) && LooksDate((string)a[1]))
@@ -107,16 +124,16 @@ namespace System.Data.OleDb
         }
 
         [SqliteFunction(Name = "fox_pow", Arguments = 2, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxPow : SqliteFunction
+        internal sealed class FoxPow : VfpFn
         {
-            public override object Invoke(object[] a) { return IsNull(a[0]) || IsNull(a[1]) ? null : (object)Math.Pow(Num(a[0]), Num(a[1])); }
+            protected override object Call(object[] a) { return IsNull(a[0]) || IsNull(a[1]) ? null : (object)Math.Pow(Num(a[0]), Num(a[1])); }
         }
 
         // a $ b: a occurs in b
         [SqliteFunction(Name = "fox_contains", Arguments = 2, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxContains : SqliteFunction
+        internal sealed class FoxContains : VfpFn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 if (IsNull(a[0]) || IsNull(a[1])) return null;
                 string x = Str(a[0]);
@@ -125,9 +142,9 @@ namespace System.Data.OleDb
         }
 
         [SqliteFunction(Name = "fox_empty", Arguments = 1, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxEmpty : SqliteFunction
+        internal sealed class FoxEmpty : VfpFn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 object v = a[0];
                 if (IsNull(v)) return 1L;
@@ -137,9 +154,9 @@ namespace System.Data.OleDb
         }
 
         [SqliteFunction(Name = "fox_evl", Arguments = 2, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxEvl : SqliteFunction
+        internal sealed class FoxEvl : VfpFn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 object v = a[0];
                 bool empty = IsNull(v) || (v is string ? ((string)v).Trim().Length == 0 : Num(v) == 0);
@@ -148,9 +165,9 @@ namespace System.Data.OleDb
         }
 
         [SqliteFunction(Name = "fox_right", Arguments = 2, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxRight : SqliteFunction
+        internal sealed class FoxRight : VfpFn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 if (IsNull(a[0])) return null;
                 string s = Str(a[0]);
@@ -174,19 +191,19 @@ namespace System.Data.OleDb
         }
 
         [SqliteFunction(Name = "fox_padl", Arguments = -1, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxPadl : SqliteFunction { public override object Invoke(object[] a) { return IsNull(a[0]) ? null : Pad(a, 0); } }
+        internal sealed class FoxPadl : VfpFn { protected override object Call(object[] a) { return IsNull(a[0]) ? null : Pad(a, 0); } }
 
         [SqliteFunction(Name = "fox_padr", Arguments = -1, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxPadr : SqliteFunction { public override object Invoke(object[] a) { return IsNull(a[0]) ? null : Pad(a, 1); } }
+        internal sealed class FoxPadr : VfpFn { protected override object Call(object[] a) { return IsNull(a[0]) ? null : Pad(a, 1); } }
 
         [SqliteFunction(Name = "fox_padc", Arguments = -1, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxPadc : SqliteFunction { public override object Invoke(object[] a) { return IsNull(a[0]) ? null : Pad(a, 2); } }
+        internal sealed class FoxPadc : VfpFn { protected override object Call(object[] a) { return IsNull(a[0]) ? null : Pad(a, 2); } }
 
         // STR(n [, len [, dec]]): right-aligned, 10 wide by default, asterisks when it does not fit
         [SqliteFunction(Name = "fox_str", Arguments = -1, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxStr : SqliteFunction
+        internal sealed class FoxStr : VfpFn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 if (IsNull(a[0])) return null;
                 double d = Num(a[0]);
@@ -207,15 +224,15 @@ namespace System.Data.OleDb
 
         // a value as text, without padding (TRANSFORM and CAST ... AS C)
         [SqliteFunction(Name = "fox_str0", Arguments = 1, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxStr0 : SqliteFunction
+        internal sealed class FoxStr0 : VfpFn
         {
-            public override object Invoke(object[] a) { return IsNull(a[0]) ? "" : Str(a[0]); }
+            protected override object Call(object[] a) { return IsNull(a[0]) ? "" : Str(a[0]); }
         }
 
         [SqliteFunction(Name = "fox_val", Arguments = 1, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxVal : SqliteFunction
+        internal sealed class FoxVal : VfpFn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 if (IsNull(a[0])) return 0L;
                 if (!(a[0] is string)) return a[0];
@@ -229,9 +246,9 @@ namespace System.Data.OleDb
         }
 
         [SqliteFunction(Name = "fox_dtos", Arguments = 1, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxDtos : SqliteFunction
+        internal sealed class FoxDtos : VfpFn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 DateTime? d = VfpDbf.ToDate(IsNull(a[0]) ? null : a[0]);
                 return d == null ? "        " : d.Value.ToString("yyyyMMdd", Inv);
@@ -240,9 +257,9 @@ namespace System.Data.OleDb
 
         // SET DATE AMERICAN with the century: mm/dd/yyyy
         [SqliteFunction(Name = "fox_dtoc", Arguments = -1, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxDtoc : SqliteFunction
+        internal sealed class FoxDtoc : VfpFn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 DateTime? d = VfpDbf.ToDate(IsNull(a[0]) ? null : a[0]);
                 if (a.Length > 1 && Num(a[1]) == 1) return d == null ? "        " : d.Value.ToString("yyyyMMdd", Inv);
@@ -251,9 +268,9 @@ namespace System.Data.OleDb
         }
 
         [SqliteFunction(Name = "fox_ttoc", Arguments = -1, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxTtoc : SqliteFunction
+        internal sealed class FoxTtoc : VfpFn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 DateTime? d = VfpDbf.ToDate(IsNull(a[0]) ? null : a[0]);
                 if (d == null) return null;
@@ -263,9 +280,9 @@ namespace System.Data.OleDb
         }
 
         [SqliteFunction(Name = "fox_ctod", Arguments = 1, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxCtod : SqliteFunction
+        internal sealed class FoxCtod : VfpFn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 string s = Str(a[0]);
                 if (s == null) return null;
@@ -278,9 +295,9 @@ namespace System.Data.OleDb
         }
 
         [SqliteFunction(Name = "fox_date", Arguments = 3, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxDate : SqliteFunction
+        internal sealed class FoxDate : VfpFn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 try { return new DateTime((int)Num(a[0]), (int)Num(a[1]), (int)Num(a[2])).ToString("yyyy-MM-dd", Inv); }
                 catch { return null; }
@@ -288,9 +305,9 @@ namespace System.Data.OleDb
         }
 
         [SqliteFunction(Name = "fox_datetime", Arguments = -1, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxDateTime : SqliteFunction
+        internal sealed class FoxDateTime : VfpFn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 try
                 {
@@ -302,9 +319,9 @@ namespace System.Data.OleDb
         }
 
         [SqliteFunction(Name = "fox_gomonth", Arguments = 2, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxGomonth : SqliteFunction
+        internal sealed class FoxGomonth : VfpFn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 DateTime? d = VfpDbf.ToDate(IsNull(a[0]) ? null : a[0]);
                 return d == null ? null : d.Value.AddMonths((int)Num(a[1])).ToString("yyyy-MM-dd", Inv);
@@ -312,9 +329,9 @@ namespace System.Data.OleDb
         }
 
         [SqliteFunction(Name = "fox_cdow", Arguments = 1, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxCdow : SqliteFunction
+        internal sealed class FoxCdow : VfpFn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 DateTime? d = VfpDbf.ToDate(IsNull(a[0]) ? null : a[0]);
                 return d == null ? "" : d.Value.DayOfWeek.ToString();
@@ -322,9 +339,9 @@ namespace System.Data.OleDb
         }
 
         [SqliteFunction(Name = "fox_cmonth", Arguments = 1, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxCmonth : SqliteFunction
+        internal sealed class FoxCmonth : VfpFn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 DateTime? d = VfpDbf.ToDate(IsNull(a[0]) ? null : a[0]);
                 return d == null ? "" : d.Value.ToString("MMMM", Inv);
@@ -333,9 +350,9 @@ namespace System.Data.OleDb
 
         // ROUND rounds half away from zero, as FoxPro does
         [SqliteFunction(Name = "fox_round", Arguments = -1, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxRound : SqliteFunction
+        internal sealed class FoxRound : VfpFn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 if (IsNull(a[0])) return null;
                 int n = a.Length > 1 ? (int)Num(a[1]) : 0;
@@ -347,34 +364,34 @@ namespace System.Data.OleDb
         }
 
         [SqliteFunction(Name = "fox_int", Arguments = 1, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxInt : SqliteFunction
+        internal sealed class FoxInt : VfpFn
         {
-            public override object Invoke(object[] a) { return IsNull(a[0]) ? null : (object)(long)Math.Truncate(Num(a[0])); }
+            protected override object Call(object[] a) { return IsNull(a[0]) ? null : (object)(long)Math.Truncate(Num(a[0])); }
         }
 
         [SqliteFunction(Name = "fox_ceiling", Arguments = 1, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxCeiling : SqliteFunction
+        internal sealed class FoxCeiling : VfpFn
         {
-            public override object Invoke(object[] a) { return IsNull(a[0]) ? null : (object)(long)Math.Ceiling(Num(a[0])); }
+            protected override object Call(object[] a) { return IsNull(a[0]) ? null : (object)(long)Math.Ceiling(Num(a[0])); }
         }
 
         [SqliteFunction(Name = "fox_floor", Arguments = 1, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxFloor : SqliteFunction
+        internal sealed class FoxFloor : VfpFn
         {
-            public override object Invoke(object[] a) { return IsNull(a[0]) ? null : (object)(long)Math.Floor(Num(a[0])); }
+            protected override object Call(object[] a) { return IsNull(a[0]) ? null : (object)(long)Math.Floor(Num(a[0])); }
         }
 
         [SqliteFunction(Name = "fox_sign", Arguments = 1, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxSign : SqliteFunction
+        internal sealed class FoxSign : VfpFn
         {
-            public override object Invoke(object[] a) { return IsNull(a[0]) ? null : (object)(long)Math.Sign(Num(a[0])); }
+            protected override object Call(object[] a) { return IsNull(a[0]) ? null : (object)(long)Math.Sign(Num(a[0])); }
         }
 
         // MOD takes the sign of the divisor
         [SqliteFunction(Name = "fox_mod", Arguments = 2, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxMod : SqliteFunction
+        internal sealed class FoxMod : VfpFn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 if (IsNull(a[0]) || IsNull(a[1])) return null;
                 double x = Num(a[0]), y = Num(a[1]);
@@ -385,15 +402,15 @@ namespace System.Data.OleDb
         }
 
         [SqliteFunction(Name = "fox_space", Arguments = 1, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxSpace : SqliteFunction
+        internal sealed class FoxSpace : VfpFn
         {
-            public override object Invoke(object[] a) { return new string(' ', Math.Max(0, (int)Num(a[0]))); }
+            protected override object Call(object[] a) { return new string(' ', Math.Max(0, (int)Num(a[0]))); }
         }
 
         [SqliteFunction(Name = "fox_replicate", Arguments = 2, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxReplicate : SqliteFunction
+        internal sealed class FoxReplicate : VfpFn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 StringBuilder sb = new StringBuilder();
                 string s = Str(a[0]) ?? "";
@@ -403,9 +420,9 @@ namespace System.Data.OleDb
         }
 
         [SqliteFunction(Name = "fox_occurs", Arguments = 2, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxOccurs : SqliteFunction
+        internal sealed class FoxOccurs : VfpFn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 string x = Str(a[0]) ?? "", s = Str(a[1]) ?? "";
                 if (x.Length == 0) return 0L;
@@ -416,9 +433,9 @@ namespace System.Data.OleDb
         }
 
         [SqliteFunction(Name = "fox_proper", Arguments = 1, FuncType = FunctionType.Scalar)]
-        internal sealed class FoxProper : SqliteFunction
+        internal sealed class FoxProper : VfpFn
         {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
                 string s = Str(a[0]);
                 if (s == null) return null;
