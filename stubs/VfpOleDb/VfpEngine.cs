@@ -56,6 +56,11 @@ namespace System.Data.OleDb
             catch (SqliteException ex) { throw new OleDbException(ex.Message.Replace("SQLite error", "").Trim(), ex); }
             catch (IOException ex) { throw new OleDbException(ex.Message, ex); }
             catch (UnauthorizedAccessException ex) { throw new OleDbException(ex.Message, ex); }
+            catch (ArgumentOutOfRangeException ex) { throw new OleDbException("Too few arguments.", ex); }
+            catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is OverflowException || ex is ArgumentException || ex is IndexOutOfRangeException)
+            {
+                throw new OleDbException(ex.Message, ex);
+            }
         }
 
         static VfpResult Script(OleDbConnection conn, string script)
