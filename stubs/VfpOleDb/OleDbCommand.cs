@@ -10,7 +10,6 @@ namespace System.Data.OleDb
         readonly OleDbParameterCollection parameters = new OleDbParameterCollection();
 
         public OleDbCommand() { }
-        public OleDbCommand(string commandText) { CommandText = commandText; }
         public OleDbCommand(string commandText, OleDbConnection connection) { CommandText = commandText; Connection = connection; }
 
         public override string CommandText { get; set; } = "";
@@ -45,7 +44,6 @@ namespace System.Data.OleDb
         }
 
         public new OleDbDataReader ExecuteReader() { return (OleDbDataReader)ExecuteDbDataReader(CommandBehavior.Default); }
-        public new OleDbDataReader ExecuteReader(CommandBehavior behavior) { return (OleDbDataReader)ExecuteDbDataReader(behavior); }
 
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
         {

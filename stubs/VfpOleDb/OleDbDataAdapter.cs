@@ -7,16 +7,11 @@ namespace System.Data.OleDb
     internal sealed class OleDbDataAdapter : DbDataAdapter, IDbDataAdapter
     {
         public OleDbDataAdapter() { }
-        public OleDbDataAdapter(OleDbCommand selectCommand) { SelectCommand = selectCommand; }
         public OleDbDataAdapter(string selectCommandText, OleDbConnection connection) { SelectCommand = new OleDbCommand(selectCommandText, connection); }
-        public OleDbDataAdapter(string selectCommandText, string connectionString) { SelectCommand = new OleDbCommand(selectCommandText, new OleDbConnection(connectionString)); }
 
         OleDbCommand select, insert, update, delete;
 
         public new OleDbCommand SelectCommand { get { return select; } set { select = value; } }
-        public new OleDbCommand InsertCommand { get { return insert; } set { insert = value; } }
-        public new OleDbCommand UpdateCommand { get { return update; } set { update = value; } }
-        public new OleDbCommand DeleteCommand { get { return delete; } set { delete = value; } }
 
         IDbCommand IDbDataAdapter.SelectCommand { get { return select; } set { select = (OleDbCommand)value; } }
         IDbCommand IDbDataAdapter.InsertCommand { get { return insert; } set { insert = (OleDbCommand)value; } }

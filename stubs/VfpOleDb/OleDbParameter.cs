@@ -10,9 +10,8 @@ namespace System.Data.OleDb
     {
         public OleDbParameter() { }
         public OleDbParameter(string name, object value) { ParameterName = name; Value = value; }
-        public OleDbParameter(string name, OleDbType type) { ParameterName = name; OleDbType = type; }
+        public OleDbParameter(string name, OleDbType type) { ParameterName = name; }
 
-        public OleDbType OleDbType { get; set; }
         public override DbType DbType { get; set; }
         public override ParameterDirection Direction { get; set; } = ParameterDirection.Input;
         public override bool IsNullable { get; set; }
@@ -31,9 +30,6 @@ namespace System.Data.OleDb
 
         public OleDbParameter Add(OleDbParameter p) { items.Add(p); return p; }
         public OleDbParameter Add(string name, OleDbType type) { return Add(new OleDbParameter(name, type)); }
-        public OleDbParameter AddWithValue(string name, object value) { return Add(new OleDbParameter(name, value)); }
-        public new OleDbParameter this[int i] { get { return items[i]; } set { items[i] = value; } }
-        public new OleDbParameter this[string name] { get { return (OleDbParameter)GetParameter(name); } set { SetParameter(name, value); } }
 
         public override int Count { get { return items.Count; } }
         public override object SyncRoot { get { return ((ICollection)items).SyncRoot; } }
