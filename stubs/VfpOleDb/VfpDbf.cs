@@ -531,6 +531,7 @@ namespace System.Data.OleDb
             path = (path ?? "").Trim().Replace('\\', '/');
             if (path.Length == 0) return Directory.GetCurrentDirectory();
             if (Directory.Exists(path)) return path;
+            if (path.Length >= 2 && path[1] == ':' && char.IsLetter(path[0])) path = "/" + path.Substring(2);
             string cur = path.StartsWith("/") ? "/" : Directory.GetCurrentDirectory();
             foreach (string part in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
                 cur = FindDir(cur, part);
