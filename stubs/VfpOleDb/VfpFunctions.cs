@@ -24,8 +24,16 @@ namespace System.Data.OleDb
 
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
-        /// <summary>The first error a function met in the running statement; the statement then fails with it.</summary>
-        [ThreadStatic] internal static string Error;
+        /// <summary>
+        /// The first error a function met in the running statement; the statement then fails with it.
+        /// Kept in a named thread slot: each assembly that uses OleDb has its own copy of these classes,
+        /// and SQLite calls whichever copy registered a function last.
+        /// </summary>
+        internal static string Error
+        {
+            get { return (string)Threading.Thread.GetData(Threading.Thread.GetNamedDataSlot("VfpOleDb.Error")); }
+            set { Threading.Thread.SetData(Threading.Thread.GetNamedDataSlot("VfpOleDb.Error"), value); }
+        }
 
         internal abstract class VfpFn : SqliteFunction
         {
