@@ -56,6 +56,11 @@ namespace System.Data.OleDb
             catch (SqliteException ex) { throw new OleDbException(ex.Message.Replace("SQLite error", "").Trim(), ex); }
             catch (IOException ex) { throw new OleDbException(ex.Message, ex); }
             catch (UnauthorizedAccessException ex) { throw new OleDbException(ex.Message, ex); }
+            catch (ArgumentOutOfRangeException ex) { throw new OleDbException("Too few arguments.", ex); }
+            catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is OverflowException || ex is ArgumentException || ex is IndexOutOfRangeException)
+            {
+                throw new OleDbException(ex.Message, ex);
+            }
         }
 
         static VfpResult Script(OleDbConnection conn, string script)
@@ -156,12 +161,17 @@ namespace System.Data.OleDb
                     cmd.CommandText = sql;
                     for (int i = 0; i < tr.ParamCount; i++)
                         cmd.Parameters.Add(new SqliteParameter { Value = Bind(args[i]) });
+                    VfpFunctions.Error = null;
                     if (tr.Kind == "SELECT")
                     {
+                        VfpResult res;
                         using (SqliteDataReader rd = cmd.ExecuteReader())
-                            return Read(rd, tr, tables);
+                            res = Read(rd, tr, tables);
+                        if (VfpFunctions.Error != null) throw new OleDbException(VfpFunctions.Error);
+                        return res;
                     }
                     int n = cmd.ExecuteNonQuery();
+                    if (VfpFunctions.Error != null) throw new OleDbException(VfpFunctions.Error);
                     if (tr.Target != null) WriteBack(db, tr.Target, loaded[tr.Target], appendOnly);
                     return new VfpResult { RecordsAffected = n };
                 }
