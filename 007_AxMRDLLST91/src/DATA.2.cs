@@ -17,7 +17,7 @@ namespace AxMRDLLST91
         public bool IsError;
         public string Error = "";
     }
-    class DongleInfo
+    public class DongleInfo
     {
         public string CustomerID { get; set; }
         public string ProductGroupID { get; set; }

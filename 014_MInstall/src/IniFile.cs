@@ -43,8 +43,8 @@ namespace MInstall
             UInt32 charsReturned = 0;
             charsReturned = GetPrivateProfileSection(category, pReturnedString, 32767, this.path);
 
-            int iii = pReturnedString.ToInt32();
-            int max = iii + (int)charsReturned;
+            long iii = pReturnedString.ToInt64();
+            long max = iii + charsReturned;
 
             while (iii < max)
             {

@@ -1,9 +1,12 @@
 // Stands in for the servers behind 007_AxMRDLLST91 and its subscription DLL, on one loopback port:
 //  - the URL look-up service:  api/URL/RK002/U0002 (base URL), api/URL/RK002/U0015 (SignalR hub URL)
 //  - the build server:         MAutoBUILD/MABUILD/FILE/DLLBuildInfo (file version), .../UDownloadDLL (the DLL)
+//  - the demo company download of 014's setup: MAutoBuild/MABuild/Demo/DownloadCompany/{state}__{business}
+//                              serves {state}__{business}.zip from the demo folder (404 when it has none)
 //  - the subscription server:  MSUB/AMC, MSUB/API/{code}, MSUB/TNC/{module}, MSUB/MSG/{id}, asked by
 //                              the AxMRDLLSUB stand-in. It knows no subscription: it always refuses.
-// Start: mono SubServer.exe [port] [dll]   (the DLL served defaults to AxMRDLLSUB.dll beside it);
+// Start: mono SubServer.exe [port] [dll] [demo folder]   (the DLL served defaults to AxMRDLLSUB.dll
+// beside it, the demo folder to Demo beside it);
 // it prints its base URL, which goes into GETURLTEST.txt in the caller's working directory.
 using System;
 using System.Diagnostics;
@@ -20,6 +23,7 @@ namespace SubServer
         private readonly HttpListener listener = new HttpListener();
         private readonly string dllFile;
         public readonly string BaseURL;
+        public string DemoFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Demo");
 
         public SubServer(string dllFile, int port = 0)
         {
@@ -74,6 +78,11 @@ namespace SubServer
                     body = File.ReadAllBytes(dllFile);
                     ctx.Response.ContentType = "application/octet-stream";
                 }
+                else if (path.StartsWith("MAutoBuild/MABuild/Demo/DownloadCompany/") && File.Exists(DemoZip(path)))
+                {
+                    body = File.ReadAllBytes(DemoZip(path));
+                    ctx.Response.ContentType = "application/octet-stream";
+                }
                 else if (text == null)
                 {
                     ctx.Response.StatusCode = 404;
@@ -92,6 +101,11 @@ namespace SubServer
                 Console.WriteLine("SubServer: " + ex.Message);
                 try { ctx.Response.StatusCode = 500; ctx.Response.Close(); } catch { }
             }
+        }
+
+        private string DemoZip(string path)
+        {
+            return Path.Combine(DemoFolder, Path.GetFileName(Uri.UnescapeDataString(path.Substring("MAutoBuild/MABuild/Demo/DownloadCompany/".Length))) + ".zip");
         }
 
         private string Answer(string path, HttpListenerRequest req)
@@ -118,6 +132,7 @@ namespace SubServer
             int port = args.Length > 0 ? int.Parse(args[0]) : 0;
             string dll = args.Length > 1 ? args[1] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AxMRDLLSUB.dll");
             SubServer server = new SubServer(dll, port);
+            if (args.Length > 2) server.DemoFolder = args[2];
             server.Start();
             Console.WriteLine(server.BaseURL);
             Thread.Sleep(Timeout.Infinite);

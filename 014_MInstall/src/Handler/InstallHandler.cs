@@ -5,7 +5,7 @@ using System.Net;
 using System.Windows.Forms;
 using System.Security.Cryptography;
 using System.Net.NetworkInformation;
-using Minstall.Ionic.Zip;
+using Ionic.Zip;
 using System.Diagnostics;
 using MInstall.MWizard;
 using System.Drawing;
@@ -28,7 +28,7 @@ namespace MInstall.Handler
         {
             try
             {
-                System.Net.Dns.GetHostEntry("www.vendor.example");
+                System.Net.Dns.GetHostEntry(File.Exists("GETURLTEST.txt") ? new Uri(File.ReadAllText("GETURLTEST.txt").Trim()).Host : "www.vendor.example");
                 return true;
             }
             catch
@@ -659,7 +659,7 @@ namespace MInstall.Handler
             {
                 using (var client = new WebClient())
                 {
-                    linkurl = client.DownloadString("https://geturl.vendor.example/api/URL/RK002/U0002");
+                    linkurl = client.DownloadString(AxMRDLLST91.GlobalClass.GetURL("https://geturl.vendor.example/api/URL/RK002/U0002"));
                 }
             }
             catch

@@ -1,5 +1,5 @@
 using System;
-using Minstall.Ionic.Zip;
+using Ionic.Zip;
 
 using System.IO;
 using System.Reflection;
@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using MInstall.Models;
 using MInstall.Handler;
 using MInstall.Properties;
+using DongleInfo = AxMRDLLST91.DongleInfo;
 
 namespace MInstall.Handler
 {

@@ -16,7 +16,7 @@ namespace MInstall.Handler
             MInstallDataHolder di = new MInstallDataHolder();
             try
             {
-                string _regURL = OpenURL("https://geturl.vendor.example/api/URL/RK002/U0002");
+                string _regURL = OpenURL(AxMRDLLST91.GlobalClass.GetURL("https://geturl.vendor.example/api/URL/RK002/U0002"));
 
                 if (_regURL == "" || _regURL.StartsWith("ERROR"))
                 {
