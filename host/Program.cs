@@ -26,7 +26,7 @@ namespace Host
         public static int Main(string[] args)
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
-            foreach (string dll in Directory.GetFiles(dir, "*.dll"))
+            foreach (string dll in Directory.GetFiles(dir, "*.dll").Concat(Directory.GetFiles(dir, "MInstall.exe")))
             {
                 try { Assembly.LoadFrom(dll); } catch { }
             }
