@@ -77,7 +77,7 @@ namespace Enterprise.Tests.AxMRDLLST91
             string file = Path.Combine(fx.SData, "rkldata.dbf");
             File.Delete(file);
             MR.CheckSubscriptionHDD("101", "20260101", "D1", "1", dataExpiryDays, "0", "");
-            WaitFor(() => File.Exists(file));
+            WaitFor(() => File.Exists(file) && MR.MR_GetSetDongleInfo(file, "G", "").Contains("_CEXINFO="));
             Assert.Contains("_AMCEXP='" + DateTime.Today.AddDays(-1).ToString("yyyyMMdd") + "'", MR.MR_GetSetDongleInfo(file, "G", ""));
             AMCParams p = MR.AmcExpired();
             File.Delete(file);
