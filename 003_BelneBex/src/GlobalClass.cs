@@ -8,7 +8,6 @@ using BelneBex.Class;
 using System.Data;
 using OfficeOpenXml;
 using Newtonsoft.Json;
-using ElbeTor;
 using Microsoft.Win32;
 
 namespace BelneBex
@@ -207,7 +206,7 @@ namespace BelneBex
         {
             try
             {
-                System.Net.IPHostEntry i = System.Net.Dns.GetHostEntry("www.google.com");
+                System.Net.IPHostEntry i = System.Net.Dns.GetHostEntry(File.Exists("GETURLTEST.txt") ? new Uri(File.ReadAllText("GETURLTEST.txt").Trim()).Host : "www.google.com");
                 return true;
             }
             catch
@@ -215,6 +214,17 @@ namespace BelneBex
                 WriteLog("For Required File Download, Internet Connection Required", LogType.Error);
                 return false;
             }   
+        }
+
+        // GETURLTEST.txt in the working directory holds the base URL of a URL look-up service to ask
+        // in place of the fixed ones (a test server on this machine).
+        public static string GetURL(string url)
+        {
+            if (File.Exists("GETURLTEST.txt"))
+            {
+                return File.ReadAllText("GETURLTEST.txt").Trim() + url.Substring(url.IndexOf("api/url/"));
+            }
+            return url;
         }
 
         public static string GetDownLoadURL(string UCode)
@@ -233,7 +243,7 @@ namespace BelneBex
                     {
                         using (var c = new System.Net.WebClient())
                         {
-                            url = c.DownloadString("https://geturl.update-service.example/api/url/RK002/" + UCode);
+                            url = c.DownloadString(GetURL("https://geturl.update-service.example/api/url/RK002/" + UCode));
                         }
                     }
                     catch
@@ -244,7 +254,7 @@ namespace BelneBex
                     {
                         using (var c = new System.Net.WebClient())
                         {
-                            url = c.DownloadString("https://geturl1.update-service.example/api/url/RK002/" + UCode);
+                            url = c.DownloadString(GetURL("https://geturl1.update-service.example/api/url/RK002/" + UCode));
                         }
                     }
 

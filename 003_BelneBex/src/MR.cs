@@ -2976,6 +2976,34 @@ namespace BelneBex
         }
 
         /// <summary>
+        /// Downloads the file of a download code (HSNEXCEL, PORTCODEEXCEL, PINCODEEXCEL) from the
+        /// URL the look-up service gives for it into destFolder\fileName. Returns "1" when the
+        /// file is there afterwards, else "0".
+        /// </summary>
+        public static string DownloadMZip(string dwndCode, string destFolder, string fileName)
+        {
+            try
+            {
+                string url = GlobalClass.GetDownLoadURL(dwndCode);
+                if (string.IsNullOrWhiteSpace(url) || !url.StartsWith("http"))
+                {
+                    GlobalClass.WriteLog("Download URL not found for " + dwndCode, GlobalClass.LogType.Error);
+                    return "0";
+                }
+                using (var c = new System.Net.WebClient())
+                {
+                    c.DownloadFile(url, Path.Combine(destFolder, fileName));
+                }
+                return File.Exists(Path.Combine(destFolder, fileName)) ? "1" : "0";
+            }
+            catch (Exception ex)
+            {
+                GlobalClass.WriteLog(ex, GlobalClass.LogType.Error);
+                return "0";
+            }
+        }
+
+        /// <summary>
         /// Returns true only when errorValidation has entries and they were shown. The caller uses
         /// that to decide whether to fail the export.
         /// </summary>

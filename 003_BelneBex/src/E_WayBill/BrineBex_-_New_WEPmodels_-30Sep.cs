@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel;
 namespace BelneBex.E_WayBill
 {
@@ -16,6 +17,53 @@ namespace BelneBex.E_WayBill
 
         public string VoucherCode { get; set; }
         public ModelEWayBill_SYDERIO modelEWayBill_SYDERIO { get; set; }
+    }
+
+    public class EWayBill_SYDERIO
+    {
+        public string userGstin { get; set; }
+        public string supplyType { get; set; }
+        public int subSupplyType { get; set; }
+        public string subSupplyDesc { get; set; }
+        public string docType { get; set; }
+        public string docNo { get; set; }
+        public string docDate { get; set; }
+        public int transactionType { get; set; }
+        public string fromGstin { get; set; }
+        public string fromTrdName { get; set; }
+        public string fromAddr1 { get; set; }
+        public string fromAddr2 { get; set; }
+        public string fromPlace { get; set; }
+        public int fromPincode { get; set; }
+        public int fromStateCode { get; set; }
+        public int actFromStateCode { get; set; }
+        public string toGstin { get; set; }
+        public string toTrdName { get; set; }
+        public string toAddr1 { get; set; }
+        public string toAddr2 { get; set; }
+        public string toPlace { get; set; }
+        public int toPincode { get; set; }
+        public int toStateCode { get; set; }
+        public int actToStateCode { get; set; }
+        public decimal totalValue { get; set; }
+        public decimal cgstValue { get; set; }
+        public decimal sgstValue { get; set; }
+        public decimal igstValue { get; set; }
+        public decimal cessValue { get; set; }
+        public decimal cessNonAdvolValue { get; set; }
+        public decimal otherValue { get; set; }
+        public decimal totInvValue { get; set; }
+        /// <summary>"" when no transport is given, else the mode code.</summary>
+        public object transMode { get; set; }
+        public decimal transDistance { get; set; }
+        public string transporterName { get; set; }
+        public string transporterId { get; set; }
+        public string transDocNo { get; set; }
+        public string transDocDate { get; set; }
+        public string vehicleNo { get; set; }
+        public string vehicleType { get; set; }
+        public string mainHsnCode { get; set; }
+        public List<EWayBillItem_SYDERIO> itemList { get; set; }
     }
 
     public class EWayBillItem_SYDERIO

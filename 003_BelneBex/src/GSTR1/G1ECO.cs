@@ -1,4 +1,3 @@
-using API_SP.GSTR1;
 using BelneBex.Class;
 using Newtonsoft.Json;
 using System;

@@ -157,7 +157,7 @@ namespace BelneBex.GSTR1
                     dt = GetHSNDataTableStructure(true);
 
                     // Grab B2C Detail
-                    foreach (HSNDetail jRow in jmodelHSN.hsn_b2c)
+                    foreach (HSNB2C jRow in jmodelHSN.hsn_b2c)
                     {
                         DataRow dr = dt.NewRow();
 

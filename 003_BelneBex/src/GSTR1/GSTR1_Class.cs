@@ -1,6 +1,3 @@
-using Jose;
-using MDLL_GT11Beta;
-using MDLL_GT11Beta.EWayBill_Clasess;
 using Newtonsoft.Json;
 using OfficeOpenXml;
 using System;
@@ -41,6 +38,8 @@ namespace BelneBex.GSTR1
         public string hsn_sc { get; set; }
 
         public string desc { get; set; }
+
+        public string user_desc { get; set; }
 
         public string uqc { get; set; }
 

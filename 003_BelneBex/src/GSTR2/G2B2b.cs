@@ -1,5 +1,4 @@
 using BelneBex.Class;
-using BelneBex.GSTR2.Converters;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

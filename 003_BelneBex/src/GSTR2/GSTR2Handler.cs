@@ -4,7 +4,6 @@ using System.IO;
 using System.Data;
 using Newtonsoft.Json;
 using BelneBex.Class;
-using BelneBex.Gstr2;
 
 namespace BelneBex.GSTR2
 {
@@ -428,7 +427,7 @@ namespace BelneBex.GSTR2
         /// </summary>
         public bool ExportDataAsJson(DataSet ds, string destinationFilePath)
         {
-            Gstr2.MGSTR2 mdl = new MGSTR2();
+            MGSTR2 mdl = new MGSTR2();
             mdl.gstin = GSTIN;
             mdl.fp = ReturnPeriod;
             GlobalClass.WriteLog(string.Format("Json file generation process started."), GlobalClass.LogType.Info);
@@ -496,9 +495,9 @@ namespace BelneBex.GSTR2
         /// This builds the same model as ExportDataAsJson but returns it instead of writing a file.
         /// It returns null when the set is null or has no tables.
         /// </summary>
-        public Gstr2.MGSTR2 GetJsonModel(DataSet ds)
+        public MGSTR2 GetJsonModel(DataSet ds)
         {
-            Gstr2.MGSTR2 mdl = new MGSTR2();
+            MGSTR2 mdl = new MGSTR2();
             mdl.gstin = GSTIN;
             mdl.fp = ReturnPeriod;
             GlobalClass.WriteLog(string.Format("Json file generation process started."), GlobalClass.LogType.Info);
@@ -651,7 +650,7 @@ namespace BelneBex.GSTR2
             // Any JSON properties that do not match MGSTR2 members are ignored by the default
             // serializer settings. A file holding only "null" gives a null model, which fails in
             // GenerateDataFromModel and is caught below.
-            Gstr2.MGSTR2 mGstr1 = (Gstr2.MGSTR2)JsonConvert.DeserializeObject(fileData, typeof(Gstr2.MGSTR2));
+            MGSTR2 mGstr1 = (MGSTR2)JsonConvert.DeserializeObject(fileData, typeof(MGSTR2));
             ds = GenerateDataFromModel(mGstr1);
             FrmGstr2 frm = new FrmGstr2(this, ds);
             frm.ShowDialog();
@@ -667,7 +666,7 @@ namespace BelneBex.GSTR2
         /// mgstr2 must not be null. Each section that is present is turned into a table; null or
         /// empty sections add no table. The result can have zero tables.
         /// </summary>
-        public DataSet GenerateDataFromModel(Gstr2.MGSTR2 mgstr2)
+        public DataSet GenerateDataFromModel(MGSTR2 mgstr2)
         {
             DataSet ds = new DataSet();
             if (mgstr2.b2b != null)

@@ -1,6 +1,4 @@
-using RendaDex;
 using BelneBex.Class;
-using BelneBex.Class.Message;
 using BelneBex.GSTR2;
 using BelneBex.GSTR2B;
 using Newtonsoft.Json;

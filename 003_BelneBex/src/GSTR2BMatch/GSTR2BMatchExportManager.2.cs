@@ -1,6 +1,4 @@
  using BelneBex.Class;
-using BelneBex.Controller;
-using BelneBex.GSTR2BMatch.Model;
 using OfficeOpenXml;
 using OfficeOpenXml.Style;
 using OfficeOpenXml.Table.PivotTable;
@@ -9,7 +7,7 @@ using System.Drawing;
 
 namespace BelneBex.GSTR2BMatch
 {
-    class GSTR2BMatchExportManager
+    partial class GSTR2BMatchExportManager
     {
 
 

@@ -1,5 +1,4 @@
 using BelneBex.Class;
-using Logger;
 using OfficeOpenXml;
 using System;
 using System.Data;
@@ -9,7 +8,7 @@ using System.Windows.Forms;
 
 namespace BelneBex.GSTR2BMatch
 {
-    internal class GSTR2BMatchExportManager
+    internal partial class GSTR2BMatchExportManager
     {
         /// <summary>
         /// Writes one sheet row per DataTable row from row 3 onward, then three bold summary rows.

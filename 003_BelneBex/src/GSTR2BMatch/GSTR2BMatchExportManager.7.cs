@@ -1,13 +1,8 @@
 using System;
 using OfficeOpenXml;
-using BelneBex.Helpers;
 using System.Data;
-using BelneBex.GSTR2BMatch.Class;
 using Newtonsoft.Json;
 using BelneBex.Class;
-using MRGSTP141.Constants;
-using OfficeOpenXml.Filter;
-using BelneBex.GSTR2BMatch.Constants;
 using System.Drawing;
 using OfficeOpenXml.Style;
 using OfficeOpenXml.Style.XmlAccess;

@@ -2,7 +2,6 @@ using System;
 using OfficeOpenXml;
 using BelneBex.Class;
 using System.Data.SqlClient;
-using MRDLLExportToExcel.cls;
 using DataType = BelneBex.GSTR2BMatch.GSTR2BMatchExportManager.DataType;
 using System.Security.Cryptography;
 using OfficeOpenXml.Style;

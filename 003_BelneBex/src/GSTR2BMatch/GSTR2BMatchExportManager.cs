@@ -5,7 +5,6 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 
-using RendaDex;
 using OfficeOpenXml;
 using OfficeOpenXml.Style;
 

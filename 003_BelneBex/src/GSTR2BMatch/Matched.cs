@@ -1,5 +1,4 @@
 using System;
-using MRDL;
 using System.Data;
 using BelneBex.Class;
 

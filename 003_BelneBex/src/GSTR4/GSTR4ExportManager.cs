@@ -1,4 +1,3 @@
-using RendaDex.GSTR4;
 using BelneBex.Class;
 using Microsoft.Office.Interop.Excel;
 using Newtonsoft.Json;

@@ -1,3 +1,4 @@
+using BelneBex.GSTR7_Jul25;
 using System.Collections.Generic;
 
 namespace BelneBex.GSTR7

@@ -1,4 +1,3 @@
-using RendaDex;
 using BelneBex.Class;
 using OfficeOpenXml;
 using System;

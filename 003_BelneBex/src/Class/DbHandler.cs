@@ -1,0 +1,221 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using LorbeDor;
+
+namespace BelneBex.Class
+{
+    /// <summary>
+    /// The company's FoxPro tables through the OLE DB provider (013's ConnectionManager). The
+    /// loaders read the section tables the host prepares in dbPath, one data-set table per DBF;
+    /// the writers turn the GSTR-2A/2B data sets into DBF tables in dbPath.
+    /// </summary>
+    public class DbHandler
+    {
+        public bool isConnected = false;
+        public string startDate;
+        public string endDate;
+        public string dateCondition;
+        public ConnectionManager conManager;
+        private string dbPath = "";
+
+        /// <summary>
+        /// fp is a month as "MMyyyy"; it gives startDate, endDate and dateCondition.
+        /// </summary>
+        public DbHandler(string _dbPath, string fp)
+        {
+            try
+            {
+                if (!string.IsNullOrEmpty(fp))
+                {
+                    DateTime myDate = DateTime.ParseExact(fp, "MMyyyy", null);
+                    startDate = new DateTime(myDate.Year, myDate.Month, 1).ToString("yyyy-MM-dd");
+                    endDate = new DateTime(myDate.Year, myDate.Month, 1).AddMonths(1).AddDays(-1).ToString("yyyy-MM-dd");
+                    dateCondition = " t52.T52F02 >={^" + startDate + "} AND t52.T52F02 <={^" + endDate + "} ";
+                }
+                new VFPOledb(_dbPath).Close();
+                dbPath = _dbPath;
+                conManager = new ConnectionManager(DataProvider.VFPOledb, _dbPath);
+                string collatingSequence = File.Exists(@"machine.txt") ? "machine" : "general";
+                conManager.ConnectionString = string.Format("Provider=vfpoledb;Data Source={0};Collating Sequence={1};", _dbPath, collatingSequence);
+                conManager.Open();
+                isConnected = true;
+            }
+            catch (Exception ex)
+            {
+                GlobalClass.WriteLog(ex, GlobalClass.LogType.Error);
+            }
+        }
+
+        #region Loaders
+        /// <summary>
+        /// Adds one table per DBF that exists in dbPath, named as the section the callers read.
+        /// </summary>
+        private DataSet LoadTables(params string[] tableAndDbf)
+        {
+            DataSet ds = new DataSet();
+            for (int i = 0; i < tableAndDbf.Length; i += 2)
+            {
+                string dbf = tableAndDbf[i + 1];
+                if (!File.Exists(Path.Combine(dbPath, dbf + ".DBF")) && !File.Exists(Path.Combine(dbPath, dbf.ToLower() + ".dbf")))
+                    continue;
+                DataTable dt = new DataTable();
+                conManager.GetData("SELECT * FROM " + dbf, ref dt);
+                dt.TableName = tableAndDbf[i];
+                ds.Tables.Add(dt);
+            }
+            return ds;
+        }
+
+        public DataSet LoadMiracleDataGSTR2(GSTR1.GSTR2Section section)
+        {
+            string[] sections = { "b2b", "b2bur", "cdnr", "cdnur", "impg", "imps", "hsn", "exemp", "itcr" };
+            return LoadTables(sections.Where(s => section == GSTR1.GSTR2Section.All || s == section.ToString())
+                .SelectMany(s => new[] { s, "G2" + s.ToUpper() }).ToArray());
+        }
+
+        public DataSet LoadMiracleDataGSTR2AMatch()
+        {
+            return LoadTables("Matched", "G2AMATCHED", "Mismatched", "G2AMISMATCHED", "Partial_Matched", "G2APARTIAL",
+                "Consolidated", "G2ACONSOLIDATED", "Miracle_Only", "G2AMIRACLEONLY", "GSTR_2AOnly", "G2AONLY");
+        }
+
+        public DataSet LoadMiracleDataGSTR2BMatch()
+        {
+            return LoadTables("Matched", "G2BMATCHED", "Mismatched", "G2BMISMATCHED", "Partial_Matched", "G2BPARTIAL",
+                "Consolidated", "G2BCONSOLIDATED", "Miracle_Only", "G2BMIRACLEONLY", "GSTR_2BOnly", "G2BONLY", "GSTR_2BCompact", "G2BCOMPACT");
+        }
+
+        public DataSet LoadMiracleDataGSTR9A()
+        {
+            return LoadTables("G9A06", "G9A06", "G9A07", "G9A07", "G9A08", "G9A08", "G9A09", "G9A09");
+        }
+
+        public DataSet LoadMiracleDataGANX1()
+        {
+            return LoadTables("GXB2C", "GXB2C", "GXB2B", "GXB2B", "GXEXP", "GXEXP", "GXSEZ", "GXSEZ", "GXDE", "GXDE",
+                "GXREV", "GXREV", "GXIMPS", "GXIMPS", "GXIMPG", "GXIMPG", "GXIMPGSEZ", "GXIMPGSEZ", "GXECOM", "GXECOM");
+        }
+
+        public DataSet LoadMiracleDataGSTR7()
+        {
+            return LoadTables("TDS", "G7TDS", "TDSA", "G7TDSA");
+        }
+
+        public DataTable LoadMiracleDataGSTR3B()
+        {
+            DataSet ds = LoadTables("G3B", "G3B");
+            return ds.Tables.Count > 0 ? ds.Tables[0] : null;
+        }
+
+        public DataSet LoadMiracleDataGSTR9()
+        {
+            return LoadTables("G904", "G904", "G905", "G905", "G906", "G906", "G907", "G907", "G908", "G908", "G909", "G909", "G917", "G917", "G918", "G918");
+        }
+
+        public DataSet LoadMiracleDataITC04()
+        {
+            return LoadTables("MFGTOJW", "MFGTOJW", "JWTOMFG", "JWTOMFG", "JWTOMFGO", "JWTOMFGO");
+        }
+
+        public DataSet LoadMiracleDataGSTR4(GSTR4.GSTR4Section section)
+        {
+            return LoadTables("b2b", "G4B2B", "b2brev", "G4B2BREV", "b2bur", "G4B2BUR", "imps", "G4IMPS", "cdnr", "G4CDNR", "cdnur", "G4CDNUR", "txos", "G4TXOS");
+        }
+
+        public DataSet LoadMiracleDataGSTR4A(GSTR4.GSTR4Section section)
+        {
+            return LoadTables("b2b", "G4AB2B", "b2brev", "G4AB2BREV", "urp", "G4AURP", "imps", "G4AIMPS");
+        }
+
+        public DataTable LoadMiracleDataEWAYBILL()
+        {
+            DataSet ds = LoadTables("EWAYBILL", "EWAYBILL");
+            return ds.Tables.Count > 0 ? ds.Tables[0] : new DataTable("EWAYBILL");
+        }
+        #endregion
+
+        #region Writers
+        public bool CreateDBFFilesGSTR2A(DataSet ds)
+        {
+            return CreateDBFFiles(ds, "G2A");
+        }
+
+        public bool CreateDBFFilesGSTR2A_New(DataSet ds)
+        {
+            return CreateDBFFiles(ds, "G2A");
+        }
+
+        public bool CreateDBFFilesGSTR2B(DataSet ds)
+        {
+            return CreateDBFFiles(ds, "G2B");
+        }
+
+        public void createB2BDBFs()
+        {
+            CreateTable(WithFileColumns(new GSTR2.G2AB2B().GetB2BDataTableStructure()), "G2AB2B");
+        }
+
+        public void createCDNDBFs()
+        {
+            CreateTable(WithFileColumns(new GSTR2.G2ACDN().GetDataTableColumns()), "G2ACDN");
+        }
+
+        public void createB2BADBFs()
+        {
+            CreateTable(WithFileColumns(new GSTR2.G2AB2BA().GetB2BADataTableStructure()), "G2AB2BA");
+        }
+
+        private static DataTable WithFileColumns(DataTable dt)
+        {
+            dt.Columns.Add("fp", typeof(string));
+            dt.Columns.Add("FileName", typeof(string));
+            return dt;
+        }
+
+        /// <summary>
+        /// Each table of the set goes to &lt;prefix&gt;&lt;TABLE&gt;.DBF (b2b of GSTR-2A to G2AB2B.DBF),
+        /// created when missing, its rows appended. False when the set holds no rows.
+        /// </summary>
+        private bool CreateDBFFiles(DataSet ds, string prefix)
+        {
+            if (ds == null || ds.Tables.Cast<DataTable>().All(t => t.Rows.Count == 0))
+                return false;
+            foreach (DataTable dt in ds.Tables)
+            {
+                string dbf = prefix + dt.TableName.ToUpper();
+                if (!File.Exists(Path.Combine(dbPath, dbf + ".DBF")))
+                    CreateTable(dt, dbf);
+                DataTable rows = dt.Copy();
+                foreach (DataColumn dc in rows.Columns)
+                    dc.ColumnName = FieldName(dc.ColumnName);
+                new LorbeDor.DbHandler(dbPath).FillDBF(rows, dbf);
+            }
+            return true;
+        }
+
+        /// <summary>A free table's field name holds 10 characters.</summary>
+        private static string FieldName(string column)
+        {
+            return column.Length > 10 ? column.Substring(0, 10) : column;
+        }
+
+        private void CreateTable(DataTable dt, string dbf)
+        {
+            string fields = string.Join(", ", dt.Columns.Cast<DataColumn>().Select(dc => FieldName(dc.ColumnName) + " " + FieldType(dt, dc)));
+            conManager.ExecuteNonQuery(CommandType.Text, "CREATE TABLE " + dbf + " FREE (" + fields + ")");
+        }
+
+        private static string FieldType(DataTable dt, DataColumn dc)
+        {
+            if (dc.DataType == typeof(DateTime)) return "D";
+            if (dc.DataType == typeof(bool)) return "L";
+            if (dc.DataType == typeof(int) || dc.DataType == typeof(long)) return "N(10,0)";
+            if (dc.DataType == typeof(decimal) || dc.DataType == typeof(double)) return "N(18,2)";
+            int width = dt.Rows.Cast<DataRow>().Select(r => Convert.ToString(r[dc]).Length).DefaultIfEmpty(0).Max();
+            return "C(" + Math.Min(254, Math.Max(50, width)) + ")";
+        }
+        #endregion
+    }
+}

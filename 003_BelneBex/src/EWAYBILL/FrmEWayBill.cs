@@ -1,0 +1,34 @@
+using System.Data;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace BelneBex.EWAYBILL
+{
+    /// <summary>
+    /// A grid of one table: the bills of an e-way bill JSON, or a list of errors (MR.DisplayError).
+    /// The grid's columns exist once the form is built, so callers may set their headers.
+    /// </summary>
+    public class FrmEWayBill : Form
+    {
+        public DataGridView dataGridView1;
+
+        public FrmEWayBill(DataTable dt)
+        {
+            Size = new Size(960, 420);
+            StartPosition = FormStartPosition.CenterScreen;
+            KeyPreview = true;
+            dataGridView1 = new DataGridView
+            {
+                Dock = DockStyle.Fill,
+                ReadOnly = true,
+                AllowUserToAddRows = false,
+                AllowUserToDeleteRows = false,
+                RowHeadersVisible = false,
+                AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.DisplayedCells
+            };
+            Controls.Add(dataGridView1);
+            dataGridView1.DataSource = dt;
+            KeyDown += (s, e) => { if (e.KeyCode == Keys.Escape) Close(); };
+        }
+    }
+}

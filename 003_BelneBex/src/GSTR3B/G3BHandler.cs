@@ -1,0 +1,61 @@
+using BelneBex.Class;
+using System;
+using System.Data;
+
+namespace BelneBex.GSTR3B
+{
+    /// <summary>
+    /// Loads the month's GSTR-3B lines (G3B) and fills the GSTR-3B template. The template is the
+    /// current one, GSTR3BNEW.zip; both template names share one download code.
+    /// </summary>
+    public class G3BHandler
+    {
+        public DbHandler dbH = null;
+        public string GSTIN { get; set; }
+        public string PersonName { get; set; }
+        public string FinancialYear { get; set; }
+        public string MonthName { get; set; }
+        private string _dbPath = "";
+
+        public G3BHandler(string dbPath)
+        {
+            _dbPath = dbPath;
+        }
+
+        /// <summary>
+        /// Returns true only when the Excel export reports success; exportType other than 0 returns false.
+        /// </summary>
+        public bool ExportMiracleData(string expPath, int exportType)
+        {
+            try
+            {
+                GlobalClass.ddl.ChangeProgress("Generating data...");
+                DataTable dtAll;
+                dbH = new DbHandler(_dbPath, "");
+                if (dbH.isConnected)
+                    dtAll = dbH.LoadMiracleDataGSTR3B();
+                else
+                {
+                    GlobalClass.WriteLog(new Exception("VFPOLEDB Connection Problem!"), GlobalClass.LogType.Error);
+                    return false;
+                }
+                GlobalClass.WriteLog("Exporting data...", GlobalClass.LogType.Info);
+                if (exportType == 0 && new DownloadHandler().CheckAndDownload("GSTR3BNEW.zip", Templates.GSTR3BNEW))
+                {
+                    DataTable dt = new G3b().GetDataTable(dtAll);
+                    return new GSTR3BExportManager().Excel_Export(GSTIN, PersonName, FinancialYear, MonthName, dt, expPath, true);
+                }
+            }
+            catch (Exception ex)
+            {
+                GlobalClass.WriteLog(ex, GlobalClass.LogType.Error);
+            }
+            finally
+            {
+                if (dbH != null && dbH.conManager != null)
+                    dbH.conManager.Close();
+            }
+            return false;
+        }
+    }
+}
