@@ -24,7 +24,7 @@ namespace BelneBex.Class
         protected TextBox txtPath = new TextBox { Width = 420 };
         protected Button btnBrowse = new Button { Text = "...", Width = 30 };
         protected Button btnExport = new Button { Text = "Export", Width = 100 };
-        protected CheckBox chkOpen = new CheckBox { Text = "Open after export", AutoSize = true, Checked = true };
+        protected CheckBox chkOpen = new CheckBox { Text = "Open after export", AutoSize = true };
         protected Label lblError = new Label { AutoSize = true, ForeColor = Color.Red };
 
         /// <param name="fileName">default file name without extension and prefix, e.g. "GSTR9_2023-24"</param>

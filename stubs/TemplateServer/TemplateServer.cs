@@ -1,0 +1,96 @@
+// Stands in for the URL look-up service (geturl.update-service.example/api/url/RK002/<code>) and the
+// file server it points at, on one loopback port:
+//  - api/url/RK002/<code>  answers the download URL of the template of that code: <base>file/<code>
+//  - file/<code>           serves that template's zip, built by GstTemplates
+// Unknown codes get 404. Start: mono TemplateServer.exe [port]; it prints its base URL, which goes
+// into GETURLTEST.txt in the caller's working directory.
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+
+namespace TemplateServer
+{
+    public class TemplateServer
+    {
+        private readonly HttpListener listener = new HttpListener();
+        public readonly string BaseURL;
+
+        public TemplateServer(int port = 0)
+        {
+            if (port == 0)
+            {
+                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+            }
+            BaseURL = "http://127.0.0.1:" + port + "/";
+            listener.Prefixes.Add(BaseURL);
+        }
+
+        public void Start()
+        {
+            listener.Start();
+            new Thread(() =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext ctx;
+                    try { ctx = listener.GetContext(); }
+                    catch { break; }
+                    ThreadPool.QueueUserWorkItem(_ => Serve(ctx));
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        public void Stop()
+        {
+            listener.Stop();
+            listener.Close();
+        }
+
+        private void Serve(HttpListenerContext ctx)
+        {
+            string path = ctx.Request.Url.AbsolutePath.TrimStart('/');
+            Console.WriteLine("TemplateServer: " + ctx.Request.HttpMethod + " " + path);
+            try
+            {
+                byte[] body = null;
+                string code = path.Substring(path.LastIndexOf('/') + 1);
+                if (GstTemplates.ByCode.ContainsKey(code))
+                {
+                    if (path.StartsWith("api/url/RK002/"))
+                        body = Encoding.UTF8.GetBytes(BaseURL + "file/" + code);
+                    else if (path.StartsWith("file/"))
+                    {
+                        body = GstTemplates.Zip(GstTemplates.ByCode[code]);
+                        ctx.Response.ContentType = "application/zip";
+                    }
+                }
+                if (body == null)
+                {
+                    ctx.Response.StatusCode = 404;
+                    body = Encoding.UTF8.GetBytes("not found");
+                }
+                ctx.Response.ContentLength64 = body.Length;
+                ctx.Response.OutputStream.Write(body, 0, body.Length);
+                ctx.Response.Close();
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("TemplateServer: " + ex.Message);
+                try { ctx.Response.StatusCode = 500; ctx.Response.Close(); } catch { }
+            }
+        }
+
+        public static void Main(string[] args)
+        {
+            TemplateServer server = new TemplateServer(args.Length > 0 ? int.Parse(args[0]) : 0);
+            server.Start();
+            Console.WriteLine(server.BaseURL);
+            Thread.Sleep(Timeout.Infinite);
+        }
+    }
+}
