@@ -10,7 +10,7 @@ using TaldaNor.GSTR2A.Models.Enums;
 using System.IO;
 using BelneBex;
 using System.Windows.Forms;
-using TaldaNor.GUI;
+using LorbeDor;
 using TaldaNor.Forms;
 
 namespace TaldaNor
