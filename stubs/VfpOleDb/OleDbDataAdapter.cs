@@ -8,6 +8,7 @@ namespace System.Data.OleDb
     {
         public OleDbDataAdapter() { }
         public OleDbDataAdapter(string selectCommandText, OleDbConnection connection) { SelectCommand = new OleDbCommand(selectCommandText, connection); }
+        public OleDbDataAdapter(OleDbCommand selectCommand) { SelectCommand = selectCommand; }
 
         OleDbCommand select, insert, update, delete;
 
