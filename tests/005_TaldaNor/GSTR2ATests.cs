@@ -76,10 +76,11 @@ namespace Enterprise.Tests.TaldaNor
         public void WithoutBrowserDriver_CommandsFail(int cmd)
         {
             string shown = null;
+            var before = Application.OpenForms.Cast<Form>().ToList();
             var timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => !(f is global::LorbeDor.frmWait) && f.Visible);
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => !(f is global::LorbeDor.frmWait) && f.Visible && !before.Contains(f));
                 if (box == null) return;
                 timer.Stop();
                 shown = box.Text;
@@ -113,13 +114,10 @@ namespace Enterprise.Tests.TaldaNor
             using (var con = new OleDbConnection("Provider=vfpoledb;Data Source=" + export))
             {
                 con.Open();
-                var cmd = new OleDbCommand("SELECT COUNT(*), SUM(Taxable_Value) FROM G2AB2B WHERE fp = '202404'", con);
-                using (var r = cmd.ExecuteReader())
-                {
-                    Assert.True(r.Read());
-                    Assert.Equal(2, Convert.ToInt32(r[0]));
-                    Assert.Equal(1500m, Convert.ToDecimal(r[1]));
-                }
+                var rows = new List<string>();
+                using (var r = new OleDbCommand("SELECT Invoice_Nu, Taxable_Va, FileName FROM G2AB2B WHERE fp = '202404' ORDER BY Invoice_Nu", con).ExecuteReader())
+                    while (r.Read()) rows.Add(r[0].ToString().Trim() + " " + Convert.ToDecimal(r[1]).ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + r[2].ToString().Trim());
+                Assert.Equal(new[] { "S-101 1000.00 " + Path.GetFileName(zip), "S-102 500.00 " + Path.GetFileName(zip) }, rows);
             }
             Assert.True(File.Exists(Path.Combine(year, "GSTR2A", Path.GetFileName(zip))));
         }
