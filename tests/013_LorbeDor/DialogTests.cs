@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Enterprise.Tests.LorbeDor
 {
+    [Collection("LorbeDor")]
     public class DialogTests
     {
         [Fact]
