@@ -9,8 +9,8 @@ namespace LorbeDor
 {
     /// <summary>
     /// Edits one app user's rights: status, linked account (consumer app) and the rights rows
-    /// (RID, isRights) that GetAppRights returned for that user. The granted RIDs are sent to the
-    /// server as one comma separated string, e.g. "6,9,13".
+    /// (RID, isRights) that GetAppRights returned for that user. The rows shown are sent to the
+    /// server as "RID:isRights" pairs, e.g. "6:1,9:0"; rights not shown stay as they are.
     /// </summary>
     public partial class frmRights : Form
     {
@@ -94,7 +94,7 @@ namespace LorbeDor
             sr.NodeId = NodeId;
             sr.Status = cmbStatus.SelectedValue.ToString();
             sr.UserNodeId = userRow[0]["FIELD09"].ToString();
-            sr.UserRights = string.Join(",", dtRights.AsEnumerable().Where(r => r.Field<bool>("IsRights")).Select(r => r["RID"].ToString()));
+            sr.UserRights = string.Join(",", dtRights.AsEnumerable().Select(r => r["RID"].ToString() + ":" + (r.Field<bool>("IsRights") ? "1" : "0")));
             sr.AccountCode = cmbAccount.Visible && cmbAccount.SelectedValue != null ? cmbAccount.SelectedValue.ToString() : "";
             sr.AccountName = cmbAccount.Visible ? cmbAccount.Text : "";
 

@@ -160,8 +160,8 @@ namespace MSyncServer
             return HttpReply.Ok(rows);
         }
 
-        /// <summary>Status "D" removes the user; otherwise status, account and the granted RIDs
-        /// (comma separated in UserRights) are stored.</summary>
+        /// <summary>Status "D" removes the user; otherwise status, account and the rights listed in
+        /// UserRights ("RID:isRights" pairs, comma separated) are stored.</summary>
         private HttpReply SetRights(string body, bool consumer)
         {
             JObject sr = JObject.Parse(body);
@@ -179,8 +179,12 @@ namespace MSyncServer
                 }
                 u.STATUS = status;
                 if (consumer) u.FIELD06 = (string)sr["AccountCode"] ?? "";
-                var granted = ((string)sr["UserRights"] ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim()).ToList();
-                foreach (AppRight r in u.Rights) r.ISRIGHTS = granted.Contains(r.RID.ToString()) ? 1 : 0;
+                foreach (string pair in ((string)sr["UserRights"] ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    string[] p = pair.Split(':');
+                    AppRight r = u.Rights.FirstOrDefault(x => x.RID.ToString() == p[0].Trim());
+                    if (r != null && p.Length > 1) r.ISRIGHTS = p[1].Trim() == "1" ? 1 : 0;
+                }
             }
             return HttpReply.Ok("Success");
         }

@@ -56,7 +56,7 @@ namespace Enterprise.Tests.LorbeDor
             AppUser u = srv.Users.Single();
             Assert.Equal("A", u.STATUS);
             Assert.Equal(new[] { 0, 1 }, u.Rights.Select(r => r.ISRIGHTS));
-            Assert.Equal("13", (string)srv.RightsCalls.Single()["UserRights"]);
+            Assert.Equal("6:0,13:1", (string)srv.RightsCalls.Single()["UserRights"]);
             Assert.Equal("1", rows[1]["ISRIGHTS"].ToString());
         }
 
