@@ -135,7 +135,7 @@ namespace LorbeDor
                     // so these rows never hold null.
                     if (Convert.ToBoolean(dgvGroup.Rows[i].Cells["IsSelected"].Value.ToString()))
                     {
-                        GroupFilter = GroupFilter + "GROUPNAME = '" + dgvGroup.Rows[i].Cells["GROUPNAME"].Value.ToString().Replace("'", "''") + "' OR ";
+                        GroupFilter = GroupFilter + "GROUPNAME = '" + dgvGroup.Rows[i].Cells["groupname"].Value.ToString().Replace("'", "''") + "' OR ";
                     }
                 }
             }
@@ -170,7 +170,7 @@ namespace LorbeDor
                 {
                     if (Convert.ToBoolean(dgvCity.Rows[i].Cells["IsSelected"].Value.ToString()))
                     {
-                        CityFilter = CityFilter + "M08F02 = '" + dgvCity.Rows[i].Cells["M08F02"].Value.ToString().Replace("'", "''") + "' OR ";
+                        CityFilter = CityFilter + "M08F02 = '" + dgvCity.Rows[i].Cells["m08f02"].Value.ToString().Replace("'", "''") + "' OR ";
                     }
                 }
             }
@@ -202,7 +202,7 @@ namespace LorbeDor
                 {
                     if (Convert.ToBoolean(dgvArea.Rows[i].Cells["IsSelected"].Value.ToString()))
                     {
-                        AreaFilter = AreaFilter + "M09F02 = '" + dgvArea.Rows[i].Cells["M09F02"].Value.ToString().Replace("'", "''") + "' OR ";
+                        AreaFilter = AreaFilter + "M09F02 = '" + dgvArea.Rows[i].Cells["m09f02"].Value.ToString().Replace("'", "''") + "' OR ";
                     }
                 }
             }
@@ -223,19 +223,19 @@ namespace LorbeDor
         private void txtGroupSearch_TextChanged(object sender, EventArgs e)
         {
             bsGroup.Filter = " GROUPNAME LIKE '%" + txtGroupSearch.Text.ToString().Replace("'", "''") + "%'";
-            FormatGried(dgvGroup, new string[] { "GROUPNAME" });
+            FormatGried(dgvGroup, new string[] { "groupname" });
         }
 
         private void txtCitySearch_TextChanged(object sender, EventArgs e)
         {
             bsCity.Filter  = " M08F02 LIKE '%" + txtCitySearch.Text.ToString().Replace("'", "''") + "%'";
-            FormatGried(dgvCity, new string[] { "M08F02" });
+            FormatGried(dgvCity, new string[] { "m08f02" });
         }
 
         private void txtAreaSearch_TextChanged(object sender, EventArgs e)
         {
             bsArea.Filter = " M09F02 LIKE '%" + txtAreaSearch.Text.ToString().Replace("'", "''") + "%'";
-            FormatGried(dgvArea, new string[] { "M09F02" });
+            FormatGried(dgvArea, new string[] { "m09f02" });
         }
 
         /// <summary>
@@ -361,7 +361,7 @@ namespace LorbeDor
                 DataTable dt = ((DataTable)bs.DataSource).Copy();
                 dt.TableName = TBLName;
                 dt.DefaultView.RowFilter = "IsSelected = true";
-                dt = dt.DefaultView.ToTable(true, new string[] { "Field01" });
+                dt = dt.DefaultView.ToTable(true, new string[] { "field01" });
 
                 // With nothing ticked, no table is added, so the file holds no entry for this node
                 // and the next load starts with nothing ticked. The sync request at 687 is queued
@@ -405,7 +405,7 @@ namespace LorbeDor
             dtGroups = dtGroups.DefaultView.ToTable();
             bsGroup.DataSource = dtGroups;
             dgvGroup.DataSource = bsGroup;
-            FormatGried(dgvGroup, new string[] { "GROUPNAME" });
+            FormatGried(dgvGroup, new string[] { "groupname" });
             dtGroups.Dispose();
             
             DataTable dtCities = dtAccounts.DefaultView.ToTable(true, new string[] { "IsSelected", "M08F02" });
@@ -413,7 +413,7 @@ namespace LorbeDor
             dtCities = dtCities.DefaultView.ToTable();
             bsCity.DataSource = dtCities;
             dgvCity.DataSource = bsCity;
-            FormatGried(dgvCity, new string[] { "M08F02" });
+            FormatGried(dgvCity, new string[] { "m08f02" });
             dtCities.Dispose();
             
             DataTable dtAreas = dtAccounts.DefaultView.ToTable(true, new string[] { "IsSelected", "M09F02" });
@@ -421,7 +421,7 @@ namespace LorbeDor
             dtAreas = dtAreas.DefaultView.ToTable();
             bsArea.DataSource = dtAreas;
             dgvArea.DataSource = bsArea;
-            FormatGried(dgvArea, new string[] { "M09F02" });
+            FormatGried(dgvArea, new string[] { "m09f02" });
             dtAreas.Dispose();
 
             using (var f = new frmWait("Please Wait...", "", () =>
@@ -466,20 +466,20 @@ namespace LorbeDor
 
             this.dgvAccount.ColumnHeadersDefaultCellStyle = columnHeaderStyle;
 
-            dgvAccount.Columns["Field01"].Visible = false;
-            dgvAccount.Columns["FIELD02"].HeaderText = "Account Name";
-            dgvAccount.Columns["GROUPNAME"].HeaderText = "Group Name";
-            dgvAccount.Columns["M08F02"].HeaderText = "City";
-            dgvAccount.Columns["M09F02"].HeaderText = "Area";
+            dgvAccount.Columns["field01"].Visible = false;
+            dgvAccount.Columns["field02"].HeaderText = "Account Name";
+            dgvAccount.Columns["groupname"].HeaderText = "Group Name";
+            dgvAccount.Columns["m08f02"].HeaderText = "City";
+            dgvAccount.Columns["m09f02"].HeaderText = "Area";
             dgvAccount.Columns["IsSelected"].HeaderText = "";
 
-            dgvAccount.Columns["FIELD02"].ReadOnly = true;
-            dgvAccount.Columns["GROUPNAME"].ReadOnly = true;
-            dgvAccount.Columns["M08F02"].ReadOnly = true;
+            dgvAccount.Columns["field02"].ReadOnly = true;
+            dgvAccount.Columns["groupname"].ReadOnly = true;
+            dgvAccount.Columns["m08f02"].ReadOnly = true;
 
-            dgvAccount.Columns["GROUPNAME"].Width = 200;
-            dgvAccount.Columns["M09F02"].Width = 200;
-            dgvAccount.Columns["M08F02"].Width = 200;
+            dgvAccount.Columns["groupname"].Width = 200;
+            dgvAccount.Columns["m09f02"].Width = 200;
+            dgvAccount.Columns["m08f02"].Width = 200;
             dgvAccount.Columns["IsSelected"].Width=40;
         }
     }

@@ -86,7 +86,7 @@ namespace LorbeDor
                 dtGroup = dtGroup.DefaultView.ToTable();
                 bsGroup.DataSource = dtGroup;
                 dgvGroup.DataSource = bsGroup;
-                FormatGried(dgvGroup, (new string[] { "M26f02" }));
+                FormatGried(dgvGroup, (new string[] { "m26f02" }));
                 dtGroup.Dispose();
                 VisibleColumns.Add("M26f02");
             }
@@ -99,7 +99,7 @@ namespace LorbeDor
                 dtCategory = dtCategory.DefaultView.ToTable();
                 bsCategory.DataSource = dtCategory;
                 dgvCategory.DataSource = bsCategory;
-                FormatGried(dgvCategory, (new string[] { "M27f02" }));
+                FormatGried(dgvCategory, (new string[] { "m27f02" }));
                 dtCategory.Dispose();
                 VisibleColumns.Add("M27f02");
             }
@@ -145,24 +145,24 @@ namespace LorbeDor
             ColumnHeaderStyle.WrapMode = DataGridViewTriState.True;
             dgvProducts.ColumnHeadersDefaultCellStyle = ColumnHeaderStyle;
 
-            dgvProducts.Columns["Field01"].Visible = false;
-            dgvProducts.Columns["FIELD02"].HeaderText = "Product Name";
-            dgvProducts.Columns["FIELD40"].HeaderText = "Alias";
+            dgvProducts.Columns["field01"].Visible = false;
+            dgvProducts.Columns["field02"].HeaderText = "Product Name";
+            dgvProducts.Columns["field40"].HeaderText = "Alias";
             dgvProducts.Columns["IsSelected"].HeaderText = "";
 
-            dgvProducts.Columns["FIELD02"].ReadOnly = true;
-            dgvProducts.Columns["FIELD40"].ReadOnly = true;
-            if (dgvProducts.Columns.Contains("M26f02"))
+            dgvProducts.Columns["field02"].ReadOnly = true;
+            dgvProducts.Columns["field40"].ReadOnly = true;
+            if (dgvProducts.Columns.Contains("m26f02"))
             {
-                dgvProducts.Columns["M26f02"].HeaderText = "Group";
-                dgvProducts.Columns["M26f02"].ReadOnly = true;
-                dgvProducts.Columns["M26f02"].Width = 200;
+                dgvProducts.Columns["m26f02"].HeaderText = "Group";
+                dgvProducts.Columns["m26f02"].ReadOnly = true;
+                dgvProducts.Columns["m26f02"].Width = 200;
             }
-            if (dgvProducts.Columns.Contains("M27f02"))
+            if (dgvProducts.Columns.Contains("m27f02"))
             {
-                dgvProducts.Columns["M27f02"].HeaderText = "Category";
-                dgvProducts.Columns["M27f02"].ReadOnly = true;
-                dgvProducts.Columns["M27f02"].Width = 200;
+                dgvProducts.Columns["m27f02"].HeaderText = "Category";
+                dgvProducts.Columns["m27f02"].ReadOnly = true;
+                dgvProducts.Columns["m27f02"].Width = 200;
             }
             dgvProducts.Columns["IsSelected"].Width = 40;
         }
@@ -284,7 +284,7 @@ namespace LorbeDor
                 {
                     if (Convert.ToBoolean(dgvGroup.Rows[r].Cells["IsSelected"].Value.ToString()))
                     {
-                        GroupFilter += "M26f02 = '" + dgvGroup.Rows[r].Cells["M26f02"].Value.ToString().Replace("'", "''") + "' OR ";
+                        GroupFilter += "M26f02 = '" + dgvGroup.Rows[r].Cells["m26f02"].Value.ToString().Replace("'", "''") + "' OR ";
                     }
                 }
             }
@@ -308,7 +308,7 @@ namespace LorbeDor
         private void txtGroupFilter_TextChanged(object sender, EventArgs e)
         {
             bsGroup.Filter = " M26f02 LIKE '%" + txtGroupFilter.Text.ToString().Replace("'", "''") + "%'";
-            FormatGried(dgvGroup, (new string[] { "M26f02" }));
+            FormatGried(dgvGroup, (new string[] { "m26f02" }));
         }
 
         private void frmProductSelection_KeyDown(object sender, KeyEventArgs e)
@@ -357,7 +357,7 @@ namespace LorbeDor
         private void txtCategorySearch_TextChanged(object sender, EventArgs e)
         {
             bsCategory.Filter = " M27f02 LIKE '%" + txtCategorySearch.Text.ToString().Replace("'", "''") + "%'";
-            FormatGried(dgvCategory, (new string[] { "M27f02" }));
+            FormatGried(dgvCategory, (new string[] { "m27f02" }));
         }
 
         private void dgvCategory_CellContentClick(object sender, DataGridViewCellEventArgs e)
@@ -377,7 +377,7 @@ namespace LorbeDor
                 {
                     if (Convert.ToBoolean(dgvCategory.Rows[r].Cells["IsSelected"].Value.ToString()))
                     {
-                        CategoryFilter += "M27f02 = '" + dgvCategory.Rows[r].Cells["M27f02"].Value.ToString().Replace("'", "''") + "' OR ";
+                        CategoryFilter += "M27f02 = '" + dgvCategory.Rows[r].Cells["m27f02"].Value.ToString().Replace("'", "''") + "' OR ";
                     }
                 }
             }
@@ -407,7 +407,7 @@ namespace LorbeDor
                 dt.DefaultView.RowFilter = "IsSelected = true";
                 // Column names here ignore case, so "Field01" reaches FIELD01. Distinct keeps each
                 // product code once.
-                dt = dt.DefaultView.ToTable(true, new string[] { "Field01" });
+                dt = dt.DefaultView.ToTable(true, new string[] { "field01" });
                 // With nothing ticked no table is added, so the file holds no entry for this node
                 // and the next load starts with every box clear.
                 if (dt.Rows.Count > 0)

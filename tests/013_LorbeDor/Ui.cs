@@ -60,30 +60,52 @@ namespace Enterprise.Tests.LorbeDor
             Queue<Step> queue = new Queue<Step>(steps);
             DateTime until = DateTime.Now.AddSeconds(30);
             bool timedOut = false;
+            string openAtTimeout = "";
+            Exception failure = null;
             Timer t = new Timer { Interval = 50 };
             t.Tick += (s, e) =>
             {
                 if (DateTime.Now > until)
                 {
                     timedOut = true;
+                    openAtTimeout = string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + (f.Visible ? "" : " (hidden)")));
                     t.Stop();
                     foreach (Form f in Application.OpenForms.Cast<Form>().Reverse().ToList()) f.Close();
                     return;
                 }
                 if (queue.Count == 0) return;
                 Step step = queue.Peek();
-                Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.IsHandleCreated && step.Match(f));
-                if (form == null) return;
+                // Only the last form opened is acted on, and only once it shows, so a step waits
+                // while a dialog above it is open or closing.
+                Form form = Application.OpenForms.Cast<Form>().LastOrDefault();
+                if (form == null || !form.Visible || !form.IsHandleCreated || !Shown(form) || !step.Match(form)) return;
                 queue.Dequeue();
                 // Posted, so the timer is free to take the next step while this one waits in a
                 // dialog of its own.
-                form.BeginInvoke(new Action(() => step.Act(form)));
+                form.BeginInvoke(new Action(() =>
+                {
+                    try { step.Act(form); }
+                    catch (Exception ex)
+                    {
+                        failure = failure ?? ex;
+                        until = DateTime.MinValue;
+                    }
+                }));
             };
             t.Start();
             try { show(); }
             finally { t.Stop(); t.Dispose(); }
-            if (timedOut) throw new TimeoutException("Form steps left: " + string.Join(", ", queue.Select(q => q.Name)));
+            if (failure != null) throw new InvalidOperationException("Form step failed", failure);
+            if (timedOut) throw new TimeoutException("Form steps left: " + string.Join(", ", queue.Select(q => q.Name)) + "; open: " + openAtTimeout);
             if (queue.Count > 0) throw new InvalidOperationException("Form steps not taken: " + string.Join(", ", queue.Select(q => q.Name)));
+        }
+
+        // Mono marks a form once its Load has run and Shown was raised.
+        static readonly FieldInfo shownRaised = typeof(Form).GetField("shown_raised", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        static bool Shown(Form f)
+        {
+            return shownRaised == null || (bool)shownRaised.GetValue(f);
         }
 
         /// <summary>Calls a form's private handler or reads its private field.</summary>
@@ -99,7 +121,8 @@ namespace Enterprise.Tests.LorbeDor
 
         public static void Click(Form f, string name)
         {
-            Field<Button>(f, name).PerformClick();
+            // OnClick rather than PerformClick, which does nothing for a button the layout leaves hidden.
+            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Field<Button>(f, name), new object[] { EventArgs.Empty });
         }
     }
 }
