@@ -152,7 +152,7 @@ namespace LorbeDor
                     dgvShortage.DataSource = dtShortage;
                     dgvShortage.ReadOnly = true;
                     dgvShortage.AllowUserToAddRows = false;
-                    dgvShortage.Columns["ProductCode"].Visible = false;
+                    dgvShortage.Columns["productcode"].Visible = false;
                     dgvShortage.Columns["CSRNO"].Visible = false;
                     dgvShortage.Columns["MSRNO"].Visible = false;
 
@@ -218,7 +218,7 @@ namespace LorbeDor
             dgvShortage.Columns["Closing Qty"].HeaderCell.Style.Alignment = DataGridViewContentAlignment.MiddleRight;
             dgvShortage.Columns["Closing Qty"].Width = 120;
             dgvShortage.Columns["Closing Qty"].DefaultCellStyle.Format = "n2";
-            dgvShortage.Columns["Image"].Width = 150;
+            dgvShortage.Columns["Image"]?.Width = 150;
             dgvShortage.Columns["Product Name"].DefaultCellStyle.WrapMode = DataGridViewTriState.True;
             dgvShortage.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
 
