@@ -225,9 +225,9 @@ namespace LorbeDor
             dgvProductCost.Columns["Product Name"].DefaultCellStyle.WrapMode = DataGridViewTriState.True;
             dgvProductCost.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.DisplayedCellsExceptHeaders;
             dgvProductCost.Columns["Product Name"].AutoSizeMode =  DataGridViewAutoSizeColumnMode.Fill;
-            dgvProductCost.Columns["Recno"].Visible = false;
+            dgvProductCost.Columns["recno"].Visible = false;
             dgvProductCost.Columns["Image"].Visible = false;
-            dgvProductCost.Columns["Field01"].Visible = false;//Item Code
+            dgvProductCost.Columns["field01"].Visible = false;//Item Code
             dgvProductCost.Columns["ImageName"].Visible = false;
             dgvProductCost.Columns["Box_Rs"].Visible = false;
             dgvProductCost.Columns["Box_Per"].Visible = false;

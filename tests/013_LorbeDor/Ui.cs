@@ -40,6 +40,21 @@ namespace Enterprise.Tests.LorbeDor
             };
         }
 
+        /// <summary>Types a file name into the open-file dialog and presses Open.</summary>
+        public static Step PickFile(string path)
+        {
+            return new Step
+            {
+                Name = "Open " + path,
+                Match = f => f.GetType().Name == "DialogForm",
+                Act = f =>
+                {
+                    All(f).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle != ComboBoxStyle.DropDownList).Text = path;
+                    typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(All(f).OfType<Button>().First(b => b.Text == "Open"), new object[] { EventArgs.Empty });
+                }
+            };
+        }
+
         static string MessageText(Form f)
         {
             FieldInfo fi = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
