@@ -1460,7 +1460,7 @@ namespace BelneBex
                         if (fbd.ShowDialog() == DialogResult.OK)
                         {
                             if (Directory.GetFiles(fbd.SelectedPath, "*.json").Length != 0)
-                                Result = Handler.ReadJsonAndCreateDBF_New(extractedFilePath, gstin);
+                                Result = Handler.ReadJsonAndCreateDBF_New(fbd.SelectedPath, gstin);
                             else
                                 GlobalClass.WriteLog("Json file does not available from selected directory.", GlobalClass.LogType.Error);
                         }
@@ -1754,7 +1754,7 @@ namespace BelneBex
                         if (fbd.ShowDialog() == DialogResult.OK)
                         {
                             if (Directory.GetFiles(fbd.SelectedPath, "*.json").Length != 0)
-                                Result = handler.ReadJsonAndCreateDBF_New(mainzipfile, gstin);
+                                Result = handler.ReadJsonAndCreateDBF_New(fbd.SelectedPath, gstin);
                             else
                                 GlobalClass.WriteLog("Json file does not available from selected directory.", GlobalClass.LogType.Error);
                         }

@@ -48,6 +48,12 @@ namespace BelneBex.Class
             }
         }
 
+        /// <summary>Whether dbPath holds the table's DBF, whatever the case of its file name.</summary>
+        private bool TableExists(string dbf)
+        {
+            return Directory.GetFiles(dbPath).Any(f => string.Equals(Path.GetFileName(f), dbf + ".dbf", StringComparison.OrdinalIgnoreCase));
+        }
+
         #region Loaders
         /// <summary>
         /// Adds one table per DBF that exists in dbPath, named as the section the callers read.
@@ -58,7 +64,7 @@ namespace BelneBex.Class
             for (int i = 0; i < tableAndDbf.Length; i += 2)
             {
                 string dbf = tableAndDbf[i + 1];
-                if (!File.Exists(Path.Combine(dbPath, dbf + ".DBF")) && !File.Exists(Path.Combine(dbPath, dbf.ToLower() + ".dbf")))
+                if (!TableExists(dbf))
                     continue;
                 DataTable dt = new DataTable();
                 conManager.GetData("SELECT * FROM " + dbf, ref dt);
@@ -185,25 +191,40 @@ namespace BelneBex.Class
             foreach (DataTable dt in ds.Tables)
             {
                 string dbf = prefix + dt.TableName.ToUpper();
-                if (!File.Exists(Path.Combine(dbPath, dbf + ".DBF")))
-                    CreateTable(dt, dbf);
+                CreateTable(dt, dbf);
                 DataTable rows = dt.Copy();
-                foreach (DataColumn dc in rows.Columns)
-                    dc.ColumnName = FieldName(dc.ColumnName);
+                string[] names = FieldNames(rows);
+                for (int i = 0; i < names.Length; i++)
+                    rows.Columns[i].ColumnName = names[i];
                 new LorbeDor.DbHandler(dbPath).FillDBF(rows, dbf);
             }
             return true;
         }
 
-        /// <summary>A free table's field name holds 10 characters.</summary>
-        private static string FieldName(string column)
+        /// <summary>
+        /// The table's column names as field names: a free table's field name holds 10 characters,
+        /// so longer names are cut, and a cut name that repeats an earlier one ends in a number
+        /// (Original_Invoice_Number, Original_Invoice_Date: ORIGINAL_I, ORIGINAL_1).
+        /// </summary>
+        private static string[] FieldNames(DataTable dt)
         {
-            return column.Length > 10 ? column.Substring(0, 10) : column;
+            var names = new System.Collections.Generic.List<string>();
+            foreach (DataColumn dc in dt.Columns)
+            {
+                string name = dc.ColumnName.Length > 10 ? dc.ColumnName.Substring(0, 10) : dc.ColumnName;
+                for (int n = 1; names.Contains(name, StringComparer.OrdinalIgnoreCase); n++)
+                    name = name.Substring(0, Math.Min(name.Length, 10 - n.ToString().Length)) + n;
+                names.Add(name);
+            }
+            return names.ToArray();
         }
 
         private void CreateTable(DataTable dt, string dbf)
         {
-            string fields = string.Join(", ", dt.Columns.Cast<DataColumn>().Select(dc => FieldName(dc.ColumnName) + " " + FieldType(dt, dc)));
+            if (TableExists(dbf))
+                return;
+            string[] names = FieldNames(dt);
+            string fields = string.Join(", ", dt.Columns.Cast<DataColumn>().Select((dc, i) => names[i] + " " + FieldType(dt, dc)));
             conManager.ExecuteNonQuery(CommandType.Text, "CREATE TABLE " + dbf + " FREE (" + fields + ")");
         }
 
