@@ -27,6 +27,13 @@ namespace BelneBex.EWAYBILL
                 AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.DisplayedCells
             };
             Controls.Add(dataGridView1);
+            // The columns are made here from the table rather than generated on binding, which
+            // may make them again when the form is shown and lose the headers callers set.
+            dataGridView1.AutoGenerateColumns = false;
+            foreach (DataColumn dc in dt.Columns)
+            {
+                dataGridView1.Columns.Add(new DataGridViewTextBoxColumn { Name = dc.ColumnName, HeaderText = dc.ColumnName, DataPropertyName = dc.ColumnName });
+            }
             dataGridView1.DataSource = dt;
             KeyDown += (s, e) => { if (e.KeyCode == Keys.Escape) Close(); };
         }
