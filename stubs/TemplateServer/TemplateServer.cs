@@ -3,7 +3,8 @@
 //  - api/url/RK002/<code>  answers the download URL of the template of that code: <base>file/<code>
 //  - file/<code>           serves that template's zip, built by GstTemplates
 // Unknown codes get 404. Start: mono TemplateServer.exe [port]; it prints its base URL, which goes
-// into GETURLTEST.txt in the caller's working directory.
+// into GETURLTEST.txt in the caller's working directory. The templates the code never downloads
+// (GSTR-7, read beside the program, and ANX-1) are written by: mono TemplateServer.exe write <code> <folder>
 using System;
 using System.Net;
 using System.Net.Sockets;
@@ -87,6 +88,11 @@ namespace TemplateServer
 
         public static void Main(string[] args)
         {
+            if (args.Length == 3 && args[0] == "write")
+            {
+                Console.WriteLine(GstTemplates.WriteZip(args[1], args[2]));
+                return;
+            }
             TemplateServer server = new TemplateServer(args.Length > 0 ? int.Parse(args[0]) : 0);
             server.Start();
             Console.WriteLine(server.BaseURL);

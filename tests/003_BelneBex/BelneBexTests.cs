@@ -7,8 +7,14 @@ using System.Reflection;
 using System.Windows.Forms;
 using BelneBex;
 using BelneBex.GSTR2;
+using BelneBex.GANX1;
 using BelneBex.GSTR2A_Match;
+using BelneBex.GSTR2BMatch;
+using BelneBex.GSTR3B;
+using BelneBex.GSTR7;
 using BelneBex.GSTR9;
+using BelneBex.GSTR9A;
+using TemplateServer;
 using Ionic.Zip;
 using Newtonsoft.Json;
 using OfficeOpenXml;
@@ -244,6 +250,98 @@ namespace Enterprise.Tests.BelneBex
             Assert.Equal("27AAPFU0939F1ZV", Cell(xlsm, "4", "B5"));
             Assert.Equal("10-04-2024", Cell(xlsm, "4", "F5"));
             Assert.Equal("KILOGRAMS", Cell(xlsm, "4", "I5"));
+        }
+
+        [Fact]
+        public void Gstr3B_FillsTheDownloadedTemplate()
+        {
+            Sql(co, "CREATE TABLE G3B (G3bmain C(2), G3bsub C(2), G3bsub1 C(2), G3b001 C(60), G3b002 C(30), G3b003 N(14,2), G3b004 N(14,2), G3b005 N(14,2), G3b006 N(14,2), G3b007 N(14,2))",
+                "INSERT INTO G3B (G3bmain, G3bsub, G3b003, G3b005, G3b006) VALUES ('31', 'A1', 10000, 900, 900)",
+                "INSERT INTO G3B (G3bmain, G3bsub, G3b004) VALUES ('40', 'A1', 100)");
+            File.Delete("GSTR3BNEW.zip");
+            string xlsm = Path.Combine(co, "3b.xlsm");
+            Assert.True(new G3BHandler(co) { GSTIN = Gstin, PersonName = "P", FinancialYear = "2024-25", MonthName = "April" }.ExportMiracleData(xlsm, 0));
+            Assert.Equal(Gstin, Cell(xlsm, "GSTR-3B", "C5"));
+            Assert.Equal(10000d, Convert.ToDouble(Cell(xlsm, "GSTR-3B", "C11")));
+            Assert.Equal(900d, Convert.ToDouble(Cell(xlsm, "GSTR-3B", "E11")));
+            Assert.Equal(100d, Convert.ToDouble(Cell(xlsm, "GSTR-3B", "C22")));
+        }
+
+        // GSTR-7 reads its template beside the program; the JSON groups the deductions by deductee.
+        [Fact]
+        public void Gstr7_ExcelJsonAndViewer()
+        {
+            Sql(co, "CREATE TABLE G7TDS (GSTIN_DED C(15), DED_NAME C(40), INUM C(16), IDT D, IVAL N(14,2), AMT_DED N(14,2), IAMT N(14,2), CAMT N(14,2), SAMT N(14,2))",
+                "INSERT INTO G7TDS (GSTIN_DED, DED_NAME, INUM, IDT, IVAL, AMT_DED, CAMT, SAMT) VALUES ('27AAPFU0939F1ZV', 'ONE', 'B-1', {^2024-04-05}, 300000, 250000, 2500, 2500)",
+                "INSERT INTO G7TDS (GSTIN_DED, DED_NAME, INUM, IDT, IVAL, AMT_DED, IAMT) VALUES ('27AAPFU0939F1ZV', 'ONE', 'B-2', {^2024-04-09}, 100000, 90000, 1800)",
+                "CREATE TABLE G7TDSA (OMONTH C(6), OGSTIN_DED C(15), OAMT_DED N(14,2), GSTIN_DED C(15), AMT_DED N(14,2), IAMT N(14,2), CAMT N(14,2), SAMT N(14,2))");
+            string zip = GstTemplates.WriteZip("U0020", Application.StartupPath);
+            var h = new GSTR7Handler(co) { GSTIN = "27AAACM1234A1D1", Financial_Year = "2024-25", Tax_Period_Month = "April", financialPeriod = "042024" };
+            string xlsm = Path.Combine(co, "g7.xlsm"), json = Path.Combine(co, "g7.json");
+            try
+            {
+                Assert.True(h.ExportMiracleData("All", 0, xlsm));
+            }
+            finally { File.Delete(zip); }
+            Assert.Equal("B-2", Cell(xlsm, "3 TDS", "D6"));
+            Assert.Equal("April", Cell(xlsm, "Home", "E7"));
+            Assert.True(h.ExportMiracleData("", 1, json));
+            var m = JsonConvert.DeserializeObject<MGSTR7>(File.ReadAllText(json));
+            Assert.Equal("042024", m.fp);
+            Assert.Equal(new[] { 250000d, 90000d }, m.tds.Single().inv.Select(i => i.amt_ded));
+            Assert.Null(m.tdsa);
+            WhileShown(() => h.ShowJsonFileInForm(json), f => Assert.Equal(2, f.Controls.OfType<DataGridView>().Single().Rows.Count));
+        }
+
+        [Fact]
+        public void Gstr9A_FillsTheDownloadedTemplate()
+        {
+            Sql(co, "CREATE TABLE G9A06 (Gst600 C(10), GST602 N(14,2), GST603 N(14,2), GST604 N(14,2), GST605 N(14,2))",
+                "INSERT INTO G9A06 (Gst600, GST602, GST603) VALUES ('6A', -50000, 500)");
+            File.Delete("GSTR9A.zip");
+            string xlsm = Path.Combine(co, "g9a.xlsm");
+            Assert.True(new GSTR9AHandler(co) { GSTIN = Gstin, FinancialYear = "2024-25" }.ExportMiracleData(xlsm, 0));
+            Assert.Equal(Gstin, Cell(xlsm, "Home", "B6"));
+            Assert.Equal("6A", Cell(xlsm, "Pt II", "E8"));
+            Assert.Equal(50000d, Convert.ToDouble(Cell(xlsm, "Pt II", "F8")));
+        }
+
+        // ANX-1's section tables have long column names (no free table holds them): the sections
+        // and the workbook are tried on a data set.
+        [Fact]
+        public void Anx1_FillsTheTemplate()
+        {
+            var b2c = new DataTable("GXB2C");
+            foreach (string c in new[] { "Place_Of_Supply", "Differential_of_TaxRate", "SupplyCovered_Under_Sec_7", "Rate_Of_Tax", "Taxable_Value", "IGST_Amount", "CGST_Amount", "SGST_Amount", "Cess_Amount" })
+                b2c.Columns.Add(c);
+            b2c.Rows.Add("27-Maharashtra", "", "N", "18", "-500", "0", "45", "45", "0");
+            var all = new DataSet();
+            all.Tables.Add(b2c);
+            var h = new GAnx1Handler(co) { TemplateFilePath = GstTemplates.WriteZip("GSTANX1", co) };
+            string xlsx = Path.Combine(co, "anx1.xlsx");
+            Assert.True(new GAnx1ExportManager().Excel_Export(h, h.ProcessMiracleData(all), xlsx));
+            Assert.Equal("27-Maharashtra", Cell(xlsx, "B2C", "A3"));
+            Assert.Equal(500d, Convert.ToDouble(Cell(xlsx, "B2C", "E3")));
+        }
+
+        [Fact]
+        public void Gstr2BMatch_WritesSevenSheets()
+        {
+            string cols = "FLDFLAG C(1), GR03F20 C(10), GR03F25 C(10), GR03F26 C(10), GR03F28 C(10), GR03F33 C(10), GR03F34 C(10), GR03F35 C(1), GR03F36 C(10), GR03F37 C(10), "
+                + "GR03F38 C(10), GR03F39 C(10), GR03F40 C(40), MAM01F02 C(40), MAM01F05 C(15), RETURN_CP C(1), RETURN_PRD C(6), SRNO C(5), T52F06 C(2), T52F11 C(2), T52F13 N(14,2), "
+                + "T52F15 N(14,2), T52F17 N(14,2), T52F18 N(6,2), T52F19 N(14,2), T52F25 N(14,2), T52F39 N(14,2), T52F43 C(1), T52F46 C(1), T52F54 C(1), T52F55 C(6), "
+                + "TAFIELD06 N(14,2), TAFIELD10 C(16), TAFIELD11 C(10), TQT56F02 C(10), TQT56F03 C(16), Tat41fvno C(16)";
+            Sql(co, "CREATE TABLE G2BMATCHED (" + cols + ")",
+                "INSERT INTO G2BMATCHED (FLDFLAG, MAM01F02, SRNO, T52F11, T52F13, T52F54, TAFIELD10) VALUES ('M', 'SUPPLIER ONE', '1', '27', 10000, 'C', 'S-201')");
+            string xlsx = Path.Combine(co, "m2b.xlsx");
+            Assert.True(new GSTR2BMatchHandler(co) { ReturnPeriod = "112024" }.ExportMiracleData(0, xlsx));
+            using (var p = new ExcelPackage(new FileInfo(xlsx)))
+            {
+                Assert.Equal(new[] { "Matched", "Mismatched", "Partial_Matched", "Consolidated", "Miracle_Only", "2B_Only", "GSTR_2BCompact" }, p.Workbook.Worksheets.Select(w => w.Name));
+                var ws = p.Workbook.Worksheets["Matched"];
+                Assert.Contains(ws.Cells, c => Equals(c.Value, "S-201"));
+                Assert.Contains(ws.Cells, c => Equals(c.Value, "Claimed"));
+            }
         }
 
         [Theory]

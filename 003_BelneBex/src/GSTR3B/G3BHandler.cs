@@ -1,12 +1,14 @@
 using BelneBex.Class;
 using System;
 using System.Data;
+using System.IO;
 
 namespace BelneBex.GSTR3B
 {
     /// <summary>
-    /// Loads the month's GSTR-3B lines (G3B) and fills the GSTR-3B template. The template is the
-    /// current one, GSTR3BNEW.zip; both template names share one download code.
+    /// Loads the month's GSTR-3B lines (G3B) and fills the GSTR-3B template: GSTR3BNEW.zip, or
+    /// GSTR3B.zip where only that one is at hand. Both share one download code; a missing template
+    /// is downloaded as GSTR3BNEW.zip.
     /// </summary>
     public class G3BHandler
     {
@@ -40,10 +42,11 @@ namespace BelneBex.GSTR3B
                     return false;
                 }
                 GlobalClass.WriteLog("Exporting data...", GlobalClass.LogType.Info);
-                if (exportType == 0 && new DownloadHandler().CheckAndDownload("GSTR3BNEW.zip", Templates.GSTR3BNEW))
+                bool useNewTemplate = File.Exists("GSTR3BNEW.zip") || !File.Exists("GSTR3B.zip");
+                if (exportType == 0 && new DownloadHandler().CheckAndDownload(useNewTemplate ? "GSTR3BNEW.zip" : "GSTR3B.zip", useNewTemplate ? Templates.GSTR3BNEW : Templates.GSTR3B))
                 {
                     DataTable dt = new G3b().GetDataTable(dtAll);
-                    return new GSTR3BExportManager().Excel_Export(GSTIN, PersonName, FinancialYear, MonthName, dt, expPath, true);
+                    return new GSTR3BExportManager().Excel_Export(GSTIN, PersonName, FinancialYear, MonthName, dt, expPath, useNewTemplate);
                 }
             }
             catch (Exception ex)
