@@ -27,6 +27,8 @@ namespace TemplateServer
         /// <summary>The templates by download code (DownloadHandler's codes); GSTANX1 has none.</summary>
         public static readonly Dictionary<string, Template> ByCode = new Dictionary<string, Template>
         {
+            { "U0003", new Template { ZipName = "GSTR1.zip", EntryName = "GSTR1.xlsx", Sheets = new[] { "b2b", "b2ba", "b2cl", "b2cla", "b2cs", "b2csa", "cdnr", "cdnra",
+                "cdnur", "cdnura", "exp", "expa", "at", "atadj", "exemp", "hsn", "docs", "eco" } } },
             { "U0004", new Template { ZipName = "GSTR4.zip", EntryName = "GSTR4.xls", Sheets = Numbered(13) } },
             { "U0005", new Template { ZipName = "GSTR3BNEW.zip", EntryName = "GSTR3B.xlsm", Sheets = new[] { "Help", "GSTR-3B" } } },
             { "U0006", new Template { ZipName = "EWAYBILL.ZIP", EntryName = "EWAYBILL.xlsm", Sheets = new[] { "eWayBill" },

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using BelneBex;
 using BelneBex.GSTR2;
 using BelneBex.GANX1;
+using BelneBex.GSTR1;
 using BelneBex.GSTR2A_Match;
 using BelneBex.GSTR2BMatch;
 using BelneBex.GSTR3B;
@@ -144,6 +145,58 @@ namespace Enterprise.Tests.BelneBex
                 Assert.IsType<FrmGstr2>(f);
                 Assert.Equal(1, f.Controls.OfType<DataGridView>().Single().Rows.Count);
             });
+        }
+
+        void Gstr1Tables()
+        {
+            Sql(co, "CREATE TABLE G1B2B (B2b002 C(15), B2b003 C(16), B2b004 D, B2b005 N(14,2), B2b006 C(40), B2b007 C(1), B2b008 C(30), B2b009 C(15), B2b010 N(6,2), "
+                + "B2b011 N(14,2), B2b012 N(14,2), B2b013 N(14,2), B2b014 N(14,2), B2b015 N(14,2), B2b016 C(40))",
+                "INSERT INTO G1B2B (B2b002, B2b003, B2b004, B2b005, B2b006, B2b007, B2b008, B2b010, B2b011, B2b013, B2b014, B2b016) "
+                + "VALUES ('27AAPFU0939F1ZV', 'S-1', {^2024-04-05}, 11800, '27-Maharashtra', 'N', 'Regular B2B', 18, 10000, 900, 900, 'ONE')",
+                "CREATE TABLE G1B2CS (B2cs002 C(2), B2cs003 C(40), B2cs004 N(6,2), B2cs005 N(14,2), B2cs006 N(14,2), B2cs007 N(14,2), B2cs008 N(14,2), B2cs009 N(14,2), B2cs010 C(15), B2cs011 C(1))",
+                "INSERT INTO G1B2CS (B2cs002, B2cs003, B2cs004, B2cs005, B2cs007, B2cs008, B2cs011) VALUES ('OE', '27-Maharashtra', 18, 1000, 90, 90, 'S')",
+                "INSERT INTO G1B2CS (B2cs002, B2cs003, B2cs004, B2cs005, B2cs007, B2cs008, B2cs011) VALUES ('OE', '27-Maharashtra', 18, 500, 45, 45, 'S')",
+                "INSERT INTO G1B2CS (B2cs002, B2cs003, B2cs004, B2cs005, B2cs006, B2cs011) VALUES ('OE', '29-Karnataka', 12, 2000, 240, 'I')");
+        }
+
+        [Fact]
+        public void Gstr1_ExcelJsonCsvAndViewer()
+        {
+            Gstr1Tables();
+            var h = new GSTR1Handler(co) { GSTIN = Gstin, ReturnPeriod = "042024", IsNewMethod = true, CreateExcelTemplate = true };
+            string xlsx = Path.Combine(co, "g1.xlsx"), json = Path.Combine(co, "g1.json");
+            Assert.True(h.ExportMiracleData("", 0, xlsx));
+            Assert.Equal("S-1", Cell(xlsx, "b2b", "C5"));
+            Assert.Equal("29-Karnataka", Cell(xlsx, "b2cs", "B7"));
+            Assert.True(h.ExportMiracleData("", 1, json));
+            var m = JsonConvert.DeserializeObject<MGSTR1>(File.ReadAllText(json));
+            Assert.Equal(B2BInvoiceType.R, m.b2b.Single().inv.Single().inv_typ);
+            // intra-state rows are summed per place and rate; each entry names its supply type
+            Assert.Equal(new[] { "INTRA 27 1500 135", "INTER 29 2000 " }, m.b2cs.Select(b => b.sply_ty + " " + b.pos + " " + b.txval + " " + b.camt));
+            Assert.Contains("\"sply_ty\": \"INTER\"", File.ReadAllText(json));
+            Assert.True(h.ExportMiracleData("b2cs", 2, Path.Combine(co, "g1.csv")));
+            Assert.Equal(4, File.ReadAllLines(Path.Combine(co, "GSTR1_042024_b2cs.csv")).Length);
+            Assert.False(File.Exists(Path.Combine(co, "GSTR1_042024_b2b.csv")));
+            WhileShown(() => h.ShowJsonFileInForm(json), f =>
+            {
+                Assert.IsType<FrmGstr1>(f);
+                Assert.Equal(new object[] { "b2b", "b2cs" }, f.Controls.OfType<ComboBox>().Single().Items.Cast<object>());
+            });
+        }
+
+        // A row without a mandatory field is listed for MR.DisplayError; IFF carries its four sections only.
+        [Fact]
+        public void Gstr1_MissingFieldListed_AndIffSections()
+        {
+            Gstr1Tables();
+            Sql(co, "INSERT INTO G1B2B (B2b003, B2b004, B2b005, B2b006, B2b008) VALUES ('S-2', {^2024-04-06}, 590, '27-Maharashtra', 'Regular B2B')");
+            var h = new GSTR1Handler(co) { GSTIN = Gstin, ReturnPeriod = "042024", IsNewMethod = true, CreateExcelTemplate = true, IsIFF = true };
+            string xlsx = Path.Combine(co, "iff.xlsx");
+            Assert.True(h.ExportMiracleData("", 0, xlsx));
+            Assert.Equal("Check B2B Section ->  Mandatory field list : GSTIN / UIN of Recipient", MR.errorValidation.Single());
+            using (var p = new ExcelPackage(new FileInfo(xlsx)))
+                Assert.Equal(new[] { "b2b" }, p.Workbook.Worksheets.Select(w => w.Name));
+            MR.errorValidation = null;
         }
 
         // The zip's JSON must belong to the company: another GSTIN is refused and nothing is written.

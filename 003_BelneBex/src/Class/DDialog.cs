@@ -43,14 +43,15 @@ namespace BelneBex.Class
 
         public void ChangeTitle(string tlt)
         {
-            if (fpg == null) return;
+            // The form of an earlier export is closed, and this one's is not up yet.
+            if (fpg == null || fpg.IsDisposed || !fpg.IsHandleCreated) return;
 
             fpg.ChangeTitle(tlt);
         }
 
         public void ChangeProgress(string desc)
         {
-            if (fpg == null) return;
+            if (fpg == null || fpg.IsDisposed || !fpg.IsHandleCreated) return;
 
             fpg.ChangeProgress(desc);
         }

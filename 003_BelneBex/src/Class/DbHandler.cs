@@ -74,6 +74,12 @@ namespace BelneBex.Class
             return ds;
         }
 
+        /// <summary>The GSTR-1 section tables asked for: section b2b from G1B2B.DBF, and so on.</summary>
+        public DataSet LoadMiracleDataGSTR1(string[] sections)
+        {
+            return LoadTables(sections.SelectMany(s => new[] { s, "G1" + s.ToUpper() }).ToArray());
+        }
+
         public DataSet LoadMiracleDataGSTR2(GSTR1.GSTR2Section section)
         {
             string[] sections = { "b2b", "b2bur", "cdnr", "cdnur", "impg", "imps", "hsn", "exemp", "itcr" };

@@ -18,13 +18,15 @@ namespace BelneBex.Class
 
 namespace BelneBex.GSTR1
 {
-    public enum B2CSType { E, OE }
-    public enum B2CSSupplyType { INTER, INTRA }
-    public enum AdvanceTaxSupplyType { INTER, INTRA }
-    public enum AdvanceAdjustedDetailsSupplyType { INTER, INTRA }
-    public enum NilSupplyType { INTRB2B, INTRB2C, INTRAB2B, INTRAB2C }
-    public enum EXPPaymentType { WPAY, WOPAY }
-    public enum CDNURType { B2CL, EXPWP, EXPWOP }
+    // The JSON models are written leaving out default values, so the portal codes start at 1:
+    // none of them is the default that would be left out.
+    public enum B2CSType { E = 1, OE }
+    public enum B2CSSupplyType { INTER = 1, INTRA }
+    public enum AdvanceTaxSupplyType { INTER = 1, INTRA }
+    public enum AdvanceAdjustedDetailsSupplyType { INTER = 1, INTRA }
+    public enum NilSupplyType { INTRB2B = 1, INTRB2C, INTRAB2B, INTRAB2C }
+    public enum EXPPaymentType { WPAY = 1, WOPAY }
+    public enum CDNURType { B2CL = 1, EXPWP, EXPWOP }
 
     /// <summary>GSTR-2 sections; the handler parses the lower-case section names.</summary>
     public enum GSTR2Section { All, b2b, b2bur, cdnr, cdnur, impg, imps, hsn, exemp, itcr }
@@ -35,7 +37,7 @@ namespace BelneBex.GSTR1
 
 namespace BelneBex.GSTR2
 {
-    public enum B2BURSupplyType { INTER, INTRA }
+    public enum B2BURSupplyType { INTER = 1, INTRA }
 }
 
 namespace BelneBex.GSTR4

@@ -35,6 +35,13 @@ namespace BelneBex.EWAYBILL
                 dataGridView1.Columns.Add(new DataGridViewTextBoxColumn { Name = dc.ColumnName, HeaderText = dc.ColumnName, DataPropertyName = dc.ColumnName });
             }
             dataGridView1.DataSource = dt;
+            // A sizing mode set on the grid afterwards (MR.DisplayError fills the width) is handed
+            // to these columns too.
+            dataGridView1.AutoSizeColumnsModeChanged += (s, e) =>
+            {
+                foreach (DataGridViewColumn column in dataGridView1.Columns)
+                    column.AutoSizeMode = (DataGridViewAutoSizeColumnMode)dataGridView1.AutoSizeColumnsMode;
+            };
             KeyDown += (s, e) => { if (e.KeyCode == Keys.Escape) Close(); };
         }
     }
