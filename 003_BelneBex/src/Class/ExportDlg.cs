@@ -20,8 +20,8 @@ namespace BelneBex.Class
         private string _shortNM = "";
         private readonly string excelExtension;
         protected ComboBox cmbExptype = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 150 };
-        protected TextBox txtFilename = new TextBox { Width = 420 };
-        protected TextBox txtPath = new TextBox { Width = 420 };
+        protected TextBox txtFilename = new TextBox { Width = 400 };
+        protected TextBox txtPath = new TextBox { Width = 400 };
         protected Button btnBrowse = new Button { Text = "...", Width = 30 };
         protected Button btnExport = new Button { Text = "Export", Width = 100 };
         protected CheckBox chkOpen = new CheckBox { Text = "Open after export", AutoSize = true };

@@ -276,18 +276,37 @@ namespace BelneBex.GSTR1
 
     public class frmG1ExpDlg : ExportDlg
     {
-        private readonly string firstMonth;
+        private readonly System.Windows.Forms.CheckBox[] months = new System.Windows.Forms.CheckBox[0];
 
+        /// <summary>
+        /// For a quarterly return (isQuarter 1) the quarter's months starting at firstMonth (a
+        /// number or a month name) are offered to tick as already furnished through IFF.
+        /// </summary>
         public frmG1ExpDlg(string fp, string shortnm, bool createExcelTemplate, string financialYear, string exportFileName_Prefix, int isQuarter, string firstMonth, bool isIFF, string gstin, bool isReportStorage)
             : base(isIFF ? "IFF Export" : "GSTR1 Export", (isIFF ? "IFF_" : "GSTR1_") + fp, createExcelTemplate ? "" : "GSTR1.zip", ".xlsx", shortnm, financialYear, exportFileName_Prefix, isReportStorage, "Excel", "Csv")
         {
-            this.firstMonth = firstMonth;
+            int first;
+            if (isQuarter == 1 && (int.TryParse(firstMonth, out first) || (first = Utilities.GetMonthNumber(firstMonth)) > 0))
+            {
+                months = Enumerable.Range(0, 3).Select(i => new System.Windows.Forms.CheckBox
+                {
+                    Text = System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName((first + i - 1) % 12 + 1) + " (IFF)",
+                    Tag = ((first + i - 1) % 12 + 1).ToString(),
+                    AutoSize = true,
+                    Location = new System.Drawing.Point(12 + 140 * i, 150)
+                }).ToArray();
+                Controls.AddRange(months);
+                ClientSize = new System.Drawing.Size(ClientSize.Width, ClientSize.Height + 30);
+            }
         }
 
-        /// <summary>The months of the quarter left out of the export (GlobalClass._Gstr1Month).</summary>
+        /// <summary>
+        /// The ticked months, e.g. "4,5", whose rows the quarterly export leaves out
+        /// (GlobalClass._Gstr1Month).
+        /// </summary>
         public string GetMonth()
         {
-            return firstMonth;
+            return string.Join(",", months.Where(m => m.Checked).Select(m => (string)m.Tag));
         }
     }
 }
