@@ -33,8 +33,10 @@ namespace System.Data.OleDb
         public char Type = '?';   // FoxPro type of the value, '?' when not known
         public string Column;     // plain column reference
         public bool EmptyDate;
+        public int Dec = -1;      // decimals of a numeric value, -1 when not known
         public VfpField Field;
         public VfpExpr(string sql, char type) { Sql = sql; Type = type; }
+        public VfpExpr(string sql, char type, int dec) { Sql = sql; Type = type; Dec = dec; }
     }
 
     internal static class VfpLexer
@@ -173,10 +175,13 @@ namespace System.Data.OleDb
         public int ParamCount;
         public readonly List<int> ParamOrder = new List<int>();
         public readonly Dictionary<string, char> ColumnTypes = new Dictionary<string, char>(StringComparer.OrdinalIgnoreCase);
+        public readonly Dictionary<string, int> ColumnDecimals = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
         public string Kind;              // SELECT INSERT UPDATE DELETE
         public VfpTableRef Target;
         public bool InsertValuesOnly = true;
         readonly string collation;
+        public string FirstAlias { get { return firstAlias; } set { firstAlias = value; } }
+        string firstAlias;
 
         public VfpSql(string sql, string folder, List<VfpTableRef> known, string collation)
         {
@@ -215,9 +220,16 @@ namespace System.Data.OleDb
 
         string Statement(bool sub)
         {
-            StringBuilder o = new StringBuilder();
+            // FoxPro takes the clauses of a SELECT in any order; SQLite wants them in this one
+            string[] order = { "HEAD", "FROM", "WHERE", "GROUP", "HAVING", "ORDER" };
+            Dictionary<string, StringBuilder> parts = new Dictionary<string, StringBuilder>();
+            foreach (string b in order) parts[b] = new StringBuilder();
+            StringBuilder done = new StringBuilder();
+            StringBuilder o = parts["HEAD"];
             string clause = "";
             int item = 0;
+            bool colList = false, firstTuple = true;
+            int valuesAt = -1, valueCount = 0;
             string top = null;
             int depth = 0;
             bool first = true;
@@ -228,7 +240,9 @@ namespace System.Data.OleDb
                 if (k.Is(")"))
                 {
                     if (depth == 0 && sub) break;
-                    depth--; o.Append(") "); p++; continue;
+                    depth--; o.Append(") "); p++;
+                    if (clause == "VALUES" && depth == 0) firstTuple = false;
+                    continue;
                 }
                 if (first && !sub && k.Kind == VfpTokKind.Word) Kind = k.Upper;
                 first = false;
@@ -252,6 +266,7 @@ namespace System.Data.OleDb
                             if (Kind == "INSERT") InsertValuesOnly = false;
                             continue;
                         case "FROM":
+                            o = parts["FROM"];
                             o.Append("FROM ");
                             clause = "FROM";
                             if (Kind == "DELETE" && !sub && Target == null) { o.Append(TableRef(true, false)); }
@@ -285,15 +300,30 @@ namespace System.Data.OleDb
                             continue;
                         case "GROUP":
                         case "ORDER":
+                            o = parts[K];
                             o.Append(K + " ");
                             if (Peek().Is("BY")) o.Append(Next().Upper + " ");
                             clause = "ORDER";
                             continue;
                         case "WHERE":
                         case "HAVING":
+                            o = parts[K];
+                            o.Append(K + " ");
+                            clause = K;
+                            continue;
+                        case "UNION":
+                        case "EXCEPT":
+                        case "INTERSECT":
+                            foreach (string b in order) { done.Append(parts[b]); parts[b].Clear(); }
+                            o = parts["HEAD"];
+                            done.Append(K + " ");
+                            if (Peek().Is("ALL")) done.Append(Next().Upper + " ");
+                            clause = "";
+                            continue;
                         case "ON":
                         case "SET":
                         case "VALUES":
+                            if (K == "VALUES" && Kind == "INSERT" && !sub) valuesAt = o.Length;
                             o.Append(K + " ");
                             clause = K;
                             continue;
@@ -318,6 +348,7 @@ namespace System.Data.OleDb
                 }
                 if (k.Is("(") && (clause == "COLS" || clause == "VALUES"))
                 {
+                    if (clause == "COLS") colList = true;
                     p++; depth++; o.Append('(');
                     continue;
                 }
@@ -350,6 +381,7 @@ namespace System.Data.OleDb
                 }
                 VfpExpr x = Expr(0);
                 o.Append(x.Sql).Append(' ');
+                if (clause == "VALUES" && depth == 1 && firstTuple) valueCount++;
                 if (clause == "SELECT")
                 {
                     string alias = null;
@@ -358,11 +390,19 @@ namespace System.Data.OleDb
                     if (alias == null && x.Column == null) alias = AutoName(x, item);
                     if (alias != null) o.Append("AS ").Append(Ident(alias)).Append(' ');
                     string name = (alias ?? x.Column ?? "").ToLowerInvariant();
-                    if (name.Length > 0 && !sub && !ColumnTypes.ContainsKey(name)) ColumnTypes[name] = x.Type;
+                    if (name.Length > 0 && !sub && !ColumnTypes.ContainsKey(name)) { ColumnTypes[name] = x.Type; ColumnDecimals[name] = x.Dec; }
                 }
             }
-            if (top != null) o.Append("LIMIT ").Append(top).Append(' ');
-            return o.ToString();
+            if (valuesAt >= 0 && !colList && Target != null && Target.Schema != null)
+            {
+                // FoxPro fills the first fields from a shorter VALUES list
+                List<string> names = new List<string>();
+                foreach (VfpField f in Target.Schema.DataFields) if (names.Count < valueCount) names.Add(Ident(f.Name));
+                parts["HEAD"].Insert(valuesAt, "(" + string.Join(", ", names.ToArray()) + ") ");
+            }
+            foreach (string b in order) done.Append(parts[b]);
+            if (top != null) done.Append("LIMIT ").Append(top).Append(' ');
+            return done.ToString();
         }
 
         static string AutoName(VfpExpr x, int item)
@@ -402,7 +442,9 @@ namespace System.Data.OleDb
                 if (Peek().Kind == VfpTokKind.Word && !IsKeyword(Peek())) a = " AS " + Ident(Next().Text);
                 return "(" + subq + ")" + a + " ";
             }
-            string name = ReadName(t, ref p);
+            string name;
+            if (k.Is("(") && Peek(1).Kind == VfpTokKind.String && Peek(2).Is(")")) { name = Peek(1).Text; p += 3; }
+            else name = ReadName(t, ref p);
             int bang = name.IndexOf('!');
             if (bang >= 0) name = name.Substring(bang + 1);
             string path = VfpPath.Table(folder, name);
@@ -428,6 +470,7 @@ namespace System.Data.OleDb
             aliases[alias ?? baseAlias] = r;
             if (!aliases.ContainsKey(r.SqlName)) aliases[r.SqlName] = r;
             string s = Ident(r.SqlName);
+            if (firstAlias == null) firstAlias = alias ?? (allowAlias && r.SqlName != baseAlias.ToLowerInvariant() ? baseAlias : r.SqlName);
             if (alias != null) s += " AS " + Ident(alias);
             else if (!string.Equals(r.SqlName, baseAlias, StringComparison.OrdinalIgnoreCase) && allowAlias) s += " AS " + Ident(baseAlias);
             return s + " ";
@@ -480,6 +523,8 @@ namespace System.Data.OleDb
             }
             return -1;
         }
+
+        static int MaxDec(VfpExpr a, VfpExpr b) { return a.Dec >= 0 && b.Dec >= 0 ? Math.Max(a.Dec, b.Dec) : -1; }
 
         static bool IsNum(char c) { return c == 'N' || c == 'F' || c == 'I' || c == 'Y' || c == 'B'; }
         static bool IsStr(char c) { return c == 'C' || c == 'M' || c == 'V'; }
@@ -561,13 +606,9 @@ namespace System.Data.OleDb
                 case ">=":
                     {
                         string so = o == "==" ? "=" : (o == "!=" || o == "#") ? "<>" : o;
-                        if (r.EmptyDate || l.EmptyDate)
-                        {
-                            VfpExpr x = r.EmptyDate ? l : r;
-                            if (so == "=") return new VfpExpr("(" + x.Sql + " IS NULL)", 'L');
-                            if (so == "<>") return new VfpExpr("(" + x.Sql + " IS NOT NULL)", 'L');
-                        }
-                        if (IsStr(l.Type) || IsStr(r.Type) || l.Type == '?' || r.Type == '?')
+                        // a character field compares by its own collation; other text needs it named
+                        bool column = (l.Field != null && IsStr(l.Type)) || (r.Field != null && IsStr(r.Type));
+                        if (!column && (IsStr(l.Type) || IsStr(r.Type) || l.Type == '?' || r.Type == '?'))
                             return new VfpExpr("(" + l.Sql + " " + so + " " + r.Sql + " COLLATE " + collation + ")", 'L');
                         return new VfpExpr("(" + l.Sql + " " + so + " " + r.Sql + ")", 'L');
                     }
@@ -575,13 +616,13 @@ namespace System.Data.OleDb
                     return new VfpExpr("(" + l.Sql + " || " + r.Sql + ")", 'C');
                 case "+":
                     if (IsStr(l.Type) && IsStr(r.Type)) return new VfpExpr("(" + l.Sql + " || " + r.Sql + ")", 'C');
-                    if (IsNum(l.Type) && IsNum(r.Type)) return new VfpExpr("(" + l.Sql + " + " + r.Sql + ")", 'N');
+                    if (IsNum(l.Type) && IsNum(r.Type)) return new VfpExpr("(" + l.Sql + " + " + r.Sql + ")", 'N', MaxDec(l, r));
                     return new VfpExpr("fox_add(" + l.Sql + ", " + r.Sql + ")", IsStr(l.Type) || IsStr(r.Type) ? 'C' : IsDate(l.Type) ? l.Type : IsDate(r.Type) ? r.Type : (IsNum(l.Type) || IsNum(r.Type)) ? 'N' : '?');
                 case "-":
-                    if (IsNum(l.Type) && IsNum(r.Type)) return new VfpExpr("(" + l.Sql + " - " + r.Sql + ")", 'N');
+                    if (IsNum(l.Type) && IsNum(r.Type)) return new VfpExpr("(" + l.Sql + " - " + r.Sql + ")", 'N', MaxDec(l, r));
                     return new VfpExpr("fox_sub(" + l.Sql + ", " + r.Sql + ")", IsStr(l.Type) ? 'C' : (IsDate(l.Type) && IsDate(r.Type)) ? 'N' : IsDate(l.Type) ? l.Type : 'N');
                 case "*":
-                    return new VfpExpr("(" + l.Sql + " * " + r.Sql + ")", 'N');
+                    return new VfpExpr("(" + l.Sql + " * " + r.Sql + ")", 'N', l.Dec >= 0 && r.Dec >= 0 ? Math.Min(l.Dec + r.Dec, 18) : -1);
                 case "/":
                     return new VfpExpr("(CAST(" + l.Sql + " AS REAL) / " + r.Sql + ")", 'N');
                 case "%":
@@ -605,7 +646,7 @@ namespace System.Data.OleDb
             {
                 p++;
                 VfpExpr e = Expr(8);
-                return new VfpExpr("(-" + e.Sql + ")", e.Type);
+                return new VfpExpr("(-" + e.Sql + ")", e.Type, e.Dec);
             }
             if (k.Is("+")) { p++; return Expr(8); }
             return Primary();
@@ -617,7 +658,7 @@ namespace System.Data.OleDb
             switch (k.Kind)
             {
                 case VfpTokKind.Number:
-                    return new VfpExpr(k.Text.StartsWith(".") ? "0" + k.Text : k.Text, 'N');
+                    return new VfpExpr(k.Text.StartsWith(".") ? "0" + k.Text : k.Text, 'N', k.Text.Contains("e") || k.Text.Contains("E") ? -1 : k.Text.IndexOf('.') < 0 ? 0 : k.Text.Length - k.Text.IndexOf('.') - 1);
                 case VfpTokKind.String:
                     return new VfpExpr("'" + k.Text.Replace("'", "''") + "'", 'C');
                 case VfpTokKind.Bool:
@@ -647,7 +688,7 @@ namespace System.Data.OleDb
                 }
                 if (!Peek().Is(")")) throw Error("Syntax error: missing ).");
                 p++;
-                return new VfpExpr("(" + e.Sql + ")", e.Type) { EmptyDate = e.EmptyDate };
+                return new VfpExpr("(" + e.Sql + ")", e.Type, e.Dec) { EmptyDate = e.EmptyDate };
             }
             if (k.Is("*")) return new VfpExpr("*", '?');
             if (k.Kind == VfpTokKind.Word)
@@ -692,6 +733,7 @@ namespace System.Data.OleDb
                 if (string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase))
                 {
                     e.Type = f.Type; e.Field = f;
+                    e.Dec = f.Type == 'N' || f.Type == 'F' ? f.Decimals : f.Type == 'Y' ? 4 : f.Type == 'I' ? 0 : -1;
                     return true;
                 }
             return false;
@@ -701,7 +743,7 @@ namespace System.Data.OleDb
         {
             string x = s.TrimStart('^').Trim();
             if (x.Length == 0 || x.Replace("/", "").Replace("-", "").Replace(".", "").Replace(":", "").Trim().Length == 0)
-                return new VfpExpr("NULL", 'D') { EmptyDate = true };
+                return new VfpExpr("''", 'D') { EmptyDate = true };
             DateTime dt;
             string[] strict = { "yyyy-M-d", "yyyy/M/d", "yyyy.M.d", "yyyy-M-d H:m:s", "yyyy/M/d H:m:s", "yyyy-M-d H:m", "yyyy/M/d H:m", "yyyy-M-d h:m:s tt", "yyyy/M/d h:m:s tt", "yyyy-M-d h:m tt", "yyyy/M/d h:m tt" };
             string[] american = { "M/d/yyyy", "M/d/yy", "M-d-yyyy", "M.d.yyyy", "M/d/yyyy H:m:s", "M/d/yyyy H:m", "M/d/yyyy h:m:s tt", "M/d/yyyy h:m tt" };
@@ -771,10 +813,11 @@ namespace System.Data.OleDb
                     case 'I': return new VfpExpr("CAST(" + v.Sql + " AS INTEGER)", 'I');
                     case 'L': return new VfpExpr("(CASE WHEN fox_empty(" + v.Sql + ") THEN 0 ELSE 1 END)", 'L');
                     case 'D': return new VfpExpr("substr(" + v.Sql + ", 1, 10)", 'D');
-                    case 'T': return new VfpExpr("fox_ttoc(" + v.Sql + ")", 'T');
+                    case 'T': return new VfpExpr("datetime(" + v.Sql + ")", 'T');
                     default: return new VfpExpr("fox_round(CAST(" + v.Sql + " AS REAL), " + dec + ")", 'N');
                 }
             }
+            name = FullName(name);
             List<VfpExpr> a = Args();
             string all = Join(a);
             VfpExpr a0 = a.Count > 0 ? a[0] : new VfpExpr("NULL", '?');
@@ -805,25 +848,29 @@ namespace System.Data.OleDb
                 case "MONTH": return new VfpExpr("CAST(strftime('%m', " + all + ") AS INTEGER)", 'N');
                 case "DAY": return new VfpExpr("CAST(strftime('%d', " + all + ") AS INTEGER)", 'N');
                 case "DATE": return new VfpExpr(a.Count == 0 ? "date('now', 'localtime')" : "fox_date(" + all + ")", 'D');
-                case "DATETIME": return new VfpExpr("datetime('now', 'localtime')", 'T');
+                case "DATETIME": return new VfpExpr(a.Count == 0 ? "datetime('now', 'localtime')" : "fox_datetime(" + all + ")", 'T');
                 case "IIF":
                     if (a.Count != 3) throw Error("Function IIF needs three arguments.");
-                    return new VfpExpr("(CASE WHEN " + a[0].Sql + " THEN " + a[1].Sql + " ELSE " + a[2].Sql + " END)", a[1].Type != '?' ? a[1].Type : a[2].Type);
+                    return new VfpExpr("(CASE WHEN " + a[0].Sql + " THEN " + a[1].Sql + " ELSE " + a[2].Sql + " END)", a[1].Type != '?' ? a[1].Type : a[2].Type, MaxDec(a[1], a[2]));
                 case "EMPTY": return new VfpExpr("fox_empty(" + all + ")", 'L');
                 case "ISNULL":
                     if (a.Count == 2) return new VfpExpr("ifnull(" + all + ")", a0.Type);
                     return new VfpExpr("(" + all + " IS NULL)", 'L');
                 case "NVL":
-                case "EVL": return new VfpExpr((name == "NVL" ? "ifnull(" : "fox_evl(") + all + ")", a0.Type != '?' ? a0.Type : a[1].Type);
-                case "ROUND": return new VfpExpr("fox_round(" + all + ")", 'N');
-                case "INT": return new VfpExpr("fox_int(" + all + ")", 'N');
-                case "CEILING": return new VfpExpr("fox_ceiling(" + all + ")", 'N');
-                case "FLOOR": return new VfpExpr("fox_floor(" + all + ")", 'N');
-                case "ABS": return new VfpExpr("abs(" + all + ")", a0.Type == '?' ? 'N' : a0.Type);
+                case "EVL": return new VfpExpr((name == "NVL" ? "ifnull(" : "fox_evl(") + all + ")", a0.Type != '?' ? a0.Type : a[1].Type, MaxDec(a0, a[1]));
+                case "ROUND":
+                    {
+                        int n;
+                        return new VfpExpr("fox_round(" + all + ")", 'N', a.Count > 1 && int.TryParse(a[1].Sql, NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? Math.Max(n, 0) : -1);
+                    }
+                case "INT": return new VfpExpr("fox_int(" + all + ")", 'N', 0);
+                case "CEILING": return new VfpExpr("fox_ceiling(" + all + ")", 'N', 0);
+                case "FLOOR": return new VfpExpr("fox_floor(" + all + ")", 'N', 0);
+                case "ABS": return new VfpExpr("abs(" + all + ")", a0.Type == '?' ? 'N' : a0.Type, a0.Dec);
                 case "MAX":
-                case "MIN": return new VfpExpr(name.ToLowerInvariant() + "(" + all + ")", a0.Type);
-                case "SUM":
-                case "AVG": return new VfpExpr(name.ToLowerInvariant() + "(" + all + ")", 'N');
+                case "MIN": return new VfpExpr(name.ToLowerInvariant() + "(" + all + ")", a0.Type, a.Count == 1 ? a0.Dec : -1);
+                case "SUM": return new VfpExpr("sum(" + all + ")", 'N', a0.Dec);
+                case "AVG": return new VfpExpr("avg(" + all + ")", 'N');
                 case "COUNT": return new VfpExpr("count(" + (a.Count == 0 ? "*" : all) + ")", 'I');
                 case "CHR": return new VfpExpr("char(" + all + ")", 'C');
                 case "ASC": return new VfpExpr("unicode(" + all + ")", 'N');
@@ -835,7 +882,14 @@ namespace System.Data.OleDb
                 case "MOD": return new VfpExpr("fox_mod(" + all + ")", 'N');
                 case "INLIST": return new VfpExpr("(" + a0.Sql + " COLLATE " + collation + " IN (" + Join(a, 1) + "))", 'L');
                 case "BETWEEN": return new VfpExpr("(" + a0.Sql + " COLLATE " + collation + " BETWEEN " + a[1].Sql + " AND " + a[2].Sql + ")", 'L');
-                case "RECNO": return new VfpExpr(a.Count == 0 ? "rowid" : Ident(a0.Sql.Trim('\'')) + ".rowid", 'N');
+                case "RECNO": return new VfpExpr(a.Count == 0 ? (Tables.Count > 1 && firstAlias != null ? Ident(firstAlias) + ".rowid" : "rowid") : Ident(a0.Sql.Trim('\'')) + ".rowid", 'N');
+                case "RECCOUNT":
+                    {
+                        VfpTableRef r = null;
+                        if (a.Count > 0) aliases.TryGetValue(a0.Sql.Trim('\''), out r);
+                        else if (Tables.Count > 0) r = Tables[0];
+                        return new VfpExpr(r != null && r.Schema != null ? r.Schema.Records.Count.ToString(CultureInfo.InvariantCulture) : "0", 'N');
+                    }
                 case "DELETED": return new VfpExpr("0", 'L');
                 case "TRANSFORM": return new VfpExpr("fox_str0(" + a0.Sql + ")", 'C');
                 case "SIGN": return new VfpExpr("fox_sign(" + all + ")", 'N');
@@ -857,6 +911,23 @@ namespace System.Data.OleDb
                     }
             }
             throw Error("Function name is missing ). Unknown function " + name + "().");
+        }
+
+        static readonly string[] FunctionNames =
+        {
+            "ALLTRIM", "TRIM", "RTRIM", "LTRIM", "UPPER", "LOWER", "LEN", "SUBSTR", "SUBSTRING", "LEFT", "RIGHT", "PADL", "PADR", "PADC",
+            "STR", "VAL", "DTOS", "DTOC", "TTOC", "CTOD", "TTOD", "YEAR", "MONTH", "DAY", "DATE", "DATETIME", "IIF", "EMPTY", "ISNULL",
+            "NVL", "EVL", "ROUND", "INT", "CEILING", "FLOOR", "ABS", "MAX", "MIN", "SUM", "AVG", "COUNT", "CHR", "ASC", "AT", "ATC",
+            "STRTRAN", "SPACE", "REPLICATE", "MOD", "INLIST", "BETWEEN", "RECNO", "RECCOUNT", "DELETED", "TRANSFORM", "SIGN", "SQRT",
+            "GOMONTH", "CDOW", "CMONTH", "DOW", "OCCURS", "PROPER", "ICASE"
+        };
+
+        /// <summary>FoxPro takes any function name shortened to four letters or more.</summary>
+        static string FullName(string name)
+        {
+            if (name.Length < 4 || Array.IndexOf(FunctionNames, name) >= 0) return name;
+            foreach (string f in FunctionNames) if (f.StartsWith(name, StringComparison.Ordinal)) return f;
+            return name;
         }
 
         /// <summary>FoxPro field type letter of a type written in CREATE TABLE or CAST.</summary>
