@@ -305,19 +305,27 @@ namespace Enterprise.Tests.BelneBex
             Assert.Equal("KILOGRAMS", Cell(xlsm, "4", "I5"));
         }
 
-        [Fact]
-        public void Gstr3B_FillsTheDownloadedTemplate()
+        // GSTR3BNEW.zip is downloaded when missing; a GSTR3B.zip at hand alone is used as it is.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void Gstr3B_FillsTheTemplate(bool oldAtHand)
         {
             Sql(co, "CREATE TABLE G3B (G3bmain C(2), G3bsub C(2), G3bsub1 C(2), G3b001 C(60), G3b002 C(30), G3b003 N(14,2), G3b004 N(14,2), G3b005 N(14,2), G3b006 N(14,2), G3b007 N(14,2))",
                 "INSERT INTO G3B (G3bmain, G3bsub, G3b003, G3b005, G3b006) VALUES ('31', 'A1', 10000, 900, 900)",
                 "INSERT INTO G3B (G3bmain, G3bsub, G3b004) VALUES ('40', 'A1', 100)");
             File.Delete("GSTR3BNEW.zip");
+            File.Delete("GSTR3B.zip");
+            if (oldAtHand)
+                File.Move(GstTemplates.WriteZip("U0005", co), "GSTR3B.zip");
             string xlsm = Path.Combine(co, "3b.xlsm");
             Assert.True(new G3BHandler(co) { GSTIN = Gstin, PersonName = "P", FinancialYear = "2024-25", MonthName = "April" }.ExportMiracleData(xlsm, 0));
             Assert.Equal(Gstin, Cell(xlsm, "GSTR-3B", "C5"));
             Assert.Equal(10000d, Convert.ToDouble(Cell(xlsm, "GSTR-3B", "C11")));
             Assert.Equal(900d, Convert.ToDouble(Cell(xlsm, "GSTR-3B", "E11")));
             Assert.Equal(100d, Convert.ToDouble(Cell(xlsm, "GSTR-3B", "C22")));
+            Assert.Equal(!oldAtHand, File.Exists("GSTR3BNEW.zip"));
+            File.Delete("GSTR3B.zip");
         }
 
         // GSTR-7 reads its template beside the program; the JSON groups the deductions by deductee.
