@@ -27,7 +27,21 @@ namespace BelneBex.EWAYBILL
                 AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.DisplayedCells
             };
             Controls.Add(dataGridView1);
+            // The columns are made here from the table rather than generated on binding, which
+            // may make them again when the form is shown and lose the headers callers set.
+            dataGridView1.AutoGenerateColumns = false;
+            foreach (DataColumn dc in dt.Columns)
+            {
+                dataGridView1.Columns.Add(new DataGridViewTextBoxColumn { Name = dc.ColumnName, HeaderText = dc.ColumnName, DataPropertyName = dc.ColumnName });
+            }
             dataGridView1.DataSource = dt;
+            // A sizing mode set on the grid afterwards (MR.DisplayError fills the width) is handed
+            // to these columns too.
+            dataGridView1.AutoSizeColumnsModeChanged += (s, e) =>
+            {
+                foreach (DataGridViewColumn column in dataGridView1.Columns)
+                    column.AutoSizeMode = (DataGridViewAutoSizeColumnMode)dataGridView1.AutoSizeColumnsMode;
+            };
             KeyDown += (s, e) => { if (e.KeyCode == Keys.Escape) Close(); };
         }
     }
