@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Security.Cryptography;
 using Ionic.Zip;
 using System.Net;
+using ControlLibrary;
 
 namespace TalraVex
 {
@@ -50,6 +51,7 @@ namespace TalraVex
                 }
                 else
                 {
+                    lError = objTG.LastError;
                     objTG = null;
                     return 0;
                 }
@@ -213,7 +215,7 @@ namespace TalraVex
                     {
                         if (!DownloadMZip("TELEGRAM").StartsWith("ERROR"))
                         {
-                            string MSFile = Path.Combine(Application.StartupPath, "MReport", "TELEGRAM.ZIP");
+                            string MSFile = Path.Combine(Application.StartupPath, "MReport", "TELEGRAM.zip");
                             if (File.Exists(MSFile))
                             {
                                 var LIBSZip = ZipFile.Read(MSFile);
@@ -240,7 +242,9 @@ namespace TalraVex
             try
             {
                 string nUrl = "";
-                nUrl = OpenURL("https://www.vendor-updates.example/GetInfo/GetInfo/URL/APP002/U0002");
+                // TGUPDATETEST.txt in the working directory holds the base URL of an update server to ask in
+                // place of the fixed one (a test server on this machine).
+                nUrl = OpenURL(File.Exists("TGUPDATETEST.txt") ? File.ReadAllText("TGUPDATETEST.txt").Trim() + "GetInfo/GetInfo/URL/APP002/U0002" : "https://www.vendor-updates.example/GetInfo/GetInfo/URL/APP002/U0002");
                 if (nUrl == "" || nUrl.StartsWith("ERROR"))
                 {
                     return "ERROR=Web URL Not Found!" + Environment.NewLine + "Please check internet connection.";
@@ -357,7 +361,7 @@ namespace TalraVex
         {
             try
             {
-                var host = System.Net.Dns.GetHostEntry("www.google.com");
+                var host = System.Net.Dns.GetHostEntry(File.Exists("TGUPDATETEST.txt") ? new Uri(File.ReadAllText("TGUPDATETEST.txt").Trim()).Host : "www.google.com");
                 return 1;
             }
             catch
