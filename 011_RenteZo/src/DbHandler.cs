@@ -349,6 +349,94 @@ namespace RenteZo
             return _r;
         }
 
+        public DataTable GetDataTable(string query)
+        {
+            return GetData(query);
+        }
+
+        public DataTable GetDataTableByTableName(string tableName)
+        {
+            return GetData("SELECT * FROM " + tableName);
+        }
+
+        /// <summary>
+        /// Rows of tableName whose field is one of the quoted codes, read in chunks of IN lists.
+        /// </summary>
+        public DataTable GetDataTableUsingChunk(string tableName, string field, List<string> quotedCodes)
+        {
+            DataTable dt = GetData("SELECT * FROM " + tableName + " WHERE 1=2");
+            for (int i = 0; quotedCodes != null && i < quotedCodes.Count; i += 20)
+                dt.Merge(GetData("SELECT * FROM " + tableName + " WHERE " + field + " IN (" + string.Join(",", quotedCodes.Skip(i).Take(20)) + ")"));
+            return dt;
+        }
+
+        public int Delete(string tableName, string field, string code)
+        {
+            _whereParams.Clear();
+            try
+            {
+                ReOpenConnection();
+                using (OleDbCommand cmd = new OleDbCommand("DELETE FROM " + tableName + " WHERE " + field + " = ?", con))
+                {
+                    cmd.Parameters.Add(new OleDbParameter("code", code));
+                    return cmd.ExecuteNonQuery();
+                }
+            }
+            finally
+            {
+                Close();
+            }
+        }
+
+        /// <summary>
+        /// Same as RecordExist, with the values of _whereParams for the query's ? markers.
+        /// </summary>
+        public bool RecordExistWithParameters(string query)
+        {
+            try
+            {
+                ReOpenConnection();
+                using (OleDbCommand cmd = new OleDbCommand(query, con))
+                {
+                    foreach (String dwKey in _whereParams.Keys)
+                        cmd.Parameters.Add(new OleDbParameter(dwKey, _whereParams[dwKey]));
+                    return Convert.ToInt32(cmd.ExecuteScalar()) > 0;
+                }
+            }
+            finally
+            {
+                ClearParameters();
+                Close();
+            }
+        }
+
+        /// <summary>
+        /// Empty copy of tableName (structure only) in targetFolder.
+        /// </summary>
+        public void CreateDBF(string tableName, string targetFolder)
+        {
+            string source = Path.Combine(con.DataSource, tableName);
+            foreach (string ext in new[] { ".DBF", ".FPT" })
+                if (File.Exists(source + ext))
+                    File.Copy(source + ext, Path.Combine(targetFolder, tableName + ext), true);
+            new DbHandler(targetFolder).ExecQuery("ZAP " + tableName);
+        }
+
+        public void AddColumn(string tableName, string columnDefinition)
+        {
+            ExecQuery("ALTER TABLE " + tableName + " ADD COLUMN " + columnDefinition);
+        }
+
+        public void CreateCodeCusrosrDBF()
+        {
+            ExecQuery("CREATE TABLE CODECURSOR (CH_01 C(100), CH_02 C(100), CH_03 C(100), CH_04 C(100), CH_05 C(100), CH_06 C(100), CH_07 C(100), CH_08 C(100), CH_09 C(100), CH_10 C(100))");
+        }
+
+        public void CreatePacketInfoDBF()
+        {
+            ExecQuery("CREATE TABLE SYNCEXPINFO (FIELD01 C(20), FIELD02 M)");
+        }
+
         private void ClearParameters()
         {
             _params.Clear();

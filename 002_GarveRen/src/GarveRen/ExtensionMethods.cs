@@ -65,7 +65,7 @@ namespace GarveRen
         /// <param name="data"></param>
         /// <returns>string</returns>
 
-        public static string JSubstring(this Object data, int position, int noOfCharacter)
+        public static string JSubstring(this Object data, int position, int noOfCharacter = -1)
         {
             string dataStr = "";
             try

@@ -1,8 +1,8 @@
+using RenteZo;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using GarveRen.EI_Validator;
 
 namespace GarveRen
 {

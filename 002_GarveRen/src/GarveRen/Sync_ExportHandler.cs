@@ -1,5 +1,6 @@
 using IxmeDex.IMPEXP.Models;
 using Newtonsoft.Json;
+using RenteZo;
 using System;
 using System.Collections.Generic;
 using System.Data;

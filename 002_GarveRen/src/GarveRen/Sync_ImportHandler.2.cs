@@ -1,7 +1,7 @@
-using GarveRen.RestApiUsers;
 using IxmeDex;
 using IxmeDex.IMPEXP.Models;
 using Newtonsoft.Json.Linq;
+using RenteZo;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -10,7 +10,7 @@ using System.Security.Cryptography;
 
 namespace GarveRen
 {
-    public class Sync_ImportHandler
+    public partial class Sync_ImportHandler
     {
         GlobalDataHolder objGlobal;
         public Sync_CommonHandler objCommonHandler;

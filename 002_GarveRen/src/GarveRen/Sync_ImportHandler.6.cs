@@ -394,7 +394,7 @@ namespace GarveRen
             }
             if (isCalBalance)
             {
-                VouBase vouBase = new VouBase("", "", "", objGlobal: this.objGlobal, objParameters: objParameters);
+                VouBase vouBase = new VouBase("", "", "", objGlobal: this.objGlobal, objParam: objParameters);
                 vouBase.Process_T05(guidcode, false, isAvailable);
             }
         }

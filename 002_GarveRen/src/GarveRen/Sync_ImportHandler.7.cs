@@ -3,12 +3,9 @@ using System.Data;
 using System.Linq;
 namespace GarveRen
 {
-    public class Sync_ImportHandler
+    public partial class Sync_ImportHandler
     {
         Parameters objParameters;
-        GlobalDataHolder objGlobal;
-        public Sync_CommonHandler objCommonHandler;
-        public DataSet dsDataToImport;
         DataTable dt_RKACCGID;
 
         public void ACT_AppendT43()

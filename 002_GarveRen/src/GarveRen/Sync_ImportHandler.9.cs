@@ -4,8 +4,6 @@ using System.Data;
 using System.IO;
 using System.Linq;
 
-using GarveRen.Models;
-using AxMRULTILITY;
 
 namespace GarveRen
 {
@@ -454,7 +452,7 @@ namespace GarveRen
                                         .Select(s => s[random.Next(s.Length)]).ToArray());
         }
 
-        private string GenerateNewCode(string prefix, int length, string dbfName, string codeField, DataTable dtToCheckExists, bool isCheckInternally = false)
+        private string GenerateNewCode(string prefix, int length, string dbfName, string codeField, DataTable dtToCheckExists = null, bool isCheckInternally = false)
         {
             string newCode = "";
             bool valid = false;

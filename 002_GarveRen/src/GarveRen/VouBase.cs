@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using GarveRen.B2B.B2BVoucher;
-using static GarveRen.B2B.B2BVoucher.GIDUtil;
 using System.Text;
 using Newtonsoft.Json;
 

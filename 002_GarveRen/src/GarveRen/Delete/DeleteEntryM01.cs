@@ -1,5 +1,3 @@
-using GarveRen.DataRepository;
-using MRDLLEI02;
 using System;
 using System.Data;
 using System.IO;
@@ -285,7 +283,7 @@ namespace GarveRen.Delete
         {
             if (objGlobal.objGlobalSetupData._BILLTOBIL && objGlobal.dbHandler_Year.GetFieldValue("SELECT FIELD08 FROM RKACCM01 WHERE FIELD01='" + code + "'").ConvertToString() == "2")
             {
-                var objD = new VouBase("OPBL"+ code, Action.D, "", objGlobal, objParameters);
+                var objD = new VouBase("OPBL"+ code, Action.D.ToString(), "", objGlobal, objParameters);
                 objD.DeleteB2BData();
             }
             if (objGlobal.objGlobalSetupData._COSTCENT)

@@ -1,5 +1,3 @@
-using GarveRen.DataRepository;
-using MRDLLEI02;
 using System;
 using System.Linq;
 using System.Data;

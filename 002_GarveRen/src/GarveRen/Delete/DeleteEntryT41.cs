@@ -1,4 +1,3 @@
-using AxMRDLLDS01;
 using System;
 using System.Data;
 using System.Globalization;
