@@ -180,6 +180,27 @@ namespace RenteZo
             }
         }
 
+        /// <summary>
+        /// Same as ExecQuery, with the values of the query's ? markers passed as parameters.
+        /// </summary>
+        public int ExecQuery(string query, params object[] values)
+        {
+            try
+            {
+                ReOpenConnection();
+                using (OleDbCommand cmd = new OleDbCommand(query, con))
+                {
+                    foreach (object value in values)
+                        cmd.Parameters.Add(new OleDbParameter("?", value));
+                    return cmd.ExecuteNonQuery();
+                }
+            }
+            finally
+            {
+                Close();
+            }
+        }
+
         public object GetFieldValue(string query)
         {
             try
@@ -415,10 +436,9 @@ namespace RenteZo
         /// </summary>
         public void CreateDBF(string tableName, string targetFolder)
         {
-            string source = Path.Combine(con.DataSource, tableName);
             foreach (string ext in new[] { ".DBF", ".FPT" })
-                if (File.Exists(source + ext))
-                    File.Copy(source + ext, Path.Combine(targetFolder, tableName + ext), true);
+                foreach (string file in Directory.GetFiles(con.DataSource).Where(f => Path.GetFileName(f).Equals(tableName + ext, StringComparison.OrdinalIgnoreCase)))
+                    File.Copy(file, Path.Combine(targetFolder, tableName + ext), true);
             new DbHandler(targetFolder).ExecQuery("ZAP " + tableName);
         }
 
@@ -429,12 +449,12 @@ namespace RenteZo
 
         public void CreateCodeCusrosrDBF()
         {
-            ExecQuery("CREATE TABLE CODECURSOR (CH_01 C(100), CH_02 C(100), CH_03 C(100), CH_04 C(100), CH_05 C(100), CH_06 C(100), CH_07 C(100), CH_08 C(100), CH_09 C(100), CH_10 C(100))");
+            ExecQuery("CREATE TABLE CODECURSOR.DBF (CH_01 C(100), CH_02 C(100), CH_03 C(100), CH_04 C(100), CH_05 C(100), CH_06 C(100), CH_07 C(100), CH_08 C(100), CH_09 C(100), CH_10 C(100))");
         }
 
         public void CreatePacketInfoDBF()
         {
-            ExecQuery("CREATE TABLE SYNCEXPINFO (FIELD01 C(20), FIELD02 M)");
+            ExecQuery("CREATE TABLE SYNCEXPINFO.DBF (FIELD01 C(20), FIELD02 M)");
         }
 
         private void ClearParameters()

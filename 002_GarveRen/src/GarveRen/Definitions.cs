@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Enterprise.Tests")]
+
 namespace GarveRen
 {
     public enum SyncType { Master, Transaction, AddressBook, Process, Configuration }

@@ -266,9 +266,24 @@ namespace GarveRen
             return guid;
         }
 
+        /// <summary>
+        /// Adds (A) or takes back (D) the ledger lines of the voucher (RKACCT01: FIELD03 account,
+        /// FIELD05 amount, FIELD06 C/D) in the account balances (RKACAMB1: MB1F97 credit, MB1F98
+        /// debit, MB1F99 = MB1F90 + MB1F97 - MB1F98).
+        /// </summary>
         public void SaveM01Effect(Action action, string voucherCode)
         {
-            WriteLog(LogType.Info, "Account balance effect " + action + " of voucher " + voucherCode + " is left to the program's balance rebuild.", null);
+            if (!listOfYearLevelDBF.Contains("RKACAMB1"))
+                return;
+            decimal sign = action == Action.D ? -1 : 1;
+            foreach (DataRow dr in dbHandler_Year.GetData("SELECT FIELD03, FIELD05, FIELD06 FROM RKACCT01 WHERE FIELD01 = ?", voucherCode).Rows)
+            {
+                string field = dr["FIELD06"].ConvertToString() == "C" ? "MB1F97" : dr["FIELD06"].ConvertToString() == "D" ? "MB1F98" : null;
+                if (field == null)
+                    continue;
+                dbHandler_Year.ExecQuery("UPDATE RKACAMB1 SET " + field + " = " + field + " + ? WHERE MB1F01 = ?", dr["FIELD05"].ConvertToDecimal() * sign, dr["FIELD03"].ConvertToString());
+                dbHandler_Year.ExecQuery("UPDATE RKACAMB1 SET MB1F99 = MB1F90 + MB1F97 - MB1F98 WHERE MB1F01 = ?", dr["FIELD03"].ConvertToString());
+            }
         }
 
         public void SaveM21Effect(Action action, string voucherCode)
