@@ -50,5 +50,34 @@ namespace Enterprise.Tests.GarveRen
                 Assert.Equal(4, GarveRenCompany.Query(a.Folder, "SELECT * FROM RKACCGID").Rows.Count);
             }
         }
+    
+        [Fact]
+        public void ImportRemapsCodesAppendsAndUpdatesOnSecondImport()
+        {
+            using (var a = new GarveRenCompany("Alpha", true))
+            using (var b = new GarveRenCompany("Beta", false))
+            {
+                string party = Import(b, Export(a, "RKACCM01", "AP000001", SyncType.Master, "ACCT"));
+                Assert.NotEqual("AP000001", party);
+                Assert.Equal("Ramesh Traders", GarveRenCompany.Query(b.Year, "SELECT FIELD02 FROM RKACCM01 WHERE FIELD01 = '" + party + "'").Rows[0][0].ToString().Trim());
+                string guid = GarveRenCompany.Query(a.Folder, "SELECT FIELD03 FROM RKACCGID WHERE FIELD02 = 'AP000001'").Rows[0][0].ToString();
+                Assert.Equal(party, GarveRenCompany.Query(b.Folder, "SELECT FIELD02 FROM RKACCGID WHERE FIELD03 = '" + guid + "'").Rows[0][0].ToString().Trim());
+
+                string voucher = Import(b, Export(a, "RKACCT41", "SS0000000001", SyncType.Transaction, "TRAN"));
+                DataTable t41 = GarveRenCompany.Query(b.Year, "SELECT * FROM RKACCT41");
+                Assert.Equal(voucher, t41.Rows[0]["FIELD01"].ToString().Trim());
+                Assert.Equal(party, t41.Rows[0]["FIELD04"].ToString().Trim());
+                DataTable t01 = GarveRenCompany.Query(b.Year, "SELECT FIELD03 FROM RKACCT01 WHERE FIELD01 = '" + voucher + "'");
+                Assert.Equal(2, t01.Rows.Count);
+                Assert.Contains(party, t01.AsEnumerable().Select(r => r[0].ToString().Trim()));
+                Assert.Equal(2, GarveRenCompany.Query(b.Year, "SELECT * FROM RKACCM01").Rows.Count);
+                Assert.Single(GarveRenCompany.Query(b.Year, "SELECT * FROM RKACCM21").Rows);
+
+                GarveRenCompany.Exec(a.Year, "UPDATE RKACCM01 SET FIELD02 = 'Ramesh Traders Pvt' WHERE FIELD01 = 'AP000001'");
+                Assert.Equal(party, Import(b, Export(a, "RKACCM01", "AP000001", SyncType.Master, "ACCT", global::GarveRen.Action.E)));
+                DataTable m01 = GarveRenCompany.Query(b.Year, "SELECT FIELD02 FROM RKACCM01 WHERE FIELD01 = '" + party + "'");
+                Assert.Equal("Ramesh Traders Pvt", m01.Rows.Cast<DataRow>().Single()[0].ToString().Trim());
+            }
+        }
     }
 }

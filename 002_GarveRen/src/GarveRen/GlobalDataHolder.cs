@@ -209,7 +209,7 @@ namespace GarveRen
             foreach (DataRow dr in dt.Rows)
             {
                 long recNo = Convert.ToInt64(dr["RNO"]);
-                using (FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (FileStream fs = new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
                 {
                     try
                     {

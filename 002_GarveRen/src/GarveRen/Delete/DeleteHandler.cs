@@ -284,7 +284,7 @@ namespace GarveRen.Delete
             {
                 foreach (RKSYS17 objS17 in objS17List)
                 {
-                    if (File.Exists(Path.Combine(this.objGlobal.YearFilePath,objS17.S17F01)))
+                    if (File.Exists(Path.Combine(this.objGlobal.YearFilePath,objS17.S17F01 + ".DBF")))
                     {
                         if (!string.IsNullOrWhiteSpace(objS17.S17F13) && !objGlobal.EvaluateCondition_S17F13(objS17.S17F00))
                         {
