@@ -79,5 +79,76 @@ namespace Enterprise.Tests.GarveRen
                 Assert.Equal("Ramesh Traders Pvt", m01.Rows.Cast<DataRow>().Single()[0].ToString().Trim());
             }
         }
+    
+        [Fact]
+        public void DeleteRefusesUsedMasterAndDeletesUnusedOne()
+        {
+            using (var a = new GarveRenCompany("Alpha", true))
+            using (var b = new GarveRenCompany("Beta", false))
+            {
+                string unused = Import(b, Export(a, "RKACCM01", "AU000001", SyncType.Master, "ACCT"));
+                Import(b, Export(a, "RKACCT41", "SS0000000001", SyncType.Transaction, "TRAN"));
+                string party = GarveRenCompany.Query(b.Year, "SELECT FIELD04 FROM RKACCT41").Rows[0][0].ToString().Trim();
+
+                var used = new global::GarveRen.Delete.DeleteHandler(new Parameters { DBFName = "RKACCM01", Actual_Code_of_Imported_Entity = party, Action = global::GarveRen.Action.D }, b.Open());
+                Assert.False(used.Delete(true, true));
+                Assert.Equal("Record exist in RKACCT41", used.validationError);
+                Assert.Single(GarveRenCompany.Query(b.Year, "SELECT * FROM RKACCM01 WHERE FIELD01 = '" + party + "'").Rows);
+
+                Assert.True(new global::GarveRen.Delete.DeleteHandler(new Parameters { DBFName = "RKACCM01", Actual_Code_of_Imported_Entity = unused, Action = global::GarveRen.Action.D }, b.Open()).Delete(true, true));
+                Assert.Empty(GarveRenCompany.Query(b.Year, "SELECT * FROM RKACCM01 WHERE FIELD01 = '" + unused + "'").Rows);
+                Assert.Empty(GarveRenCompany.Query(b.Folder, "SELECT * FROM RKACCGID WHERE FIELD02 = '" + unused + "'").Rows);
+            }
+        }
+    
+        [Fact]
+        public void VoucherActionsSetBankDateOptionalFormAndAudit()
+        {
+            const string vou = "SS0000000001";
+            using (var a = new GarveRenCompany("Alpha", true))
+            {
+                GlobalDataHolder global = a.Open();
+                var parameters = new Parameters { DBFName = "RKACCT41", Actual_Code_of_Imported_Entity = vou, SubVoucherType = "SS" };
+
+                Assert.True(new VouBase(vou, "B", "SS", global, parameters) { BRDate = new DateTime(2025, 5, 10), EntryNumber = "0001" }.TakeAction());
+                Assert.Equal(new DateTime(2025, 5, 10), GarveRenCompany.Query(a.Year, "SELECT FIELD22 FROM RKACCT01 WHERE FIELD09 = '0001'").Rows[0][0]);
+
+                Assert.True(new VouBase(vou, "O", "SS", global, parameters) { OptionalFlag = "1" }.TakeAction());
+                Assert.Equal("1", GarveRenCompany.Query(a.Year, "SELECT FIELD75 FROM RKACCT41").Rows[0][0].ToString());
+                Assert.Equal("X", GarveRenCompany.Query(a.Year, "SELECT FIELD04 FROM RKACCT02").Rows[0][0].ToString());
+                // the optional voucher's debit leaves the party's balance
+                Assert.Equal(0m, Convert.ToDecimal(GarveRenCompany.Query(a.Year, "SELECT MB1F98 FROM RKACAMB1 WHERE MB1F01 = 'AP000001'").Rows[0][0]));
+
+                Assert.True(new VouBase(vou, "F", "SS", global, parameters) { FormNo = "F-12", FormDate = new DateTime(2025, 6, 1) }.TakeAction());
+                Assert.Equal("F-12", GarveRenCompany.Query(a.Year, "SELECT T49F02C FROM RKACCT49 WHERE T49F00 = 'H' AND T49F01 = '" + vou + "'").Rows[0][0].ToString().Trim());
+
+                Assert.True(new VouBase(vou, "U", "SS", global, parameters) { AuditFlag = "A" }.TakeAction());
+                var audited = new VouBase(vou, "B", "SS", global, parameters) { BRDate = new DateTime(2025, 5, 11), EntryNumber = "0001" };
+                Assert.False(audited.TakeAction());
+                Assert.Equal("Audited Voucher can not be modified or deleted.", audited._errMsg);
+            }
+        }
+    
+        [Fact]
+        public void ImportKeepsZoomingRecords()
+        {
+            using (var a = new GarveRenCompany("Alpha", true))
+            using (var b = new GarveRenCompany("Beta", false))
+            {
+                string voucher = Import(b, Export(a, "RKACCT41", "SS0000000001", SyncType.Transaction, "TRAN"));
+                DataRow z01 = GarveRenCompany.Query(b.Year, "SELECT * FROM RKACCZ01").Rows.Cast<DataRow>().Single();
+                Assert.Equal(voucher, z01["ZM01F04"].ToString().Trim());
+                Assert.Equal("YR.RKACCT41", z01["ZM01F03"].ToString().Trim());
+                Assert.Equal("TRAN", z01["ZM01F05"].ToString().Trim());
+                Assert.Equal("A", z01["ZM01F06"].ToString().Trim());
+                Assert.Equal(1, Convert.ToInt32(z01["ZM01F12"]));
+
+                string party = GarveRenCompany.Query(b.Year, "SELECT FIELD04 FROM RKACCT41").Rows[0][0].ToString().Trim();
+                var links = GarveRenCompany.Query(b.Year, "SELECT ZC01F03, ZC01F04, ZC01F05 FROM RKZC01").AsEnumerable().Select(r => r[0].ToString().Trim() + ":" + r[1].ToString().Trim() + ":" + r[2].ToString().Trim()).ToList();
+                Assert.Contains("AA:" + party + ":TRAN-A", links);
+                Assert.Contains("AN:.T.:TRAN-A", links);
+                Assert.Contains("AS:0:TRAN-A", links);
+            }
+        }
     }
 }

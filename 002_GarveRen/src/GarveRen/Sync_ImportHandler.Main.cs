@@ -46,6 +46,7 @@ namespace GarveRen
             Func<string, string> value = key => info.ContainsKey(key) ? info[key] : "";
 
             objParameters.DBFName = value("SYNCDBF").Split(',')[0];
+            objParameters.CodeFieldName = objGlobal.listOfDSYNC02.Where(i => i.SY2F03 == objParameters.DBFName).Select(i => i.SY2F04.Trim()).FirstOrDefault();
             objParameters.listOfExportedDBFName = value("FILESADD").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(i => i.Trim().ToUpper()).ToList();
             switch (value("SYNCTYPE"))
             {
