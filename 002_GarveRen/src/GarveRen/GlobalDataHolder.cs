@@ -27,7 +27,7 @@ namespace GarveRen
 
         public string YearFilePath;
         public string CompanyFilePath;
-        public string SynchronizationVersion = "1";
+        public string SynchronizationVersion = typeof(GlobalDataHolder).Assembly.GetName().Version.ToString();
         public bool IsNewVersionOfXMLFile;
 
         public List<RKSYS17> listOfSYS17 = new List<RKSYS17>();
@@ -143,17 +143,10 @@ namespace GarveRen
 
             g.YearNo = new DirectoryInfo(YearFilePath).Name.ToUpper().Replace("YR", "");
             g.IsDesktopSynchronization = true;
-            g.Is_M41 = g.Is_M45 = true;
+            g.Is_M41 = listOfYearLevelDBF.Contains("RKACCM41") || listOfCompanyLevelDBF.Contains("RKACCM41");
+            g.Is_M45 = listOfYearLevelDBF.Contains("RKACCM45") || listOfYearLevelDBF.Contains("RKYRM45");
+            g.Is_T95 = listOfYearLevelDBF.Contains("RKACCT95");
             g.SynchronizationVersion = SynchronizationVersion;
-            if (g.StartDate == DateTime.MinValue)
-            {
-                int year;
-                if (int.TryParse(g.YearNo, out year))
-                {
-                    g.StartDate = new DateTime(2000 + year, 4, 1);
-                    g.EndDate = g.StartDate.AddYears(1).AddDays(-1);
-                }
-            }
         }
 
         static string Column(DataRow r, string name)
