@@ -65,5 +65,19 @@ namespace Enterprise.Tests.GarveRen
                 Assert.Single(GarveRenCompany.Query(b.Folder, "SELECT * FROM RKACCGID").Rows);
             }
         }
+    
+        [Fact]
+        public void GuidMapRefusesNewVoucherImportedBefore()
+        {
+            using (var a = new GarveRenCompany("Alpha", true))
+            using (var b = new GarveRenCompany("Beta", false))
+            {
+                string packet = GarveRenTests.Export(a, "RKACCT41", "SS0000000001", SyncType.Transaction, "TRAN");
+                GarveRenTests.Import(b, packet);
+                var refused = Assert.Throws<DesktopSynchronizationException>(() => GarveRenTests.Import(b, packet));
+                Assert.Equal("Already Imported", refused.Message);
+                Assert.Single(GarveRenCompany.Query(b.Year, "SELECT * FROM RKACCT41").Rows);
+            }
+        }
     }
 }

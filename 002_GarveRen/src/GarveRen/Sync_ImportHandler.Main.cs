@@ -92,14 +92,69 @@ namespace GarveRen
             Fill_CodeTable();
             ProcessCodeCursor();
             UpdateCodeTable();
+            UpdateCodeTable_M22();
+            UpdateCodeTable_M29();
+            UpdateCodeTable_M73();
+            UpdateCodeTable_M81();
+            UpdateCodeTable_T92();
+            UpdateCodeTable_RKYRIMG();
+            if (dsDataToImport.Tables.Contains("RKACCM48"))
+                UpdateCodeTable_M48();
+            if (objParameters.SyncType == SyncType.Transaction)
+            {
+                UpdateCodeTable_T03();
+                UpdateCodeTable_T05();
+                UpdateCodeTable_T06();
+                UpdateCodeTable_N03();
+                UpdateCodeTable_N04();
+                UpdateCodeTable_N05();
+                if (objParameters.EntryType == "HEAP")
+                    UpdateCodeTable_T11_HEAP();
+                else
+                    UpdateCodeTable_T11();
+                if (dsDataToImport.Tables.Contains(DBF.UPREAD))
+                    UpdateCodeTable_PetrolPump_UPREAD();
+                if (dsDataToImport.Tables.Contains(DBF.UTREAD))
+                    UpdateCodeTable_PetrolPump_UTREAD();
+            }
+            if (objGlobal.objGlobalSetupData.IsSerialNoStock_Import)
+                Act_Update_T06();
+            if (objGlobal.objGlobalSetupData.IsTagIssueReceiptFile_Import)
+                Act_Update_N03();
+            if (objGlobal.objGlobalSetupData.IsRMEntry_Import)
+                Act_Update_N04();
+            if (objGlobal.objGlobalSetupData.IsDetEntry_Import)
+                Act_Update_N05();
 
             objParameters.Actual_Code_of_Imported_Entity = objCommonHandler.listChildCodeTable
                 .Where(i => i.CH_01 == objParameters.DBFName && i.CH_02 == objParameters.Code_of_Exported_Entity)
                 .Select(i => i.CH_03).FirstOrDefault() ?? "";
+
+            Validations();
             Replace_EditedEntity();
+            if (objGlobal.objGlobalSetupData.IsMasterOpening)
+            {
+                if (objGlobal.objGlobalSetupData.IsBillToBill_Import)
+                    Act_Delete_T05_Opening();
+                if (objGlobal.objGlobalSetupData.IsCostCenter_Import)
+                    Act_Delete_T09_Opening();
+                if (objGlobal.objGlobalSetupData.IsBatchLocation_Import)
+                    Act_T11_Opening();
+                Act_M01_Opening();
+                Act_M21_Opening();
+            }
 
             AppendDataToDBF_Wrapper();
             ReplaceCode_Wrapper();
+
+            Act_Process_T04();
+            if (objGlobal.objGlobalSetupData.IsJobwork_Import)
+                Act_Process_T02();
+            if (objGlobal.objGlobalSetupData.IsBillToBill_Import)
+                Act_Process_T05_New();
+            if (objGlobal.objGlobalSetupData.Is_M41 && dsDataToImport.Tables["RKACCM41"].Rows.Count > 0)
+                Process_Update_HelpFile();
+            Copy_ImageFiles_Of_Userfield();
 
             new ZoomingHandler(objGlobal, objParameters).AddZoomingRecord();
             return objParameters.Actual_Code_of_Imported_Entity;
@@ -156,6 +211,30 @@ namespace GarveRen
                     item.CH_03 = item.CH_02;
                 else
                     item.CH_03 = GenerateNewCode(item.CH_02.JSubstring(0, 2), length, item.CH_01, codeField);
+            }
+        }
+
+        /// <summary>
+        /// The packet's help and external-file codes must exist here, its user fields must match
+        /// (RKACCM41), and a new voucher must pass the transaction checks; a voucher they flag
+        /// (EI_T4101 false) is refused with their message (EI_T4102).
+        /// </summary>
+        void Validations()
+        {
+            PreValidation_M45_M41();
+            if (dsDataToImport.Tables["RKACCM41"].Rows.Count > 0)
+            {
+                Fill_AdditionalColumn_M41();
+                Validate_UserField_UserMaster();
+                if (Is41Mismatch)
+                    throw new DesktopSynchronizationException("User fields of the packet do not match this company's user fields.");
+            }
+            if (objParameters.SyncType == SyncType.Transaction && objParameters.Action == Action.A)
+            {
+                PreValidation_TransactionImport();
+                DataRow refused = dsDataToImport.Tables[DBF.RKACCT41].AsEnumerable().FirstOrDefault(r => !r["EI_T4101"].ConvertToBoolean());
+                if (refused != null)
+                    throw new DesktopSynchronizationException(refused["EI_T4102"].ConvertToString());
             }
         }
 
