@@ -25,7 +25,7 @@ namespace Enterprise.Tests.GarveRen
             {
                 GarveRenCompany.Exec(a.Folder, "UPDATE RKSYS17 SET S17F13 = '" + condition.Replace("'", "\"") + "' WHERE S17F00 = 'Q011'");
                 foreach (string pair in setup.Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries))
-                    GarveRenCompany.Exec(a.Year, "INSERT INTO RKSYSF02 (FIELD04, FIELD05) VALUES ('" + pair.Split('=')[0] + "', '" + pair.Split('=')[1] + "')");
+                    GarveRenCompany.Exec(a.Year, "INSERT INTO RKSYSF02 (FIELD04, FIELD13) VALUES ('" + pair.Split('=')[0] + "', '" + pair.Split('=')[1] + "')");
                 GlobalDataHolder global = a.Open();
                 Assert.Equal(expected, global.EvaluateCondition_S17F13("Q011"));
 

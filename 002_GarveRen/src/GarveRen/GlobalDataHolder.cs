@@ -113,7 +113,8 @@ namespace GarveRen
 
         /// <summary>
         /// The company row of RKACCM00 and the year's feature switches of RKSYSF02: a row whose
-        /// FIELD04 names a setting (_BILLTOBIL, ...) gives its value in FIELD05 (Y/.T. for on).
+        /// FIELD04 names a setting (_BILLTOBIL, ...) and has no FIELD02 (a voucher type) gives its value in
+        /// FIELD13 (Y for on).
         /// </summary>
         void LoadGlobalSetupData()
         {
@@ -123,9 +124,9 @@ namespace GarveRen
                 PropertyInfo p = typeof(GlobalSetupData).GetProperty(row.FIELD04.Trim());
                 if (p == null || !p.CanWrite)
                     continue;
-                string value = (row.FIELD05 ?? "").Trim();
+                string value = (row.FIELD13 ?? "").Trim();
                 if (p.PropertyType == typeof(bool))
-                    p.SetValue(g, value == "Y" || value.ToUpper() == ".T." || value == "1");
+                    p.SetValue(g, value == "Y");
                 else if (p.PropertyType == typeof(string))
                     p.SetValue(g, value);
             }
