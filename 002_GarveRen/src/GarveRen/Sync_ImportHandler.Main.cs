@@ -31,6 +31,7 @@ namespace GarveRen
             dsDataToImport = new DataSet();
             listOfRecordCount = new List<RecordCountHolder>();
             dt_RKACCGID = objGlobal.dbHandler_Company.GetDataTable("SELECT * FROM RKACCGID WHERE 1=2");
+            dt_RKACCGID.TableName = "RKACCGID";
 
             ReadPacketInfo();
         }
@@ -79,7 +80,9 @@ namespace GarveRen
         {
             objCommonHandler = new Sync_CommonHandler(SynchronizationType.Import, objGlobal, objParameters.listOfExportedDBFName);
             ReadExportedDBFToDataset();
-            foreach (string dbfName in new[] { "RKACCGID", "RKACCM45", "RKACCM41" })
+            if (!dsDataToImport.Tables.Contains("RKACCGID"))
+                dsDataToImport.Tables.Add(dt_RKACCGID.Clone());
+            foreach (string dbfName in new[] { "RKACCM45", "RKACCM41" })
                 if (!dsDataToImport.Tables.Contains(dbfName))
                     dsDataToImport.Tables.Add(dbfName);
 
