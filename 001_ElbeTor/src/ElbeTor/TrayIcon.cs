@@ -36,6 +36,14 @@ namespace ElbeTor
         }
 
         /// <summary>
+        /// Returns the open form of the given type, or null when none is open.
+        /// </summary>
+        public static Form IsFormAlreadyOpen(Type FormType)
+        {
+            return GlobalClass.IsFormAlreadyOpen(FormType);
+        }
+
+        /// <summary>
         /// Dispose Icon
         /// </summary>
         public void Dispose()

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using AxMRDLLST91.MApp;
 
 namespace ElbeTor.Syncfrms
 {
@@ -11,12 +12,16 @@ namespace ElbeTor.Syncfrms
         private Panel panel1;
         private Button btnupdate;
         private DataGridView dgusers;
+        private SyncConfig sConfig;
+        private WifiSetup wfSetup;
 
-        public FrmSecurity()
+        public FrmSecurity(SyncConfig sCfg, WifiSetup wSetup)
         {
+            sConfig = sCfg;
+            wfSetup = wSetup;
             InitializeComponent();
             this.KeyPreview = true;
-            this.Text = this.Text + " (" + GlobalClass.cname + ")";
+            this.Text = this.Text + " (" + sConfig.CompanyName + ")";
             this.Load += new EventHandler(FrmSecurity_Load);
             this.KeyDown += new KeyEventHandler(FrmSecurity_KeyDown);
         }
@@ -29,7 +34,7 @@ namespace ElbeTor.Syncfrms
 
         private void FrmSecurity_Load(object sender, EventArgs e)
         {
-            if (GlobalClass.xmldata.Tables.Count > 0)
+            if (wfSetup.xmldata.Tables.Count > 0)
             {
                 System.Data.DataTable dt = new System.Data.DataTable();
                 dt.Columns.Add("Name");
@@ -41,13 +46,13 @@ namespace ElbeTor.Syncfrms
                 dt.Columns.Add("Payable", typeof(bool));
                 dt.Columns.Add("AddressBook", typeof(bool));
                 dt.Columns.Add("AutoSync", typeof(bool));
-                for (int i = 0; i < GlobalClass.xmldata.Tables["User"].Rows.Count; i++)
+                for (int i = 0; i < wfSetup.xmldata.Tables["User"].Rows.Count; i++)
                 {
                     System.Data.DataRow dr = dt.NewRow();
-                    dr["Name"] = GlobalClass.xmldata.Tables["User"].Rows[i]["Uname"].ToString();
-                    dr["Mobile"] = GlobalClass.xmldata.Tables["User"].Rows[i]["Mobile"].ToString();
-                    dr["IMEI"] = GlobalClass.xmldata.Tables["User"].Rows[i]["Imei"].ToString();
-                    String rights=GlobalClass.xmldata.Tables["User"].Rows[i]["Allow"].ToString();
+                    dr["Name"] = wfSetup.xmldata.Tables["User"].Rows[i]["Uname"].ToString();
+                    dr["Mobile"] = wfSetup.xmldata.Tables["User"].Rows[i]["Mobile"].ToString();
+                    dr["IMEI"] = wfSetup.xmldata.Tables["User"].Rows[i]["Imei"].ToString();
+                    String rights=wfSetup.xmldata.Tables["User"].Rows[i]["Allow"].ToString();
                     if(rights.Contains("L"))
                         dr["Ledger"]=1;
                     if (rights.Contains("S"))
@@ -58,7 +63,7 @@ namespace ElbeTor.Syncfrms
                         dr["Payable"] = 1;
                     if (rights.Contains("A"))
                         dr["AddressBook"] = 1;
-                    if (GlobalClass.xmldata.Tables["User"].Rows[i]["Mode"].ToString() == "M")
+                    if (wfSetup.xmldata.Tables["User"].Rows[i]["Mode"].ToString() == "M")
                         dr["AutoSync"] = 1;
                     dt.Rows.Add(dr);
 
@@ -105,13 +110,13 @@ namespace ElbeTor.Syncfrms
                         rights += "P";
                     if (dgusers.Rows[i].Cells["AddressBook"].Value.ToString() == "True")
                         rights += "A";
-                    GlobalClass.xmldata.Tables["User"].Rows[i]["Allow"] = rights;
+                    wfSetup.xmldata.Tables["User"].Rows[i]["Allow"] = rights;
                     if (dgusers.Rows[i].Cells["AutoSync"].Value.ToString() == "True")
-                        GlobalClass.xmldata.Tables["User"].Rows[i]["Mode"] = "M";
+                        wfSetup.xmldata.Tables["User"].Rows[i]["Mode"] = "M";
                     else
-                        GlobalClass.xmldata.Tables["User"].Rows[i]["Mode"] = "A";
+                        wfSetup.xmldata.Tables["User"].Rows[i]["Mode"] = "A";
                 }
-                GlobalClass.WriteXML();
+                wfSetup.WriteXML();
             }
             catch { }
             Close();

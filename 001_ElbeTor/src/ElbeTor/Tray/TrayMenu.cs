@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using ElbeTor.Syncfrms;
 using System.Threading;
+using LorbeDor;
 
 namespace ElbeTor.Tray
 {

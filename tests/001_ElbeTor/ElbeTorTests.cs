@@ -1,0 +1,108 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using AxMRDLLST91.MApp;
+using ElbeTor;
+using ElbeTor.Syncfrms;
+using LorbeDor;
+using Xunit;
+
+namespace Enterprise.Tests.ElbeTor
+{
+    public class ElbeTorTests
+    {
+        [Fact]
+        public void TrayIcon_MenuOpensOneProgressWindowAndLeftClickShowsHostWindow()
+        {
+            using (Form host = new Form())
+            using (TrayIcon tray = new TrayIcon())
+            {
+                tray.Display();
+                Assert.True(tray.ni.Visible);
+                Assert.NotNull(tray.ni.Icon);
+                ToolStripItem item = Assert.Single(tray.ni.ContextMenuStrip.Items.Cast<ToolStripItem>());
+                Assert.Equal("Android Sync.", item.Text);
+
+                item.PerformClick();
+                Form progress = null;
+                for (int i = 0; i < 100 && progress == null; i++)
+                {
+                    Thread.Sleep(50);
+                    progress = TrayIcon.IsFormAlreadyOpen(typeof(FrmProgress));
+                }
+                Assert.NotNull(progress);
+                item.PerformClick();
+                Thread.Sleep(300);
+                Assert.Single(Application.OpenForms.Cast<Form>(), f => f is FrmProgress);
+                progress.Invoke(new MethodInvoker(progress.Close));
+
+                // The host window is shown by a left click only.
+                global::ElbeTor.GlobalClass.pHandle = host.Handle;
+                try
+                {
+                    MethodInfo click = typeof(TrayIcon).GetMethod("ni_MouseClick", BindingFlags.NonPublic | BindingFlags.Instance);
+                    click.Invoke(tray, new object[] { tray.ni, new MouseEventArgs(MouseButtons.Right, 1, 0, 0, 0) });
+                    Assert.False(host.Visible);
+                    click.Invoke(tray, new object[] { tray.ni, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+                    Assert.True(host.Visible);
+                }
+                finally
+                {
+                    global::ElbeTor.GlobalClass.pHandle = IntPtr.Zero;
+                }
+            }
+        }
+
+        [Fact]
+        public void FrmSecurity_RightsEditedInGridAreSavedAndReadBack()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "wifi" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                DataSet ds = new DataSet();
+                DataTable users = ds.Tables.Add("User");
+                foreach (string c in new[] { "Uname", "Mobile", "Imei", "Allow", "Mode" }) users.Columns.Add(c);
+                users.Rows.Add("Ravi", "9800000001", "111", "LS", "A");
+                users.Rows.Add("Mala", "9800000002", "222", "", "M");
+                ds.WriteXml(Path.Combine(dir, "WifiUser.xml"));
+                SyncConfig cfg = new SyncConfig { CompanyPath = dir, CompanyName = "Test Co" };
+
+                using (FrmSecurity f = new FrmSecurity(cfg, new WifiSetup(cfg)))
+                {
+                    f.Show();
+                    Assert.Equal("Wi-Fi Sync User Rights (Test Co)", f.Text);
+                    DataGridView grid = (DataGridView)f.Controls.Find("dgusers", true)[0];
+                    Assert.Equal(2, grid.Rows.Count);
+                    Assert.Equal("Mala", grid.Rows[1].Cells["Name"].Value);
+                    Assert.Equal(true, grid.Rows[0].Cells["StockLedger"].Value);
+                    Assert.Equal(DBNull.Value, grid.Rows[0].Cells["AutoSync"].Value);
+                    Assert.Equal(true, grid.Rows[1].Cells["AutoSync"].Value);
+
+                    grid.Rows[0].Cells["Ledger"].Value = false;
+                    grid.Rows[0].Cells["Receivable"].Value = true;
+                    grid.Rows[0].Cells["Payable"].Value = true;
+                    grid.Rows[0].Cells["AutoSync"].Value = true;
+                    grid.Rows[1].Cells["AddressBook"].Value = true;
+                    grid.Rows[1].Cells["AutoSync"].Value = false;
+                    ((Button)f.Controls.Find("btnupdate", true)[0]).PerformClick();
+                    Assert.False(f.Visible);
+                }
+
+                WifiSetup saved = new WifiSetup(cfg);
+                Assert.Equal("SRP", saved.GetRights("111"));
+                Assert.Equal("M", saved.GetSyncMode("111"));
+                Assert.Equal("A", saved.GetRights("222"));
+                Assert.Equal("A", saved.GetSyncMode("222"));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+    }
+}
