@@ -13,6 +13,12 @@ using Xunit;
 
 namespace Enterprise.Tests.ElbeTor
 {
+    // The tray menu opens its window on a thread of its own: these run alone, not beside other
+    // folders' form tests.
+    [CollectionDefinition("ElbeTor", DisableParallelization = true)]
+    public class ElbeTorCollection { }
+
+    [Collection("ElbeTor")]
     public class ElbeTorTests
     {
         [Fact]
