@@ -1460,7 +1460,7 @@ namespace BelneBex
                         if (fbd.ShowDialog() == DialogResult.OK)
                         {
                             if (Directory.GetFiles(fbd.SelectedPath, "*.json").Length != 0)
-                                Result = Handler.ReadJsonAndCreateDBF_New(extractedFilePath, gstin);
+                                Result = Handler.ReadJsonAndCreateDBF_New(fbd.SelectedPath, gstin);
                             else
                                 GlobalClass.WriteLog("Json file does not available from selected directory.", GlobalClass.LogType.Error);
                         }
@@ -1754,7 +1754,7 @@ namespace BelneBex
                         if (fbd.ShowDialog() == DialogResult.OK)
                         {
                             if (Directory.GetFiles(fbd.SelectedPath, "*.json").Length != 0)
-                                Result = handler.ReadJsonAndCreateDBF_New(mainzipfile, gstin);
+                                Result = handler.ReadJsonAndCreateDBF_New(fbd.SelectedPath, gstin);
                             else
                                 GlobalClass.WriteLog("Json file does not available from selected directory.", GlobalClass.LogType.Error);
                         }
@@ -2973,6 +2973,34 @@ namespace BelneBex
                 GlobalClass.WriteLog(string.Format("Error while extracting zip file: {0}", ex.Message), GlobalClass.LogType.Error);
             }
             return strFileUnzip;
+        }
+
+        /// <summary>
+        /// Downloads the file of a download code (HSNEXCEL, PORTCODEEXCEL, PINCODEEXCEL) from the
+        /// URL the look-up service gives for it into destFolder\fileName. Returns "1" when the
+        /// file is there afterwards, else "0".
+        /// </summary>
+        public static string DownloadMZip(string dwndCode, string destFolder, string fileName)
+        {
+            try
+            {
+                string url = GlobalClass.GetDownLoadURL(dwndCode);
+                if (string.IsNullOrWhiteSpace(url) || !url.StartsWith("http"))
+                {
+                    GlobalClass.WriteLog("Download URL not found for " + dwndCode, GlobalClass.LogType.Error);
+                    return "0";
+                }
+                using (var c = new System.Net.WebClient())
+                {
+                    c.DownloadFile(url, Path.Combine(destFolder, fileName));
+                }
+                return File.Exists(Path.Combine(destFolder, fileName)) ? "1" : "0";
+            }
+            catch (Exception ex)
+            {
+                GlobalClass.WriteLog(ex, GlobalClass.LogType.Error);
+                return "0";
+            }
         }
 
         /// <summary>
