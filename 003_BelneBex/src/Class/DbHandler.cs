@@ -11,7 +11,7 @@ namespace BelneBex.Class
     /// loaders read the section tables the host prepares in dbPath, one data-set table per DBF;
     /// the writers turn the GSTR-2A/2B data sets into DBF tables in dbPath.
     /// </summary>
-    public class DbHandler
+    public partial class DbHandler
     {
         public bool isConnected = false;
         public string startDate;
@@ -138,7 +138,7 @@ namespace BelneBex.Class
         public DataTable LoadMiracleDataEWAYBILL()
         {
             DataSet ds = LoadTables("EWAYBILL", "EWAYBILL");
-            return ds.Tables.Count > 0 ? ds.Tables[0] : new DataTable("EWAYBILL");
+            return ds.Tables.Count > 0 ? WithEWayBillNames(ds.Tables[0]) : new DataTable("EWAYBILL");
         }
         #endregion
 
