@@ -2900,16 +2900,15 @@ namespace BelneBex
         }
 
         /// <summary>
-        /// Excel counts as installed only if its COM class can be created through the fixed CLSID.
+        /// Excel counts as installed only if its COM class can be created through the interop.
         /// Any failure is logged and treated as absent.
         /// </summary>
         private static bool IsExcelInstalled()
         {
             try
             {
-                Guid clsid = new Guid("00024500-0000-0000-C000-000000000046");
-                Type exType = Type.GetTypeFromCLSID(clsid);
-                Microsoft.Office.Interop.Excel.Application xlApp = (Microsoft.Office.Interop.Excel.Application)Activator.CreateInstance(exType);
+                // The interop's Application creates Excel's COM class (CLSID 00024500-0000-0000-C000-000000000046).
+                Microsoft.Office.Interop.Excel.Application xlApp = new Microsoft.Office.Interop.Excel.Application();
 
                 if (xlApp == null)
                 {

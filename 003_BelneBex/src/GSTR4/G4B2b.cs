@@ -46,7 +46,7 @@ namespace BelneBex.GSTR4
         /// Appends coded rows to the caller's table, which must have the b2b columns. Unlike the
         /// other converters, dtAll is not checked, so a null dtAll throws.
         /// </summary>
-        public DataTable GetJsonData(DataTable _b2bData, DataTable dtAll)
+        public DataTable GetJsonData(DataTable dtAll, DataTable _b2bData)
         {
             _b2bData.TableName = "b2b";
             foreach (DataRow r in dtAll.Rows)

@@ -166,9 +166,9 @@ namespace BelneBex.GSTR4
                     xlWorkbook.Save();
                     ((Excel._Workbook)xlWorkbook).Close();
                     xlApp.Quit();
-                    // Only the Application object is released. The Workbook and Worksheet RCWs are
+                    // Only the Application object is released (when Excel is a COM object). The Workbook and Worksheet RCWs are
                     // left to the garbage collector.
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(xlApp);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(xlApp)) System.Runtime.InteropServices.Marshal.ReleaseComObject(xlApp);
 
                     // If the temp copy is gone, the method drops through and returns false.
                     if (System.IO.File.Exists(excelPath))
@@ -353,7 +353,7 @@ namespace BelneBex.GSTR4
                     xlWorkbook.Save();
                     ((Excel._Workbook)xlWorkbook).Close();
                     xlApp.Quit();
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(xlApp);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(xlApp)) System.Runtime.InteropServices.Marshal.ReleaseComObject(xlApp);
 
                     if (System.IO.File.Exists(excelPath))
                     {
