@@ -85,7 +85,7 @@ namespace BelneBex.eInvoice
                 GlobalClass.ddl.ChangeProgress("Generating data...");
                 List<string> vouchers = new List<string>();
                 DbHandler tmp = new DbHandler(TempDbfPath, "");
-                foreach (string dbf in Directory.GetFiles(TempDbfPath).Where(f => Path.GetFileName(f).StartsWith("t02_", StringComparison.OrdinalIgnoreCase)
+                foreach (string dbf in Directory.GetFiles(TempDbfPath).OrderBy(f => f).Where(f => Path.GetFileName(f).StartsWith("t02_", StringComparison.OrdinalIgnoreCase)
                     && Path.GetExtension(f).Equals(".dbf", StringComparison.OrdinalIgnoreCase)))
                 {
                     DataTable t02 = new DataTable();
