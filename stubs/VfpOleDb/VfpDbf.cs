@@ -159,13 +159,13 @@ namespace System.Data.OleDb
                         DateTime dt;
                         if (s.Length == 8 && DateTime.TryParseExact(s, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out dt))
                             return dt.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
-                        return null;
+                        return "";
                     }
                 case 'T':
                     {
                         int jd = BitConverter.ToInt32(rec, f.Offset);
                         int ms = BitConverter.ToInt32(rec, f.Offset + 4);
-                        if (jd == 0) return null;
+                        if (jd == 0) return "";
                         DateTime dt = new DateTime(1, 1, 1).AddDays(jd - 1721426).AddMilliseconds(ms);
                         return dt.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
                     }
@@ -531,6 +531,7 @@ namespace System.Data.OleDb
             path = (path ?? "").Trim().Replace('\\', '/');
             if (path.Length == 0) return Directory.GetCurrentDirectory();
             if (Directory.Exists(path)) return path;
+            if (path.Length >= 2 && path[1] == ':' && char.IsLetter(path[0])) path = "/" + path.Substring(2);
             string cur = path.StartsWith("/") ? "/" : Directory.GetCurrentDirectory();
             foreach (string part in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
                 cur = FindDir(cur, part);

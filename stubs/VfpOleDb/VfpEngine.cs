@@ -32,6 +32,7 @@ namespace System.Data.OleDb
     internal static class VfpEngine
     {
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+        static readonly object Gate = new object();
 
         public static VfpResult Execute(OleDbConnection conn, string text, CommandType type, IList<object> args)
         {
@@ -39,6 +40,8 @@ namespace System.Data.OleDb
             if (conn.State != ConnectionState.Open) throw new InvalidOperationException("ExecuteReader requires an open and available Connection. The connection's current state is closed.");
             if (text == null || text.Trim().Length == 0) throw new InvalidOperationException("ExecuteReader: CommandText property has not been initialized");
             VfpFunctions.Register();
+            // one statement at a time: a statement reads and rewrites whole table files
+            lock (Gate)
             try
             {
                 if (type == CommandType.StoredProcedure)
@@ -53,6 +56,11 @@ namespace System.Data.OleDb
             catch (SqliteException ex) { throw new OleDbException(ex.Message.Replace("SQLite error", "").Trim(), ex); }
             catch (IOException ex) { throw new OleDbException(ex.Message, ex); }
             catch (UnauthorizedAccessException ex) { throw new OleDbException(ex.Message, ex); }
+            catch (ArgumentOutOfRangeException ex) { throw new OleDbException("Too few arguments.", ex); }
+            catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is OverflowException || ex is ArgumentException || ex is IndexOutOfRangeException)
+            {
+                throw new OleDbException(ex.Message, ex);
+            }
         }
 
         static VfpResult Script(OleDbConnection conn, string script)
@@ -137,6 +145,7 @@ namespace System.Data.OleDb
                 r.Schema = VfpDbf.Load(r.Path, !(appendOnly && r.Target));
             }
             VfpSql tr = new VfpSql(text, conn.Folder, tables, coll);
+            tr.FirstAlias = first.FirstAlias;
             string sql = tr.Translate();
             if (tr.Target != null) conn.CurrentTable = tr.Target.Path;
             if (tr.ParamCount > args.Count) throw new OleDbException("SQL: Statement has " + tr.ParamCount + " parameters, " + args.Count + " given.");
@@ -152,12 +161,17 @@ namespace System.Data.OleDb
                     cmd.CommandText = sql;
                     for (int i = 0; i < tr.ParamCount; i++)
                         cmd.Parameters.Add(new SqliteParameter { Value = Bind(args[i]) });
+                    VfpFunctions.Error = null;
                     if (tr.Kind == "SELECT")
                     {
+                        VfpResult res;
                         using (SqliteDataReader rd = cmd.ExecuteReader())
-                            return Read(rd, tr, tables);
+                            res = Read(rd, tr, tables);
+                        if (VfpFunctions.Error != null) throw new OleDbException(VfpFunctions.Error);
+                        return res;
                     }
                     int n = cmd.ExecuteNonQuery();
+                    if (VfpFunctions.Error != null) throw new OleDbException(VfpFunctions.Error);
                     if (tr.Target != null) WriteBack(db, tr.Target, loaded[tr.Target], appendOnly);
                     return new VfpResult { RecordsAffected = n };
                 }
@@ -170,7 +184,7 @@ namespace System.Data.OleDb
             if (v is DateTime)
             {
                 DateTime d = (DateTime)v;
-                if (d.Date == new DateTime(1899, 12, 30) && d.TimeOfDay == TimeSpan.Zero) return DBNull.Value;
+                if (d.Date == new DateTime(1899, 12, 30) && d.TimeOfDay == TimeSpan.Zero) return "";
                 return d.TimeOfDay == TimeSpan.Zero ? d.ToString("yyyy-MM-dd", Inv) : d.ToString("yyyy-MM-dd HH:mm:ss", Inv);
             }
             if (v is bool) return (bool)v ? 1L : 0L;
@@ -337,14 +351,26 @@ namespace System.Data.OleDb
                 for (int i = 0; i < n; i++) v[i] = rd.IsDBNull(i) ? null : rd.GetValue(i);
                 raw.Add(v);
             }
+            // a name that occurs more than once gets _a, _b, ... as FoxPro names them
+            Dictionary<string, int> count = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
             Dictionary<string, int> seen = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+            for (int i = 0; i < n; i++)
+            {
+                int k;
+                count.TryGetValue(rd.GetName(i), out k);
+                count[rd.GetName(i)] = k + 1;
+            }
             for (int i = 0; i < n; i++)
             {
                 VfpColumn c = new VfpColumn();
                 c.Name = rd.GetName(i).ToLowerInvariant();
-                int dup;
-                if (seen.TryGetValue(c.Name, out dup)) { seen[c.Name] = dup + 1; c.Name = c.Name + "_" + (dup + 1); }
-                else seen[c.Name] = 1;
+                if (count[c.Name] > 1)
+                {
+                    int dup;
+                    seen.TryGetValue(c.Name, out dup);
+                    seen[c.Name] = dup + 1;
+                    c.Name = c.Name + "_" + (char)('a' + Math.Min(dup, 25));
+                }
                 string decl = rd.GetDataTypeName(i) ?? "";
                 char hint;
                 if (decl.Length > 4 && decl.IndexOf('(') > 0 && decl.EndsWith(")") && "CVNFDTLIYBMGWQ".IndexOf(decl[0]) >= 0)
@@ -364,7 +390,8 @@ namespace System.Data.OleDb
                 else if (tr.ColumnTypes.TryGetValue(rd.GetName(i), out hint) && hint != '?')
                 {
                     c.Type = hint == 'V' ? 'C' : hint;
-                    c.Decimals = -1;
+                    int dec;
+                    c.Decimals = tr.ColumnDecimals.TryGetValue(rd.GetName(i), out dec) ? dec : -1;
                 }
                 else
                 {
@@ -420,7 +447,7 @@ namespace System.Data.OleDb
                     case 'B':
                         {
                             double d = v is string ? double.Parse(((string)v).Trim(), NumberStyles.Float, Inv) : Convert.ToDouble(v, Inv);
-                            int dec = c.Type == 'Y' ? 4 : c.Decimals;
+                            int dec = c.Type == 'Y' ? 4 : c.Type == 'B' ? -1 : c.Decimals;
                             if (dec < 0)
                             {
                                 if (v is long) return (decimal)(long)v;
@@ -492,7 +519,7 @@ namespace System.Data.OleDb
                 case 'B': f.Length = 8; f.Decimals = len >= 0 ? len : 0; break;
                 case 'I': case 'M': case 'G': case 'W': f.Length = 4; break;
             }
-            if (f.Type == 'M' || f.Type == 'G' || f.Type == 'W') f.Flags |= 0x04;
+            if (f.Type == 'W') f.Flags |= 0x04;
             // column options up to the next comma
             int depth = 0;
             while (t[p].Kind != VfpTokKind.End && !((t[p].Is(",") || t[p].Is(")")) && depth == 0))
@@ -565,6 +592,10 @@ namespace System.Data.OleDb
             neu.Header[0] = old.Header[0];
             neu.Header[29] = old.Header[29];
             neu.Header[28] = (byte)(old.Header[28] | neu.Header[28]);
+            for (int i = 0; i < old.Fields.Count; i++)
+                if ((old.Fields[i].Flags & 0x0C) == 0x0C)
+                    for (int j = 0; j < neu.Fields.Count; j++)
+                        if (neu.Fields[j].Name == old.Fields[i].Name) Array.Copy(old.Header, 32 + 32 * i + 19, neu.Header, 32 + 32 * j + 19, 5);
             foreach (byte[] rec in old.Records)
             {
                 byte[] r = neu.NewRecord();
