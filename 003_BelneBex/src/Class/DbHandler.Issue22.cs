@@ -59,8 +59,8 @@ namespace BelneBex.Class
             using (OleDbCommand cmd = new OleDbCommand(sql, con))
             {
                 foreach (object v in values)
-                    cmd.Parameters.AddWithValue("p" + cmd.Parameters.Count, v);
-                new OleDbDataAdapter(cmd).Fill(dt);
+                    cmd.Parameters.Add(new OleDbParameter("p" + cmd.Parameters.Count, v));
+                new OleDbDataAdapter { SelectCommand = cmd }.Fill(dt);
             }
             return dt;
         }
@@ -71,7 +71,7 @@ namespace BelneBex.Class
             using (OleDbCommand cmd = new OleDbCommand(sql, con))
             {
                 foreach (object v in values)
-                    cmd.Parameters.AddWithValue("p" + cmd.Parameters.Count, v);
+                    cmd.Parameters.Add(new OleDbParameter("p" + cmd.Parameters.Count, v));
                 con.Open();
                 return cmd.ExecuteNonQuery();
             }
