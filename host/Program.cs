@@ -2,7 +2,8 @@
 // beside it and runs a sequence of calls, from its arguments (one call each) or one per line on
 // standard input:
 //   new Namespace.Class arg...          create an instance and keep it for later calls
-//   Namespace.Class.Method arg...       call a static method, or the kept instance's method
+//   Namespace.Class.Method arg...       call a static method, or the kept instance's method; an argument
+//                                       that names a kept instance's class passes that instance
 //   control ProgId                      create the COM control whose ProgId matches, on a form, and print its events
 //   wait milliseconds                   let the forms and the controls' events run
 // Each result is printed, and the class's GetLastError() where it has one.
@@ -214,6 +215,8 @@ namespace Host
             if (type.IsEnum) return Enum.Parse(type, word, true);
             if (type == typeof(bool)) return word == "1" || word.Equals("true", StringComparison.OrdinalIgnoreCase) || word.Equals(".T.", StringComparison.OrdinalIgnoreCase);
             if (type == typeof(string[])) return word.Split(',');
+            object kept;
+            if (word == type.FullName && instances.TryGetValue(type, out kept)) return kept;
             return System.Convert.ChangeType(word, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 
