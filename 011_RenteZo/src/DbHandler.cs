@@ -387,7 +387,10 @@ namespace RenteZo
         {
             DataTable dt = GetData("SELECT * FROM " + tableName + " WHERE 1=2");
             for (int i = 0; quotedCodes != null && i < quotedCodes.Count; i += 20)
-                dt.Merge(GetData("SELECT * FROM " + tableName + " WHERE " + field + " IN (" + string.Join(",", quotedCodes.Skip(i).Take(20)) + ")"));
+            {
+                object[] codes = quotedCodes.Skip(i).Take(20).Select(c => (object)c.Trim('\'')).ToArray();
+                dt.Merge(GetData("SELECT * FROM " + tableName + " WHERE " + field + " IN (" + string.Join(",", codes.Select(c => "?")) + ")", codes));
+            }
             return dt;
         }
 

@@ -199,7 +199,7 @@ namespace GarveRen
             if (!File.Exists(file))
                 return false;
             string keyField = listOfDSYNC02.Where(i => i.SY2F03 == dbfName).Select(i => i.SY2F04).FirstOrDefault() ?? "FIELD01";
-            DataTable dt = GetData(dbfName, string.Format("SELECT RECNO() AS RNO FROM {0} WHERE {1} = '{2}'", dbfName, keyField, code));
+            DataTable dt = GetHandler(dbfName).GetData(string.Format("SELECT RECNO() AS RNO FROM {0} WHERE {1} = ?", dbfName, keyField), code);
             foreach (DataRow dr in dt.Rows)
             {
                 long recNo = Convert.ToInt64(dr["RNO"]);
