@@ -1,3 +1,5 @@
+using ConnectionManager = LorbeDor.ConnectionManager;
+using DataProvider = LorbeDor.DataProvider;
 using System;
 using System.Data;
 using System.Data.OleDb;

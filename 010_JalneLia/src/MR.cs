@@ -1,3 +1,5 @@
+using FrmSecurity = ElbeTor.Syncfrms.FrmSecurity;
+using WifiSetup = ElbeTor.WifiSetup;
 using System;
 using System.Collections.Generic;
 
@@ -826,7 +828,7 @@ namespace JalneLia
                 // only a log entry is written and the check still goes ahead.
                 if (GlobalClass.IsBlankEmptyNull(GlobalClass.SYNC_URL))
                 {
-                    if (ElbeTor.MR.Internet() == 0)
+                    if (AxMRDLLST91.MR.Internet() == 0)
                     {
                         MessageBox.Show("Sync not started. Internet is not available!", "Miracle");
                         return 0;

@@ -1,3 +1,4 @@
+using ControlLibrary;
 using System;
 using System.IO;
 using System.Data;
@@ -451,7 +452,7 @@ namespace JalneLia
                         // years.
                         ch.DeleteSyncYears(shWeb._sSetup.SyncID);
                         JalneLia.Model.RegisterYear objReg = null;
-                        foreach (Class.Year yrTmp in shWeb._sSetup.Years)
+                        foreach (AxMRDLLST91.MSync.Year yrTmp in shWeb._sSetup.Years)
                         {
                             objReg = new JalneLia.Model.RegisterYear();
                             objReg.SyncId = shWeb._sSetup.SyncID; objReg.NodeId = shWeb._sSetup.NodeID;
@@ -871,7 +872,7 @@ namespace JalneLia
             bool retVal = true;
             if (GlobalClass.ISNeedToCheckAMC(_CustomerID))
             {
-                ElbeTor.AMCParams a = ElbeTor.MR.AmcExpired();
+                AxMRDLLST91.AMCParams a = AxMRDLLST91.MR.AmcExpired();
                 if (a.IsError)
                 {
                     errMsg = "Server error occured while checking subscription";

@@ -16,20 +16,5 @@ namespace JalneLia
     {
         A,E,D
     }
-    public enum WaitImages
-    {
-        None,
-        Cube,
-        Gear,
-        ThreeDiBar,
-        MovingSquare,
-        FacebookWait,
-        FadingBalls,
-        AnimatedCircle,
-        AnimatedEllipse,
-        AnimatedTrapezoid,
-        LoopingCircle,
-        TurningIndicator,
-        SwitchingCircle
-    }
+
 }

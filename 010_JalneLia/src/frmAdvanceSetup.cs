@@ -4,6 +4,8 @@ namespace JalneLia
     using JalneLia.Class;
     using JalneLia.Model;
     using JalneLia.Properties;
+    using ControlLibrary;
+    using Year = AxMRDLLST91.MSync.Year;
     using System;
     using System.ComponentModel;
     using System.Data;
@@ -292,10 +294,10 @@ namespace JalneLia
                     }
                     if (GlobalClass.ISNeedToCheckAMC(sc.CustomerID))
                     {
-                        ElbeTor.AMCParams p = ElbeTor.MR.AmcExpired();
+                        AxMRDLLST91.AMCParams p = AxMRDLLST91.MR.AmcExpired();
                         if (p.IsError)
                         {
-                            ElbeTor.MR.ShowMessage("ID0009", MessageBoxButtons.OK, MessageBoxIcon.Hand, Color.Black, "");
+                            AxMRDLLST91.MR.ShowMessage("ID0009", MessageBoxButtons.OK, MessageBoxIcon.Hand, Color.Black, "");
                             p = null;
                             canRegister = false;
                             return;
@@ -303,7 +305,7 @@ namespace JalneLia
                         else if (p.IsAMCExpired)
                         {
                             string amcMessage = "Software " + ((p.AMCType == "W") ? "Warranty" : "Subscription") + " is Expired!";
-                            ElbeTor.MR.ShowMessage((p.AMCType == "W") ? "ID0016" : "ID0015", MessageBoxButtons.OK, MessageBoxIcon.Hand, Color.Black, amcMessage);
+                            AxMRDLLST91.MR.ShowMessage((p.AMCType == "W") ? "ID0016" : "ID0015", MessageBoxButtons.OK, MessageBoxIcon.Hand, Color.Black, amcMessage);
                             p = null;
                             canRegister = false;
                             return;

@@ -1,3 +1,4 @@
+using ControlLibrary;
 using System;
 using System.IO;
 using System.Drawing;
@@ -8,10 +9,7 @@ using JalneLia.Class;
 using JalneLia.APIHandler;
 using JalneLia.Model;
 using RestSharp;
-using AxMR.ClsMain.classes;
-using App.Repo;
 using System.Linq;
-using App.Repo.Interface;
 using RendaDex;
 
 namespace JalneLia

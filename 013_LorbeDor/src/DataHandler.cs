@@ -514,6 +514,73 @@ namespace LorbeDor
             return;
         }
 
+        public void InsertANDR02Request(string PacketName, string ActionType, string PacketType, string CurrentYear, string Tnode = "", string _Condition = "", string _ConditionGUID = "", string TM = "")
+        {
+            string uniqueKey = "";
+            string Query = "";
+
+            if (Tnode!="")
+            {
+                // Takes the first 11 characters of the GUID, which include one hyphen, and removes
+                // it, leaving a 10-character uppercase hex key. For example, "3f2504e0-4f89-..."
+                // becomes "3F2504E04F".
+                uniqueKey = Guid.NewGuid().ToString().Substring(0, 11).ToUpper().Replace("-", "");
+                // Draws new keys until none matches an existing R02F11 in RKANDR02, so the
+                // RKANDR04 rows below and the RKANDR02 row share a key that is unique within that
+                // year's table. RecordExist closes the connection after each check.
+                while (this.RecordExist(CommandType.Text, string.Format("SELECT R02F11 FROM YR{0}\\RKANDR02 WHERE R02F11 = '{1}'", CurrentYear,uniqueKey)))
+                {
+                    uniqueKey = Guid.NewGuid().ToString().Substring(0, 11).ToUpper().Replace("-", "");
+                }
+                // Each comma-separated entry becomes its own RKANDR04 row. Entries are not
+                // trimmed, so "A, B" stores " B". A string with no comma yields a single row.
+                string[] Tnodes=Tnode.Split(',');
+                foreach (string tn in Tnodes)
+                {
+                    Query = String.Format(@"INSERT INTO YR{0}\\RKANDR04 (R04F01, R04F02) 
+                    VALUES (?, ?)", CurrentYear);
+
+                    // Parameters are rebuilt for every statement because ExecuteNonQuery clears
+                    // them from the command after running. The "?" placeholders are bound by
+                    // position, so the order of AddParameter calls must match the column list; the
+                    // names are only labels.
+                    this.CreateParameters(2);
+                    this.AddParameter(0, "@R04F01", uniqueKey);
+                    this.AddParameter(1, "@R04F02", tn);
+
+                    this.ExecuteNonQuery(CommandType.Text, Query);
+
+                }
+            }
+
+            
+            // Twelve positional placeholders map one-to-one to R02F02..R02F13 in this order.
+            // Adding or moving a column means adjusting both this list and the indexes below.
+            Query = string.Format(@"INSERT INTO YR{0}\RKANDR02 (R02F02, R02F03, R02F04, R02F05, R02F06, R02F07, R02F08, R02F09, R02F10, R02F11, R02F12, R02F13) VALUES (?, ?, ?, ?,?,?,?,?,?,?,?,?)", CurrentYear);
+
+            // Create parameters
+
+            this.CreateParameters(12);
+            this.AddParameter(0, "@R02F02", PacketName);
+            this.AddParameter(1, "@R02F03", ActionType);
+            this.AddParameter(2, "@R02F04", _Condition);
+            this.AddParameter(3, "@R02F05", TM);
+            this.AddParameter(4, "@R02F06", _ConditionGUID);
+            this.AddParameter(5, "@R02F07", "");
+            // New requests are always written with status "P" and empty R02F07/R02F13. R02F09 and
+            // R02F10 receive two separate DateTime.Now reads, which can differ slightly.
+            this.AddParameter(6, "@R02F08", "P");
+            this.AddParameter(7, "@R02F09", DateTime.Now);
+            this.AddParameter(8, "@R02F10", DateTime.Now);
+            this.AddParameter(9, "@R02F11", uniqueKey);
+            this.AddParameter(10, "@R02F12", PacketType);
+            this.AddParameter(11, "@R02F13", "");
+
+            // Execute query
+
+            this.ExecuteNonQuery(CommandType.Text, Query);
+        }
+
         /// <summary>
         /// After Dispose a later Open creates a new connection, since the field is reset to null.
         /// </summary>
@@ -701,69 +768,7 @@ namespace LorbeDor
         }
         public void InsertANDR02Request(string PacketName, string ActionType, string PacketType, string CurrentYear, string Tnode, string _Condition, string _ConditionGUID, string TM)
         {
-            string uniqueKey = "";
-            string Query = "";
-
-            if (Tnode!="")
-            {
-                // Takes the first 11 characters of the GUID, which include one hyphen, and removes
-                // it, leaving a 10-character uppercase hex key. For example, "3f2504e0-4f89-..."
-                // becomes "3F2504E04F".
-                uniqueKey = Guid.NewGuid().ToString().Substring(0, 11).ToUpper().Replace("-", "");
-                // Draws new keys until none matches an existing R02F11 in RKANDR02, so the
-                // RKANDR04 rows below and the RKANDR02 row share a key that is unique within that
-                // year's table. RecordExist closes the connection after each check.
-                while (conManager.RecordExist(CommandType.Text, string.Format("SELECT R02F11 FROM YR{0}\\RKANDR02 WHERE R02F11 = '{1}'", CurrentYear,uniqueKey)))
-                {
-                    uniqueKey = Guid.NewGuid().ToString().Substring(0, 11).ToUpper().Replace("-", "");
-                }
-                // Each comma-separated entry becomes its own RKANDR04 row. Entries are not
-                // trimmed, so "A, B" stores " B". A string with no comma yields a single row.
-                string[] Tnodes=Tnode.Split(',');
-                foreach (string tn in Tnodes)
-                {
-                    Query = String.Format(@"INSERT INTO YR{0}\\RKANDR04 (R04F01, R04F02) 
-                    VALUES (?, ?)", CurrentYear);
-
-                    // Parameters are rebuilt for every statement because ExecuteNonQuery clears
-                    // them from the command after running. The "?" placeholders are bound by
-                    // position, so the order of AddParameter calls must match the column list; the
-                    // names are only labels.
-                    conManager.CreateParameters(2);
-                    conManager.AddParameter(0, "@R04F01", uniqueKey);
-                    conManager.AddParameter(1, "@R04F02", tn);
-
-                    conManager.ExecuteNonQuery(CommandType.Text, Query);
-
-                }
-            }
-
-            
-            // Twelve positional placeholders map one-to-one to R02F02..R02F13 in this order.
-            // Adding or moving a column means adjusting both this list and the indexes below.
-            Query = string.Format(@"INSERT INTO YR{0}\RKANDR02 (R02F02, R02F03, R02F04, R02F05, R02F06, R02F07, R02F08, R02F09, R02F10, R02F11, R02F12, R02F13) VALUES (?, ?, ?, ?,?,?,?,?,?,?,?,?)", CurrentYear);
-
-            // Create parameters
-
-            conManager.CreateParameters(12);
-            conManager.AddParameter(0, "@R02F02", PacketName);
-            conManager.AddParameter(1, "@R02F03", ActionType);
-            conManager.AddParameter(2, "@R02F04", _Condition);
-            conManager.AddParameter(3, "@R02F05", TM);
-            conManager.AddParameter(4, "@R02F06", _ConditionGUID);
-            conManager.AddParameter(5, "@R02F07", "");
-            // New requests are always written with status "P" and empty R02F07/R02F13. R02F09 and
-            // R02F10 receive two separate DateTime.Now reads, which can differ slightly.
-            conManager.AddParameter(6, "@R02F08", "P");
-            conManager.AddParameter(7, "@R02F09", DateTime.Now);
-            conManager.AddParameter(8, "@R02F10", DateTime.Now);
-            conManager.AddParameter(9, "@R02F11", uniqueKey);
-            conManager.AddParameter(10, "@R02F12", PacketType);
-            conManager.AddParameter(11, "@R02F13", "");
-
-            // Execute query
-
-            conManager.ExecuteNonQuery(CommandType.Text, Query);
+            conManager.InsertANDR02Request(PacketName, ActionType, PacketType, CurrentYear, Tnode, _Condition, _ConditionGUID, TM);
         }
 
         /// <summary>

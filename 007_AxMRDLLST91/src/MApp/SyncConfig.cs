@@ -164,6 +164,37 @@ namespace AxMRDLLST91.MApp
             }
         }
 
+
+        /// <summary>
+        /// Writes the setup table as Msync.config (DataTable XML with its schema) into folder.
+        /// </summary>
+        public void WriteConfig(string folder, DataTable dt)
+        {
+            if (!Directory.Exists(folder)) { Directory.CreateDirectory(folder); }
+            dt.WriteXml(Path.Combine(folder, "Msync.config"), XmlWriteMode.WriteSchema);
+        }
+
+        /// <summary>
+        /// Fills Years from the host's year list, "yr~Y~yyyy-MM-dd~C~yyyy-MM-dd" entries joined
+        /// by "~R~" (the layout the sync sends years in), and sets CurrentYearObj.
+        /// </summary>
+        public void FillYears(string yearList)
+        {
+            YearsString = yearList;
+            Years = new List<Year>();
+            foreach (string entry in yearList.Split(new string[] { "~R~" }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] p = entry.Split(new string[] { "~Y~", "~C~" }, StringSplitOptions.None);
+                if (p[0].Trim() == "") { continue; }
+                Year y = new Year();
+                y._yearNo = p[0].Trim();
+                DateTime d;
+                if (p.Length > 1 && DateTime.TryParseExact(p[1].Trim(), "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out d)) { y._fStartDate = d; }
+                if (p.Length > 2 && DateTime.TryParseExact(p[2].Trim(), "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out d)) { y._fEndDate = d; }
+                Years.Add(y);
+                if (y._yearNo == CurrentYear) { CurrentYearObj = y; }
+            }
+        }
         #endregion
     }
 }

@@ -1,3 +1,6 @@
+using PROP_Download = LorbeDor.Model.PROP_Download;
+using VerifyDownload = LorbeDor.Model.VerifyDownload;
+using APIBaseHandler = LorbeDor.Class.APIBaseHandler;
 using JalneLia.Class;
 using JalneLia.Model;
 using RestSharp;
@@ -11,7 +14,7 @@ using System.Data.SQLite;
 
 namespace JalneLia.APIHandler
 {
-    public class DownloadHandler : JalneLia.Class.APIBaseHandler
+    public class DownloadHandler : APIBaseHandler
     {
         public DownloadHandler()
             : base(GlobalClass.SYNC_URL)
@@ -146,7 +149,7 @@ namespace JalneLia.APIHandler
 
             if (result.StatusCode == HttpStatusCode.OK)
             {
-                DataTable dt = (DataTable)JalneLia.Class.GlobalClass.ConvertJsonToData(result.Content, "DataTable");
+                DataTable dt = (DataTable)JalneLia.GlobalClass.ConvertJsonToData(result.Content, "DataTable");
                 if (dt.Columns.Contains("FIELD01"))
                 {
                     // Reads only the first row; success is still reported when FIELD01 is absent.

@@ -1,3 +1,4 @@
+using APIBaseHandler = LorbeDor.Class.APIBaseHandler;
 using JalneLia.Class;
 using JalneLia.Model;
 using RestSharp;

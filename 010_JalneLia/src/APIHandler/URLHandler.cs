@@ -1,3 +1,4 @@
+using APIBaseHandler = LorbeDor.Class.APIBaseHandler;
 using System.IO;
 using System.Net;
 using RestSharp;

@@ -1,3 +1,5 @@
+using CheckUpload = LorbeDor.Model.CheckUpload;
+using APIBaseHandler = LorbeDor.Class.APIBaseHandler;
 using System;
 using System.IO;
 using System.Linq;

@@ -1,3 +1,5 @@
+using PROP_Download = LorbeDor.Model.PROP_Download;
+using VerifyDownload = LorbeDor.Model.VerifyDownload;
 using System;
 using System.ComponentModel;
 using System.Data;

@@ -11,12 +11,6 @@ namespace JalneLia.Class
 
 namespace JalneLia
 {
-    public enum DataProvider
-    {
-        VFPOledb,
-        SQLite
-    }
-
     public enum LogType
     {
         Error,

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Xml;
 using System.IO;
 using JalneLia.Model;
-using MRDLLMS92.Models;
+using JalneLia.Model;
 
 namespace JalneLia.Class
 {

@@ -1,3 +1,4 @@
+using ControlLibrary;
 using JalneLia.APIHandler;
 using JalneLia.Model;
 using JalneLia.Properties;

@@ -1,3 +1,4 @@
+using Year = AxMRDLLST91.MSync.Year;
 using JalneLia.APIHandler;
 using JalneLia.Model;
 using RestSharp;

@@ -1,3 +1,4 @@
+using WifiSetup = ElbeTor.WifiSetup;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,3 +1,6 @@
+using Year = AxMRDLLST91.MSync.Year;
+using ConnectionManager = LorbeDor.ConnectionManager;
+using DataProvider = LorbeDor.DataProvider;
 using System;
 using System.Collections.Generic;
 using System.Data;

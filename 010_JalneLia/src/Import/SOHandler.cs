@@ -1,5 +1,4 @@
 using JalneLia.Class;
-using MrDLL.Manager;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,4 +1,3 @@
-using MrDLL.Manager;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,5 +1,4 @@
 using System;
-using MrDLL.Manager;
 using System.Data;
 
 namespace JalneLia.Import

@@ -1,4 +1,3 @@
-using MrDLL.Manager;
 using System;
 using System.Data;
 using System.Collections.Generic;

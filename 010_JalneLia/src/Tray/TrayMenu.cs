@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Net;
-using JalneLia.Forms;
 
 namespace JalneLia.Tray
 {

@@ -3,7 +3,7 @@ namespace LorbeDor.Model
     /// <summary>
     /// Body of one chunk upload; Base64 carries that chunk's bytes.
     /// </summary>
-    class CheckUpload
+    public class CheckUpload
     {
         public string SyncID { get; set; }
         public string NodeID { get; set; }

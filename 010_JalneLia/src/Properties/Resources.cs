@@ -1,0 +1,93 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Text;
+
+namespace JalneLia.Properties
+{
+    /// <summary>
+    /// The DLL's resources. The originals are not at hand: the tray icon and the QR button image
+    /// are blank placeholders, ctag01/ctag03 (compiled host programs written into the company
+    /// folder) are placeholder files, and the language map is an empty table.
+    /// </summary>
+    internal static class Resources
+    {
+        private static Icon _miracle;
+        private static Bitmap _qrcode;
+
+        internal static Icon miracle
+        {
+            get
+            {
+                if (_miracle == null)
+                {
+                    using (Bitmap bmp = new Bitmap(16, 16))
+                    {
+                        using (Graphics g = Graphics.FromImage(bmp)) { g.Clear(Color.SteelBlue); }
+                        _miracle = Icon.FromHandle(bmp.GetHicon());
+                    }
+                }
+                return _miracle;
+            }
+        }
+
+        internal static Image Qrcode
+        {
+            get
+            {
+                if (_qrcode == null)
+                {
+                    _qrcode = new Bitmap(32, 32);
+                    using (Graphics g = Graphics.FromImage(_qrcode)) { g.Clear(Color.White); }
+                }
+                return _qrcode;
+            }
+        }
+
+        internal static byte[] ctag01 { get { return Embedded("ctag01.fxp"); } }
+        internal static byte[] ctag03 { get { return Embedded("ctag03.fxp"); } }
+
+        /// <summary>
+        /// The language map as an empty FoxPro table: FIELD01 C(100), the English text, and
+        /// FIELD02 C(100), the text in the company's language.
+        /// </summary>
+        internal static byte[] RKITLANGMAP
+        {
+            get
+            {
+                string[] names = { "FIELD01", "FIELD02" };
+                int[] lens = { 100, 100 };
+                using (MemoryStream ms = new MemoryStream())
+                using (BinaryWriter w = new BinaryWriter(ms))
+                {
+                    short headerLen = (short)(32 + 32 * names.Length + 1);
+                    short recLen = 1;
+                    foreach (int l in lens) { recLen += (short)l; }
+                    DateTime now = DateTime.Now;
+                    w.Write((byte)0x03); w.Write((byte)(now.Year - 1900)); w.Write((byte)now.Month); w.Write((byte)now.Day);
+                    w.Write(0); w.Write(headerLen); w.Write(recLen); w.Write(new byte[20]);
+                    int offset = 1;
+                    for (int i = 0; i < names.Length; i++)
+                    {
+                        byte[] n = new byte[11];
+                        Encoding.ASCII.GetBytes(names[i]).CopyTo(n, 0);
+                        w.Write(n); w.Write((byte)'C'); w.Write(offset); w.Write((byte)lens[i]); w.Write((byte)0); w.Write(new byte[14]);
+                        offset += lens[i];
+                    }
+                    w.Write((byte)0x0D); w.Write((byte)0x1A);
+                    return ms.ToArray();
+                }
+            }
+        }
+
+        private static byte[] Embedded(string name)
+        {
+            using (Stream s = typeof(Resources).Assembly.GetManifestResourceStream("JalneLia.Properties." + name))
+            using (MemoryStream ms = new MemoryStream())
+            {
+                s.CopyTo(ms);
+                return ms.ToArray();
+            }
+        }
+    }
+}
