@@ -35,17 +35,21 @@ namespace MSyncServer
         public string STATUS { get; set; } = "P";
         public int PendingDwn { get; set; }
         public List<AppRight> Rights { get; set; } = new List<AppRight>();
+        /// <summary>Rights letters of an owner (report) app user, "O".</summary>
+        public string RRIGHTS { get; set; } = "";
     }
 
     public class HttpReply
     {
         public int Status = 200;
         public string Json = "\"\"";
+        /// <summary>A file sent as it is, in place of Json.</summary>
+        public byte[] Bytes;
         public static HttpReply Ok(object o) { return new HttpReply { Json = JsonConvert.SerializeObject(o) }; }
         public static HttpReply Fail(int status, string msg) { return new HttpReply { Status = status, Json = JsonConvert.SerializeObject(msg) }; }
     }
 
-    public class SyncServer : IDisposable
+    public partial class SyncServer : IDisposable
     {
         private HttpListener listener;
         private Thread thread;
@@ -74,6 +78,7 @@ namespace MSyncServer
             Routes.Add(Route("GET", "ANDRSYNC/Upload/ChkFileInfo", ChkFileInfo));
             Routes.Add(Route("POST", "ANDRSYNC/Upload/Uploading", Uploading));
             Routes.Add(Route("POST", "ANDRSYNC/Upload/RenameIDPL_PLSTFile", RenamePriceList));
+            AddCompanyRoutes();
             Routes.Add(Route("POST", "ANDRSYNC/Upload/DeleteFile", (p, q, b) => { lock (lockObj) TempFiles.Remove(q["objFileName"] ?? ""); return HttpReply.Ok("Deleted"); }));
         }
 
@@ -128,7 +133,7 @@ namespace MSyncServer
             {
                 reply = HttpReply.Fail(500, ex.Message);
             }
-            byte[] bytes = Encoding.UTF8.GetBytes(reply.Json);
+            byte[] bytes = reply.Bytes ?? Encoding.UTF8.GetBytes(reply.Json);
             ctx.Response.StatusCode = reply.Status;
             ctx.Response.ContentType = "application/json";
             ctx.Response.ContentLength64 = bytes.Length;
