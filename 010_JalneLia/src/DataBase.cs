@@ -69,7 +69,9 @@ namespace JalneLia
                 {
                     conManager.Open();
                 }
-				com.Connection = (OleDbConnection)conManager.Connection;
+				// The connection manager is 013's: where its connection is another assembly's
+				// OleDbConnection type, a connection of this one to the same tables is used.
+				com.Connection = conManager.Connection as OleDbConnection ?? new OleDbConnection(conManager.ConnectionString);
 				da.SelectCommand = com;
 				da.Fill(dbfTable);
 				ProcessNull(dt, dbfTable);

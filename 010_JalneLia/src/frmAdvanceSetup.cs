@@ -60,7 +60,7 @@ namespace JalneLia
             this.cmbRegister.DataSource = table;
             this.cmbRegister.ValueMember = "ValueID";
             this.cmbRegister.DisplayMember = "ValueDis";
-            this.cmbRegister.SelectedValue = 0;
+            this.cmbRegister.SelectedValue = "0";
             this.CompanyFolderPath = cmpPath;
             this.CompanyNam = cmpName;
             this.CompanyDesc = cmpDesc;
@@ -428,7 +428,7 @@ namespace JalneLia
                 else
                 {
                     MessageBox.Show(MR.GetLastError(), "Miracle", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-                    cmbRegister.SelectedValue = 0;
+                    cmbRegister.SelectedValue = "0";
                     return;
                 }
             }
@@ -462,7 +462,7 @@ namespace JalneLia
                 if (sc.SyncDisplayID.Length == 10)
                 {
                     txtSyncDisplayID.Text = sc.SyncDisplayID;
-                    cmbRegister.SelectedValue = 1;
+                    cmbRegister.SelectedValue = "1";
                     PrevValue = "Yes";
                     // Saved app rights are loaded only into checkboxes that the constructor made
                     // visible.
@@ -480,7 +480,7 @@ namespace JalneLia
                 else
                 {
                     txtSyncDisplayID.Text = "";
-                    cmbRegister.SelectedValue = 0;
+                    cmbRegister.SelectedValue = "0";
                     PrevValue = "No";
                 }
             }

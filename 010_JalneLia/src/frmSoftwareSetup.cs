@@ -9,7 +9,8 @@ namespace JalneLia
     /// <summary>
     /// Registers this installation (node) for the mobile sync: the channels used (file, web,
     /// Wi-Fi), the machine that runs the sync and its interval, written to sdata\Msync.config.
-    /// An installation registered before keeps its node id; a new one gets one.
+    /// An installation registered before keeps its node id; a new one gets one. The free
+    /// registration has no web sync.
     /// </summary>
     public class frmSoftwareSetup : Form
     {
@@ -66,7 +67,7 @@ namespace JalneLia
             DataTable dtSoft = new DataTable("SoftwareSetup");
             foreach (string c in new string[] { "CustomerID", "NodeID", "SFile", "SWeb", "SWifi", "SyncServer", "SyncInterval" }) { dtSoft.Columns.Add(c); }
             string nodeID = sCfg.SoftwareSetupFileExists && !GlobalClass.IsBlankEmptyNull(sCfg.NodeID) ? sCfg.NodeID : Guid.NewGuid().ToString("N").ToUpper();
-            dtSoft.Rows.Add(customerID.Replace("'", "").Trim(), nodeID, chkFile.Checked ? "1" : "0", chkWeb.Checked ? "1" : "0",
+            dtSoft.Rows.Add(customerID.Replace("'", "").Trim(), nodeID, chkFile.Checked ? "1" : "0", chkWeb.Checked && !isFree ? "1" : "0",
                 chkWifi.Checked ? "1" : "0", txtServer.Text.Replace("'", "").Trim(), numInterval.Value.ToString());
             dtSoft.AcceptChanges();
             string sdata = Path.Combine(MR.objSyncMain.miraclePath, "sdata");
