@@ -32,7 +32,7 @@ namespace JalneLia
         public static string SYNC_URL = "";
         public static string _lastError = "";
         public static int Transferbyte = 512000;
-        public static string EncryKey = "YOUR_ENCRYPTION_KEY_HERE";
+        public static string EncryKey = new LorbeDor.Class.EncrDecrHandler("").EncryKey;
         public static string cAuthKey = "PLACEHOLDER_AUTH_KEY";
         public static bool LoggedIn = false;
         public static bool IsAuditTral = false;

@@ -293,7 +293,7 @@ namespace JalneLia
                         colField09.Name = "colField09";
                         colField09.ReadOnly = true;
                         colField09.Visible = false;
-                        colField09.Width = 1;
+                        colField09.Width = 5;
                         colField09.FillWeight = 0.5F;
                         colField09.CellTemplate.Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
 

@@ -29,6 +29,7 @@ namespace Enterprise.Tests.JalneLia
             YrDir = Directory.CreateDirectory(Path.Combine(Cmp, "YR" + Yr)).FullName;
             File.WriteAllText("MSYNCTEST.txt", Srv.Url);
             GlobalClass.SYNC_URL = "";
+            global::LorbeDor.Class.GlobalClass.SYNC_URL = "";
             MR.objSyncMain.miraclePath = Exe;
             Sql(YrDir, "CREATE TABLE RKYRMM (FIELD01 C(8), FIELD02 C(8), FIELD03 C(254))");
             Sql(YrDir, "CREATE TABLE RKANDR02 (R02F02 C(20), R02F03 C(1), R02F04 C(50), R02F05 C(10), R02F06 C(40), R02F07 C(100), R02F08 C(1), R02F09 T, R02F10 T, R02F11 C(10), R02F12 C(1), R02F13 C(50))");
@@ -43,6 +44,7 @@ namespace Enterprise.Tests.JalneLia
             Srv.Dispose();
             File.Delete("MSYNCTEST.txt");
             GlobalClass.SYNC_URL = "";
+            global::LorbeDor.Class.GlobalClass.SYNC_URL = "";
             MR.objSyncMain.miraclePath = oldPath;
             try { Directory.Delete(Root, true); } catch { }
         }
@@ -89,6 +91,13 @@ namespace Enterprise.Tests.JalneLia
             dt.Rows.Add("1", c.SyncId, c.DisplayId, c.CompanyGuid, name, "02", consumerApp ? "1" : "0", salesApp ? "1" : "0", "0", "0");
             new SyncConfig().WriteConfig(Cmp, dt);
             return c;
+        }
+
+        /// <summary>A setup value hidden as the host keeps it, "[...]", with the setup key.</summary>
+        public static string Hidden(string plain)
+        {
+            string key = (string)typeof(CompanySetup).GetField("SetupKey", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            return "[" + new EncrDecrHandler("").WFA_Encrypt(plain, key) + "]";
         }
 
         /// <summary>Setup rows of the year (RKYRMM, FIELD01 'SETUPX', FIELD03 key + value).</summary>

@@ -14,7 +14,8 @@ namespace JalneLia.Class
         #endregion
 
         #region Properties
-        public string EncryKey = "YOUR_ENCRYPTION_KEY_HERE";
+        // The user and selection files are shared with 013, so its key is the one used.
+        public string EncryKey = new LorbeDor.Class.EncrDecrHandler("").EncryKey;
 
         #endregion
 
