@@ -3,7 +3,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Enterprise.Tests.LorbeDor;
+using Ui = Enterprise.Tests.LorbeDor.Ui;
 using JalneLia;
 using JalneLia.APIHandler;
 using JalneLia.Class;
