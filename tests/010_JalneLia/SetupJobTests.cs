@@ -71,8 +71,13 @@ namespace Enterprise.Tests.JalneLia
         [Fact]
         public void RegisterCompany_Handlers()
         {
+            // The sync address from the URL look-up service that GETURLTEST.txt points at.
+            File.Delete("MSYNCTEST.txt");
+            File.WriteAllText("GETURLTEST.txt", env.Srv.Url);
             string msg = "";
-            Assert.True(GlobalClass.CheckSyncURI(ref msg));
+            try { Assert.True(GlobalClass.CheckSyncURI(ref msg)); }
+            finally { File.Delete("GETURLTEST.txt"); }
+            Assert.Equal(env.Srv.Url, GlobalClass.SYNC_URL);
             CompanyHandler ch = new CompanyHandler();
             DataTable reg = ch.RegisterSync(new Company { NodeId = SyncEnv.Node, CompanyGuid = "G1", CompanyName = "Shree Traders", CompanyLangId = "02" });
             string display = reg.Rows[0]["field01"].ToString(), sync = reg.Rows[0]["field03"].ToString();
