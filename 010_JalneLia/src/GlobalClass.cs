@@ -30,7 +30,15 @@ namespace JalneLia
             }
         }
         public static string SYNC_URL = "";
-        public static string _lastError = "";
+        /// <summary>
+        /// The last error, shared with 013's: the service handlers (013's APIBaseHandler) record
+        /// the service's refusals there.
+        /// </summary>
+        public static string _lastError
+        {
+            get { return LorbeDor.Class.GlobalClass._lastError; }
+            set { LorbeDor.Class.GlobalClass._lastError = value; }
+        }
         public static int Transferbyte = 512000;
         public static string EncryKey = new LorbeDor.Class.EncrDecrHandler("").EncryKey;
         public static string cAuthKey = "PLACEHOLDER_AUTH_KEY";

@@ -185,6 +185,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal(active, m.IsActiveNodeExist);
             m.CheckActiveNodeExists(new VerifyCompany { NodeId = SyncEnv.Node, SyncId = "UNKNOWN" }, env.Cmp);
             Assert.False(m.IsActiveNodeExist);
+            Assert.Contains("Company not registered.", MR.GetLastError());
             m.WebRights(Path.Combine(env.Root, "NOCMP"), SyncEnv.Yr, SyncEnv.YearList);
             Assert.Equal("Company path not found (" + Path.Combine(env.Root, "NOCMP") + ")!", MR.GetLastError());
         }
