@@ -1,0 +1,44 @@
+using System;
+using System.Windows.Forms;
+using Enterprise.Tests.AxMRDLLST91;
+using JalneLia;
+using Xunit;
+using Ui = Enterprise.Tests.LorbeDor.Ui;
+
+namespace Enterprise.Tests.JalneLia
+{
+    /// <summary>
+    /// Job 3, registering: choosing "Yes" asks 007's subscription check first, which its server
+    /// stand-in refuses, so the company is not registered.
+    /// </summary>
+    [Collection("AxMRDLLST91")]
+    public class AmcRefusalTests
+    {
+        readonly SubServerFixture fx;
+        public AmcRefusalTests(SubServerFixture fx) { this.fx = fx; }
+
+        [Fact]
+        public void RegisterCompany_Yes_RefusedBySubscriptionCheck()
+        {
+            using (SyncEnv env = new SyncEnv())
+            {
+                env.SeedSoftware("101");
+                var f = new frmAdvanceSetup(env.Cmp, "Shree Traders", "", "GUID-0001", "02", SyncEnv.Yr, SyncEnv.YearList, false, false, false);
+                Ui.Drive(() => f.ShowDialog(),
+                    Ui.On<frmAdvanceSetup>(x =>
+                    {
+                        ComboBox cmb = Ui.Field<ComboBox>(x, "cmbRegister");
+                        cmb.SelectedValue = "1";
+                        // A pick raises SelectionChangeCommitted before the value-changed event records it.
+                        x.GetType().GetField("PrevValue", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(x, "No");
+                        Ui.Call(x, "cmbRegister_SelectionChangeCommitted", cmb, EventArgs.Empty);
+                        Assert.Equal("No", cmb.Text);
+                        x.Close();
+                    }));
+                Assert.Empty(env.Srv.Companies);
+                global::AxMRDLLST91.AMCParams p = global::AxMRDLLST91.MR.AmcExpired();
+                Assert.True(p.IsError || p.IsAMCExpired);
+            }
+        }
+    }
+}
