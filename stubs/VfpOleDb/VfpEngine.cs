@@ -428,7 +428,8 @@ namespace System.Data.OleDb
 
         static object ToNet(object v, VfpColumn c)
         {
-            if (v == null) return DBNull.Value;
+            // the provider gives an empty date of a field that takes no .NULL. as 30/12/1899
+            if (v == null) return (c.Type == 'D' || c.Type == 'T') && !c.Nullable ? (object)new DateTime(1899, 12, 30) : DBNull.Value;
             try
             {
                 switch (c.Type)
@@ -464,7 +465,7 @@ namespace System.Data.OleDb
                     case 'T':
                         {
                             DateTime? d = VfpDbf.ToDate(v);
-                            if (d == null) return DBNull.Value;
+                            if (d == null) return c.Nullable ? (object)DBNull.Value : new DateTime(1899, 12, 30);
                             return c.Type == 'D' ? d.Value.Date : d.Value;
                         }
                     default:
