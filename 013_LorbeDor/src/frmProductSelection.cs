@@ -405,7 +405,7 @@ namespace LorbeDor
                 DataTable dt = ((DataTable)bs.DataSource).Copy();
                 dt.TableName = TBLName;
                 dt.DefaultView.RowFilter = "IsSelected = true";
-                // Column names here ignore case, so "Field01" reaches FIELD01. Distinct keeps each
+                // The column goes by the provider's lower-case name. Distinct keeps each
                 // product code once.
                 dt = dt.DefaultView.ToTable(true, new string[] { "field01" });
                 // With nothing ticked no table is added, so the file holds no entry for this node
