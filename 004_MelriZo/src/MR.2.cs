@@ -17,7 +17,7 @@ namespace MelriZo
             int custId = 0;
             int.TryParse(CustomerID, out custId);
 
-            if (ElbeTor.MR.Internet() != 1)
+            if (AxMRDLLST91.MR.Internet() != 1)
             {
                 GlobalClass._lastError = NoInternet;
                 return "ERROR=" + NoInternet;
@@ -25,7 +25,7 @@ namespace MelriZo
 
             // custId stays 0 when CustomerID is not numeric. In that case it is passed on to the
             // license check unchanged, because this method has no custId guard.
-            var licStat = ElbeTor.MR.SYDERIOLicensed(custId, gstin);
+            var licStat = AxMRDLLST91.MR.SYDERIOLicensed(custId, gstin);
             // "E" and every other status apart from "N" are each reported with their own message.
             // Only "N" lets the download go ahead.
             if (licStat == "E")
@@ -89,7 +89,7 @@ namespace MelriZo
             int custId = 0;
             int.TryParse(CustomerID, out custId);
 
-            if (ElbeTor.MR.Internet() != 1)
+            if (AxMRDLLST91.MR.Internet() != 1)
             {
                 GlobalClass._lastError = NoInternet;
                 return 0;
@@ -108,7 +108,7 @@ namespace MelriZo
 
             // Any license status other than "N" blocks the call. This check comes before the terms
             // dialog, so an unlicensed GSTIN is never asked to accept the terms.
-            if (ElbeTor.MR.SYDERIOLicensed(custId, gstin) != "N")
+            if (AxMRDLLST91.MR.SYDERIOLicensed(custId, gstin) != "N")
             {
                 GlobalClass._lastError = string.Format(SyderioLicAlert, CustomerID, gstin);
                 return ret;
@@ -410,7 +410,7 @@ namespace MelriZo
             int custId = 0;
             int.TryParse(CustomerID, out custId);
 
-            if (ElbeTor.MR.Internet() != 1)
+            if (AxMRDLLST91.MR.Internet() != 1)
             {
                 GlobalClass._lastError = NoInternet;
                 return 0;
@@ -433,7 +433,7 @@ namespace MelriZo
                 return ret;
             }
 
-            if (ElbeTor.MR.SYDERIOLicensed(custId, gstin) != "N")
+            if (AxMRDLLST91.MR.SYDERIOLicensed(custId, gstin) != "N")
             {
                 GlobalClass._lastError = string.Format(SyderioLicAlert, CustomerID, gstin);
                 return ret;
@@ -507,7 +507,7 @@ namespace MelriZo
             int custId = 0;
             int.TryParse(CustomerID, out custId);
 
-            if (ElbeTor.MR.Internet() != 1)
+            if (AxMRDLLST91.MR.Internet() != 1)
             {
                 GlobalClass._lastError = NoInternet;
                 return 0;
@@ -535,7 +535,7 @@ namespace MelriZo
             {
                 // Here the license check is inside the try, so an exception it throws is reported
                 // through _lastError rather than escaping.
-                if (ElbeTor.MR.SYDERIOLicensed(custId, gstin) != "N")
+                if (AxMRDLLST91.MR.SYDERIOLicensed(custId, gstin) != "N")
                 {
                     GlobalClass._lastError = string.Format(SyderioLicAlert, CustomerID, gstin);
                     return ret;
@@ -706,7 +706,7 @@ namespace MelriZo
             int custId = 0;
             int.TryParse(CustomerID, out custId);
 
-            if (ElbeTor.MR.Internet() != 1)
+            if (AxMRDLLST91.MR.Internet() != 1)
             {
                 GlobalClass._lastError = NoInternet;
                 return 0;
@@ -732,7 +732,7 @@ namespace MelriZo
 
             try
             {
-                if (ElbeTor.MR.SYDERIOLicensed(custId, gstin) != "N")
+                if (AxMRDLLST91.MR.SYDERIOLicensed(custId, gstin) != "N")
                 {
                     GlobalClass._lastError = string.Format(SyderioLicAlert, CustomerID, gstin);
                     return ret;
@@ -793,7 +793,7 @@ namespace MelriZo
             int custId = 0;
             int.TryParse(CustomerID, out custId);
 
-            if (ElbeTor.MR.Internet() != 1)
+            if (AxMRDLLST91.MR.Internet() != 1)
             {
                 GlobalClass._lastError = NoInternet;
                 return 0;
@@ -819,7 +819,7 @@ namespace MelriZo
 
             try
             {
-                if (ElbeTor.MR.SYDERIOLicensed(custId, gstin) != "N")
+                if (AxMRDLLST91.MR.SYDERIOLicensed(custId, gstin) != "N")
                 {
                     GlobalClass._lastError = string.Format(SyderioLicAlert, CustomerID, gstin);
                     return ret;
@@ -898,7 +898,7 @@ namespace MelriZo
             {
                 GlobalClass._lastError = "";
 
-                if (ElbeTor.MR.Internet() != 1)
+                if (AxMRDLLST91.MR.Internet() != 1)
                 {
                     GlobalClass._lastError = NoInternet;
 

@@ -6,7 +6,6 @@ using MelriZo;
 using Newtonsoft.Json;
 using System.Windows.Forms;
 using MelriZo.GP;
-using ElbeTor;
 using MelriZo.GSP.Syderio;
 using BelneBex;
 
@@ -30,7 +29,7 @@ namespace MelriZo
             {
                 GlobalClass._lastError = "";
 
-                if (ElbeTor.MR.Internet() != 1)
+                if (AxMRDLLST91.MR.Internet() != 1)
                 {
                     GlobalClass._lastError = NoInternet;
                     return 0;
@@ -233,7 +232,7 @@ namespace MelriZo
                 }
 
                 // Any reply other than "N" is treated as unlicensed.
-                if (ElbeTor.MR.SYDERIOLicensed(cid, gstin) != "N")
+                if (AxMRDLLST91.MR.SYDERIOLicensed(cid, gstin) != "N")
                 {
                     GlobalClass._lastError = String.Format(SyderioLicAlert, CustomerID, gstin);
                     isLic = false;
@@ -241,7 +240,7 @@ namespace MelriZo
 
                 if (GlobalClass.ISNeedToCheckAMC(CustomerID))
                 {
-                    AMCParams amc = ElbeTor.MR.AmcExpired();
+                    AxMRDLLST91.AMCParams amc = AxMRDLLST91.MR.AmcExpired();
                     if (amc.IsError)
                     {
                         // These messages are appended, so a licence alert set above is kept ahead
@@ -296,7 +295,7 @@ namespace MelriZo
                     return returnValue;
                 }
 
-                string licRes = ElbeTor.MR.SYDERIOLicensed(cid, gstin);
+                string licRes = AxMRDLLST91.MR.SYDERIOLicensed(cid, gstin);
                 GlobalClass.WriteLog(licRes, GlobalClass.LogType.Info);
                 if (licRes != "N")
                 {
@@ -306,7 +305,7 @@ namespace MelriZo
 
                 if (GlobalClass.ISNeedToCheckAMC(CustomerID))
                 {
-                    AMCParams amc = ElbeTor.MR.AmcExpired();
+                    AxMRDLLST91.AMCParams amc = AxMRDLLST91.MR.AmcExpired();
                     if (amc.IsError)
                     {
                         GlobalClass._lastError += " Software Registration Error ";
@@ -362,7 +361,7 @@ namespace MelriZo
         {
             GlobalClass.WriteLog("GP Get TP Details, Serach GSTIN : " + sgstin + ", Login : " + (login == "W" ? "WithLogin" : "WithoutLogin"), GlobalClass.LogType.Info);
             int returnValueInt = 0;
-            if (ElbeTor.MR.Internet() != 1)
+            if (AxMRDLLST91.MR.Internet() != 1)
             {
                 GlobalClass._lastError = NoInternet;
                 return 0;
@@ -463,7 +462,7 @@ namespace MelriZo
         { 
             GlobalClass._lastError = "";
             int returnValueInt = 0;
-            if (ElbeTor.MR.Internet() != 1)
+            if (AxMRDLLST91.MR.Internet() != 1)
             {
                 GlobalClass._lastError = NoInternet;
                 return 0;
@@ -553,7 +552,7 @@ namespace MelriZo
             bool returnBool = false;
             try
             {
-                if (ElbeTor.MR.Internet() == 1)
+                if (AxMRDLLST91.MR.Internet() == 1)
                     returnBool = true;
                 else
                 {

@@ -1,5 +1,5 @@
 using MelriZo.Class;
-using MelriZo.GP.GSTR1Upload;
+using static MelriZo.GP.GSTR1Upload;
 using AxMRDLLGT95;
 using Newtonsoft.Json;
 using System;

@@ -1,8 +1,5 @@
 using BelneBex;
-using IxlaTraGT95;
-using EPPlus.Utils;
-using GlobalUI.UtilGlob;
-using IxlaTraD;
+using AxMRDLLGT95;
 using MelriZo.Class;
 using System;
 using System.Collections.Generic;
@@ -13,7 +10,7 @@ using MelriZo.Syderio_GSP;
 using Newtonsoft.Json;
 using System.Data.OleDb;
 using System.Windows.Forms;
-using MelriZo.GP.GSTR1Upload;
+using static MelriZo.GP.GSTR1Upload;
 
 
 namespace MelriZo
@@ -155,7 +152,7 @@ namespace MelriZo
                 // set again on every call so it follows the year folder passed in.
                 if (objGP == null)
                 {
-                    objGP = new IxlaTraGT95.GT95();
+                    objGP = new AxMRDLLGT95.GT95();
                 }
                 // The company folder is the parent of the year folder. For example,
                 // "D:\Data\Co1\Y1\" is trimmed to "D:\Data\Co1\Y1" and gives "D:\Data\Co1".
@@ -554,7 +551,7 @@ namespace MelriZo
 
                 if (objGP == null)
                 {
-                    objGP = new IxlaTraGT95.GT95();
+                    objGP = new AxMRDLLGT95.GT95();
                 }
                 objGP.SetCompanyPath(Path.GetDirectoryName(_yearPath.TrimEnd(new char[] { '\\' })));
 
@@ -686,7 +683,7 @@ namespace MelriZo
 
                 if (objGP == null)
                 {
-                    objGP = new IxlaTraGT95.GT95();
+                    objGP = new AxMRDLLGT95.GT95();
                 }
                 objGP.SetCompanyPath(Path.GetDirectoryName(_yearPath.TrimEnd(new char[] { '\\' })));
 
@@ -804,7 +801,7 @@ namespace MelriZo
 
                 if (objGP == null)
                 {
-                    objGP = new IxlaTraGT95.GT95();
+                    objGP = new AxMRDLLGT95.GT95();
                 }
                 objGP.SetCompanyPath(Path.GetDirectoryName(_yearPath.TrimEnd(new char[] { '\\' })));
 

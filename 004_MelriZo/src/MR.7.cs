@@ -1,4 +1,3 @@
-using ElbeTor;
 using BelneBex;
 using BelneBex.eInvoice;
 using MelriZo.E_WayBill;
@@ -8,7 +7,6 @@ using MelriZo.GSP.Models.EwayBill;
 using MelriZo.GSP.Models.Response;
 using MelriZo.Syderio_GSP;
 using AxMRDLLGT95;
-using AxMRDLLGT95.Models;
 using Ionic.Zip;
 using Newtonsoft.Json;
 using System;
@@ -479,7 +477,7 @@ namespace MelriZo
             {
                 GlobalClass.WriteLog("Check Internet", GlobalClass.LogType.Info);
 
-                if (ElbeTor.MR.Internet() != 1)
+                if (AxMRDLLST91.MR.Internet() != 1)
                 {
                     GlobalClass._lastError = NoInternet;
                     return -1;
@@ -521,7 +519,7 @@ namespace MelriZo
                 int.TryParse(CustomerID, out _customerId);
                 // GSP_DALREVAN.txt also turns off the connectivity check, so a missing connection
                 // then surfaces as an ExecAPI failure.
-                if (!System.IO.File.Exists("GSP_DALREVAN.txt") && ElbeTor.MR.Internet() != 1)
+                if (!System.IO.File.Exists("GSP_DALREVAN.txt") && AxMRDLLST91.MR.Internet() != 1)
                 {
                     GlobalClass._lastError = NoInternet;
                     return rtnType;
@@ -541,7 +539,7 @@ namespace MelriZo
                 // EwbLicAlert text.
                 if (!System.IO.File.Exists("GSP_DALREVAN.txt") && !System.IO.File.Exists("GSP_SANDBOX.TXT"))
                 {
-                    string _strLic = ElbeTor.MR.PAGLicensed(_customerId, "A0001");
+                    string _strLic = AxMRDLLST91.MR.PAGLicensed(_customerId, "A0001");
                     if (_strLic == "E")
                     {
                         GlobalClass._lastError = string.Format(EwbLicAlert, _customerId, GSTIN);
@@ -798,7 +796,7 @@ namespace MelriZo
                 int rtnType = 0;
                 int _customerId;
                 int.TryParse(CustomerID, out _customerId);
-                if (!System.IO.File.Exists("GSP_DALREVAN.txt") && ElbeTor.MR.Internet() != 1)
+                if (!System.IO.File.Exists("GSP_DALREVAN.txt") && AxMRDLLST91.MR.Internet() != 1)
                 {
                     GlobalClass._lastError = NoInternet;
                     return 0;
@@ -815,7 +813,7 @@ namespace MelriZo
                 }
                 if (!System.IO.File.Exists("GSP_DALREVAN.txt") && !System.IO.File.Exists("GSP_SANDBOX.TXT"))
                 {
-                    string _strLic = ElbeTor.MR.PAGLicensed(_customerId, "A0004");
+                    string _strLic = AxMRDLLST91.MR.PAGLicensed(_customerId, "A0004");
                     if (_strLic == "E")
                     {
                         GlobalClass._lastError = string.Format(EwbLicAlert, _customerId, GSTIN);

@@ -12,7 +12,6 @@ using MelriZo.GSP;
 using MelriZo.GSP.Models.eInvoice;
 using Ionic.Zlib;
 using RestSharp;
-using ElbeTor;
 using BelneBex.eInvoice;
 using BelneBex.EWAYBILL;
 using System.Text.RegularExpressions;
@@ -25,14 +24,8 @@ namespace MelriZo
         private static GT95 objGP = null;
         private static GT95EWB objEP = null;
         private static GT95EINV objEINV = null;
-        private static int Eway_getData = 0;
-        private static bool Export_Result = false;
-        private static bool Eway_Export_Result = false;
         static string eInvLicAlert = "Customer Id {0} and/or GSTIN {1} are not registered for E-Invoice (Auto).";
-        static string SyderioLicAlert = "Customer Id {0} and/or GSTIN {1} are not registered for Syderio (Auto).";
-        static string SyderioLicAlertNew = "{0} (Auto) subscription is expired for Customer Id {1} and GSTIN {2}. Please contact your software vendor to renew your {0} (Auto) subscription";
         static string EwbLicAlert = "Customer Id {0} and/or GSTIN {1} are not registered for Ewaybill (Auto).";
-        static string NoInternet = "Internet is not available. Please check your Internet connection.";
         public static string ColSep = "#C#";
         public static string RawSep = "#R#";
 
@@ -50,7 +43,7 @@ namespace MelriZo
             int.TryParse(CustomerID, out outValue);
             if (File.Exists("GSP_RKIT.txt") == false)
             {
-                if (ElbeTor.MR.Internet() != 1)
+                if (AxMRDLLST91.MR.Internet() != 1)
                 {
                     GlobalClass._lastError = NoInternet;
                     return 0;
@@ -83,7 +76,7 @@ namespace MelriZo
             }
             if (!File.Exists("GSP_RKIT.txt") && !File.Exists("GSP_SANDBOX.TXT"))
             {
-                if (ElbeTor.MR.PAGLicensed(outValue, "A0031") != "N")
+                if (AxMRDLLST91.MR.PAGLicensed(outValue, "A0031") != "N")
                 {
                     GlobalClass._lastError = string.Format(eInvLicAlert, CustomerID, gstin);
                     return ret;
@@ -147,7 +140,7 @@ namespace MelriZo
             int.TryParse(CustomerID, out outValue);
             if (File.Exists("GSP_RKIT.txt") == false)
             {
-                if (ElbeTor.MR.Internet() != 1)
+                if (AxMRDLLST91.MR.Internet() != 1)
                 {
                     GlobalClass._lastError = NoInternet;
                     return ret;
@@ -182,7 +175,7 @@ namespace MelriZo
             {
                 if (!File.Exists("GSP_RKIT.txt") && !File.Exists("GSP_SANDBOX.TXT"))
                 {
-                    if (ElbeTor.MR.PAGLicensed(outValue, "A0030") != "N")
+                    if (AxMRDLLST91.MR.PAGLicensed(outValue, "A0030") != "N")
                     {
                         GlobalClass._lastError = string.Format(eInvLicAlert, CustomerID, gstin);
                         return ret;
@@ -309,7 +302,7 @@ namespace MelriZo
 
                     // Set Dispatch Details
                     GlobalClass.WriteLog("Assign EWB Dispatch Details from IRN", GlobalClass.LogType.Info);
-                    genEWBIRNdocument.DispDtls = new GSP.Models.eInvoice.DispDetails();
+                    genEWBIRNdocument.DispDtls = new DispDetails();
                     genEWBIRNdocument.DispDtls.Addr1 = ewbData.DispDtls.Addr1;
                     genEWBIRNdocument.DispDtls.Addr2 = ewbData.DispDtls.Addr2;
                     genEWBIRNdocument.DispDtls.Loc = ewbData.DispDtls.Loc;
@@ -321,7 +314,7 @@ namespace MelriZo
                 if (ewbData.ExpShipDtls != null)
                 {
                     GlobalClass.WriteLog("Assign Export Ship Details from IRN", GlobalClass.LogType.Info);
-                    genEWBIRNdocument.ExpShipDtls = new GSP.Models.eInvoice.ExpShipDetails();
+                    genEWBIRNdocument.ExpShipDtls = new ExpShipDetails();
                     genEWBIRNdocument.ExpShipDtls.Addr1 = ewbData.ExpShipDtls.Addr1;
                     genEWBIRNdocument.ExpShipDtls.Addr2 = ewbData.ExpShipDtls.Addr2;
                     genEWBIRNdocument.ExpShipDtls.Loc = ewbData.ExpShipDtls.Loc;

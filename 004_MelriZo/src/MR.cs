@@ -19,7 +19,7 @@ namespace MelriZo
     /// the work to a BackgroundWorker while a progress dialog is shown. It returns 0 or the
     /// relevant static result field, and GetLastError explains a 0 return.
     /// </summary>
-    public class MR
+    public partial class MR
     {
         private static int Eway_getData = 0;
         private static bool Export_Result = false;
@@ -58,7 +58,7 @@ namespace MelriZo
                 int.TryParse(customerID, out customerIdNum);
                 // The order is fixed: connectivity first, then licence, then terms. Each failure
                 // returns 0 before any dialog or worker is started.
-                if (ElbeTor.MR.Internet() != (int)1)
+                if (AxMRDLLST91.MR.Internet() != (int)1)
                 {
                     GlobalClass._lastError = NoInternet;
                     return 0;
@@ -66,7 +66,7 @@ namespace MelriZo
 
                 // Only "N" lets the action go ahead. "E" produces the expired-subscription
                 // message, and any other value produces the no-active-subscription message.
-                string strActive = ElbeTor.MR.SYDERIOLicensed(customerIdNum, gstin);
+                string strActive = AxMRDLLST91.MR.SYDERIOLicensed(customerIdNum, gstin);
 
                 if (strActive == "E")
                 {
@@ -146,7 +146,7 @@ namespace MelriZo
             try
             {
 
-                if (ElbeTor.MR.Internet() != (int)1)
+                if (AxMRDLLST91.MR.Internet() != (int)1)
                 {
                     GlobalClass._lastError = NoInternet;
                     return 0;
@@ -222,13 +222,13 @@ namespace MelriZo
 
                 int.TryParse(customerID, out customerIdNum);
 
-                if (ElbeTor.MR.Internet() != (int)1)
+                if (AxMRDLLST91.MR.Internet() != (int)1)
                 {
                     GlobalClass._lastError = NoInternet;
                     return 0;
                 }
 
-                string strActive = ElbeTor.MR.SYDERIOLicensed(customerIdNum, gstin);
+                string strActive = AxMRDLLST91.MR.SYDERIOLicensed(customerIdNum, gstin);
                 if (strActive == "E")
                 {
                     GlobalClass._lastError = string.Format(MR.SyderioLicAlert, customerIdNum, gstin);
@@ -305,7 +305,7 @@ namespace MelriZo
 
                 // Cancelling checks only connectivity. Neither a licence check nor a terms dialog
                 // is shown before the request.
-                if (ElbeTor.MR.Internet() != (int)1)
+                if (AxMRDLLST91.MR.Internet() != (int)1)
                 {
                     GlobalClass._lastError = NoInternet;
                     return 0;
@@ -364,7 +364,7 @@ namespace MelriZo
         {
             try
             {
-                if (ElbeTor.MR.Internet() != (int)1)
+                if (AxMRDLLST91.MR.Internet() != (int)1)
                 {
                     GlobalClass._lastError = NoInternet;
                     return 0;
@@ -433,7 +433,7 @@ namespace MelriZo
         {
             try
             {
-                if (ElbeTor.MR.Internet() != (int)1)
+                if (AxMRDLLST91.MR.Internet() != (int)1)
                 {
                     GlobalClass._lastError = NoInternet;
                     return 0;
@@ -509,13 +509,13 @@ namespace MelriZo
 
                 int.TryParse(customerID, out customerIdNum);
 
-                if (ElbeTor.MR.Internet() != (int)1)
+                if (AxMRDLLST91.MR.Internet() != (int)1)
                 {
                     GlobalClass._lastError = NoInternet;
                     return 0;
                 }
 
-                strActive = ElbeTor.MR.SYDERIOLicensed(customerIdNum, gstin);
+                strActive = AxMRDLLST91.MR.SYDERIOLicensed(customerIdNum, gstin);
                 if (strActive == "E")
                 {
                     GlobalClass._lastError = string.Format(MR.SyderioLicAlert, customerIdNum, gstin);
@@ -591,7 +591,7 @@ namespace MelriZo
         {
             try
             {
-                if (ElbeTor.MR.Internet() != (int)1)
+                if (AxMRDLLST91.MR.Internet() != (int)1)
                 {
                     GlobalClass._lastError = NoInternet;
                     return 0;
@@ -654,7 +654,7 @@ namespace MelriZo
         {
             try
             {
-                if (ElbeTor.MR.Internet() != (int)1)
+                if (AxMRDLLST91.MR.Internet() != (int)1)
                 {
                     GlobalClass._lastError = NoInternet;
                     return 0;
@@ -786,7 +786,7 @@ namespace MelriZo
 
             int.TryParse(CustomerID, out customerIdNum);
 
-            if (ElbeTor.MR.Internet() != (int)1)
+            if (AxMRDLLST91.MR.Internet() != (int)1)
             {
                 GlobalClass._lastError = NoInternet;
                 // This method reports failure inside its string result, prefixed "ERROR=". It also
@@ -794,7 +794,7 @@ namespace MelriZo
                 return $"ERROR={NoInternet}";
             }
 
-            string strActive = ElbeTor.MR.SYDERIOLicensed(customerIdNum, gstin);
+            string strActive = AxMRDLLST91.MR.SYDERIOLicensed(customerIdNum, gstin);
             if (strActive == "E")
             {
                 GlobalClass._lastError = string.Format(MR.SyderioLicAlert, customerIdNum, gstin);

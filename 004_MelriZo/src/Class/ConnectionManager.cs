@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.OleDb;
+using LorbeDor;
 
 namespace MelriZo.Class
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using BelneBex.Class;
+using LorbeDor;
 using System.Windows.Forms;
 
 namespace MelriZo.Class

@@ -1,12 +1,13 @@
 using MelriZo.GSP.Models;
-using System.IO;
 
 namespace MelriZo.GSP
 {
-    public class ApiParameters
+    public partial class ApiParameters
     {
         public ApiParameters()
         {
+            // Always created here, so ExecAPI can fill its codes without a null check on it.
+            ApiRequestData = new RequestData();
             // Sandbox mode is turned on when a marker file exists in the current working
             // directory, so it depends on where the process is started from.
             if (System.IO.File.Exists("GSP_SANDBOX.TXT"))

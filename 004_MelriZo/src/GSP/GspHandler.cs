@@ -1,5 +1,6 @@
 using MelriZo.Class;
 using MelriZo.GSP.Models;
+using frmWait = LorbeDor.frmWait;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -448,7 +449,7 @@ namespace MelriZo.GSP
                     // Validation failures land here because each check throws with its message.
                     objResult.ReturnMessage = ex.Message;
                 }
-            }, true);
+            });
             // Disposing the dialog after ShowDialog returns frees it; objResult is read only after
             // that, once the work has finished.
             using (frmWait)

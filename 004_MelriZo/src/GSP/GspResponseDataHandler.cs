@@ -1,6 +1,7 @@
 using MelriZo.GSP.Models;
 using MelriZo.GSP.Models.Response;
 using Newtonsoft.Json;
+using eInvoiceResponse = MelriZo.GSP.Syderio.Response.eInvoiceResponse;
 using System;
 using System.Collections.Generic;
 using System.Reflection;

@@ -5,24 +5,24 @@ using System.Windows.Forms;
 using MelriZo.Properties;
 using MelriZo.Class;
 
-namespace MelriZo.GSTR1
+namespace MelriZo.Syderio_GSP
 {
     /// <summary>
     /// Licence dialog. Callers read DialogResult: it is OK only from the agree button, and Cancel
     /// from the disagree button, Escape or closing the window.
     /// </summary>
-    public class FrmAgree : Form
+    public class FrmAgreeTerms : Form
     {
         private System.ComponentModel.IContainer components;
 
         /// <summary>
-        /// When isEwaybill is true the e-way bill terms are shown; otherwise the general licence
-        /// text is shown.
+        /// For the e-way bill the e-way bill terms are shown; otherwise the general licence text is
+        /// shown.
         /// </summary>
-        public FrmAgree(bool isEwaybill = false)
+        public FrmAgreeTerms(TermsType termsType)
         {
             InitializeComponent();
-            if (isEwaybill)
+            if (termsType == TermsType.EWayBill)
             {
                 richTextBox1.Rtf = Resources.eulaewb;
             }
@@ -114,7 +114,7 @@ namespace MelriZo.GSTR1
             this.panel1.Size = new System.Drawing.Size(842, 39);
             this.panel1.TabIndex = 2;
             // 
-            // FrmAgree
+            // FrmAgreeTerms
             // 
             this.AcceptButton = this.btnYes;
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
@@ -127,7 +127,7 @@ namespace MelriZo.GSTR1
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
-            this.Name = "FrmAgree";
+            this.Name = "FrmAgreeTerms";
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Attention";

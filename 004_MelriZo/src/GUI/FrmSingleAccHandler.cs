@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using System.Data;
 using Newtonsoft.Json;
 using System.IO;
-using MRDLLGT;
+using frmWait = LorbeDor.frmWait;
 
 namespace MelriZo.GUI
 {
@@ -470,7 +470,7 @@ namespace MelriZo.GUI
                     errMsg = ex.Message;
                     GlobalClass.WriteLog(ex, GlobalClass.LogType.Error);
                 }
-            }, true)
+            })
             )
             {
                 obj.ShowDialog();

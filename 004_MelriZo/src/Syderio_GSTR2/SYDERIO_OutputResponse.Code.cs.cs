@@ -1,15 +1,4 @@
 using System.Collections.Generic;
-using MelriZo.Syderio_GSTR2.b2b;
-using MelriZo.Syderio_GSTR2.b2bur;
-using MelriZo.Syderio_GSTR2.cdn;
-using MelriZo.Syderio_GSTR2.cdnur;
-using MelriZo.Syderio_GSTR2.hsnsum;
-using MelriZo.Syderio_GSTR2.impg;
-using MelriZo.Syderio_GSTR2.imps;
-using MelriZo.Syderio_GSTR2.nill;
-using MelriZo.Syderio_GSTR2.itcRvsl;
-using MelriZo.Syderio_GSTR2.txi;
-using MelriZo.Syderio_GSTR2.txpd;
 
 namespace MelriZo.Syderio_GSTR2
 {

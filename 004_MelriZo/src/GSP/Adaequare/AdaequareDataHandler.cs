@@ -1,6 +1,7 @@
 using MelriZo.GSP.Adaequare.Response;
 using MelriZo.GSP.Models;
 using Newtonsoft.Json;
+using eInvoiceResponse = MelriZo.GSP.Syderio.Response.eInvoiceResponse;
 using System;
 using System.Reflection;
 

@@ -1,3 +1,5 @@
+using MelriZo.GSP.Models.Response;
+
 namespace MelriZo.GSP.Adaequare.Response
 {
     /// <summary>

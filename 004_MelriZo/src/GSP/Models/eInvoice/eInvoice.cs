@@ -1,3 +1,5 @@
+using BelneBex.eInvoice;
+
 namespace MelriZo.GSP.Models.eInvoice
 {
     public class CanceleInvoice

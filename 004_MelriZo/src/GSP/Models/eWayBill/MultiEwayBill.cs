@@ -9,6 +9,6 @@ namespace MelriZo.GSP.Models.EwayBill
     public class MultiEwayBill
     {
         public string voucherCode { get; set; }
-        public EwayBill ewaybillData { get; set; }
+        public BelneBex.EWAYBILL.EWayBill ewaybillData { get; set; }
     }
 }
