@@ -62,7 +62,7 @@ namespace MelriZo
             DbHandler objDbHandler = new DbHandler(_rsPath);
             if (objDbHandler.isConnected)
             {
-                _dt = objDbHandler.LoadDBFInDataTable("ImsCount");
+                _dt = objDbHandler.LoadDBFInDataTable("ImsCount", "");
                 if (_dt != null && _dt.Rows.Count > 0) { _dt.TableName = "ImsCount"; }
                 else
                 {

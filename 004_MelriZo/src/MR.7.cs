@@ -579,7 +579,7 @@ namespace MelriZo
                     List<MultiEwayBill> multiEwayBills = _eWayBillHandler.GenerateData(_eWayBillHandler.LoadMiracleData());
                     // DisplayError is checked right after data generation. A true return means
                     // errors were reported, and no voucher is uploaded.
-                    if (BelneBex.MR.DisplayError("E-WayBill Upload Failed"))
+                    if (BelneBex.MR.DisplayError("E-WayBill Upload Failed", ""))
                     {
                         return rtnType;
                     }
