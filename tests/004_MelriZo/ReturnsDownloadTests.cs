@@ -31,7 +31,7 @@ namespace Enterprise.Tests.MelriZo
                 Assert.Equal(1, (int)file["data"][0]["status"]);
                 Assert.True(g.Server.Sessions.ContainsKey(Gstin + "|" + User));
 
-                Assert.Equal(1, BelneBex.MR.WebGenerateDBFFromGSTR2AJson_New(down, Gstin));
+                Assert.Equal(1, global::BelneBex.MR.WebGenerateDBFFromGSTR2AJson_New(down, Gstin));
                 DataTable t = new DataTable();
                 using (OleDbConnection c = new OleDbConnection("Provider=vfpoledb;Data Source=" + down))
                     new OleDbDataAdapter("SELECT * FROM G2AB2B", c).Fill(t);
