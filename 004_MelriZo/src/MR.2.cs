@@ -594,7 +594,7 @@ namespace MelriZo
                     // This response is cast to a different provider's response type than the one
                     // used for invoice generation. Both casts depend on what ExecAPI puts in
                     // ReturnObject for that API.
-                    var dat = (GSP.Adaequare.Response.eWayBillResponse)res.ReturnObject;
+                    var dat = (GSP.Models.Response.eWayBillResponse)res.ReturnObject;
 
                     DateTime ewDt = new DateTime(1899, 12, 30);
                     DateTime ewToDt = new DateTime(1899, 12, 30);

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using BelneBex;
-using MelriZo.GSP.Adaequare.Response;
+using MelriZo.GSP.Models.Response;
 using MelriZo.GSP.Models.EwayBill;
 using MelriZo.GSP;
 using MelriZo.E_WayBill;
