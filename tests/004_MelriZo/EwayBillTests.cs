@@ -157,5 +157,24 @@ namespace Enterprise.Tests.MelriZo
                 Assert.Equal(DateTime.Today.AddDays(3).AddHours(23).AddMinutes(59), (DateTime)r["T61F15"]);
             }
         }
+        [Fact]
+        public void VehicleUpdate_OfABillWithoutPartB_GivesItsValidity()
+        {
+            using (Gateway g = new Gateway())
+            {
+                string yr = Year(g, "V0001");
+                eWayBillHandler h = new eWayBillHandler("V0001", yr, "", g.Dir, Gstin);
+                MultiEwayBill b = h.GenerateData(Vouchers("V0001"))[0];
+                b.ewaybillData.vehicleNo = "";
+                A0001_RESP gen = (A0001_RESP)Exec(API.GENEWAYBILL, b.ewaybillData).ReturnObject;
+                Assert.Equal("", gen.validUpto);
+
+                ResultData veh = Exec(API.VEHEWB, new UpdateVehicle { EwbNo = gen.ewayBillNo.ToString(), VehicleNo = "GJ05CD9876", FromPlace = "Surat", FromState = 24, ReasonCode = "4", TransMode = "1" });
+                Assert.True(veh.Success, veh.ReturnMessage);
+                h.UpdateDetailsInMiracle(EWResType.UpdtVehicle, veh.ReturnObject);
+
+                Assert.Equal(DateTime.Today.AddDays(1).AddHours(23).AddMinutes(59), (DateTime)T61(yr, "V0001")["T61F15"]);
+            }
+        }
     }
 }

@@ -67,6 +67,26 @@ namespace MelriZo.GSP
             return objResultData;
         }
 
+        /// <summary>
+        /// Vehicle update: the reply has the same shape as the validity extension (A0006).
+        /// </summary>
+        public ResultData A0002()
+        {
+            ResultData objResultData = new ResultData();
+            A0006 objResponse;
+            objResponse = JsonConvert.DeserializeObject<A0006>(objResponseData.Content.ToString());
+            if (objResponse.success)
+            {
+                objResultData.Success = true;
+                objResultData.ReturnObject = objResponse.result;
+            }
+            else
+            {
+                objResultData.ReturnMessage = objResponse.message;
+            }
+            return objResultData;
+        }
+
         public ResultData A0004()
         {
             ResultData objResultData = new ResultData();
