@@ -16,10 +16,10 @@ namespace MelriZo.Class
     class SYDERIO_GSP_WebRequestHandler
     {
         /// <summary>
-        /// Shared by all instances and must be set before any call. OTP and token requests encrypt
-        /// it with the public key; the refresh request encrypts it with the session key.
+        /// Shared by all instances, made once per run. OTP and token requests encrypt it with the
+        /// public key; the refresh request encrypts it with the session key.
         /// </summary>
-        public static Byte[] GSP_AppKeyBytes;        
+        public static Byte[] GSP_AppKeyBytes = EncryptionUtils.GenerateAppKey();
         string m_GSP_SubscriptionKey;
         string m_GSP_ClientId;
         string m_GSP_Client_Secret;
@@ -27,7 +27,8 @@ namespace MelriZo.Class
         string m_GSP_ret_period;
         string m_GSP_GSTIN;
 
-        string m_SYDERIO_GSP_BASE_URL = "https://api.wepgst.com/sa/gsp";
+        // SYDERIOTEST.TXT in the working directory holds the address of a test server.
+        string m_SYDERIO_GSP_BASE_URL = (System.IO.File.Exists("SYDERIOTEST.TXT") ? System.IO.File.ReadAllText("SYDERIOTEST.TXT").Trim() : "https://api.wepgst.com") + "/sa/gsp";
 
         string m_GSP_txn = "returns";
         string m_GSP_UserIP = "203.0.113.10";
@@ -43,7 +44,7 @@ namespace MelriZo.Class
             m_GSP_ClientId = objParams.ClientId;
             m_GSP_Client_Secret = objParams.ClientSecret;
             m_GSP_StateCode = objParams.StateCode;
-            m_GSP_ret_period = objParams.m_GSP_ret_period;
+            m_GSP_ret_period = objParams.m_GSP_ret_period ?? objParams.FinancialPeriod;
             m_GSP_GSTIN = objParams.Gstin;
         }
         /// <summary>
@@ -267,10 +268,7 @@ namespace MelriZo.Class
                     {
                         // Undoes the request encoding: the decrypted bytes are Base64 text, which
                         // decodes to UTF-8 JSON.
-                        string decData = Encoding.UTF8.GetString(Convert.FromBase64String(Encoding.UTF8.GetString(dord_data)));
-
-                        RestResponse resp = new RestResponse();
-                        resp.Content = decData;
+                        str_Response = Encoding.UTF8.GetString(Convert.FromBase64String(Encoding.UTF8.GetString(dord_data)));
                     }
                 }
                 else if(Res.Data.status_cd == "0")
@@ -344,7 +342,7 @@ namespace MelriZo.Class
                     string computedHmac = EncryptionUtils.HMAC_Encrypt(dord_data, ret_rek);
                     if (string.Compare(responseActions.Data.hmac, computedHmac) == 0)
                     {
-                        Encoding.UTF8.GetString(Convert.FromBase64String(Encoding.UTF8.GetString(dord_data)));
+                        str_Response = Encoding.UTF8.GetString(Convert.FromBase64String(Encoding.UTF8.GetString(dord_data)));
                     }
                 }
                 else if (responseActions.Data.status_cd == "0")
@@ -363,10 +361,10 @@ namespace MelriZo.Class
         /// <summary>
         /// Files the return. sumData is encoded and encrypted like a save payload, but no HMAC is
         /// sent. SIGN, ST and SID are passed through unchanged as signature, sigtype and sid.
-        /// Always returns an empty string.
         /// </summary>
         public string GSP_GSTR1File(string sumData, string SIGN, string ST, string SID)
         {
+            string str_Response = "";
             try
             {
                 string userInput = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(sumData));                
@@ -408,7 +406,7 @@ namespace MelriZo.Class
                     string computedHmac = EncryptionUtils.HMAC_Encrypt(dord_data, ret_rek);
                     if (string.Compare(Res.Data.hmac, computedHmac) == 0)
                     {
-                        Encoding.UTF8.GetString(Convert.FromBase64String(Encoding.UTF8.GetString(dord_data)));
+                        str_Response = Encoding.UTF8.GetString(Convert.FromBase64String(Encoding.UTF8.GetString(dord_data)));
                     }
                 }
                 else if (Res.Data.status_cd == "0")
@@ -421,7 +419,7 @@ namespace MelriZo.Class
             {
                 GlobalClass.WriteLog(ex, GlobalClass.LogType.Error);
             }
-            return "";
+            return str_Response;
         }
 
         //GSTIN SEARCH     

@@ -14,7 +14,8 @@ namespace MelriZo.Class
     /// </summary>
     class SYDERIO_WebRequestHandler
     {
-        private string m_SYDERIO_BASE_URL = "https://api.wepgst.com";
+        // SYDERIOTEST.TXT in the working directory holds the address of a test server.
+        private string m_SYDERIO_BASE_URL = File.Exists("SYDERIOTEST.TXT") ? File.ReadAllText("SYDERIOTEST.TXT").Trim() : "https://api.wepgst.com";
         private string m_SYDERIO_SOURCE_TYPE = "ERP";
         private string m_SubscriptionKey = "<SUBSCRIPTION_KEY>";
         private string m_ReferenceNo = "<REFERENCE_NO>";

@@ -1,5 +1,6 @@
 using BelneBex;
 using BelneBex.E_WayBill;
+using BelneBex.E_WayBill.Models;
 using BelneBex.EWAYBILL;
 using MelriZo.Class;
 using MelriZo.E_WayBill;

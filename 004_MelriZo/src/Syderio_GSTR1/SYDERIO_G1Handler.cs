@@ -21,12 +21,13 @@ namespace MelriZo.Syderio_GSTR1
             this.objParams = objParams;
         }
         /// <summary>
-        /// Always returns false, even after a successful upload, so callers cannot use the return
-        /// value to detect success. Any exception is logged and swallowed rather than rethrown.
+        /// True when the portal answered the upload. Any exception is logged and swallowed rather
+        /// than rethrown.
         /// </summary>
         public bool ProcessUpload()
         {
             var objWebHelper = new SYDERIO_WebRequestHandler(objParams);
+            bool response = false;
             try
             {
                 GlobalClass.ddl.ChangeTitle("Preparing GSTR-1 Json file...");
@@ -64,7 +65,7 @@ namespace MelriZo.Syderio_GSTR1
                     // UploadGSTR1 returns only a flag. The summary is built from
                     // SYDERIO_UploadResponse.GSTR1ResponseModel, which this call is expected to have
                     // filled.
-                    var response = objWebHelper.UploadGSTR1(objParams.Gstin, json);
+                    response = objWebHelper.UploadGSTR1(objParams.Gstin, json);
 
                     // The dialog is closed before the modal summary is shown, so the two do not
                     // overlap. If the upload throws, this line is skipped.
@@ -82,7 +83,7 @@ namespace MelriZo.Syderio_GSTR1
                 GlobalClass.WriteLog(ex, GlobalClass.LogType.Error);
             }
 
-            return false;
+            return response;
         }
 
         /// <summary>

@@ -172,7 +172,7 @@ namespace MelriZo.Syderio_GSTR1
         }
 
         /// <summary>
-        /// Loads a saved error report from a fixed path and shows it in the error viewer. A missing
+        /// Loads a saved error report (Error_File.json in the working directory) and shows it in the error viewer. A missing
         /// or unreadable file is only logged, and no form opens.
         /// </summary>
         public void ShowErrorDataInForm()
@@ -181,7 +181,7 @@ namespace MelriZo.Syderio_GSTR1
             {
                 DataSet dataSet = new DataSet();
 
-                string jsonContents = File.ReadAllText(@"C:\Users\operator\Desktop\Error_File.json");
+                string jsonContents = File.ReadAllText("Error_File.json");
 
                 SYDERIO_GSP_MGSTR1 _JsonModel = (SYDERIO_GSP_MGSTR1)JsonConvert.DeserializeObject(jsonContents, typeof(SYDERIO_GSP_MGSTR1));
 

@@ -20,12 +20,13 @@ namespace MelriZo.Syderio_GSTR2
             this.objParams = objParams;
         }
         /// <summary>
-        /// Always returns false. Exceptions are logged and swallowed. When the export model is
+        /// True when the portal answered the upload. Exceptions are logged and swallowed. When the export model is
         /// null, nothing is uploaded and the dialog stays open.
         /// </summary>
         public bool ProcessUpload()
         {
             var objWebHelper = new SYDERIO_WebRequestHandler(objParams);
+            bool response = false;
             try
             {
                 GlobalClass.ddl.ChangeTitle("Preparing GSTR-2 Json file...");
@@ -55,7 +56,7 @@ namespace MelriZo.Syderio_GSTR2
                     // Success is only a flag. The summary reads
                     // SYDERIO_UploadResponse.GSTR2ResponseModel, which this call is expected to have
                     // filled.
-                    var response = objWebHelper.UploadGSTR2(objParams.Gstin, json);
+                    response = objWebHelper.UploadGSTR2(objParams.Gstin, json);
 
                     // Closed before the modal summary opens. On an exception this line is skipped.
                     GlobalClass.ddl.CloseDlg();
@@ -71,7 +72,7 @@ namespace MelriZo.Syderio_GSTR2
                 GlobalClass.WriteLog(ex, GlobalClass.LogType.Error);
             }
 
-            return false;
+            return response;
         }
 
 
