@@ -327,7 +327,8 @@ namespace MelriZo.E_WayBill
 
 
 
-            _dbh.conManager.GetData("SELECT * FROM " + objParams.yearPath + "\\RKACCT61 WHERE T61F11 = '" + ewbNo + "'", ref dtResult);
+            // The vehicle update gets the year folder in DatabasePath, the folder dbh is opened on.
+            _dbh.conManager.GetData("SELECT * FROM " + objParams.DatabasePath + "\\RKACCT61 WHERE T61F11 = '" + ewbNo + "'", ref dtResult);
             _dbh.conManager.Close();
 
             if (dtResult.Rows.Count > 0)
