@@ -456,7 +456,7 @@ namespace UploadProvider
                 return Reply(Refuse("321", "The remaining distance must be more than 0 and at most " + ewb.Distance + " km"));
             if (now < ewb.ValidUpto.Value.AddHours(-8) || now > ewb.ValidUpto.Value.AddHours(8))
                 return Reply(Refuse("322", "The validity can be extended only within 8 hours before or after it ends (" + Ewb(ewb.ValidUpto.Value) + ")"));
-            ewb.ValidUpto = Validity(now > ewb.ValidUpto.Value ? now : ewb.ValidUpto.Value, distance, ewb.Odc);
+            ewb.ValidUpto = Validity(now, distance, ewb.Odc);
             return Reply(new JObject { ["Success"] = "Y", ["validUpto"] = Ewb(ewb.ValidUpto.Value), ["UpdatedDate"] = Ewb(now) });
         }
 
@@ -652,6 +652,9 @@ namespace UploadProvider
                     JObject item = inner == null ? (JObject)holder.DeepClone() : new JObject(carry.Properties()) { [inner.Name] = bad };
                     item["error_cd"] = first[0];
                     item["error_msg"] = first[1];
+                    // whole amounts are written as whole numbers, as the report gives them
+                    foreach (JValue v in item.Descendants().OfType<JValue>().Where(v => v.Type == JTokenType.Float && Convert.ToDecimal(v.Value) % 1 == 0).ToList())
+                        v.Value = Convert.ToInt64(v.Value);
                     rejected.Add(item);
                 }
                 if (rejected.Count > 0) report[name] = rejected;
