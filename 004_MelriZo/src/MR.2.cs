@@ -591,9 +591,6 @@ namespace MelriZo
 
                 if (res.Success == true)
                 {
-                    // This response is cast to a different provider's response type than the one
-                    // used for invoice generation. Both casts depend on what ExecAPI puts in
-                    // ReturnObject for that API.
                     var dat = (GSP.Models.Response.eWayBillResponse)res.ReturnObject;
 
                     DateTime ewDt = new DateTime(1899, 12, 30);
