@@ -26,7 +26,10 @@ namespace Enterprise.Tests.MelriZo
                     "CREATE TABLE RKGSTR05 (GR05F01 C(10), GR05F02 C(10), GR05F03 C(15), GR05F04 C(20), GR05F05 T, GR05F06 C(100), GR05F07 C(100), GR05F08 C(10), GR05F09 D, GR05F10 D, " +
                     "GR05F11 C(30), GR05F12 C(100), GR05F13 C(100), GR05F14 C(254), GR05F15 C(254), GR05F16 C(254), GR05F17 C(50), GR05F18 T, GR05F19 C(1))",
                     "CREATE TABLE RKGSTR06 (GR06F01 C(10), GR06F02 C(6), GR06F03 C(10), GR06F04 C(20), GR06F05 D)",
-                    "INSERT INTO RKGSTR06 (GR06F01, GR06F02, GR06F03, GR06F04) VALUES ('P001', '012020', 'GSTR1', 'old')" })
+                    "INSERT INTO RKGSTR06 (GR06F01, GR06F02, GR06F03, GR06F04) VALUES ('P001', '012020', 'GSTR1', 'old')",
+                    "CREATE TABLE SOLMEZAE (FIELD01 C(1), FIELD02 C(4), FIELD03 C(1), FIELD04 C(10), FIELD05 C(1), FIELD06 C(1), FIELD07 C(10), FIELD08 C(10), FIELD09 C(1), FIELD10 T, FIELD11 C(10), FIELD12 C(40), FIELD13 C(10), FIELD14 C(10), FIELD15 C(10))",
+                    "CREATE TABLE ..\\RKACCGID (FIELD02 C(10), FIELD03 C(40))",
+                    "INSERT INTO ..\\RKACCGID (FIELD02, FIELD03) VALUES ('P001', 'GUID-P001')" })
                     new OleDbCommand(sql, c).ExecuteNonQuery();
             }
             return yr;
@@ -71,7 +74,11 @@ namespace Enterprise.Tests.MelriZo
                 Assert.True(rs.Success, rs.ReturnMessage);
                 Gateway.Call(md, "UpdateReturnStatus", "P001", rs.ReturnObject);
 
-                DataRow r = Read(yr, "SELECT * FROM RKGSTR05").Rows[0];
+                DataTable regs = Read(yr, "SELECT * FROM RKGSTR05");
+                Assert.Single(regs.Rows);
+                DataRow r = regs.Rows[0];
+                // The return status refresh is stamped on the account's registration row.
+                Assert.Equal(DateTime.Today, ((DateTime)r["GR05F18"]).Date);
                 Assert.Equal(Party, r["GR05F03"].ToString().Trim());
                 Assert.Equal("AAACS5678D", r["GR05F08"].ToString().Trim());
                 Assert.Equal(new DateTime(2017, 7, 1), (DateTime)r["GR05F09"]);
@@ -82,6 +89,10 @@ namespace Enterprise.Tests.MelriZo
                 Assert.Single(rets.Rows);
                 Assert.Equal("042024", rets.Rows[0]["GR06F02"].ToString().Trim());
                 Assert.Equal(new DateTime(2024, 5, 11), (DateTime)rets.Rows[0]["GR06F05"]);
+                // Each update is queued for the sync with the account's record GUID.
+                DataTable queue = Read(yr, "SELECT * FROM SOLMEZAE");
+                Assert.Equal(2, queue.Rows.Count);
+                Assert.Equal("GUID-P001", queue.Rows[0]["FIELD12"].ToString().Trim());
             }
         }
 

@@ -145,9 +145,10 @@ namespace MelriZo.Class
                 idataAdapter = DBManagerFactory.GetAdapter(this.providerType);
                 idbCommand = DBManagerFactory.GetCommand(this.ProviderType);
 
-                PrepareCommand(idbCommand, this.Connection, CommandType.Text, query, null);
+                PrepareCommand(idbCommand, this.Connection, CommandType.Text, query, this.Parameters);
                 idataAdapter.SelectCommand = idbCommand;
                 idataAdapter.Fill(ds);
+                idbCommand.Parameters.Clear();
                 // Copy keeps the result independent of the DataSet, and only the first result
                 // table is kept.
                 dt = ds.Tables[0].Copy();
