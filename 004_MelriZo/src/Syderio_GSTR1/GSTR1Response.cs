@@ -3,8 +3,8 @@ using System.Collections.Generic;
 namespace MelriZo.Syderio_GSTR1
 {
     /// <summary>
-    /// Reply of the GSTR-1 save: per section (ActionType) the record counts and the rejected
-    /// records, read by the summary and the error forms.
+    /// The upload service's reply to a GSTR-1 save: per section (ActionType) the counts and the
+    /// records it rejected.
     /// </summary>
     public class GSTR1Response
     {
