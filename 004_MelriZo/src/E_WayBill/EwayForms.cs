@@ -49,10 +49,14 @@ namespace MelriZo.E_WayBill
             panel.Controls.Add(button);
         }
 
+        /// <summary>Names a column's header once the binding has made the column.</summary>
         public static void Header(DataGridView grid, string column, string text)
         {
-            if (grid.Columns[column] != null)
-                grid.Columns[column].HeaderText = text;
+            grid.DataBindingComplete += (s, e) =>
+            {
+                if (grid.Columns[column] != null)
+                    grid.Columns[column].HeaderText = text;
+            };
         }
 
         /// <summary>Saves a reply under SYDERIO_Upload_Result, as frmCancelEway does.</summary>
@@ -119,8 +123,7 @@ namespace MelriZo.E_WayBill
         {
             DataGridView grid = EwayFormLayout.Grid(this, "E-Way Bill - View Error Data", dsErrors.Tables.Count > 0 ? dsErrors.Tables[0] : null);
             EwayFormLayout.Header(grid, "Errormessage", "Error Description");
-            if (grid.Columns["Errormessage"] != null)
-                grid.Columns["Errormessage"].DefaultCellStyle.ForeColor = Color.Red;
+            grid.DefaultCellStyle.ForeColor = Color.Red;
         }
     }
 
