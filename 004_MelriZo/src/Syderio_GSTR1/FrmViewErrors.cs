@@ -41,6 +41,17 @@ namespace MelriZo.Syderio_GSTR1
             panelTop.Controls.Add(lblCounts);
             Controls.Add(dataGridView1);
             Controls.Add(panelTop);
+            dataGridView1.DataBindingComplete += (s, e) =>
+            {
+                foreach (string count in new[] { "TotalRecordsCount", "ProcessedRecordscount", "ErrorRecordsCount" })
+                    if (dataGridView1.Columns[count] != null)
+                        dataGridView1.Columns[count].Visible = false;
+                if (dataGridView1.Columns["Errormessage"] != null)
+                {
+                    dataGridView1.Columns["Errormessage"].DisplayIndex = 0;
+                    dataGridView1.Columns["Errormessage"].DefaultCellStyle.ForeColor = Color.Red;
+                }
+            };
             cmbSection.Items.AddRange(sections);
             cmbSection.SelectedIndexChanged += (s, e) => RefreshData();
             if (cmbSection.Items.Count > 0)
@@ -55,15 +66,7 @@ namespace MelriZo.Syderio_GSTR1
                 return;
             DataTable dt = dsGSTR1.Tables[cmbSection.Text];
             dataGridView1.DataSource = dt;
-            foreach (string count in new[] { "TotalRecordsCount", "ProcessedRecordscount", "ErrorRecordsCount" })
-                if (dataGridView1.Columns[count] != null)
-                    dataGridView1.Columns[count].Visible = false;
-            if (dataGridView1.Columns["Errormessage"] != null)
-            {
-                dataGridView1.Columns["Errormessage"].DisplayIndex = 0;
-                dataGridView1.Columns["Errormessage"].DefaultCellStyle.ForeColor = Color.Red;
-            }
-            if (dt.Columns.Contains("TotalRecordsCount"))
+            if (dt.Columns.Contains("TotalRecordsCount") && dt.Rows[0]["TotalRecordsCount"] != DBNull.Value)
                 lblCounts.Text = string.Format("Total Records : {0}   No. of Records Uploaded : {1}   No. of Errorneous Record : {2}",
                     dt.Rows[0]["TotalRecordsCount"], dt.Rows[0]["ProcessedRecordscount"], dt.Rows[0]["ErrorRecordsCount"]);
         }
