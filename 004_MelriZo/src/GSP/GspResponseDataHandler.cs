@@ -1,6 +1,7 @@
 using MelriZo.GSP.Models;
 using MelriZo.GSP.Models.Response;
 using Newtonsoft.Json;
+using eInvoiceResponse = MelriZo.GSP.Syderio.Response.eInvoiceResponse;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -54,6 +55,26 @@ namespace MelriZo.GSP
             ResultData objResultData = new ResultData();
             A0001 objResponse;
             objResponse = JsonConvert.DeserializeObject<A0001>(objResponseData.Content.ToString());
+            if (objResponse.success)
+            {
+                objResultData.Success = true;
+                objResultData.ReturnObject = objResponse.result;
+            }
+            else
+            {
+                objResultData.ReturnMessage = objResponse.message;
+            }
+            return objResultData;
+        }
+
+        /// <summary>
+        /// Vehicle update: the reply has the same shape as the validity extension (A0006).
+        /// </summary>
+        public ResultData A0002()
+        {
+            ResultData objResultData = new ResultData();
+            A0006 objResponse;
+            objResponse = JsonConvert.DeserializeObject<A0006>(objResponseData.Content.ToString());
             if (objResponse.success)
             {
                 objResultData.Success = true;
