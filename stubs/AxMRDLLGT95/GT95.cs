@@ -530,7 +530,10 @@ namespace AxMRDLLGT95
                                 [section == "B2B" ? "inum" : "nt_num"] = num, [section == "B2B" ? "idt" : "nt_dt"] = doc["idt"] ?? doc["nt_dt"],
                                 ["inv_typ"] = doc["inv_typ"], ["pos"] = doc["pos"], ["srcfilstatus"] = (string)ret["state"] == "FIL" ? "Filed" : "Not Filed",
                                 ["val"] = Portal.Dec(doc["val"]), ["txval"] = sum("txval"), ["iamt"] = sum("iamt"), ["camt"] = sum("camt"), ["samt"] = sum("samt"),
-                                ["cess"] = sum("csamt"), ["action"] = (string)actions[key] ?? "N", ["hash"] = Portal.Sha256(key + doc.ToString(Formatting.None))
+                                ["cess"] = sum("csamt"), ["action"] = (string)actions[key] ?? "N", ["hash"] = Portal.Sha256(key + doc.ToString(Formatting.None)),
+                                ["supfildt"] = (string)ret["state"] == "FIL" ? ((string)ret["filing"]["dof"]).Replace('/', '-') : "",
+                                ["items"] = new JArray(itms.Select(i => i["itm_det"]).Select(d => new JObject { ["rt"] = d["rt"], ["txval"] = Portal.Dec(d["txval"]),
+                                    ["igst"] = Portal.Dec(d["iamt"]), ["cgst"] = Portal.Dec(d["camt"]), ["sgst"] = Portal.Dec(d["samt"]), ["cess"] = Portal.Dec(d["csamt"]) }))
                             });
                         }
             }
@@ -571,7 +574,7 @@ namespace AxMRDLLGT95
             JArray rows = new JArray(Inward(me).Where(i => (string)i["section"] == section).Select(i =>
             {
                 JObject r = (JObject)i.DeepClone();
-                r.Remove("section"); r.Remove("key");
+                r.Remove("section"); r.Remove("key"); r.Remove("supfildt"); r.Remove("items");
                 return r;
             }));
             string name = section == "B2B" ? "b2b" : section == "CN" ? "b2bcn" : section == "DN" ? "b2bdn" : section.ToLower();
@@ -647,25 +650,26 @@ namespace AxMRDLLGT95
         }
 
         /// <summary>
-        /// GSTR-2B of a period: the B2B invoices and notes of that period accepted or left without
-        /// action; rejected and pending ones stay out.
+        /// GSTR-2B of a period: the invoices and notes of the suppliers' GSTR-1 of that period,
+        /// filed, that are accepted or left without action; rejected and pending ones stay out.
         /// </summary>
         private static JObject Make2B(string gstin, string prd)
         {
-            List<JObject> docs = Inward(gstin).Where(i => (string)i["rtnprd"] == prd && ((string)i["action"] == "A" || (string)i["action"] == "N")).ToList();
+            List<JObject> docs = Inward(gstin).Where(i => (string)i["rtnprd"] == prd && (string)i["srcfilstatus"] == "Filed"
+                && ((string)i["action"] == "A" || (string)i["action"] == "N")).ToList();
             Func<JObject, JObject> doc = i => new JObject
             {
                 ["val"] = i["val"], ["pos"] = i["pos"], ["rev"] = "N", ["itcavl"] = "Y", ["rsn"] = "", ["diffprcnt"] = 1, ["srctyp"] = "",
-                ["txval"] = i["txval"], ["igst"] = i["iamt"], ["cgst"] = i["camt"], ["sgst"] = i["samt"], ["cess"] = i["cess"], ["imsStatus"] = i["action"]
+                ["txval"] = i["txval"], ["igst"] = i["iamt"], ["cgst"] = i["camt"], ["sgst"] = i["samt"], ["cess"] = i["cess"], ["imsStatus"] = i["action"], ["items"] = i["items"]
             };
             JArray b2b = new JArray(docs.Where(i => (string)i["section"] == "B2B").GroupBy(i => (string)i["stin"]).Select(g => new JObject
             {
-                ["ctin"] = g.Key, ["trdnm"] = g.First()["tradenm"], ["supfildt"] = "", ["supprd"] = prd,
+                ["ctin"] = g.Key, ["trdnm"] = g.First()["tradenm"], ["supfildt"] = g.First()["supfildt"], ["supprd"] = prd,
                 ["inv"] = new JArray(g.Select(i => { JObject d = doc(i); d["inum"] = i["inum"]; d["typ"] = i["inv_typ"]; d["dt"] = i["idt"]; return d; }))
             }));
             JArray cdnr = new JArray(docs.Where(i => (string)i["section"] != "B2B").GroupBy(i => (string)i["stin"]).Select(g => new JObject
             {
-                ["ctin"] = g.Key, ["trdnm"] = g.First()["tradenm"], ["supfildt"] = "", ["supprd"] = prd,
+                ["ctin"] = g.Key, ["trdnm"] = g.First()["tradenm"], ["supfildt"] = g.First()["supfildt"], ["supprd"] = prd,
                 ["nt"] = new JArray(g.Select(i => { JObject d = doc(i); d["ntnum"] = i["nt_num"]; d["typ"] = (string)i["section"] == "CN" ? "C" : "D"; d["suptyp"] = "R"; d["dt"] = i["nt_dt"]; return d; }))
             }));
             return new JObject
