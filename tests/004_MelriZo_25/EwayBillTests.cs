@@ -1,0 +1,56 @@
+using System;
+using System.Data;
+using System.Linq;
+using Xunit;
+
+namespace Enterprise.Tests.MelriZo25
+{
+    // E-way bills through the portal DLL: a voucher's bill issued, its number and validity written
+    // to RKACCT61, then cancelled.
+    public class EwayBillTests
+    {
+        const string Gstin = "24AAACB1234C1Z5";
+
+        static readonly string[] Columns = ("UNIQUEID USERGSTN SUPPLY_TYPE_CODE SUBSUPPLY_TYPE_CODE SUPPLY_OTHER_SPECIFY DOC_TYPE_CODE DOCNO TRANSACTIONTYPE FROMGSTIN FROMPARTYNAME FROMADD1 FROMADD2 FROMPLACE FROMPINCODE FROMSTATECODE DISPATCHSTATECODE " +
+            "TOGSTIN TOGSTUIN TOREGTYPE TOPARTYNAME TOADD1 TOADD2 TOPLACE TOPINCODE TOSTATECODE SHIPTOSTATECODE TOTALVAL TOTALCGST TOTALSGST TOTALIGST TOTALCESS TOTALINVOICEVAL TOTCESSNONADVOLVAL OTHERVALUE " +
+            "TRANSMODECODE TRANSDISTANCE TRANSPORTERNAME TRANSDOCNO TRANSPORTERID VEHICLENO VEHICLETYPE PRDNAME PRDDESC HSNCODE QTY UNITCODE ASSEBALEVAL TAXRATE CGSTAMT SGSTAMT IGSTAMT CESSAMT HSN_GS").Split(' ');
+
+        static readonly string[] Values = { "V1", Gstin, "O", "1", "", "INV", "INV/V1", "1", Gstin, "SUPPLIER AND CO", "12 Ring Road", "", "Surat", "395003", "24", "24",
+            "24AAACS5678D1Z2", "", "R", "SHOP", "4 Main Road", "", "Vadodara", "390001", "24", "24", "1000", "90", "90", "0", "0", "1180", "0", "0",
+            "1", "450", "", "", "", "GJ05AB1234", "R", "Cloth", "Cotton cloth", "5208", "10", "MTR", "1000", "9+9+0+0+0", "90", "90", "0", "0", "G" };
+
+        // EWAYBILL's column names are longer than a free table's ten characters, so the vouchers
+        // are handed to the export EP_GENEWB runs (BelneBex's EWayBillHandler) as the rows it reads;
+        // the portal issues the bill from that JSON, and the entries take it from there.
+        [Fact]
+        public void Issued_RefreshWritesRkacct61_ThenCancelled()
+        {
+            using (Portal p = new Portal())
+            {
+                string yr = p.Company("co", Gstin), data = p.Folder("data"), json = System.IO.Path.Combine(p.Dir, "Test.json");
+                DataTable vouchers = new DataTable();
+                foreach (string c in Columns) vouchers.Columns.Add(c, typeof(string));
+                vouchers.Columns.Add("DOCDATE", typeof(DateTime));
+                vouchers.Columns.Add("TRANSDOCDATE", typeof(DateTime));
+                vouchers.Rows.Add(Values.Cast<object>().Concat(new object[] { new DateTime(2024, 3, 5), new DateTime(2024, 3, 5) }).ToArray());
+                Assert.True(new global::BelneBex.EWAYBILL.EWayBillHandler(data).ExportData(vouchers, json, 1));
+
+                global::AxMRDLLGT95.GT95EWB portal = new global::AxMRDLLGT95.GT95EWB();
+                portal.SetCompanyPath(System.IO.Path.GetDirectoryName(yr.TrimEnd('\\')));
+                Assert.Equal("141000000001", portal.GENEWB(json).TableContent.Rows[0]["EWB No"]);
+                typeof(global::MelriZo.GlobalClass).Assembly.GetType("MelriZo.MR").GetField("objEP", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, portal);
+
+                Portal.Exec(yr, "CREATE TABLE RKACCT61 (T61F01 C(20), T61F02 C(2), T61F11 C(12), T61F14 T, T61F15 T)",
+                    "INSERT INTO RKACCT61 (T61F01, T61F02, T61F11) VALUES ('V1', '1', '')");
+                Assert.True(1.Equals(Portal.Mr("EP_GETEWB", "141000000001", "V1", yr, Gstin)), Portal.LastError());
+                DataRow r = Portal.Table(yr, "SELECT * FROM RKACCT61").Rows[0];
+                Assert.Equal("141000000001", ((string)r["T61F11"]).Trim());
+                Assert.Equal(DateTime.Today.AddDays(3).AddHours(23).AddMinutes(59).AddSeconds(59), r["T61F15"]);
+
+                Assert.Equal(1, Portal.Mr("EP_CENEWB", "141000000001", "2", "Order cancelled", yr));
+                Assert.Equal(0, Portal.Mr("EP_CENEWB", "141000000001", "2", "Order cancelled", yr));
+                Assert.Equal("E-way bill 141000000001 is already cancelled", Portal.LastError());
+            }
+        }
+    }
+}
