@@ -811,7 +811,7 @@ namespace AxMRDLLGT95
             {
                 DateTime p = DateTime.ParseExact("01" + (string)r["fp"], "ddMMyyyy", CultureInfo.InvariantCulture);
                 int fy = p.Month >= 4 ? p.Year : p.Year - 1;
-                return new { fy, row = new JObject { ["fy"] = fy + "-" + ((fy + 1) % 100).ToString("00"), ["taxp"] = p.ToString("MMMM", CultureInfo.InvariantCulture),
+                return new { fy, row = new JObject { ["fy"] = fy + "-" + (fy + 1), ["taxp"] = p.ToString("MMMM", CultureInfo.InvariantCulture),
                     ["rtntype"] = "GSTR1", ["status"] = "Filed", ["dof"] = r["filing"]["dof"] } };
             }).Where(f => string.IsNullOrEmpty(fyStart) || f.fy.ToString() == fyStart).ToList();
             if (filed.Count == 0) return GstResponse.Fail("SWEB_9035", "No return filed by GSTIN " + gstin);
