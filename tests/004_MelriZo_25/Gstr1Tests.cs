@@ -84,6 +84,21 @@ namespace Enterprise.Tests.MelriZo25
             }
         }
 
+        [Fact]
+        public void Reset_ClearsTheUploads_SoASecondResetFindsNothing()
+        {
+            using (Portal p = new Portal())
+            {
+                string yr = p.Company("sup", Supplier);
+                Assert.NotEqual("", Upload(p, yr, Portal.Invoice(Buyer, "S-1", "05-03-2024", 1000)));
+                Assert.Equal("GSTR1#C#11-04-2024#C#NF", Portal.Mr("GSTR1_ResetGSTR1_VFP", "032024", Supplier, yr));
+                Assert.Equal("", Portal.Mr("GSTR1_GetFormDetails", "032024", yr));
+
+                Assert.Equal("", Portal.Mr("GSTR1_ResetGSTR1_VFP", "032024", Supplier, yr));
+                Assert.Equal("No offline transaction for the given return period", Portal.LastError());
+            }
+        }
+
         [Theory]
         [InlineData("132024", "Invalid return period : 132024, it should be in MMYYYY format.")]
         [InlineData("0324", "Invalid return period : 0324, it should be in MMYYYY format.")]
