@@ -108,13 +108,16 @@ namespace MelriZo
                 // share that one static instance.
                 GlobalClass.ddl.ShowDlg();
                 GlobalClass.ddl.ChangeTitle("Preparing for Upload...");
+                // The handler closes the progress dialog before its result window; the result is
+                // set when the worker ends.
+                while (Bgmain.IsBusy) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
             }
             catch (Exception ex)
             {
                 GlobalClass.WriteLog(ex, GlobalClass.LogType.Error);
             }
 
-            // Export_Result is read only after ShowDlg returns. On the early-return paths above, 0
+            // Export_Result is read only after the worker ends. On the early-return paths above, 0
             // is returned instead, and the reason is left in _lastError.
             return Convert.ToInt32(MR.Export_Result);
         }
@@ -126,7 +129,7 @@ namespace MelriZo
             SYDERIO_Params_G1 syderioParams = (SYDERIO_Params_G1)((object[])e.Argument)[0];
 
             SYDERIO_G1Handler g1Handler = new SYDERIO_G1Handler(syderioParams);
-            g1Handler.ProcessUpload();
+            MR.Export_Result = g1Handler.ProcessUpload();
         }
 
         private static void Bgmain_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -179,6 +182,9 @@ namespace MelriZo
 
                 GlobalClass.ddl.ShowDlg();
                 GlobalClass.ddl.ChangeTitle("Preparing for Upload...");
+                // The handler closes the progress dialog before its result window; the result is
+                // set when the worker ends.
+                while (Bgmain.IsBusy) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
             }
             catch (Exception ex)
             {
@@ -198,7 +204,7 @@ namespace MelriZo
             SYDERIO_Params_G1 syderioParams = (SYDERIO_Params_G1)((object[])e.Argument)[0];
 
             SYDERIO_G2Handler g2Handler = new SYDERIO_G2Handler(syderioParams);
-            g2Handler.ProcessUpload();
+            MR.Export_Result = g2Handler.ProcessUpload();
         }
 
         public static void ViewSyderioG1UploadSummary(string fileName)
@@ -334,6 +340,9 @@ namespace MelriZo
 
                 GlobalClass.ddl.ShowDlg();
                 GlobalClass.ddl.ChangeTitle("Preparing for Upload...");
+                // The handler closes the progress dialog before its result window; the result is
+                // set when the worker ends.
+                while (Bgmain.IsBusy) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
             }
             catch (Exception ex)
             {
@@ -353,7 +362,7 @@ namespace MelriZo
             SYDERIO_Params_Eway syderioParams = (SYDERIO_Params_Eway)((object[])e.Argument)[0];
 
             Wewb_Handler wehandler = new Wewb_Handler(syderioParams);
-            wehandler.CancelEwayBill();
+            MR.Eway_Export_Result = wehandler.CancelEwayBill() == 1;
         }
 
 
@@ -403,6 +412,9 @@ namespace MelriZo
 
                 GlobalClass.ddl.ShowDlg();
                 GlobalClass.ddl.ChangeTitle("Preparing for Upload...");
+                // The handler closes the progress dialog before its result window; the result is
+                // set when the worker ends.
+                while (Bgmain.IsBusy) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
             }
             catch (Exception ex)
             {
@@ -422,7 +434,7 @@ namespace MelriZo
             SYDERIO_Params_Eway syderioParams = (SYDERIO_Params_Eway)((object[])e.Argument)[0];
 
             Wewb_Handler wehandler = new Wewb_Handler(syderioParams);
-            wehandler.UpdateVehicleNo();
+            MR.Eway_Export_Result = wehandler.UpdateVehicleNo() == 1;
 
         }
 
@@ -474,6 +486,9 @@ namespace MelriZo
 
                 GlobalClass.ddl.ShowDlg();
                 GlobalClass.ddl.ChangeTitle("Preparing for Upload...");
+                // The handler closes the progress dialog before its result window; the result is
+                // set when the worker ends.
+                while (Bgmain.IsBusy) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
             }
             catch (Exception ex)
             {
@@ -493,7 +508,7 @@ namespace MelriZo
             SYDERIO_Params_Eway syderioParams = (SYDERIO_Params_Eway)((object[])e.Argument)[0];
 
             Wewb_Handler wehandler = new Wewb_Handler(syderioParams);
-            wehandler.ExtendValidity();
+            MR.Eway_Export_Result = wehandler.ExtendValidity() == 1;
 
         }
 

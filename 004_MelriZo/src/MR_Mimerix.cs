@@ -113,7 +113,7 @@ namespace MelriZo
             return ewb_resp;
         }
 
-        public A0001_RESP ExecGSP001(string CustomerID, string GSTIN, string USERNAME, string PASSWORD, EwayBill objEWBill, ref string ReturnMessage, string logReq = "Y")
+        public A0001_RESP ExecGSP001(string CustomerID, string GSTIN, string USERNAME, string PASSWORD, BelneBex.EWAYBILL.EWayBill objEWBill, ref string ReturnMessage, string logReq = "Y")
         {
             // The incoming CustomerID is always replaced by this fixed value, so the argument has
             // no effect.

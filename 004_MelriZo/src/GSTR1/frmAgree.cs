@@ -5,24 +5,24 @@ using System.Windows.Forms;
 using MelriZo.Properties;
 using MelriZo.Class;
 
-namespace MelriZo.Syderio_GSP
+namespace MelriZo.GSTR1
 {
     /// <summary>
     /// Licence dialog. Callers read DialogResult: it is OK only from the agree button, and Cancel
     /// from the disagree button, Escape or closing the window.
     /// </summary>
-    public class FrmAgreeTerms : Form
+    public class FrmAgree : Form
     {
         private System.ComponentModel.IContainer components;
 
         /// <summary>
-        /// For the e-way bill the e-way bill terms are shown; otherwise the general licence text is
-        /// shown.
+        /// When isEwaybill is true the e-way bill terms are shown; otherwise the general licence
+        /// text is shown.
         /// </summary>
-        public FrmAgreeTerms(TermsType termsType)
+        public FrmAgree(bool isEwaybill = false)
         {
             InitializeComponent();
-            if (termsType == TermsType.EWayBill)
+            if (isEwaybill)
             {
                 richTextBox1.Rtf = Resources.eulaewb;
             }
@@ -114,7 +114,7 @@ namespace MelriZo.Syderio_GSP
             this.panel1.Size = new System.Drawing.Size(842, 39);
             this.panel1.TabIndex = 2;
             // 
-            // FrmAgreeTerms
+            // FrmAgree
             // 
             this.AcceptButton = this.btnYes;
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
@@ -127,7 +127,7 @@ namespace MelriZo.Syderio_GSP
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
-            this.Name = "FrmAgreeTerms";
+            this.Name = "FrmAgree";
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Attention";
