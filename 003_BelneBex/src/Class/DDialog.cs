@@ -26,7 +26,8 @@ namespace BelneBex.Class
 
         public void CloseDlg()
         {
-            if (fpg == null) return;
+            // A dialog already closed (by the worker itself) has no window left to close.
+            if (fpg == null || fpg.IsDisposed || !fpg.IsHandleCreated) return;
             
             if (fpg.InvokeRequired)
             {
