@@ -606,9 +606,9 @@ namespace System.Data.OleDb
                 case ">=":
                     {
                         string so = o == "==" ? "=" : (o == "!=" || o == "#") ? "<>" : o;
-                        // a character field compares by its own collation; other text needs it named
-                        bool column = (l.Field != null && IsStr(l.Type)) || (r.Field != null && IsStr(r.Type));
-                        if (!column && (IsStr(l.Type) || IsStr(r.Type) || l.Type == '?' || r.Type == '?'))
+                        // text compares by the connection's collation, named here so that it holds whether
+                        // or not SQLite takes an operand as a column (a parenthesised field it does not)
+                        if (IsStr(l.Type) || IsStr(r.Type) || l.Type == '?' || r.Type == '?')
                             return new VfpExpr("(" + l.Sql + " " + so + " " + r.Sql + " COLLATE " + collation + ")", 'L');
                         return new VfpExpr("(" + l.Sql + " " + so + " " + r.Sql + ")", 'L');
                     }
