@@ -43,7 +43,7 @@ namespace JalneLia.Class
                 md._fields.Add(f);
 
                 string source = tableName;
-                if (f.FIELD07 != "")
+                if (f.FIELD07 != "" && !f.FIELD03.StartsWith("'"))
                 {
                     source = f.FIELD07.ToUpper();
                     if (!joined.Contains(source) && source != tableName.ToUpper())
@@ -52,9 +52,13 @@ namespace JalneLia.Class
                         joins += " LEFT JOIN YR" + yearNo + "\\" + source + " " + source + " ON " + source + "." + f.FIELD08 + " = " + (f.FIELD09 == "" ? tableName : f.FIELD09) + "." + f.FIELD10;
                     }
                 }
-                cols.Add(source + "." + f.FIELD03 + " AS " + (f.FIELD12 == "" ? f.FIELD03 : f.FIELD12));
+                // A quoted field name ('{~~RK~~}', '') is a constant, not a column.
+                cols.Add((f.FIELD03.StartsWith("'") ? "" : source + ".") + f.FIELD03 + " AS " + (f.FIELD12 == "" ? f.FIELD03 : f.FIELD12));
             }
-            cols.Add("'{~~RK~~}' AS OPR");
+            if (!md._fields.Exists(x => x.FIELD12.ToUpper() == "OPR"))
+            {
+                cols.Add("'{~~RK~~}' AS OPR");
+            }
             return "SELECT " + string.Join(", ", cols.ToArray()) + " FROM YR" + yearNo + "\\" + tableName + " " + tableName + joins;
         }
 
