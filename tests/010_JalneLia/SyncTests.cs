@@ -23,10 +23,10 @@ namespace Enterprise.Tests.JalneLia
         public void Dispose() { env.Dispose(); }
 
         /// <summary>A company with one account and its masters, set up as the sync handler reads it.</summary>
-        void Company()
+        void Company(bool salesApp = false)
         {
             env.SeedSoftware();
-            cmp = env.SeedCompany();
+            cmp = env.SeedCompany(salesApp: salesApp);
             SyncEnv.Sql(env.YrDir,
                 "CREATE TABLE RKACCM01 (FIELD01 C(8), FIELD02 C(60), FIELD04 C(1), FIELD05 C(8), FIELD07 C(2), FIELD16 C(8), FIELD18 C(8), FIELD34 C(25), FIELD40 C(15), FIELD51 C(8), M01F03 C(1), M01F05 C(15), M01F14 C(1))",
                 "CREATE TABLE RKACCM11 (FIELD01 C(8), FIELD02 C(60))",
@@ -85,6 +85,52 @@ namespace Enterprise.Tests.JalneLia
                 Assert.Contains("Sundry Debtors", text);
             }
             Assert.Equal("D", SyncEnv.Query(env.YrDir, "SELECT R02F08 FROM RKANDR02").Rows[0][0].ToString());
+        }
+
+        // Job 2: an order a phone left on the service is downloaded, imported into the order tables, and its GUID kept.
+        [Fact]
+        public void Import_PhoneOrderSavedAsVoucher()
+        {
+            Company(salesApp: true);
+            SyncEnv.Sql(env.YrDir,
+                "CREATE TABLE RKACCT41 (FIELD01 C(12), FIELD02 D, FIELD03 N(5), FIELD04 C(8), FIELD06 N(17,4), FIELD07 N(17,4), FIELD12 C(25), FIELD13 C(8), FIELD14 C(1), FIELD16 C(1), FIELD17 C(8), FIELD20 N(5), FIELD21 C(1), FIELD31 C(8), FIELD74 C(2), FIELD75 C(1), FIELD98 C(2), FIELD99 C(2), T41FVNO C(25), T41F83 C(4), T41F84 C(1), T41F96 C(1), T41F45 C(2), T41F97 C(2))",
+                "CREATE TABLE RKACCT02 (FIELD01 C(12), FIELD02 D, FIELD03 C(8), FIELD04 C(1), FIELD05 C(1), FIELD06 N(14,4), FIELD07 N(12,4), FIELD08 N(14,4), FIELD09 C(4), FIELD10 N(5), FIELD12 C(8), FIELD14 C(16), FIELD16 C(2), FIELD21 N(14,4), FIELD22 N(14,4), FIELD26 C(8), FIELD27 C(8), FIELD34 C(4), FIELD38 C(1), FIELD85 N(5), FIELD98 C(2), FIELD99 C(2), T02F24 C(8), T02F37 C(1), T02F45 C(2), T02F46 N(14,4), T02F83 C(4), T02F96 C(1), T02F97 C(2))",
+                "CREATE TABLE RKACCT40 (T40F01 C(12), T40F02 C(50), T40F09 C(4))",
+                "CREATE TABLE RKACCT14 (T14F01 C(12), T14F03 C(1), T14F04 C(8), T14F31 C(8))",
+                "CREATE TABLE RKACCT49 (T49F00 C(1), T49F01 C(12), T49F02C C(32))",
+                "CREATE TABLE RKACCT52 (T52F01 C(12), T52F02 D, T52F03 C(8), T52F04 C(8), T52F05 C(8), T52F06 C(8), T52F07 C(8), T52F08 C(8), T52F09 C(8), T52F10 C(8), T52F11 C(8), T52F12 C(8), T52F13 N(14,4), T52F14 N(14,4), T52F15 N(14,4), T52F16 N(14,4), T52F17 N(14,4), T52F18 N(14,4), T52F19 N(14,4), T52F20 N(14,4), T52F21 C(8), T52F22 C(8), T52F23 C(8), T52F24 C(8), T52F25 N(14,4), T52F26 N(14,4), T52F27 C(20), T52F29 C(8), T52F30 C(8), T52F31 C(8), T52F35 C(8), T52F37 N(14,4), T52F38 N(14,4), T52F39 N(14,4), T52F41 N(14,4), T52F42 N(14,4), T52F43 C(8), T52F44 C(8), T52F45 C(8), T52F46 N(14,4), T52F47 C(8), T52F48 C(8), T52F49 N(14,4), T52F50 C(8), T52F75 C(8), T52F97 C(8), T52F98 C(8))",
+                "CREATE TABLE RKACCM14 (M14F01 C(8), M14F03 C(8), M14F04 C(8))",
+                "CREATE TABLE RKACCM18 (M18F01 C(8), M18F02 C(8), M18F03 D)",
+                "CREATE TABLE RKACCT08 (FIELD01 C(12))",
+                "CREATE TABLE RKACCZ01 (ZM01F01 C(10), ZM01F02 C(10), ZM01F03 C(20), ZM01F04 C(12), ZM01F05 C(10), ZM01F06 C(1), ZM01F07 C(2), ZM01F08 C(2), ZM01F09 C(1), ZM01F12 N(10), ZM01F13 T)",
+                "CREATE TABLE RKACCM21 (FIELD01 C(8), FIELD02 C(60), FIELD11 C(8), FIELD12 C(8), FIELD77 C(8), M21F27 C(8))",
+                "CREATE TABLE RKACCT92 (FIELD01 C(2), FIELD02 C(10), FIELD03 N(8))",
+                "INSERT INTO RKACCT92 (FIELD01, FIELD02, FIELD03) VALUES ('OS', ' MOB/', 7)");
+            SyncEnv.Sql(env.Cmp, "CREATE TABLE RKACCGID (FIELD01 C(5), FIELD02 C(12), FIELD03 C(32), FIELD04 C(1), FIELD05 C(1), FIELD06 C(2))");
+            string dir = Directory.CreateDirectory(Path.Combine(env.Root, "phone")).FullName;
+            File.WriteAllText(Path.Combine(dir, "order.txt"), "VERSION=2\nDTYPE=SEMI\n"
+                + "TABLE=RKACCT41\nFIELD=FIELD02~W~FIELD04~W~FIELD99~W~FIELD06~W~FIELD07~W~FIELD16~W~OPR~W~GUID\n"
+                + "DATA=2024-05-10~W~A0001~W~OS~W~500~W~0~W~D~W~A~W~ORD-GUID-1\n"
+                + "TABLE=RKACCT02\nFIELD=FIELD09~W~FIELD03~W~FIELD06~W~FIELD07~W~FIELD08~W~FIELD21~W~FIELD22~W~GUID~W~OPR\n"
+                + "DATA=1~W~P001~W~5~W~100~W~500~W~0~W~0~W~ORD-GUID-1~W~A\n");
+            new EncrDecrHandler("").WFA_EncryptFile(Path.Combine(dir, "order.txt"), Path.Combine(dir, "order.mir"), GlobalClass.EncryKey);
+            MemoryStream zip = new MemoryStream();
+            using (Ionic.Zip.ZipFile z = new Ionic.Zip.ZipFile()) { z.AddFile(Path.Combine(dir, "order.mir"), ""); z.Save(zip); }
+            env.Srv.AddPacketForDesktop(new SyncPacket { SyncId = cmp.SyncId, YearNo = SyncEnv.Yr, FromNode = "PHONE1", Data = zip.ToArray() });
+
+            new DownloadManager(sh._sSetup, m).DownloadFile();
+            new ImportManager(sh._sSetup, m).ImportPendingData();
+
+            Assert.Equal("S", SyncEnv.Query(env.YrDir, "SELECT FIELD03 FROM RKANP01").Rows[0][0].ToString());
+            DataRow t41 = SyncEnv.Query(env.YrDir, "SELECT * FROM RKACCT41").Rows.Cast<DataRow>().Single();
+            Assert.Equal("A0001", t41["FIELD04"].ToString().Trim());
+            Assert.Equal("MOB/8", t41["FIELD12"].ToString().Replace(" ", ""));
+            string code = t41["FIELD01"].ToString().Trim();
+            DataRow t02 = SyncEnv.Query(env.YrDir, "SELECT * FROM RKACCT02").Rows.Cast<DataRow>().Single();
+            Assert.Equal(code, t02["FIELD01"].ToString().Trim());
+            Assert.Equal(500m, Convert.ToDecimal(t02["FIELD08"]));
+            Assert.Equal(code, SyncEnv.Query(env.Cmp, "SELECT FIELD02 FROM RKACCGID WHERE FIELD03 = 'ORD-GUID-1'").Rows[0][0].ToString().Trim());
+            Assert.Equal(8m, Convert.ToDecimal(SyncEnv.Query(env.YrDir, "SELECT FIELD03 FROM RKACCT92").Rows[0][0]));
         }
     }
 }
