@@ -4,6 +4,8 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
+using Ui = Enterprise.Tests.LorbeDor.Ui;
 using JalneLia;
 using JalneLia.Class;
 using MSyncServer;
@@ -131,6 +133,45 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal(500m, Convert.ToDecimal(t02["FIELD08"]));
             Assert.Equal(code, SyncEnv.Query(env.Cmp, "SELECT FIELD02 FROM RKACCGID WHERE FIELD03 = 'ORD-GUID-1'").Rows[0][0].ToString().Trim());
             Assert.Equal(8m, Convert.ToDecimal(SyncEnv.Query(env.YrDir, "SELECT FIELD03 FROM RKACCT92").Rows[0][0]));
+        }
+
+        // Job 5: file sync writes <folder>\<CompanyGuid>_<yr>.zip holding the company's packets.
+        [Fact]
+        public void FileSync_ZipHoldsCompanyPackets()
+        {
+            Company();
+            string outDir = Directory.CreateDirectory(Path.Combine(env.Root, "out")).FullName;
+            string shown = "";
+            int r = 0;
+            Ui.Drive(() => r = m.FileSync(env.Cmp, SyncEnv.Yr, SyncEnv.YearList, cmp.CompanyGuid, "02", "24", "Shree Traders"),
+                new Ui.Step { Name = "folder", Match = f => f.GetType().Name != "MessageBoxForm" && f.GetType().Name != "FrmWait", Act = f => PickFolder(f, outDir) },
+                Ui.Answer("OK", t => shown = t));
+            Assert.Equal(1, r);
+            string zip = Path.Combine(outDir, cmp.CompanyGuid + "_" + SyncEnv.Yr + ".zip");
+            Assert.Contains(zip, shown);
+            using (Ionic.Zip.ZipFile z = Ionic.Zip.ZipFile.Read(zip))
+            {
+                MemoryStream ms = new MemoryStream();
+                z["RKACCM01.mir"].Extract(ms);
+                Assert.Contains("A0001~W~Ramesh Stores", Decrypt(ms.ToArray()));
+            }
+        }
+
+        /// <summary>Mono's folder dialog: OK pressed, and the dialog's chosen folder set before it returns.</summary>
+        static void PickFolder(Form f, string path)
+        {
+            object dialog = f.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+            All(f).OfType<Button>().First(b => b.Text.Replace("&", "") == "OK").PerformClick();
+            typeof(FolderBrowserDialog).GetField("selectedPath", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dialog, path);
+        }
+
+        static System.Collections.Generic.IEnumerable<Control> All(Control c)
+        {
+            foreach (Control x in c.Controls)
+            {
+                yield return x;
+                foreach (Control y in All(x)) yield return y;
+            }
         }
     }
 }

@@ -55,12 +55,21 @@ namespace JalneLia.Class
                     continue;
                 }
                 objMSync.ProgressActivity = table;
-                DataTable dt = Generate(table, md, "", "A", "", app, "");
-                if (table == "RKACCM21" && withStock && sConfig._mSetup.CLSQTY && dt != null && dt.Rows.Count > 0 && dt.Columns.Contains("M29F13"))
+                // A table the company does not keep (no RKANDR06 without the Android/iOS module,
+                // say) is logged and left out; the rest of the packet goes on.
+                try
                 {
-                    new Clstkhandler(sConfig, dbh, dt.Select()).CalcClStock_V2(ref objMSync.IsStopSync);
+                    DataTable dt = Generate(table, md, "", "A", "", app, "");
+                    if (table == "RKACCM21" && withStock && sConfig._mSetup.CLSQTY && dt != null && dt.Rows.Count > 0 && dt.Columns.Contains("M29F13"))
+                    {
+                        new Clstkhandler(sConfig, dbh, dt.Select()).CalcClStock_V2(ref objMSync.IsStopSync);
+                    }
+                    Write(md, dt, "FULL", app, UploadFolder, ref msg);
                 }
-                Write(md, dt, "FULL", app, UploadFolder, ref msg);
+                catch (Exception ex)
+                {
+                    GlobalClass.WriteLog(table + ": " + ex.Message, LogType.Error, sConfig.CompanyPath);
+                }
             }
             Seal();
         }
