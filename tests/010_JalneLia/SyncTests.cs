@@ -157,6 +157,46 @@ namespace Enterprise.Tests.JalneLia
             }
         }
 
+        // Job 4: a phone on the Wi-Fi line protocol, from INFO to EXIT, receives the company's packets.
+        [Fact]
+        public void Wifi_SessionSendsPackets()
+        {
+            Company();
+            File.WriteAllText(Path.Combine(env.Cmp, "WifiUser.xml"), "<NewDataSet><User><Uname>Ravi</Uname><Mobile>98200</Mobile><Imei>IMEI1</Imei><Allow>LS</Allow><Mode>A</Mode></User></NewDataSet>");
+            System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            l.Start();
+            using (System.Net.Sockets.TcpClient phone = new System.Net.Sockets.TcpClient("127.0.0.1", ((System.Net.IPEndPoint)l.LocalEndpoint).Port))
+            {
+                Activator.CreateInstance(typeof(SyncHandler).Assembly.GetType("JalneLia.Class.WSync"), l.AcceptTcpClient(), sh._sSetup, m);
+                l.Stop();
+                phone.ReceiveTimeout = 20000;
+                StreamReader rd = new StreamReader(phone.GetStream());
+                StreamWriter wr = new StreamWriter(phone.GetStream()) { AutoFlush = true };
+                Func<string, string> ask = c => { wr.WriteLine(c); return rd.ReadLine(); };
+                Assert.Equal("INFO~R~OK", ask("INFO~R~Ravi~C~98201~C~IMEI1"));
+                Assert.StartsWith("REGISTER~R~Shree Traders~R~" + cmp.CompanyGuid + "~R~24~Y~2024-04-01~C~2025-03-31", ask("REGISTER~R~Ravi~C~98201~C~IMEI1"));
+                Assert.StartsWith("CMP~R~Shree Traders~R~" + cmp.CompanyGuid, ask("CMP~R~IMEI1"));
+                Assert.Equal("RIGHTS~R~LS", ask("RIGHTS~R~IMEI1"));
+                Assert.Equal("AUTH~R~avail", ask("AUTH~R~" + cmp.CompanyGuid + "~C~24~C~IMEI1"));
+                Assert.Equal("FSTART~R~SEND", ask("SEND"));
+                string packets = "";
+                for (string reply = ask("FSTART"); reply != "FINISH~R~CLOSE"; reply = ask("FSTART"))
+                {
+                    string f = Path.GetTempFileName();
+                    File.WriteAllText(f, reply);
+                    packets += Decrypt(File.ReadAllBytes(f));
+                    File.Delete(f);
+                    Assert.Equal("FEND~R~END", rd.ReadLine());
+                    string next = ask("MDATA");
+                    if (next == "FINISH~R~CLOSE") break;
+                    Assert.Equal("FSTART~R~SEND", next);
+                }
+                wr.WriteLine("EXIT");
+                Assert.Contains("A0001~W~Ramesh Stores", packets);
+            }
+            Assert.Equal("98201", new global::ElbeTor.WifiSetup(sh._sSetup).GetSyncMobile("IMEI1"));
+        }
+
         /// <summary>Mono's folder dialog: OK pressed, and the dialog's chosen folder set before it returns.</summary>
         static void PickFolder(Form f, string path)
         {
