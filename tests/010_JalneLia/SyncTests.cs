@@ -46,6 +46,36 @@ namespace Enterprise.Tests.JalneLia
             GlobalClass.CheckSyncURI(ref msg);
         }
 
+        /// <summary>
+        /// One pass of the web sync loop (interval 0), from the state checkCondition leaves when the
+        /// subscription, sync id and node checks have passed.
+        /// </summary>
+        void UploadPass()
+        {
+            sh._sSetup.SyncInterval = 0;
+            UploadManager um = new UploadManager(sh._sSetup, m);
+            um.dm = new DownloadManager(sh._sSetup, m);
+            um.im = new ImportManager(sh._sSetup, m);
+            BackgroundWorker bw = new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
+            typeof(UploadManager).GetField("bw", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(um, bw);
+            m.IsSubscriptionOK = m.IsSyncIDVerify = m.IsActiveNodeExist = true;
+            typeof(UploadManager).GetMethod("bw_DoWork", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(um, new object[] { bw, null });
+        }
+
+        [System.Runtime.InteropServices.DllImport("libdl.so.2")]
+        static extern IntPtr dlopen(string file, int mode);
+
+        /// <summary>
+        /// The VfpOleDb stand-in has loaded Debian's libsqlite3 into this process; SQLite.Interop.dll
+        /// (its own SQLite inside) then binds its calls to that one's symbols and every open fails
+        /// ("bad parameter or other API misuse"). Loaded first with RTLD_DEEPBIND it keeps its own.
+        /// </summary>
+        static void LoadSQLiteInteropOwnSymbols()
+        {
+            string map = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "System.Data.SQLite.dll.config"));
+            dlopen(System.Text.RegularExpressions.Regex.Match(map, "target=\"([^\"]+)\"").Groups[1].Value, 0x2 | 0x8);
+        }
+
         static string Decrypt(byte[] mir)
         {
             string a = Path.GetTempFileName(), b = a + ".txt";
@@ -64,15 +94,7 @@ namespace Enterprise.Tests.JalneLia
             SyncEnv.Sql(env.YrDir,
                 "INSERT INTO RKANDR04 (R04F01, R04F02) VALUES ('N1', 'PHONENODE0001')",
                 "INSERT INTO RKANDR02 (R02F02, R02F03, R02F04, R02F05, R02F08, R02F11, R02F12) VALUES ('RKACCM01', 'E', 'A0001', 'O', 'P', 'N1', 'S')");
-            sh._sSetup.SyncInterval = 0;
-            UploadManager um = new UploadManager(sh._sSetup, m);
-            um.dm = new DownloadManager(sh._sSetup, m);
-            um.im = new ImportManager(sh._sSetup, m);
-            BackgroundWorker bw = new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
-            typeof(UploadManager).GetField("bw", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(um, bw);
-            // The state checkCondition leaves when the subscription, sync id and node checks have passed.
-            m.IsSubscriptionOK = m.IsSyncIDVerify = m.IsActiveNodeExist = true;
-            typeof(UploadManager).GetMethod("bw_DoWork", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(um, new object[] { bw, null });
+            UploadPass();
 
             SyncPacket p = env.Srv.Uploaded.Single();
             Assert.Equal("PHONENODE0001", p.Tnode);
@@ -85,6 +107,30 @@ namespace Enterprise.Tests.JalneLia
                 Assert.Contains("TABLE=RKACCM01", text);
                 Assert.Contains("A0001~W~Ramesh Stores", text);
                 Assert.Contains("Sundry Debtors", text);
+            }
+            Assert.Equal("D", SyncEnv.Query(env.YrDir, "SELECT R02F08 FROM RKANDR02").Rows[0][0].ToString());
+        }
+
+        // Job 1 with SQLite packets: a full request is built as the SQLite database the apps read, and uploaded.
+        [Fact]
+        public void WebSync_FullRequestAsSQLitePacket()
+        {
+            LoadSQLiteInteropOwnSymbols();
+            env.Setup("SQLITEY");
+            Company();
+            SyncEnv.Sql(env.YrDir,
+                "INSERT INTO RKANDR04 (R04F01, R04F02) VALUES ('N1', 'PHONENODE0001')",
+                "INSERT INTO RKANDR02 (R02F02, R02F03, R02F05, R02F08, R02F11, R02F12) VALUES ('FULL', 'A', 'O', 'P', 'N1', 'F')");
+            UploadPass();
+
+            SyncPacket p = env.Srv.Uploaded.Single();
+            Assert.Equal("FULL", p.TBL);
+            string db = Path.Combine(env.Root, "RKACCM01.mir");
+            using (Ionic.Zip.ZipFile z = Ionic.Zip.ZipFile.Read(new MemoryStream(p.Data))) z["RKACCM01.mir"].Extract(env.Root);
+            using (System.Data.SQLite.SQLiteConnection c = new System.Data.SQLite.SQLiteConnection("Data Source=" + db))
+            {
+                c.Open();
+                Assert.Equal("Ramesh Stores", Convert.ToString(new System.Data.SQLite.SQLiteCommand("SELECT FIELD02 FROM RKACCM01 WHERE trim(FIELD01) = 'A0001'", c).ExecuteScalar()).Trim());
             }
             Assert.Equal("D", SyncEnv.Query(env.YrDir, "SELECT R02F08 FROM RKANDR02").Rows[0][0].ToString());
         }
