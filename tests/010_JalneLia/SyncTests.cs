@@ -243,6 +243,48 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal("98201", new global::ElbeTor.WifiSetup(sh._sSetup).GetSyncMobile("IMEI1"));
         }
 
+        // Job 6: a report asked for in the owner app is fetched into RKANDR05, and a report the host has
+        // rendered into YRnn\APS is uploaded and its request set uploaded.
+        [Fact]
+        public void ReportRequests_FetchedAndRenderedFileUploaded()
+        {
+            Company();
+            string sdata = Directory.CreateDirectory(Path.Combine(env.Exe, "SData")).FullName;
+            SyncEnv.Sql(sdata, "CREATE TABLE RKANDR05 (AM05F00 C(12), AM05F01 T, AM05F02 C(12), AM05F03 C(32), AM05F04 C(1), AM05F05 C(1), AM05F06 C(12), AM05F07 C(40), AM05F08 C(1), AM05F09 T, AM05F10 C(100), AM05F11 C(12), AM05F12 C(200), AM05F13 C(5), AM05F14 C(2), AM05F15 C(40), AM05F16 C(10), AM05F17 C(10))",
+                "INSERT INTO RKANDR05 (AM05F00, AM05F02, AM05F04, AM05F08, AM05F10, AM05F13, AM05F14) VALUES ('RQ1', '7', 'P', 'S', 'LEDGER7', '1', '24')");
+            SyncEnv.Sql(env.YrDir, "CREATE TABLE RKANDR06 (AM06F02 C(12), AM06F03 C(40), AM06F04 C(40), AM06F07 C(40))");
+            File.Move(Path.Combine(env.YrDir, "RKANDR06.dbf"), Path.Combine(env.YrDir, "rkandr06.dbf"));
+            byte[] pdf = System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 ledger");
+            File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(Path.Combine(env.YrDir, "APS")).FullName, "LEDGER7.PDF"), pdf);
+            env.Srv.AddReportRequest(Newtonsoft.Json.Linq.JObject.FromObject(new { SyncID = cmp.SyncId, YearNo = SyncEnv.Yr, AM05F02 = "7", Fetched = true }));
+            env.Srv.AddReportRequest(Newtonsoft.Json.Linq.JObject.FromObject(new { SyncID = cmp.SyncId, YearNo = SyncEnv.Yr, AM05F02 = "8", AM05F03 = "PHONE9", AM05F04 = "P", AM05F05 = "T", AM05F06 = "LEDGER", AM05F07 = "LEDGER.FRX", AM05F11 = "" }));
+            File.WriteAllText(Path.Combine(env.Root, "o.xml"), "<NewDataSet><Table><Field03>Owner</Field03><Field04>U01</Field04><Field09>PHONE9</Field09></Table></NewDataSet>");
+            new EncrDecrHandler("").WFA_EncryptFile(Path.Combine(env.Root, "o.xml"), Path.Combine(env.Cmp, "OwnerUser.mir"), GlobalClass.EncryKey);
+            m.FillUserTable(env.Cmp, ref m.dtOwnerUse, "OwnerUser.mir");
+            sh._sSetup.SyncInterval = 0;
+            sh._sSetup.MiraclePath = env.Exe;
+
+            // As the web sync starts it: the second Start wakes both workers out of their first wait.
+            RequestManager rm = new RequestManager(sh._sSetup, m);
+            DataTable r05 = null;
+            try
+            {
+                rm.Start();
+                rm.Start();
+                for (DateTime until = DateTime.Now.AddSeconds(20); DateTime.Now < until; System.Threading.Thread.Sleep(200))
+                {
+                    r05 = SyncEnv.Query(sdata, "SELECT AM05F02, AM05F08, AM05F15 FROM RKANDR05");
+                    if (r05.Rows.Count == 2 && r05.Rows[0]["AM05F08"].ToString() == "U") break;
+                }
+            }
+            finally { rm.Stop(); }
+            Assert.Equal("U", r05.Rows[0]["AM05F08"].ToString());
+            Assert.Equal(pdf, env.Srv.ReportFiles["7"]);
+            Assert.Equal("8", r05.Rows[1]["AM05F02"].ToString().Trim());
+            Assert.Equal("P", r05.Rows[1]["AM05F08"].ToString());
+            Assert.Equal("U01", r05.Rows[1]["AM05F15"].ToString().Trim());
+        }
+
         /// <summary>Mono's folder dialog: OK pressed, and the dialog's chosen folder set before it returns.</summary>
         static void PickFolder(Form f, string path)
         {

@@ -201,9 +201,8 @@ namespace JalneLia.Class
                 {
                     try
                     {
-                        // Both the lower-case and the upper-case name must exist, or the second
-                        // count is skipped.
-                        if (sConfig.CompanyPath != null && sConfig.CurrentYear != null && (!System.IO.File.Exists(System.IO.Path.Combine(sConfig.CompanyPath, "YR" + sConfig.CurrentYear + "\\rkandr06.dbf")) || !System.IO.File.Exists(System.IO.Path.Combine(sConfig.CompanyPath, "YR" + sConfig.CurrentYear + "\\RKANDR06.DBF"))))
+                        // The table is missing when neither spelling of its name is found.
+                        if (sConfig.CompanyPath != null && sConfig.CurrentYear != null && (!System.IO.File.Exists(System.IO.Path.Combine(sConfig.CompanyPath, "YR" + sConfig.CurrentYear + "\\rkandr06.dbf")) && !System.IO.File.Exists(System.IO.Path.Combine(sConfig.CompanyPath, "YR" + sConfig.CurrentYear + "\\RKANDR06.DBF"))))
                         {
                             GlobalClass.WriteLog("File Not Exists : RKANDR06", LogType.Error, sConfig.CompanyPath);
                         }

@@ -54,7 +54,7 @@ namespace JalneLia.Class
         {
             if ((sConfig.CompanyPath != null) && (sConfig.CurrentYear != null))
             {
-                if (!File.Exists(Path.Combine(sConfig.CompanyPath, "YR" + sConfig.CurrentYear + "\\rkandr06.dbf")) ||
+                if (!File.Exists(Path.Combine(sConfig.CompanyPath, "YR" + sConfig.CurrentYear + "\\rkandr06.dbf")) &&
                     !File.Exists(Path.Combine(sConfig.CompanyPath, "YR" + sConfig.CurrentYear + "\\RKANDR06.DBF")))
                 {
                     GlobalClass.WriteLog("File Not Exists : RKANDR06", LogType.Error, sConfig.CompanyPath);

@@ -1691,8 +1691,8 @@ namespace JalneLia.Class
                         bool andr06Exists = true;
                         if (sConfig.CompanyPath != null && sConfig.CurrentYear != null)
                         {
-                            // This is true whenever either spelling of the file is missing.
-                            if (!File.Exists(Path.Combine(sConfig.CompanyPath, "YR" + sConfig.CurrentYear + "\\rkandr06.dbf")) || !File.Exists(Path.Combine(sConfig.CompanyPath, "YR" + sConfig.CurrentYear + "\\RKANDR06.DBF")))
+                            // The table is missing when neither spelling of its name is found.
+                            if (!File.Exists(Path.Combine(sConfig.CompanyPath, "YR" + sConfig.CurrentYear + "\\rkandr06.dbf")) && !File.Exists(Path.Combine(sConfig.CompanyPath, "YR" + sConfig.CurrentYear + "\\RKANDR06.DBF")))
                             {
                                 GlobalClass.WriteLog("File Not Exists : RKANDR06", LogType.Error, sConfig.CompanyPath);
                                 andr06Exists = false;
