@@ -285,6 +285,25 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal("U01", r05.Rows[1]["AM05F15"].ToString().Trim());
         }
 
+        // Job 7: the company catalog chosen is uploaded to the service as the company's catalog.
+        [Fact]
+        public void CatalogUpload_SendsChosenPdf()
+        {
+            env.Setup("ISPRIBEVANY");
+            Company();
+            string pdf = Path.Combine(env.Root, "catalog.pdf");
+            File.WriteAllBytes(pdf, System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 catalog"));
+            m.shWeb = sh;
+            sh.um = new UploadManager(sh._sSetup, m);
+            string shown = "";
+            Ui.Drive(() => m.UploadCompanyCatalog(), Ui.PickFile(pdf), Ui.Answer("OK", t => shown = t));
+            Assert.Equal("File Uploded.", shown);
+            SyncPacket p = env.Srv.Uploaded.Single();
+            Assert.Equal("CATALOG", p.PacketType);
+            Assert.Equal(cmp.DisplayId + ".pdf", p.FileName);
+            Assert.Equal(File.ReadAllBytes(pdf), p.Data);
+        }
+
         /// <summary>Mono's folder dialog: OK pressed, and the dialog's chosen folder set before it returns.</summary>
         static void PickFolder(Form f, string path)
         {
