@@ -135,6 +135,26 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal("D", SyncEnv.Query(env.YrDir, "SELECT R02F08 FROM RKANDR02").Rows[0][0].ToString());
         }
 
+        // Job 1, start and stop: the web sync starts, its loop is refused by the subscription check
+        // (007's refusing stand-in) so nothing is uploaded, and it stops.
+        [Fact]
+        public void WebSync_StartRefusedBySubscriptionThenStop()
+        {
+            env.SeedSoftware(wifi: false);
+            cmp = env.SeedCompany();
+            SyncEnv.Sql(env.YrDir, "INSERT INTO RKANDR02 (R02F02, R02F03, R02F04, R02F05, R02F08, R02F11, R02F12) VALUES ('RKACCM01', 'E', 'A0001', 'O', 'P', 'N1', 'S')");
+            m = new msyncMain(env.Exe);
+            Assert.Equal(1, m.StartWebSync(env.Cmp, SyncEnv.Yr, SyncEnv.YearList, "24", "SD", 0, 0, 0, "-999999"));
+            Assert.NotNull(m.shWeb.um);
+            string log = Path.Combine(env.Cmp, "msync.log");
+            for (DateTime until = DateTime.Now.AddSeconds(20); DateTime.Now < until && !(File.Exists(log) && File.ReadAllText(log).Contains("AMC Error : cust_101")); System.Threading.Thread.Sleep(200)) { }
+            Assert.Contains("AMC Error : cust_101", File.ReadAllText(log));
+            m.StopWebSync();
+            Assert.Null(m.shWeb);
+            Assert.Empty(env.Srv.Uploaded);
+            Assert.Equal("P", SyncEnv.Query(env.YrDir, "SELECT R02F08 FROM RKANDR02").Rows[0][0].ToString());
+        }
+
         // Job 2: an order a phone left on the service is downloaded, imported into the order tables, and its GUID kept.
         [Fact]
         public void Import_PhoneOrderSavedAsVoucher()
