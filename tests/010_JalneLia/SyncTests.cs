@@ -52,14 +52,24 @@ namespace Enterprise.Tests.JalneLia
         /// </summary>
         void UploadPass()
         {
+            UploadManager um = Loop();
+            BackgroundWorker bw = (BackgroundWorker)typeof(UploadManager).GetField("bw", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(um);
+            typeof(UploadManager).GetMethod("bw_DoWork", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(um, new object[] { bw, null });
+        }
+
+        /// <summary>The upload manager as its Start leaves it once checkCondition has passed.</summary>
+        UploadManager Loop()
+        {
             sh._sSetup.SyncInterval = 0;
             UploadManager um = new UploadManager(sh._sSetup, m);
             um.dm = new DownloadManager(sh._sSetup, m);
             um.im = new ImportManager(sh._sSetup, m);
             BackgroundWorker bw = new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
+            MethodInfo work = typeof(UploadManager).GetMethod("bw_DoWork", BindingFlags.NonPublic | BindingFlags.Instance);
+            bw.DoWork += (o, e) => work.Invoke(um, new object[] { o, e });
             typeof(UploadManager).GetField("bw", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(um, bw);
             m.IsSubscriptionOK = m.IsSyncIDVerify = m.IsActiveNodeExist = true;
-            typeof(UploadManager).GetMethod("bw_DoWork", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(um, new object[] { bw, null });
+            return um;
         }
 
         [System.Runtime.InteropServices.DllImport("libdl.so.2")]
@@ -153,6 +163,24 @@ namespace Enterprise.Tests.JalneLia
             Assert.Null(m.shWeb);
             Assert.Empty(env.Srv.Uploaded);
             Assert.Equal("P", SyncEnv.Query(env.YrDir, "SELECT R02F08 FROM RKANDR02").Rows[0][0].ToString());
+        }
+
+        // Job 3: force sync says it started and runs the upload pass at once.
+        [Fact]
+        public void ForceSync_RunsPassNow()
+        {
+            Company();
+            SyncEnv.Sql(env.YrDir,
+                "INSERT INTO RKANDR04 (R04F01, R04F02) VALUES ('N1', 'PHONENODE0001')",
+                "INSERT INTO RKANDR02 (R02F02, R02F03, R02F04, R02F05, R02F08, R02F11, R02F12) VALUES ('RKACCM01', 'E', 'A0001', 'O', 'P', 'N1', 'S')");
+            m.shWeb = sh;
+            sh.um = Loop();
+            string shown = "";
+            Ui.Drive(() => m.ForceSyncWeb(), Ui.Answer("OK", t => shown = t));
+            Assert.Equal("Force synchronization started.", shown);
+            for (DateTime until = DateTime.Now.AddSeconds(20); DateTime.Now < until && sh.um.IsRunning; System.Threading.Thread.Sleep(100)) { }
+            Assert.Equal("RKACCM01", env.Srv.Uploaded.Single().TBL);
+            Assert.Equal("D", SyncEnv.Query(env.YrDir, "SELECT R02F08 FROM RKANDR02").Rows[0][0].ToString());
         }
 
         // Job 2: an order a phone left on the service is downloaded, imported into the order tables, and its GUID kept.
