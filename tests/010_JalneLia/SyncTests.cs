@@ -86,6 +86,41 @@ namespace Enterprise.Tests.JalneLia
             dlopen(System.Text.RegularExpressions.Regex.Match(map, "target=\"([^\"]+)\"").Groups[1].Value, 0x2 | 0x8);
         }
 
+        /// <summary>The year's voucher tables an imported order or receipt is written into.</summary>
+        void VoucherTables()
+        {
+            SyncEnv.Sql(env.YrDir,
+                "CREATE TABLE RKACCT01 (FIELD01 C(12), FIELD02 D, FIELD03 C(8), FIELD04 C(8), FIELD05 N(14,2), FIELD06 C(1), FIELD12 C(8), FIELD15 C(20), FIELD16 C(20), FIELD21 C(2), FIELD98 C(2), FIELD99 C(2))",
+                "CREATE TABLE RKZC01 (ZC01F01 C(10), ZC01F02 C(12), ZC01F03 C(2), ZC01F04 C(8), ZC01F05 C(10), ZC01F06 C(10))",
+                "CREATE TABLE RKACCT41 (FIELD01 C(12), FIELD02 D, FIELD03 N(5), FIELD04 C(8), FIELD06 N(17,4), FIELD07 N(17,4), FIELD12 C(25), FIELD13 C(8), FIELD14 C(1), FIELD16 C(1), FIELD17 C(8), FIELD20 N(5), FIELD21 C(1), FIELD31 C(8), FIELD74 C(2), FIELD75 C(1), FIELD98 C(2), FIELD99 C(2), T41FVNO C(25), T41F83 C(4), T41F84 C(1), T41F96 C(1), T41F45 C(2), T41F97 C(2))",
+                "CREATE TABLE RKACCT02 (FIELD01 C(12), FIELD02 D, FIELD03 C(8), FIELD04 C(1), FIELD05 C(1), FIELD06 N(14,4), FIELD07 N(12,4), FIELD08 N(14,4), FIELD09 C(4), FIELD10 N(5), FIELD12 C(8), FIELD14 C(16), FIELD16 C(2), FIELD21 N(14,4), FIELD22 N(14,4), FIELD26 C(8), FIELD27 C(8), FIELD34 C(4), FIELD38 C(1), FIELD85 N(5), FIELD98 C(2), FIELD99 C(2), T02F24 C(8), T02F37 C(1), T02F45 C(2), T02F46 N(14,4), T02F83 C(4), T02F96 C(1), T02F97 C(2))",
+                "CREATE TABLE RKACCT40 (T40F01 C(12), T40F02 C(50), T40F09 C(4))",
+                "CREATE TABLE RKACCT14 (T14F01 C(12), T14F03 C(1), T14F04 C(8), T14F31 C(8))",
+                "CREATE TABLE RKACCT49 (T49F00 C(1), T49F01 C(12), T49F02C C(32))",
+                "CREATE TABLE RKACCT52 (T52F01 C(12), T52F02 D, T52F03 C(8), T52F04 C(8), T52F05 C(8), T52F06 C(8), T52F07 C(8), T52F08 C(8), T52F09 C(8), T52F10 C(8), T52F11 C(8), T52F12 C(8), T52F13 N(14,4), T52F14 N(14,4), T52F15 N(14,4), T52F16 N(14,4), T52F17 N(14,4), T52F18 N(14,4), T52F19 N(14,4), T52F20 N(14,4), T52F21 C(8), T52F22 C(8), T52F23 C(8), T52F24 C(8), T52F25 N(14,4), T52F26 N(14,4), T52F27 C(20), T52F29 C(8), T52F30 C(8), T52F31 C(8), T52F35 C(8), T52F37 N(14,4), T52F38 N(14,4), T52F39 N(14,4), T52F41 N(14,4), T52F42 N(14,4), T52F43 C(8), T52F44 C(8), T52F45 C(8), T52F46 N(14,4), T52F47 C(8), T52F48 C(8), T52F49 N(14,4), T52F50 C(8), T52F75 C(8), T52F97 C(8), T52F98 C(8))",
+                "CREATE TABLE RKACCM14 (M14F01 C(8), M14F03 C(8), M14F04 C(8))",
+                "CREATE TABLE RKACCM18 (M18F01 C(8), M18F02 C(8), M18F03 D)",
+                "CREATE TABLE RKACCT08 (FIELD01 C(12))",
+                "CREATE TABLE RKACCZ01 (ZM01F01 C(10), ZM01F02 C(10), ZM01F03 C(20), ZM01F04 C(12), ZM01F05 C(10), ZM01F06 C(1), ZM01F07 C(2), ZM01F08 C(2), ZM01F09 C(1), ZM01F12 N(10), ZM01F13 T)",
+                "CREATE TABLE RKACCM21 (FIELD01 C(8), FIELD02 C(60), FIELD11 C(8), FIELD12 C(8), FIELD77 C(8), M21F27 C(8))",
+                "CREATE TABLE RKACCT92 (FIELD01 C(2), FIELD02 C(10), FIELD03 N(8))",
+                "INSERT INTO RKACCT92 (FIELD01, FIELD02, FIELD03) VALUES ('OS', ' MOB/', 7)");
+            SyncEnv.Sql(env.Cmp, "CREATE TABLE RKACCGID (FIELD01 C(5), FIELD02 C(12), FIELD03 C(32), FIELD04 C(1), FIELD05 C(1), FIELD06 C(2))");
+        }
+
+        /// <summary>A packet as a phone leaves it on the service ("~W~" text, encrypted, zipped), downloaded and imported.</summary>
+        void PhonePacket(string text)
+        {
+            string dir = Directory.CreateDirectory(Path.Combine(env.Root, "phone")).FullName;
+            File.WriteAllText(Path.Combine(dir, "p.txt"), text);
+            new EncrDecrHandler("").WFA_EncryptFile(Path.Combine(dir, "p.txt"), Path.Combine(dir, "p.mir"), GlobalClass.EncryKey);
+            MemoryStream zip = new MemoryStream();
+            using (Ionic.Zip.ZipFile z = new Ionic.Zip.ZipFile()) { z.AddFile(Path.Combine(dir, "p.mir"), ""); z.Save(zip); }
+            env.Srv.AddPacketForDesktop(new SyncPacket { SyncId = cmp.SyncId, YearNo = SyncEnv.Yr, FromNode = "PHONE1", Data = zip.ToArray() });
+            new DownloadManager(sh._sSetup, m).DownloadFile();
+            new ImportManager(sh._sSetup, m).ImportPendingData();
+        }
+
         static string Decrypt(byte[] mir)
         {
             string a = Path.GetTempFileName(), b = a + ".txt";
@@ -188,34 +223,12 @@ namespace Enterprise.Tests.JalneLia
         public void Import_PhoneOrderSavedAsVoucher()
         {
             Company(salesApp: true);
-            SyncEnv.Sql(env.YrDir,
-                "CREATE TABLE RKACCT41 (FIELD01 C(12), FIELD02 D, FIELD03 N(5), FIELD04 C(8), FIELD06 N(17,4), FIELD07 N(17,4), FIELD12 C(25), FIELD13 C(8), FIELD14 C(1), FIELD16 C(1), FIELD17 C(8), FIELD20 N(5), FIELD21 C(1), FIELD31 C(8), FIELD74 C(2), FIELD75 C(1), FIELD98 C(2), FIELD99 C(2), T41FVNO C(25), T41F83 C(4), T41F84 C(1), T41F96 C(1), T41F45 C(2), T41F97 C(2))",
-                "CREATE TABLE RKACCT02 (FIELD01 C(12), FIELD02 D, FIELD03 C(8), FIELD04 C(1), FIELD05 C(1), FIELD06 N(14,4), FIELD07 N(12,4), FIELD08 N(14,4), FIELD09 C(4), FIELD10 N(5), FIELD12 C(8), FIELD14 C(16), FIELD16 C(2), FIELD21 N(14,4), FIELD22 N(14,4), FIELD26 C(8), FIELD27 C(8), FIELD34 C(4), FIELD38 C(1), FIELD85 N(5), FIELD98 C(2), FIELD99 C(2), T02F24 C(8), T02F37 C(1), T02F45 C(2), T02F46 N(14,4), T02F83 C(4), T02F96 C(1), T02F97 C(2))",
-                "CREATE TABLE RKACCT40 (T40F01 C(12), T40F02 C(50), T40F09 C(4))",
-                "CREATE TABLE RKACCT14 (T14F01 C(12), T14F03 C(1), T14F04 C(8), T14F31 C(8))",
-                "CREATE TABLE RKACCT49 (T49F00 C(1), T49F01 C(12), T49F02C C(32))",
-                "CREATE TABLE RKACCT52 (T52F01 C(12), T52F02 D, T52F03 C(8), T52F04 C(8), T52F05 C(8), T52F06 C(8), T52F07 C(8), T52F08 C(8), T52F09 C(8), T52F10 C(8), T52F11 C(8), T52F12 C(8), T52F13 N(14,4), T52F14 N(14,4), T52F15 N(14,4), T52F16 N(14,4), T52F17 N(14,4), T52F18 N(14,4), T52F19 N(14,4), T52F20 N(14,4), T52F21 C(8), T52F22 C(8), T52F23 C(8), T52F24 C(8), T52F25 N(14,4), T52F26 N(14,4), T52F27 C(20), T52F29 C(8), T52F30 C(8), T52F31 C(8), T52F35 C(8), T52F37 N(14,4), T52F38 N(14,4), T52F39 N(14,4), T52F41 N(14,4), T52F42 N(14,4), T52F43 C(8), T52F44 C(8), T52F45 C(8), T52F46 N(14,4), T52F47 C(8), T52F48 C(8), T52F49 N(14,4), T52F50 C(8), T52F75 C(8), T52F97 C(8), T52F98 C(8))",
-                "CREATE TABLE RKACCM14 (M14F01 C(8), M14F03 C(8), M14F04 C(8))",
-                "CREATE TABLE RKACCM18 (M18F01 C(8), M18F02 C(8), M18F03 D)",
-                "CREATE TABLE RKACCT08 (FIELD01 C(12))",
-                "CREATE TABLE RKACCZ01 (ZM01F01 C(10), ZM01F02 C(10), ZM01F03 C(20), ZM01F04 C(12), ZM01F05 C(10), ZM01F06 C(1), ZM01F07 C(2), ZM01F08 C(2), ZM01F09 C(1), ZM01F12 N(10), ZM01F13 T)",
-                "CREATE TABLE RKACCM21 (FIELD01 C(8), FIELD02 C(60), FIELD11 C(8), FIELD12 C(8), FIELD77 C(8), M21F27 C(8))",
-                "CREATE TABLE RKACCT92 (FIELD01 C(2), FIELD02 C(10), FIELD03 N(8))",
-                "INSERT INTO RKACCT92 (FIELD01, FIELD02, FIELD03) VALUES ('OS', ' MOB/', 7)");
-            SyncEnv.Sql(env.Cmp, "CREATE TABLE RKACCGID (FIELD01 C(5), FIELD02 C(12), FIELD03 C(32), FIELD04 C(1), FIELD05 C(1), FIELD06 C(2))");
-            string dir = Directory.CreateDirectory(Path.Combine(env.Root, "phone")).FullName;
-            File.WriteAllText(Path.Combine(dir, "order.txt"), "VERSION=2\nDTYPE=SEMI\n"
+            VoucherTables();
+            PhonePacket("VERSION=2\nDTYPE=SEMI\n"
                 + "TABLE=RKACCT41\nFIELD=FIELD02~W~FIELD04~W~FIELD99~W~FIELD06~W~FIELD07~W~FIELD16~W~OPR~W~GUID\n"
                 + "DATA=2024-05-10~W~A0001~W~OS~W~500~W~0~W~D~W~A~W~ORD-GUID-1\n"
                 + "TABLE=RKACCT02\nFIELD=FIELD09~W~FIELD03~W~FIELD06~W~FIELD07~W~FIELD08~W~FIELD21~W~FIELD22~W~GUID~W~OPR\n"
                 + "DATA=1~W~P001~W~5~W~100~W~500~W~0~W~0~W~ORD-GUID-1~W~A\n");
-            new EncrDecrHandler("").WFA_EncryptFile(Path.Combine(dir, "order.txt"), Path.Combine(dir, "order.mir"), GlobalClass.EncryKey);
-            MemoryStream zip = new MemoryStream();
-            using (Ionic.Zip.ZipFile z = new Ionic.Zip.ZipFile()) { z.AddFile(Path.Combine(dir, "order.mir"), ""); z.Save(zip); }
-            env.Srv.AddPacketForDesktop(new SyncPacket { SyncId = cmp.SyncId, YearNo = SyncEnv.Yr, FromNode = "PHONE1", Data = zip.ToArray() });
-
-            new DownloadManager(sh._sSetup, m).DownloadFile();
-            new ImportManager(sh._sSetup, m).ImportPendingData();
 
             Assert.Equal("S", SyncEnv.Query(env.YrDir, "SELECT FIELD03 FROM RKANP01").Rows[0][0].ToString());
             DataRow t41 = SyncEnv.Query(env.YrDir, "SELECT * FROM RKACCT41").Rows.Cast<DataRow>().Single();
@@ -249,6 +262,28 @@ namespace Enterprise.Tests.JalneLia
                 z["RKACCM01.mir"].Extract(ms);
                 Assert.Contains("A0001~W~Ramesh Stores", Decrypt(ms.ToArray()));
             }
+        }
+
+        // Job 2, receipts: a cash receipt from the phone becomes a voucher with its two ledger lines
+        // (RKACCT01), and the party's balance takes the credit.
+        [Fact]
+        public void Import_PhoneCashReceiptPostsLedgerLines()
+        {
+            Company(salesApp: true);
+            VoucherTables();
+            SyncEnv.Sql(env.YrDir, "INSERT INTO RKACCM01 (FIELD01, FIELD02, FIELD07) VALUES ('C0001', 'Cash', 'CS')");
+            PhonePacket("VERSION=2\nDTYPE=SEMI\n"
+                + "TABLE=RKACCT41\nFIELD=FIELD02~W~FIELD04~W~FIELD05~W~FIELD99~W~FIELD06~W~FIELD12~W~FIELD16~W~OPR~W~GUID\n"
+                + "DATA=2024-05-11~W~A0001~W~C0001~W~CR~W~300~W~~W~~W~A~W~RCPT-GUID-1\n");
+
+            Assert.Equal("S", SyncEnv.Query(env.YrDir, "SELECT FIELD03 FROM RKANP01").Rows[0][0].ToString());
+            string code = SyncEnv.Query(env.YrDir, "SELECT FIELD01 FROM RKACCT41 WHERE FIELD99 = 'CR'").Rows[0][0].ToString().Trim();
+            DataRow[] lines = SyncEnv.Query(env.YrDir, "SELECT * FROM RKACCT01").Rows.Cast<DataRow>().ToArray();
+            Assert.Equal(2, lines.Length);
+            Assert.All(lines, l => Assert.Equal(code, l["FIELD01"].ToString().Trim()));
+            Assert.Equal("C", lines.Single(l => l["FIELD03"].ToString().Trim() == "A0001")["FIELD06"].ToString());
+            Assert.Equal("D", lines.Single(l => l["FIELD03"].ToString().Trim() == "C0001")["FIELD06"].ToString());
+            Assert.Equal(300m, Convert.ToDecimal(SyncEnv.Query(env.YrDir, "SELECT MB1F97 FROM RKACAMB1 WHERE MB1F01 = 'A0001'").Rows[0][0]));
         }
 
         // Job 4: a phone on the Wi-Fi line protocol, from INFO to EXIT, receives the company's packets.
