@@ -286,6 +286,23 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal(300m, Convert.ToDecimal(SyncEnv.Query(env.YrDir, "SELECT MB1F97 FROM RKACAMB1 WHERE MB1F01 = 'A0001'").Rows[0][0]));
         }
 
+        // Job 2, requests: a packet request a phone sends is queued in RKANDR02 for the next upload pass.
+        [Fact]
+        public void Import_PhoneRequestQueued()
+        {
+            Company();
+            PhonePacket("VERSION=2\nDTYPE=SEMI\n"
+                + "TABLE=Request\nFIELD=PACKETNAME~W~ACTIONTYPE~W~PACKETTYPE~W~CURRENTYEAR~W~TNODE~W~_CODE~W~_CODEGUID~W~R02F05\n"
+                + "DATA=RKACCM01~W~E~W~S~W~24~W~PHONENODE0001~W~A0001~W~~W~ACCT\n");
+
+            Assert.Equal("S", SyncEnv.Query(env.YrDir, "SELECT FIELD03 FROM RKANP01").Rows[0][0].ToString());
+            DataRow r = SyncEnv.Query(env.YrDir, "SELECT * FROM RKANDR02").Rows.Cast<DataRow>().Single();
+            Assert.Equal(new[] { "RKACCM01", "E", "A0001", "ACCT", "P", "S" },
+                new[] { "R02F02", "R02F03", "R02F04", "R02F05", "R02F08", "R02F12" }.Select(c => r[c].ToString().Trim()).ToArray());
+            // The node is kept in RKANDR04 under the short key the request carries.
+            Assert.Equal("PHONENODE0001", SyncEnv.Query(env.YrDir, "SELECT R04F02 FROM RKANDR04 WHERE R04F01 = '" + r["R02F11"].ToString().Trim() + "'").Rows[0][0].ToString().Trim());
+        }
+
         // Job 4: a phone on the Wi-Fi line protocol, from INFO to EXIT, receives the company's packets.
         [Fact]
         public void Wifi_SessionSendsPackets()
