@@ -404,6 +404,40 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal(File.ReadAllBytes(pdf), p.Data);
         }
 
+        // Job 4, approval popups: a new phone is registered once allowed, and a phone not set to
+        // sync without asking gets its data only once its sync is allowed.
+        [Theory]
+        [InlineData("Allow", "AUTH~R~avail")]
+        [InlineData("Deny", "AUTH~R~navail~R~Canceled from server!")]
+        public void Wifi_NewPhoneAndManualSyncAskFirst(string syncAnswer, string authReply)
+        {
+            Company();
+            System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            l.Start();
+            using (System.Net.Sockets.TcpClient phone = new System.Net.Sockets.TcpClient("127.0.0.1", ((System.Net.IPEndPoint)l.LocalEndpoint).Port))
+            {
+                Activator.CreateInstance(typeof(SyncHandler).Assembly.GetType("JalneLia.Class.WSync"), l.AcceptTcpClient(), sh._sSetup, m);
+                l.Stop();
+                StreamReader rd = new StreamReader(phone.GetStream());
+                StreamWriter wr = new StreamWriter(phone.GetStream()) { AutoFlush = true };
+                // The popups show on the session's thread; this one keeps the test's forms pumping meanwhile.
+                Func<string, string> ask = c =>
+                {
+                    wr.WriteLine(c);
+                    System.Threading.Tasks.Task<string> t = rd.ReadLineAsync();
+                    while (!t.Wait(20)) Application.DoEvents();
+                    return t.Result;
+                };
+                string reg = "", auth = "";
+                Ui.Drive(() => reg = ask("REGISTER~R~Ravi~C~98201~C~IMEI2"), Ui.On<FrmNewRequest>(f => All(f).OfType<Button>().First(b => b.Text == "&Allow").PerformClick()));
+                Assert.StartsWith("REGISTER~R~Shree Traders~R~" + cmp.CompanyGuid, reg);
+                Ui.Drive(() => auth = ask("AUTH~R~" + cmp.CompanyGuid + "~C~24~C~IMEI2"), Ui.On<Frmnewsyncreq>(f => All(f).OfType<Button>().First(b => b.Text == "&" + syncAnswer).PerformClick()));
+                Assert.Equal(authReply, auth);
+                wr.WriteLine("EXIT");
+            }
+            Assert.Equal("98201", new global::ElbeTor.WifiSetup(sh._sSetup).GetSyncMobile("IMEI2"));
+        }
+
         /// <summary>Mono's folder dialog: OK pressed, and the dialog's chosen folder set before it returns.</summary>
         static void PickFolder(Form f, string path)
         {
