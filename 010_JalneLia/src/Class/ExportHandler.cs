@@ -32,7 +32,9 @@ namespace JalneLia.Class
             dbh = _dbh;
             objMSync = _objMSync;
             isGenerateAppFolder = _isGenerateAppFolder;
-            UploadFolder = Path.Combine(Path.GetTempPath(), "MSyncUpl", sConfig.CompanyGuid + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + "_" + Guid.NewGuid().ToString("N").Substring(0, 6));
+            // Beside the downloads' Dwn\ folder; one folder per handler, so a Wi-Fi session and the
+            // web loop never share one.
+            UploadFolder = Path.Combine(sConfig.CompanyPath, "Upl", DateTime.Now.ToString("yyyyMMddHHmmssfff") + "_" + Guid.NewGuid().ToString("N").Substring(0, 6));
         }
 
         /// <summary>Every table of the app ("O", "S" or "C"), all rows, as one full packet.</summary>
