@@ -1,0 +1,458 @@
+using System;
+using System.ComponentModel;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Ui = Enterprise.Tests.LorbeDor.Ui;
+using JalneLia;
+using JalneLia.Class;
+using MSyncServer;
+using Xunit;
+
+namespace Enterprise.Tests.JalneLia
+{
+    /// <summary>Web, file and Wi-Fi sync from the step after the subscription check.</summary>
+    [Collection("JalneLia")]
+    public class SyncTests : IDisposable
+    {
+        readonly SyncEnv env = new SyncEnv();
+        SyncCompany cmp;
+        msyncMain m;
+        SyncHandler sh;
+
+        public void Dispose() { env.Dispose(); }
+
+        /// <summary>A company with one account and its masters, set up as the sync handler reads it.</summary>
+        void Company(bool salesApp = false)
+        {
+            env.SeedSoftware();
+            cmp = env.SeedCompany(salesApp: salesApp);
+            SyncEnv.Sql(env.YrDir,
+                "CREATE TABLE RKACCM01 (FIELD01 C(8), FIELD02 C(60), FIELD04 C(1), FIELD05 C(8), FIELD07 C(2), FIELD16 C(8), FIELD18 C(8), FIELD34 C(25), FIELD40 C(15), FIELD51 C(8), M01F03 C(1), M01F05 C(15), M01F14 C(1))",
+                "CREATE TABLE RKACCM11 (FIELD01 C(8), FIELD02 C(60))",
+                "CREATE TABLE RKACCM08 (M08F01 C(8), M08F02 C(25))",
+                "CREATE TABLE RKACCM09 (M09F01 C(8), M09F02 C(25))",
+                "CREATE TABLE RKACAMB1 (MB1F01 C(8), MB1F90 N(14,4), MB1F97 N(14,4), MB1F98 N(14,4), MB1F99 N(14,4))",
+                "INSERT INTO RKACCM01 (FIELD01, FIELD02, FIELD05, FIELD07) VALUES ('A0001', 'Ramesh Stores', 'G01', '24')",
+                "INSERT INTO RKACCM11 (FIELD01, FIELD02) VALUES ('G01', 'Sundry Debtors')",
+                "INSERT INTO RKACAMB1 (MB1F01, MB1F90, MB1F99) VALUES ('A0001', 1500, 250)");
+            m = new msyncMain(env.Exe);
+            sh = new SyncHandler(env.Cmp, SyncEnv.Yr, SyncEnv.YearList, "24", m, "-999999");
+            string err = "";
+            Assert.True(sh.ISWebSyncValied(ref err), err);
+            string msg = "";
+            GlobalClass.CheckSyncURI(ref msg);
+        }
+
+        /// <summary>
+        /// One pass of the web sync loop (interval 0), from the state checkCondition leaves when the
+        /// subscription, sync id and node checks have passed.
+        /// </summary>
+        void UploadPass()
+        {
+            UploadManager um = Loop();
+            BackgroundWorker bw = (BackgroundWorker)typeof(UploadManager).GetField("bw", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(um);
+            typeof(UploadManager).GetMethod("bw_DoWork", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(um, new object[] { bw, null });
+        }
+
+        /// <summary>The upload manager as its Start leaves it once checkCondition has passed.</summary>
+        UploadManager Loop()
+        {
+            sh._sSetup.SyncInterval = 0;
+            UploadManager um = new UploadManager(sh._sSetup, m);
+            um.dm = new DownloadManager(sh._sSetup, m);
+            um.im = new ImportManager(sh._sSetup, m);
+            BackgroundWorker bw = new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
+            MethodInfo work = typeof(UploadManager).GetMethod("bw_DoWork", BindingFlags.NonPublic | BindingFlags.Instance);
+            bw.DoWork += (o, e) => work.Invoke(um, new object[] { o, e });
+            typeof(UploadManager).GetField("bw", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(um, bw);
+            m.IsSubscriptionOK = m.IsSyncIDVerify = m.IsActiveNodeExist = true;
+            return um;
+        }
+
+        [System.Runtime.InteropServices.DllImport("libdl.so.2")]
+        static extern IntPtr dlopen(string file, int mode);
+
+        /// <summary>
+        /// The VfpOleDb stand-in has loaded Debian's libsqlite3 into this process; SQLite.Interop.dll
+        /// (its own SQLite inside) then binds its calls to that one's symbols and every open fails
+        /// ("bad parameter or other API misuse"). Loaded first with RTLD_DEEPBIND it keeps its own.
+        /// </summary>
+        static void LoadSQLiteInteropOwnSymbols()
+        {
+            string map = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "System.Data.SQLite.dll.config"));
+            dlopen(System.Text.RegularExpressions.Regex.Match(map, "target=\"([^\"]+)\"").Groups[1].Value, 0x2 | 0x8);
+        }
+
+        /// <summary>The year's voucher tables an imported order or receipt is written into.</summary>
+        void VoucherTables()
+        {
+            SyncEnv.Sql(env.YrDir,
+                "CREATE TABLE RKACCT01 (FIELD01 C(12), FIELD02 D, FIELD03 C(8), FIELD04 C(8), FIELD05 N(14,2), FIELD06 C(1), FIELD12 C(8), FIELD15 C(20), FIELD16 C(20), FIELD21 C(2), FIELD98 C(2), FIELD99 C(2))",
+                "CREATE TABLE RKZC01 (ZC01F01 C(10), ZC01F02 C(12), ZC01F03 C(2), ZC01F04 C(8), ZC01F05 C(10), ZC01F06 C(10))",
+                "CREATE TABLE RKACCT41 (FIELD01 C(12), FIELD02 D, FIELD03 N(5), FIELD04 C(8), FIELD06 N(17,4), FIELD07 N(17,4), FIELD12 C(25), FIELD13 C(8), FIELD14 C(1), FIELD16 C(1), FIELD17 C(8), FIELD20 N(5), FIELD21 C(1), FIELD31 C(8), FIELD74 C(2), FIELD75 C(1), FIELD98 C(2), FIELD99 C(2), T41FVNO C(25), T41F83 C(4), T41F84 C(1), T41F96 C(1), T41F45 C(2), T41F97 C(2))",
+                "CREATE TABLE RKACCT02 (FIELD01 C(12), FIELD02 D, FIELD03 C(8), FIELD04 C(1), FIELD05 C(1), FIELD06 N(14,4), FIELD07 N(12,4), FIELD08 N(14,4), FIELD09 C(4), FIELD10 N(5), FIELD12 C(8), FIELD14 C(16), FIELD16 C(2), FIELD21 N(14,4), FIELD22 N(14,4), FIELD26 C(8), FIELD27 C(8), FIELD34 C(4), FIELD38 C(1), FIELD85 N(5), FIELD98 C(2), FIELD99 C(2), T02F24 C(8), T02F37 C(1), T02F45 C(2), T02F46 N(14,4), T02F83 C(4), T02F96 C(1), T02F97 C(2))",
+                "CREATE TABLE RKACCT40 (T40F01 C(12), T40F02 C(50), T40F09 C(4))",
+                "CREATE TABLE RKACCT14 (T14F01 C(12), T14F03 C(1), T14F04 C(8), T14F31 C(8))",
+                "CREATE TABLE RKACCT49 (T49F00 C(1), T49F01 C(12), T49F02C C(32))",
+                "CREATE TABLE RKACCT52 (T52F01 C(12), T52F02 D, T52F03 C(8), T52F04 C(8), T52F05 C(8), T52F06 C(8), T52F07 C(8), T52F08 C(8), T52F09 C(8), T52F10 C(8), T52F11 C(8), T52F12 C(8), T52F13 N(14,4), T52F14 N(14,4), T52F15 N(14,4), T52F16 N(14,4), T52F17 N(14,4), T52F18 N(14,4), T52F19 N(14,4), T52F20 N(14,4), T52F21 C(8), T52F22 C(8), T52F23 C(8), T52F24 C(8), T52F25 N(14,4), T52F26 N(14,4), T52F27 C(20), T52F29 C(8), T52F30 C(8), T52F31 C(8), T52F35 C(8), T52F37 N(14,4), T52F38 N(14,4), T52F39 N(14,4), T52F41 N(14,4), T52F42 N(14,4), T52F43 C(8), T52F44 C(8), T52F45 C(8), T52F46 N(14,4), T52F47 C(8), T52F48 C(8), T52F49 N(14,4), T52F50 C(8), T52F75 C(8), T52F97 C(8), T52F98 C(8))",
+                "CREATE TABLE RKACCM14 (M14F01 C(8), M14F03 C(8), M14F04 C(8))",
+                "CREATE TABLE RKACCM18 (M18F01 C(8), M18F02 C(8), M18F03 D)",
+                "CREATE TABLE RKACCT08 (FIELD01 C(12))",
+                "CREATE TABLE RKACCZ01 (ZM01F01 C(10), ZM01F02 C(10), ZM01F03 C(20), ZM01F04 C(12), ZM01F05 C(10), ZM01F06 C(1), ZM01F07 C(2), ZM01F08 C(2), ZM01F09 C(1), ZM01F12 N(10), ZM01F13 T)",
+                "CREATE TABLE RKACCM21 (FIELD01 C(8), FIELD02 C(60), FIELD11 C(8), FIELD12 C(8), FIELD77 C(8), M21F27 C(8))",
+                "CREATE TABLE RKACCT92 (FIELD01 C(2), FIELD02 C(10), FIELD03 N(8))",
+                "INSERT INTO RKACCT92 (FIELD01, FIELD02, FIELD03) VALUES ('OS', ' MOB/', 7)");
+            SyncEnv.Sql(env.Cmp, "CREATE TABLE RKACCGID (FIELD01 C(5), FIELD02 C(12), FIELD03 C(32), FIELD04 C(1), FIELD05 C(1), FIELD06 C(2))");
+        }
+
+        /// <summary>A packet as a phone leaves it on the service ("~W~" text, encrypted, zipped), downloaded and imported.</summary>
+        void PhonePacket(string text)
+        {
+            string dir = Directory.CreateDirectory(Path.Combine(env.Root, "phone")).FullName;
+            File.WriteAllText(Path.Combine(dir, "p.txt"), text);
+            new EncrDecrHandler("").WFA_EncryptFile(Path.Combine(dir, "p.txt"), Path.Combine(dir, "p.mir"), GlobalClass.EncryKey);
+            MemoryStream zip = new MemoryStream();
+            using (Ionic.Zip.ZipFile z = new Ionic.Zip.ZipFile()) { z.AddFile(Path.Combine(dir, "p.mir"), ""); z.Save(zip); }
+            env.Srv.AddPacketForDesktop(new SyncPacket { SyncId = cmp.SyncId, YearNo = SyncEnv.Yr, FromNode = "PHONE1", Data = zip.ToArray() });
+            new DownloadManager(sh._sSetup, m).DownloadFile();
+            new ImportManager(sh._sSetup, m).ImportPendingData();
+        }
+
+        static string Decrypt(byte[] mir)
+        {
+            string a = Path.GetTempFileName(), b = a + ".txt";
+            File.WriteAllBytes(a, mir);
+            new EncrDecrHandler("").WFA_DecryptFile(a, b, GlobalClass.EncryKey);
+            string s = File.ReadAllText(b);
+            File.Delete(a); File.Delete(b);
+            return s;
+        }
+
+        // Job 1: a pending account request becomes a packet, is uploaded in chunks, and the request is set done.
+        [Fact]
+        public void WebSync_PendingRequestUploadedAndDone()
+        {
+            Company();
+            SyncEnv.Sql(env.YrDir,
+                "INSERT INTO RKANDR04 (R04F01, R04F02) VALUES ('N1', 'PHONENODE0001')",
+                "INSERT INTO RKANDR02 (R02F02, R02F03, R02F04, R02F05, R02F08, R02F11, R02F12) VALUES ('RKACCM01', 'E', 'A0001', 'O', 'P', 'N1', 'S')");
+            UploadPass();
+
+            SyncPacket p = env.Srv.Uploaded.Single();
+            Assert.Equal("PHONENODE0001", p.Tnode);
+            Assert.Equal("RKACCM01", p.TBL);
+            using (Ionic.Zip.ZipFile z = Ionic.Zip.ZipFile.Read(new MemoryStream(p.Data)))
+            {
+                MemoryStream ms = new MemoryStream();
+                z["RKACCM01.mir"].Extract(ms);
+                string text = Decrypt(ms.ToArray());
+                Assert.Contains("TABLE=RKACCM01", text);
+                Assert.Contains("A0001~W~Ramesh Stores", text);
+                Assert.Contains("Sundry Debtors", text);
+            }
+            Assert.Equal("D", SyncEnv.Query(env.YrDir, "SELECT R02F08 FROM RKANDR02").Rows[0][0].ToString());
+        }
+
+        // Job 1 with SQLite packets: a full request is built as the SQLite database the apps read, and uploaded.
+        [Fact]
+        public void WebSync_FullRequestAsSQLitePacket()
+        {
+            LoadSQLiteInteropOwnSymbols();
+            env.Setup("SQLITEY");
+            Company();
+            SyncEnv.Sql(env.YrDir,
+                "INSERT INTO RKANDR04 (R04F01, R04F02) VALUES ('N1', 'PHONENODE0001')",
+                "INSERT INTO RKANDR02 (R02F02, R02F03, R02F05, R02F08, R02F11, R02F12) VALUES ('FULL', 'A', 'O', 'P', 'N1', 'F')");
+            UploadPass();
+
+            SyncPacket p = env.Srv.Uploaded.Single();
+            Assert.Equal("FULL", p.TBL);
+            string db = Path.Combine(env.Root, "RKACCM01.mir");
+            using (Ionic.Zip.ZipFile z = Ionic.Zip.ZipFile.Read(new MemoryStream(p.Data))) z["RKACCM01.mir"].Extract(env.Root);
+            using (System.Data.SQLite.SQLiteConnection c = new System.Data.SQLite.SQLiteConnection("Data Source=" + db))
+            {
+                c.Open();
+                Assert.Equal("Ramesh Stores", Convert.ToString(new System.Data.SQLite.SQLiteCommand("SELECT FIELD02 FROM RKACCM01 WHERE trim(FIELD01) = 'A0001'", c).ExecuteScalar()).Trim());
+            }
+            Assert.Equal("D", SyncEnv.Query(env.YrDir, "SELECT R02F08 FROM RKANDR02").Rows[0][0].ToString());
+        }
+
+        // Job 1, start and stop: the web sync starts, its loop is refused by the subscription check
+        // (007's refusing stand-in) so nothing is uploaded, and it stops.
+        [Fact]
+        public void WebSync_StartRefusedBySubscriptionThenStop()
+        {
+            env.SeedSoftware(wifi: false);
+            cmp = env.SeedCompany();
+            SyncEnv.Sql(env.YrDir, "INSERT INTO RKANDR02 (R02F02, R02F03, R02F04, R02F05, R02F08, R02F11, R02F12) VALUES ('RKACCM01', 'E', 'A0001', 'O', 'P', 'N1', 'S')");
+            m = new msyncMain(env.Exe);
+            Assert.Equal(1, m.StartWebSync(env.Cmp, SyncEnv.Yr, SyncEnv.YearList, "24", "SD", 0, 0, 0, "-999999"));
+            Assert.NotNull(m.shWeb.um);
+            string log = Path.Combine(env.Cmp, "msync.log");
+            for (DateTime until = DateTime.Now.AddSeconds(20); DateTime.Now < until && !(File.Exists(log) && File.ReadAllText(log).Contains("AMC Error : cust_101")); System.Threading.Thread.Sleep(200)) { }
+            Assert.Contains("AMC Error : cust_101", File.ReadAllText(log));
+            m.StopWebSync();
+            Assert.Null(m.shWeb);
+            Assert.Empty(env.Srv.Uploaded);
+            Assert.Equal("P", SyncEnv.Query(env.YrDir, "SELECT R02F08 FROM RKANDR02").Rows[0][0].ToString());
+        }
+
+        // Job 3: force sync says it started and runs the upload pass at once.
+        [Fact]
+        public void ForceSync_RunsPassNow()
+        {
+            Company();
+            SyncEnv.Sql(env.YrDir,
+                "INSERT INTO RKANDR04 (R04F01, R04F02) VALUES ('N1', 'PHONENODE0001')",
+                "INSERT INTO RKANDR02 (R02F02, R02F03, R02F04, R02F05, R02F08, R02F11, R02F12) VALUES ('RKACCM01', 'E', 'A0001', 'O', 'P', 'N1', 'S')");
+            m.shWeb = sh;
+            sh.um = Loop();
+            string shown = "";
+            Ui.Drive(() => m.ForceSyncWeb(), Ui.Answer("OK", t => shown = t));
+            Assert.Equal("Force synchronization started.", shown);
+            for (DateTime until = DateTime.Now.AddSeconds(20); DateTime.Now < until && sh.um.IsRunning; System.Threading.Thread.Sleep(100)) { }
+            Assert.Equal("RKACCM01", env.Srv.Uploaded.Single().TBL);
+            Assert.Equal("D", SyncEnv.Query(env.YrDir, "SELECT R02F08 FROM RKANDR02").Rows[0][0].ToString());
+        }
+
+        // Job 2: an order a phone left on the service is downloaded, imported into the order tables, and its GUID kept.
+        [Fact]
+        public void Import_PhoneOrderSavedAsVoucher()
+        {
+            Company(salesApp: true);
+            VoucherTables();
+            PhonePacket("VERSION=2\nDTYPE=SEMI\n"
+                + "TABLE=RKACCT41\nFIELD=FIELD02~W~FIELD04~W~FIELD99~W~FIELD06~W~FIELD07~W~FIELD16~W~OPR~W~GUID\n"
+                + "DATA=2024-05-10~W~A0001~W~OS~W~500~W~0~W~D~W~A~W~ORD-GUID-1\n"
+                + "TABLE=RKACCT02\nFIELD=FIELD09~W~FIELD03~W~FIELD06~W~FIELD07~W~FIELD08~W~FIELD21~W~FIELD22~W~GUID~W~OPR\n"
+                + "DATA=1~W~P001~W~5~W~100~W~500~W~0~W~0~W~ORD-GUID-1~W~A\n");
+
+            Assert.Equal("S", SyncEnv.Query(env.YrDir, "SELECT FIELD03 FROM RKANP01").Rows[0][0].ToString());
+            DataRow t41 = SyncEnv.Query(env.YrDir, "SELECT * FROM RKACCT41").Rows.Cast<DataRow>().Single();
+            Assert.Equal("A0001", t41["FIELD04"].ToString().Trim());
+            Assert.Equal("MOB/8", t41["FIELD12"].ToString().Replace(" ", ""));
+            string code = t41["FIELD01"].ToString().Trim();
+            DataRow t02 = SyncEnv.Query(env.YrDir, "SELECT * FROM RKACCT02").Rows.Cast<DataRow>().Single();
+            Assert.Equal(code, t02["FIELD01"].ToString().Trim());
+            Assert.Equal(500m, Convert.ToDecimal(t02["FIELD08"]));
+            Assert.Equal(code, SyncEnv.Query(env.Cmp, "SELECT FIELD02 FROM RKACCGID WHERE FIELD03 = 'ORD-GUID-1'").Rows[0][0].ToString().Trim());
+            Assert.Equal(8m, Convert.ToDecimal(SyncEnv.Query(env.YrDir, "SELECT FIELD03 FROM RKACCT92").Rows[0][0]));
+        }
+
+        // Job 5: file sync writes <folder>\<CompanyGuid>_<yr>.zip holding the company's packets.
+        [Fact]
+        public void FileSync_ZipHoldsCompanyPackets()
+        {
+            Company();
+            string outDir = Directory.CreateDirectory(Path.Combine(env.Root, "out")).FullName;
+            string shown = "";
+            int r = 0;
+            Ui.Drive(() => r = m.FileSync(env.Cmp, SyncEnv.Yr, SyncEnv.YearList, cmp.CompanyGuid, "02", "24", "Shree Traders"),
+                new Ui.Step { Name = "folder", Match = f => f.GetType().Name != "MessageBoxForm" && f.GetType().Name != "FrmWait", Act = f => PickFolder(f, outDir) },
+                Ui.Answer("OK", t => shown = t));
+            Assert.Equal(1, r);
+            string zip = Path.Combine(outDir, cmp.CompanyGuid + "_" + SyncEnv.Yr + ".zip");
+            Assert.Contains(zip, shown);
+            using (Ionic.Zip.ZipFile z = Ionic.Zip.ZipFile.Read(zip))
+            {
+                MemoryStream ms = new MemoryStream();
+                z["RKACCM01.mir"].Extract(ms);
+                Assert.Contains("A0001~W~Ramesh Stores", Decrypt(ms.ToArray()));
+            }
+        }
+
+        // Job 2, receipts: a cash receipt from the phone becomes a voucher with its two ledger lines
+        // (RKACCT01), and the party's balance takes the credit.
+        [Fact]
+        public void Import_PhoneCashReceiptPostsLedgerLines()
+        {
+            Company(salesApp: true);
+            VoucherTables();
+            SyncEnv.Sql(env.YrDir, "INSERT INTO RKACCM01 (FIELD01, FIELD02, FIELD07) VALUES ('C0001', 'Cash', 'CS')");
+            PhonePacket("VERSION=2\nDTYPE=SEMI\n"
+                + "TABLE=RKACCT41\nFIELD=FIELD02~W~FIELD04~W~FIELD05~W~FIELD99~W~FIELD06~W~FIELD12~W~FIELD16~W~OPR~W~GUID\n"
+                + "DATA=2024-05-11~W~A0001~W~C0001~W~CR~W~300~W~~W~~W~A~W~RCPT-GUID-1\n");
+
+            Assert.Equal("S", SyncEnv.Query(env.YrDir, "SELECT FIELD03 FROM RKANP01").Rows[0][0].ToString());
+            string code = SyncEnv.Query(env.YrDir, "SELECT FIELD01 FROM RKACCT41 WHERE FIELD99 = 'CR'").Rows[0][0].ToString().Trim();
+            DataRow[] lines = SyncEnv.Query(env.YrDir, "SELECT * FROM RKACCT01").Rows.Cast<DataRow>().ToArray();
+            Assert.Equal(2, lines.Length);
+            Assert.All(lines, l => Assert.Equal(code, l["FIELD01"].ToString().Trim()));
+            Assert.Equal("C", lines.Single(l => l["FIELD03"].ToString().Trim() == "A0001")["FIELD06"].ToString());
+            Assert.Equal("D", lines.Single(l => l["FIELD03"].ToString().Trim() == "C0001")["FIELD06"].ToString());
+            Assert.Equal(300m, Convert.ToDecimal(SyncEnv.Query(env.YrDir, "SELECT MB1F97 FROM RKACAMB1 WHERE MB1F01 = 'A0001'").Rows[0][0]));
+        }
+
+        // Job 2, requests: a packet request a phone sends is queued in RKANDR02 for the next upload pass.
+        [Fact]
+        public void Import_PhoneRequestQueued()
+        {
+            Company();
+            PhonePacket("VERSION=2\nDTYPE=SEMI\n"
+                + "TABLE=Request\nFIELD=PACKETNAME~W~ACTIONTYPE~W~PACKETTYPE~W~CURRENTYEAR~W~TNODE~W~_CODE~W~_CODEGUID~W~R02F05\n"
+                + "DATA=RKACCM01~W~E~W~S~W~24~W~PHONENODE0001~W~A0001~W~~W~ACCT\n");
+
+            Assert.Equal("S", SyncEnv.Query(env.YrDir, "SELECT FIELD03 FROM RKANP01").Rows[0][0].ToString());
+            DataRow r = SyncEnv.Query(env.YrDir, "SELECT * FROM RKANDR02").Rows.Cast<DataRow>().Single();
+            Assert.Equal(new[] { "RKACCM01", "E", "A0001", "ACCT", "P", "S" },
+                new[] { "R02F02", "R02F03", "R02F04", "R02F05", "R02F08", "R02F12" }.Select(c => r[c].ToString().Trim()).ToArray());
+            // The node is kept in RKANDR04 under the short key the request carries.
+            Assert.Equal("PHONENODE0001", SyncEnv.Query(env.YrDir, "SELECT R04F02 FROM RKANDR04 WHERE R04F01 = '" + r["R02F11"].ToString().Trim() + "'").Rows[0][0].ToString().Trim());
+        }
+
+        // Job 4: a phone on the Wi-Fi line protocol, from INFO to EXIT, receives the company's packets.
+        [Fact]
+        public void Wifi_SessionSendsPackets()
+        {
+            Company();
+            File.WriteAllText(Path.Combine(env.Cmp, "WifiUser.xml"), "<NewDataSet><User><Uname>Ravi</Uname><Mobile>98200</Mobile><Imei>IMEI1</Imei><Allow>LS</Allow><Mode>A</Mode></User></NewDataSet>");
+            System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            l.Start();
+            using (System.Net.Sockets.TcpClient phone = new System.Net.Sockets.TcpClient("127.0.0.1", ((System.Net.IPEndPoint)l.LocalEndpoint).Port))
+            {
+                Activator.CreateInstance(typeof(SyncHandler).Assembly.GetType("JalneLia.Class.WSync"), l.AcceptTcpClient(), sh._sSetup, m);
+                l.Stop();
+                phone.ReceiveTimeout = 20000;
+                StreamReader rd = new StreamReader(phone.GetStream());
+                StreamWriter wr = new StreamWriter(phone.GetStream()) { AutoFlush = true };
+                Func<string, string> ask = c => { wr.WriteLine(c); return rd.ReadLine(); };
+                Assert.Equal("INFO~R~OK", ask("INFO~R~Ravi~C~98201~C~IMEI1"));
+                Assert.StartsWith("REGISTER~R~Shree Traders~R~" + cmp.CompanyGuid + "~R~24~Y~2024-04-01~C~2025-03-31", ask("REGISTER~R~Ravi~C~98201~C~IMEI1"));
+                Assert.StartsWith("CMP~R~Shree Traders~R~" + cmp.CompanyGuid, ask("CMP~R~IMEI1"));
+                Assert.Equal("RIGHTS~R~LS", ask("RIGHTS~R~IMEI1"));
+                Assert.Equal("AUTH~R~avail", ask("AUTH~R~" + cmp.CompanyGuid + "~C~24~C~IMEI1"));
+                Assert.Equal("FSTART~R~SEND", ask("SEND"));
+                string packets = "";
+                for (string reply = ask("FSTART"); reply != "FINISH~R~CLOSE"; reply = ask("FSTART"))
+                {
+                    string f = Path.GetTempFileName();
+                    File.WriteAllText(f, reply);
+                    packets += Decrypt(File.ReadAllBytes(f));
+                    File.Delete(f);
+                    Assert.Equal("FEND~R~END", rd.ReadLine());
+                    string next = ask("MDATA");
+                    if (next == "FINISH~R~CLOSE") break;
+                    Assert.Equal("FSTART~R~SEND", next);
+                }
+                wr.WriteLine("EXIT");
+                Assert.Contains("A0001~W~Ramesh Stores", packets);
+            }
+            Assert.Equal("98201", new global::ElbeTor.WifiSetup(sh._sSetup).GetSyncMobile("IMEI1"));
+        }
+
+        // Job 6: a report asked for in the owner app is fetched into RKANDR05, and a report the host has
+        // rendered into YRnn\APS is uploaded and its request set uploaded.
+        [Fact]
+        public void ReportRequests_FetchedAndRenderedFileUploaded()
+        {
+            Company();
+            string sdata = Directory.CreateDirectory(Path.Combine(env.Exe, "SData")).FullName;
+            SyncEnv.Sql(sdata, "CREATE TABLE RKANDR05 (AM05F00 C(12), AM05F01 T, AM05F02 C(12), AM05F03 C(32), AM05F04 C(1), AM05F05 C(1), AM05F06 C(12), AM05F07 C(40), AM05F08 C(1), AM05F09 T, AM05F10 C(100), AM05F11 C(12), AM05F12 C(200), AM05F13 C(5), AM05F14 C(2), AM05F15 C(40), AM05F16 C(10), AM05F17 C(10))",
+                "INSERT INTO RKANDR05 (AM05F00, AM05F02, AM05F04, AM05F08, AM05F10, AM05F13, AM05F14) VALUES ('RQ1', '7', 'P', 'S', 'LEDGER7', '1', '24')");
+            SyncEnv.Sql(env.YrDir, "CREATE TABLE RKANDR06 (AM06F02 C(12), AM06F03 C(40), AM06F04 C(40), AM06F07 C(40))");
+            File.Move(Path.Combine(env.YrDir, "RKANDR06.dbf"), Path.Combine(env.YrDir, "rkandr06.dbf"));
+            byte[] pdf = System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 ledger");
+            File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(Path.Combine(env.YrDir, "APS")).FullName, "LEDGER7.PDF"), pdf);
+            env.Srv.AddReportRequest(Newtonsoft.Json.Linq.JObject.FromObject(new { SyncID = cmp.SyncId, YearNo = SyncEnv.Yr, AM05F02 = "7", Fetched = true }));
+            env.Srv.AddReportRequest(Newtonsoft.Json.Linq.JObject.FromObject(new { SyncID = cmp.SyncId, YearNo = SyncEnv.Yr, AM05F02 = "8", AM05F03 = "PHONE9", AM05F04 = "P", AM05F05 = "T", AM05F06 = "LEDGER", AM05F07 = "LEDGER.FRX", AM05F11 = "" }));
+            File.WriteAllText(Path.Combine(env.Root, "o.xml"), "<NewDataSet><Table><Field03>Owner</Field03><Field04>U01</Field04><Field09>PHONE9</Field09></Table></NewDataSet>");
+            new EncrDecrHandler("").WFA_EncryptFile(Path.Combine(env.Root, "o.xml"), Path.Combine(env.Cmp, "OwnerUser.mir"), GlobalClass.EncryKey);
+            m.FillUserTable(env.Cmp, ref m.dtOwnerUse, "OwnerUser.mir");
+            sh._sSetup.SyncInterval = 0;
+            sh._sSetup.MiraclePath = env.Exe;
+
+            // As the web sync starts it: the second Start wakes both workers out of their first wait.
+            RequestManager rm = new RequestManager(sh._sSetup, m);
+            DataTable r05 = null;
+            try
+            {
+                rm.Start();
+                rm.Start();
+                for (DateTime until = DateTime.Now.AddSeconds(20); DateTime.Now < until; System.Threading.Thread.Sleep(200))
+                {
+                    r05 = SyncEnv.Query(sdata, "SELECT AM05F02, AM05F08, AM05F15 FROM RKANDR05");
+                    if (r05.Rows.Count == 2 && r05.Rows[0]["AM05F08"].ToString() == "U") break;
+                }
+            }
+            finally { rm.Stop(); }
+            Assert.Equal("U", r05.Rows[0]["AM05F08"].ToString());
+            Assert.Equal(pdf, env.Srv.ReportFiles["7"]);
+            Assert.Equal("8", r05.Rows[1]["AM05F02"].ToString().Trim());
+            Assert.Equal("P", r05.Rows[1]["AM05F08"].ToString());
+            Assert.Equal("U01", r05.Rows[1]["AM05F15"].ToString().Trim());
+        }
+
+        // Job 7: the company catalog chosen is uploaded to the service as the company's catalog.
+        [Fact]
+        public void CatalogUpload_SendsChosenPdf()
+        {
+            env.Setup("ISPRIBEVANY");
+            Company();
+            string pdf = Path.Combine(env.Root, "catalog.pdf");
+            File.WriteAllBytes(pdf, System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 catalog"));
+            m.shWeb = sh;
+            sh.um = new UploadManager(sh._sSetup, m);
+            string shown = "";
+            Ui.Drive(() => m.UploadCompanyCatalog(), Ui.PickFile(pdf), Ui.Answer("OK", t => shown = t));
+            Assert.Equal("File Uploded.", shown);
+            SyncPacket p = env.Srv.Uploaded.Single();
+            Assert.Equal("CATALOG", p.PacketType);
+            Assert.Equal(cmp.DisplayId + ".pdf", p.FileName);
+            Assert.Equal(File.ReadAllBytes(pdf), p.Data);
+        }
+
+        // Job 4, approval popups: a new phone is registered once allowed, and a phone not set to
+        // sync without asking gets its data only once its sync is allowed.
+        [Theory]
+        [InlineData("Allow", "AUTH~R~avail")]
+        [InlineData("Deny", "AUTH~R~navail~R~Canceled from server!")]
+        public void Wifi_NewPhoneAndManualSyncAskFirst(string syncAnswer, string authReply)
+        {
+            Company();
+            System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            l.Start();
+            using (System.Net.Sockets.TcpClient phone = new System.Net.Sockets.TcpClient("127.0.0.1", ((System.Net.IPEndPoint)l.LocalEndpoint).Port))
+            {
+                Activator.CreateInstance(typeof(SyncHandler).Assembly.GetType("JalneLia.Class.WSync"), l.AcceptTcpClient(), sh._sSetup, m);
+                l.Stop();
+                StreamReader rd = new StreamReader(phone.GetStream());
+                StreamWriter wr = new StreamWriter(phone.GetStream()) { AutoFlush = true };
+                // The popups show on the session's thread; this one keeps the test's forms pumping meanwhile.
+                Func<string, string> ask = c =>
+                {
+                    wr.WriteLine(c);
+                    System.Threading.Tasks.Task<string> t = rd.ReadLineAsync();
+                    while (!t.Wait(20)) Application.DoEvents();
+                    return t.Result;
+                };
+                string reg = "", auth = "";
+                Ui.Drive(() => reg = ask("REGISTER~R~Ravi~C~98201~C~IMEI2"), Ui.On<FrmNewRequest>(f => All(f).OfType<Button>().First(b => b.Text == "&Allow").PerformClick()));
+                Assert.StartsWith("REGISTER~R~Shree Traders~R~" + cmp.CompanyGuid, reg);
+                Ui.Drive(() => auth = ask("AUTH~R~" + cmp.CompanyGuid + "~C~24~C~IMEI2"), Ui.On<Frmnewsyncreq>(f => All(f).OfType<Button>().First(b => b.Text == "&" + syncAnswer).PerformClick()));
+                Assert.Equal(authReply, auth);
+                wr.WriteLine("EXIT");
+            }
+            Assert.Equal("98201", new global::ElbeTor.WifiSetup(sh._sSetup).GetSyncMobile("IMEI2"));
+        }
+
+        /// <summary>Mono's folder dialog: OK pressed, and the dialog's chosen folder set before it returns.</summary>
+        static void PickFolder(Form f, string path)
+        {
+            object dialog = f.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+            All(f).OfType<Button>().First(b => b.Text.Replace("&", "") == "OK").PerformClick();
+            typeof(FolderBrowserDialog).GetField("selectedPath", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dialog, path);
+        }
+
+        static System.Collections.Generic.IEnumerable<Control> All(Control c)
+        {
+            foreach (Control x in c.Controls)
+            {
+                yield return x;
+                foreach (Control y in All(x)) yield return y;
+            }
+        }
+    }
+}
