@@ -32,6 +32,20 @@ namespace System.Data.OleDb
     internal static class VfpEngine
     {
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+
+        // System.Data.SQLite (010's SQLite packets) brings its own SQLite in SQLite.Interop.dll. Once the
+        // libsqlite3 this stand-in uses is loaded, the interop's calls would bind to that one's symbols and
+        // every open fails; loaded first with RTLD_DEEPBIND it keeps its own. Its Mono mapping names it.
+        static VfpEngine()
+        {
+            string map = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "System.Data.SQLite.dll.config");
+            if (Environment.OSVersion.Platform != PlatformID.Unix || !File.Exists(map)) return;
+            string lib = System.Text.RegularExpressions.Regex.Match(File.ReadAllText(map), "target=\"([^\"]+)\"").Groups[1].Value;
+            try { if (File.Exists(lib)) dlopen(lib, 0x2 | 0x8); } catch (Exception) { }
+        }
+
+        [System.Runtime.InteropServices.DllImport("libdl.so.2")]
+        static extern IntPtr dlopen(string file, int mode);
         static readonly object Gate = new object();
 
         public static VfpResult Execute(OleDbConnection conn, string text, CommandType type, IList<object> args)

@@ -72,20 +72,6 @@ namespace Enterprise.Tests.JalneLia
             return um;
         }
 
-        [System.Runtime.InteropServices.DllImport("libdl.so.2")]
-        static extern IntPtr dlopen(string file, int mode);
-
-        /// <summary>
-        /// The VfpOleDb stand-in has loaded Debian's libsqlite3 into this process; SQLite.Interop.dll
-        /// (its own SQLite inside) then binds its calls to that one's symbols and every open fails
-        /// ("bad parameter or other API misuse"). Loaded first with RTLD_DEEPBIND it keeps its own.
-        /// </summary>
-        static void LoadSQLiteInteropOwnSymbols()
-        {
-            string map = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "System.Data.SQLite.dll.config"));
-            dlopen(System.Text.RegularExpressions.Regex.Match(map, "target=\"([^\"]+)\"").Groups[1].Value, 0x2 | 0x8);
-        }
-
         /// <summary>The year's voucher tables an imported order or receipt is written into.</summary>
         void VoucherTables()
         {
@@ -160,7 +146,6 @@ namespace Enterprise.Tests.JalneLia
         [Fact]
         public void WebSync_FullRequestAsSQLitePacket()
         {
-            LoadSQLiteInteropOwnSymbols();
             env.Setup("SQLITEY");
             Company();
             SyncEnv.Sql(env.YrDir,

@@ -63,6 +63,8 @@ namespace Enterprise.Tests.MInstall
             MInstallDataHolder.cf_path = Directory.CreateDirectory(Path.Combine(run, "cf")).FullName;
             MInstallDataHolder.Rinstall = false;
             MInstallDataHolder.Exit = false;
+            // the wizard's worker reports back through this thread's context, which the test pumps
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             MInstallDataHolder.old_copy = MInstallDataHolder.old_inst = MInstallDataHolder.server_name = "";
         }
 
