@@ -6,6 +6,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
+using DSyncRegistration = AxMRDLLST91.MSync.DSyncRegistration;
+using DSyncCompanyRegistration = AxMRDLLST91.MSync.DSyncCompanyRegistration;
+using frmWait = LorbeDor.frmWait;
 
 namespace IxmeDex
 {
@@ -118,7 +121,7 @@ namespace IxmeDex
             {
                 using (frmWait fw = new frmWait("Please Wait...", "", () =>
                 {
-                    if (ElbeTor.MR.Internet() == 0)
+                    if (AxMRDLLST91.MR.Internet() == 0)
                     {
                         errorMessage = "Internet is not available.";
                         canRegister = false;

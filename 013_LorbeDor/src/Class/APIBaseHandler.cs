@@ -47,6 +47,11 @@ namespace LorbeDor.Class
             return result;
         }
 
-
+        public IRestResponse ExecuteWithModel(RestRequest request, object model)
+        {
+            request.RequestFormat = DataFormat.Json;
+            request.AddJsonBody(model);
+            return Execute(request);
+        }
     }
 }

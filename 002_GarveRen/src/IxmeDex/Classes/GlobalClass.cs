@@ -1,5 +1,4 @@
 using IxmeDex.APIHandler;
-using IxmeDex.DataProvider;
 using IxmeDex.Models;
 using IxmeDex.Tray;
 using Newtonsoft.Json;

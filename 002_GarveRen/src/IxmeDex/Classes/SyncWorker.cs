@@ -1,0 +1,82 @@
+using System;
+using System.ComponentModel;
+using System.Threading;
+
+namespace IxmeDex.Classes
+{
+    /// <summary>
+    /// A background loop of the sync: one pass, then a wait of the sync interval (minutes) that a
+    /// forced run or a stop cuts short. An interval of 0 runs one pass per start or force.
+    /// </summary>
+    public abstract class SyncWorker
+    {
+        protected SyncConfig sConfig;
+        BackgroundWorker bw;
+        readonly ManualResetEvent thReset = new ManualResetEvent(false);
+
+        public DateTime? LastSync { get; private set; }
+        public string LastMessage { get; protected set; } = "";
+        public bool IsRunning { get { return bw != null && bw.IsBusy; } }
+
+        protected SyncWorker(SyncConfig _sConfig)
+        {
+            sConfig = _sConfig;
+        }
+
+        protected abstract void Process();
+
+        public void Start()
+        {
+            if (bw == null)
+            {
+                bw = new BackgroundWorker();
+                bw.WorkerSupportsCancellation = true;
+                bw.DoWork += bw_DoWork;
+            }
+            Force();
+        }
+
+        protected void Force()
+        {
+            if (bw == null)
+                return;
+            if (!bw.IsBusy)
+            {
+                thReset.Reset();
+                bw.RunWorkerAsync();
+            }
+            else
+            {
+                thReset.Set();
+            }
+        }
+
+        public void Stop()
+        {
+            if (bw != null)
+                bw.CancelAsync();
+            thReset.Set();
+        }
+
+        void bw_DoWork(object sender, DoWorkEventArgs e)
+        {
+            while (!bw.CancellationPending)
+            {
+                thReset.Reset();
+                try
+                {
+                    Process();
+                }
+                catch (Exception ex)
+                {
+                    LastMessage = ex.Message;
+                    GlobalClass.WriteLog(ex);
+                }
+                LastSync = DateTime.Now;
+                if (sConfig.SyncInterval <= 0 || bw.CancellationPending)
+                    break;
+                thReset.WaitOne(TimeSpan.FromMinutes(sConfig.SyncInterval));
+            }
+        }
+    }
+}

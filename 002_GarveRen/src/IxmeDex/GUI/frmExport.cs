@@ -1,0 +1,69 @@
+using IxmeDex.APIHandler;
+using IxmeDex.Classes;
+using IxmeDex.Models;
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace IxmeDex.GUI
+{
+    /// <summary>
+    /// Mode "IMPR": asks the other nodes, through the sync server, for a full export of the
+    /// company's year, and shows whether such a request is open.
+    /// </summary>
+    public class frmExport : Form
+    {
+        readonly SyncConfig sc;
+        readonly string mode;
+        Label lblStatus;
+        Button btnRequest, btnClose;
+
+        public frmExport(SyncConfig sc, string mode)
+        {
+            this.sc = sc;
+            this.mode = mode;
+            lblStatus = new Label { Name = "lblStatus", Dock = DockStyle.Fill, Padding = new Padding(8), TextAlign = ContentAlignment.MiddleLeft };
+            btnRequest = new Button { Text = "Send Request", Width = 110 };
+            btnClose = new Button { Text = "Close", Width = 100 };
+            btnRequest.Click += (s, e) => SendRequest();
+            btnClose.Click += (s, e) => Close();
+            FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 40, FlowDirection = FlowDirection.RightToLeft };
+            buttons.Controls.Add(btnClose);
+            buttons.Controls.Add(btnRequest);
+            Controls.Add(lblStatus);
+            Controls.Add(buttons);
+            Name = "frmExport";
+            Text = "Full Data Request";
+            Size = new Size(440, 190);
+            StartPosition = FormStartPosition.CenterScreen;
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            MaximizeBox = false;
+            Load += (s, e) => ShowStatus(new UploadHandler().CheckFullImportIsRunning(Model()));
+        }
+
+        MFullDataImport Model()
+        {
+            MFullDataImport m = new MFullDataImport();
+            m.NodeID = sc.NodeID;
+            m.SyncID = sc.SyncID;
+            m.CompanyID = sc.CompanyID;
+            m.YRNO = int.Parse(sc.CurrentYear);
+            m.FullRequest = mode == "IMPR" ? "R" : "";
+            return m;
+        }
+
+        void ShowStatus(string state)
+        {
+            lblStatus.Text = sc.CompanyName + ", year " + sc.CurrentYear + Environment.NewLine +
+                (state == "R" ? "A full data request is open." : state == "Y" ? "A full import is running." : "No full data request is open.");
+        }
+
+        void SendRequest()
+        {
+            string state = new UploadHandler().FullDataImportRequestStatus(Model());
+            if (state == "")
+                MessageBox.Show("The request was not accepted. " + GlobalClass.LastError, "Miracle", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            ShowStatus(state);
+        }
+    }
+}
