@@ -160,7 +160,7 @@ namespace DSyncServer
                 NameValueCollection fields = new NameValueCollection(ctx.Request.QueryString);
                 if (body.TrimStart().StartsWith("{"))
                 {
-                    foreach (JProperty p in JObject.Parse(body).Properties()) fields[p.Name] = p.Value.Type == JTokenType.Object ? p.Value.ToString() : (string)p.Value;
+                    foreach (JProperty p in JObject.Parse(body).Properties()) fields[p.Name] = p.Value is JValue ? (string)p.Value : p.Value.ToString();
                 }
                 else
                 {

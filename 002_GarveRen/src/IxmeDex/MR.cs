@@ -500,7 +500,7 @@ namespace IxmeDex
             SyncConfigHandler sh = new SyncConfigHandler();
 
             SyncConfig syncConfig = null;
-                syncConfig = sh.LoadSyncConfig(Path.Combine(Application.StartupPath, "SDATA"), cmpGUID, "", yrNo);
+                syncConfig = sh.LoadSyncConfig(Path.Combine(Application.StartupPath, "sdata"), cmpGUID, "", yrNo);
 
 
             if (syncConfig != null)
@@ -515,7 +515,7 @@ namespace IxmeDex
             SyncConfigHandler sh = new SyncConfigHandler();
 
             SyncConfig syncConfig = null;
-                syncConfig = sh.LoadSyncConfig(Path.Combine(Application.StartupPath, "SDATA"), cmpGUID, "", yrNo);
+                syncConfig = sh.LoadSyncConfig(Path.Combine(Application.StartupPath, "sdata"), cmpGUID, "", yrNo);
 
 
             if (syncConfig != null)
@@ -535,7 +535,7 @@ namespace IxmeDex
             try
             {
                 SyncConfigHandler sh = new SyncConfigHandler();
-                sh.UpdateCompanyName(Path.Combine(Application.StartupPath, "SDATA"), cmpGUID, cmpName);
+                sh.UpdateCompanyName(Path.Combine(Application.StartupPath, "sdata"), cmpGUID, cmpName);
             }
             catch (Exception ex)
             {
@@ -549,7 +549,7 @@ namespace IxmeDex
             try
             {
                 SyncConfigHandler sh = new SyncConfigHandler();
-                sh.UpdateCustomerId(Path.Combine(Application.StartupPath, "SDATA"),customerId);
+                sh.UpdateCustomerId(Path.Combine(Application.StartupPath, "sdata"),customerId);
             }
             catch (Exception ex)
             {
@@ -565,7 +565,7 @@ namespace IxmeDex
                 SyncConfigHandler sh = new SyncConfigHandler();
 
                 SyncConfig syncConfig = null;
-                    syncConfig = sh.LoadSyncConfig(Path.Combine(Application.StartupPath, "SDATA"), cmpGUID, "", yrNo);
+                    syncConfig = sh.LoadSyncConfig(Path.Combine(Application.StartupPath, "sdata"), cmpGUID, "", yrNo);
 
 
                 if (syncConfig == null)
