@@ -573,6 +573,11 @@ namespace IxmeDex
                     return pendingCount;
                 }
 
+                if (!GlobalClass.CheckSyncURI())
+                {
+                    return pendingCount;
+                }
+
                 DownloadHandler downloadHandler = new DownloadHandler();
                 MDwn modelDwn = new MDwn();
                 modelDwn.NodeID = syncConfig.NodeID;

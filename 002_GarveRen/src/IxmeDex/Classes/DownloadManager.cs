@@ -37,7 +37,7 @@ namespace IxmeDex.Classes
         protected override void Process()
         {
             int count = DownloadAll();
-            LastMessage = count + " downloaded";
+            LastMessage = DownloadedCount + " downloaded in all";
             if (sh != null && count > 0 && sh.im != null)
                 sh.im.ForceImportExport();
         }

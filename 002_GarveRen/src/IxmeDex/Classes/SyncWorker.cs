@@ -16,7 +16,7 @@ namespace IxmeDex.Classes
 
         public DateTime? LastSync { get; private set; }
         public string LastMessage { get; protected set; } = "";
-        public bool IsRunning { get { return bw != null && bw.IsBusy; } }
+        public bool IsRunning { get; private set; }
 
         protected SyncWorker(SyncConfig _sConfig)
         {
@@ -65,6 +65,7 @@ namespace IxmeDex.Classes
                 thReset.Reset();
                 try
                 {
+                    IsRunning = true;
                     Process();
                 }
                 catch (Exception ex)
@@ -72,6 +73,7 @@ namespace IxmeDex.Classes
                     LastMessage = ex.Message;
                     GlobalClass.WriteLog(ex);
                 }
+                IsRunning = false;
                 LastSync = DateTime.Now;
                 if (sConfig.SyncInterval <= 0 || bw.CancellationPending)
                     break;

@@ -34,7 +34,8 @@ namespace IxmeDex.Classes
 
         protected override void Process()
         {
-            LastMessage = UploadAll() + " uploaded";
+            UploadAll();
+            LastMessage = UploadedCount + " uploaded in all";
         }
 
         public int UploadAll()

@@ -43,7 +43,7 @@ namespace IxmeDex.GUI
         {
             if (w == null)
                 return "not started";
-            return (w.IsRunning ? "running" : w.LastSync.HasValue ? w.LastSync.Value.ToString("dd/MM/yyyy HH:mm:ss") : "waiting") + "  " + w.LastMessage;
+            return (w.IsRunning ? "working" : w.LastSync.HasValue ? w.LastSync.Value.ToString("dd/MM/yyyy HH:mm:ss") : "waiting") + "  " + w.LastMessage;
         }
 
         void ShowStatus()

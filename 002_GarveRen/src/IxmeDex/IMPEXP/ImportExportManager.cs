@@ -40,7 +40,7 @@ namespace IxmeDex.IMPEXP
         {
             int exported = ExportPending();
             int imported = ImportPackets();
-            LastMessage = string.Format("{0} exported, {1} imported", exported, imported);
+            LastMessage = string.Format("{0} exported, {1} imported in all", ExportedCount, ImportedCount);
             if (sh != null && exported > 0 && sh.um != null)
                 sh.um.ForceUpload();
         }
