@@ -95,6 +95,11 @@ namespace Enterprise.Tests.IxmeDex
                         f.Close();
                     }));
                 Assert.Equal("D", other.Status);
+                // the denied node's sync is refused
+                env.Take();
+                env.Use(branch);
+                Assert.Equal(0, MR.StartSync(cmp, "25", DeskSyncEnv.YearList, DeskSyncEnv.Guid));
+                Assert.StartsWith("Sync is not allowed", MR.GetLastError());
             }
         }
 
