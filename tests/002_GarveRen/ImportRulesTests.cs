@@ -25,7 +25,7 @@ namespace Enterprise.Tests.GarveRen
             {
                 GarveRenCompany.Exec(a.Folder, "UPDATE RKSYS17 SET S17F13 = '" + condition.Replace("'", "\"") + "' WHERE S17F00 = 'Q011'");
                 foreach (string pair in setup.Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries))
-                    GarveRenCompany.Exec(a.Year, "INSERT INTO RKSYSF02 (FIELD04, FIELD05) VALUES ('" + pair.Split('=')[0] + "', '" + pair.Split('=')[1] + "')");
+                    GarveRenCompany.Exec(a.Year, "INSERT INTO RKSYSF02 (FIELD04, FIELD13) VALUES ('" + pair.Split('=')[0] + "', '" + pair.Split('=')[1] + "')");
                 GlobalDataHolder global = a.Open();
                 Assert.Equal(expected, global.EvaluateCondition_S17F13("Q011"));
 
@@ -63,6 +63,20 @@ namespace Enterprise.Tests.GarveRen
                 Assert.Equal(first, second);
                 Assert.Single(GarveRenCompany.Query(b.Year, "SELECT * FROM RKACCM21").Rows);
                 Assert.Single(GarveRenCompany.Query(b.Folder, "SELECT * FROM RKACCGID").Rows);
+            }
+        }
+    
+        [Fact]
+        public void GuidMapRefusesNewVoucherImportedBefore()
+        {
+            using (var a = new GarveRenCompany("Alpha", true))
+            using (var b = new GarveRenCompany("Beta", false))
+            {
+                string packet = GarveRenTests.Export(a, "RKACCT41", "SS0000000001", SyncType.Transaction, "TRAN");
+                GarveRenTests.Import(b, packet);
+                var refused = Assert.Throws<DesktopSynchronizationException>(() => GarveRenTests.Import(b, packet));
+                Assert.Equal("Already Imported", refused.Message);
+                Assert.Single(GarveRenCompany.Query(b.Year, "SELECT * FROM RKACCT41").Rows);
             }
         }
     }
