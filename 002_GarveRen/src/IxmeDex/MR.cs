@@ -6,6 +6,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
+using DSyncRegistration = AxMRDLLST91.MSync.DSyncRegistration;
+using DSyncCompanyRegistration = AxMRDLLST91.MSync.DSyncCompanyRegistration;
+using frmWait = LorbeDor.frmWait;
 
 namespace IxmeDex
 {
@@ -118,7 +121,7 @@ namespace IxmeDex
             {
                 using (frmWait fw = new frmWait("Please Wait...", "", () =>
                 {
-                    if (ElbeTor.MR.Internet() == 0)
+                    if (AxMRDLLST91.MR.Internet() == 0)
                     {
                         errorMessage = "Internet is not available.";
                         canRegister = false;
@@ -497,7 +500,7 @@ namespace IxmeDex
             SyncConfigHandler sh = new SyncConfigHandler();
 
             SyncConfig syncConfig = null;
-                syncConfig = sh.LoadSyncConfig(Path.Combine(Application.StartupPath, "SDATA"), cmpGUID, "", yrNo);
+                syncConfig = sh.LoadSyncConfig(Path.Combine(Application.StartupPath, "sdata"), cmpGUID, "", yrNo);
 
 
             if (syncConfig != null)
@@ -512,7 +515,7 @@ namespace IxmeDex
             SyncConfigHandler sh = new SyncConfigHandler();
 
             SyncConfig syncConfig = null;
-                syncConfig = sh.LoadSyncConfig(Path.Combine(Application.StartupPath, "SDATA"), cmpGUID, "", yrNo);
+                syncConfig = sh.LoadSyncConfig(Path.Combine(Application.StartupPath, "sdata"), cmpGUID, "", yrNo);
 
 
             if (syncConfig != null)
@@ -532,7 +535,7 @@ namespace IxmeDex
             try
             {
                 SyncConfigHandler sh = new SyncConfigHandler();
-                sh.UpdateCompanyName(Path.Combine(Application.StartupPath, "SDATA"), cmpGUID, cmpName);
+                sh.UpdateCompanyName(Path.Combine(Application.StartupPath, "sdata"), cmpGUID, cmpName);
             }
             catch (Exception ex)
             {
@@ -546,7 +549,7 @@ namespace IxmeDex
             try
             {
                 SyncConfigHandler sh = new SyncConfigHandler();
-                sh.UpdateCustomerId(Path.Combine(Application.StartupPath, "SDATA"),customerId);
+                sh.UpdateCustomerId(Path.Combine(Application.StartupPath, "sdata"),customerId);
             }
             catch (Exception ex)
             {
@@ -562,10 +565,15 @@ namespace IxmeDex
                 SyncConfigHandler sh = new SyncConfigHandler();
 
                 SyncConfig syncConfig = null;
-                    syncConfig = sh.LoadSyncConfig(Path.Combine(Application.StartupPath, "SDATA"), cmpGUID, "", yrNo);
+                    syncConfig = sh.LoadSyncConfig(Path.Combine(Application.StartupPath, "sdata"), cmpGUID, "", yrNo);
 
 
                 if (syncConfig == null)
+                {
+                    return pendingCount;
+                }
+
+                if (!GlobalClass.CheckSyncURI())
                 {
                     return pendingCount;
                 }
