@@ -11,6 +11,8 @@ namespace Enterprise.Tests
         internal static void Start()
         {
             System.Threading.ThreadPool.SetMinThreads(64, 64);
+            // Mono's file dialogs open on the folder last used, the desktop among them: a desktop has one.
+            System.IO.Directory.CreateDirectory(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop));
         }
     }
 }

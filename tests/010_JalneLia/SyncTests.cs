@@ -198,7 +198,7 @@ namespace Enterprise.Tests.JalneLia
             string shown = "";
             Ui.Drive(() => m.ForceSyncWeb(), Ui.Answer("OK", t => shown = t));
             Assert.Equal("Force synchronization started.", shown);
-            for (DateTime until = DateTime.Now.AddSeconds(20); DateTime.Now < until && sh.um.IsRunning; System.Threading.Thread.Sleep(100)) { }
+            for (DateTime until = DateTime.Now.AddSeconds(20); DateTime.Now < until && sh.um.IsRunning; System.Threading.Thread.Sleep(100)) Application.DoEvents();
             Assert.Equal("RKACCM01", env.Srv.Uploaded.Single().TBL);
             Assert.Equal("D", SyncEnv.Query(env.YrDir, "SELECT R02F08 FROM RKANDR02").Rows[0][0].ToString());
         }

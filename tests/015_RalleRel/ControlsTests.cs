@@ -188,6 +188,9 @@ namespace Enterprise.Tests.RalleRel
             Assert.True(svr.Listen(port));
             try
             {
+                // the client's worker reports its end through the context it starts on: the thread pool here,
+                // as Mono's WindowsFormsSynchronizationContext posts to the thread that first made one
+                SynchronizationContext.SetSynchronizationContext(null);
                 Assert.True(clt.Connect("127.0.0.1", port));
                 Assert.True(Until(() => events.Contains("new 1")));
                 Assert.True(clt.Send("hello server"));

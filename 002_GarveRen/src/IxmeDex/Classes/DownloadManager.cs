@@ -64,6 +64,7 @@ namespace IxmeDex.Classes
                     File.Delete(Path.Combine(sConfig.CompanyPath, "DSYNC", "IMP", pktInfo.FIELD01));
                     break;
                 }
+                KeepOrder(Path.Combine(sConfig.CompanyPath, "DSYNC", "IMP", pktInfo.FIELD01));
                 count++;
                 int left;
                 ServerPendingCount = int.TryParse(pktInfo.PendingPacketCount, out left) ? left : dh.GetPendingDownloadCount(dwn);

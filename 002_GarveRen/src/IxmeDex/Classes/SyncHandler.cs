@@ -126,9 +126,10 @@ namespace IxmeDex.Classes
 
         public void StopWeb()
         {
-            if (im != null) im.Stop();
-            if (um != null) um.Stop();
+            // the download pass hands on to the import pass: it stops first
             if (dm != null) dm.Stop();
+            if (um != null) um.Stop();
+            if (im != null) im.Stop();
             GlobalClass.CloseTray();
         }
 

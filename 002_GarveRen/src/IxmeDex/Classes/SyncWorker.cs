@@ -13,6 +13,7 @@ namespace IxmeDex.Classes
         protected SyncConfig sConfig;
         BackgroundWorker bw;
         readonly ManualResetEvent thReset = new ManualResetEvent(false);
+        readonly ManualResetEvent stopped = new ManualResetEvent(true);
 
         public DateTime? LastSync { get; private set; }
         public string LastMessage { get; protected set; } = "";
@@ -24,6 +25,22 @@ namespace IxmeDex.Classes
         }
 
         protected abstract void Process();
+
+        static long lastWrite;
+
+        /// <summary>
+        /// Packets are uploaded and imported in the order they were made or came, by write time:
+        /// a packet written in the same tick of the file system's clock as the one before it is
+        /// dated just after it.
+        /// </summary>
+        protected static void KeepOrder(string file)
+        {
+            lock (typeof(SyncWorker))
+            {
+                lastWrite = Math.Max(DateTime.UtcNow.Ticks, lastWrite + TimeSpan.TicksPerMillisecond * 10);
+                System.IO.File.SetLastWriteTimeUtc(file, new DateTime(lastWrite, DateTimeKind.Utc));
+            }
+        }
 
         public void Start()
         {
@@ -43,6 +60,7 @@ namespace IxmeDex.Classes
             if (!bw.IsBusy)
             {
                 thReset.Reset();
+                stopped.Reset();
                 bw.RunWorkerAsync();
             }
             else
@@ -56,9 +74,17 @@ namespace IxmeDex.Classes
             if (bw != null)
                 bw.CancelAsync();
             thReset.Set();
+            // a pass under way is finished before the company is left to another start
+            stopped.WaitOne(TimeSpan.FromMinutes(1));
         }
 
         void bw_DoWork(object sender, DoWorkEventArgs e)
+        {
+            try { Loop(); }
+            finally { stopped.Set(); }
+        }
+
+        void Loop()
         {
             while (!bw.CancellationPending)
             {

@@ -154,6 +154,7 @@ namespace IxmeDex.IMPEXP
                 ZipUnzipHandler.ZipFile(folder, tmpZip, JsonConvert.SerializeObject(pu));
                 string zip = Path.Combine(SyncFolder("EXP"), pu.Filename);
                 File.Move(tmpZip, zip);
+                KeepOrder(zip);
                 return zip;
             }
             finally
