@@ -89,6 +89,12 @@ namespace Enterprise.Tests.IxmeDex
         public void Dispose()
         {
             global::IxmeDex.MR.StopSync();
+            // a notice runs a message loop on a thread of its own; Mono's forms paint safely from one thread
+            // only, so each is closed on its thread before other tests show forms
+            Func<Form[]> notices = () => System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OfType<global::IxmeDex.Tray.FrmNotification>(Application.OpenForms));
+            foreach (Form f in notices())
+                try { f.BeginInvoke((Action)f.Close); } catch (InvalidOperationException) { }
+            WaitFor(() => notices().Length == 0, "notices closed");
             Environment.CurrentDirectory = oldDir;
             Server.Dispose();
             GlobalClass.SYNC_URL = "";
