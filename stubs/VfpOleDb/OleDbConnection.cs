@@ -1,5 +1,6 @@
 // Stands in for System.Data.OleDb.OleDbConnection with the Visual FoxPro OLE DB provider
-// (Provider=vfpoledb): "Data Source" is the folder that holds the tables (DBF files).
+// (Provider=vfpoledb): "Data Source" is the folder that holds the tables (DBF files), or a database
+// container (.dbc), whose folder holds them and in which CREATE TABLE creates its tables.
 using System.Data.Common;
 using System.IO;
 
@@ -12,6 +13,7 @@ namespace System.Data.OleDb
         internal string Folder = "";
         internal string Collation = "FOXMACHINE";
         internal string CurrentTable;
+        internal string Dbc;
 
         public OleDbConnection() { }
         public OleDbConnection(string connectionString) { ConnectionString = connectionString; }
@@ -26,6 +28,7 @@ namespace System.Data.OleDb
                 b.ConnectionString = connectionString;
                 object v;
                 Folder = b.TryGetValue("Data Source", out v) ? Convert.ToString(v).Trim() : "";
+                Dbc = null;
                 Collation = b.TryGetValue("Collating Sequence", out v) && string.Equals(Convert.ToString(v).Trim(), "general", StringComparison.OrdinalIgnoreCase) ? "FOXGEN" : "FOXMACHINE";
             }
         }
@@ -39,6 +42,12 @@ namespace System.Data.OleDb
         {
             if (state == ConnectionState.Open) throw new InvalidOperationException("The connection was not closed. The connection's current state is open.");
             string dir = VfpPath.Folder(Folder);
+            if (Path.GetExtension(Folder).Equals(".dbc", StringComparison.OrdinalIgnoreCase))
+            {
+                Dbc = VfpPath.Table(null, Folder);
+                if (!File.Exists(Dbc)) throw new OleDbException("Invalid path or file name.");
+                dir = Path.GetDirectoryName(Dbc);
+            }
             if (Folder.Length == 0 || !Directory.Exists(dir)) throw new OleDbException("Invalid path or file name.");
             Folder = dir;
             state = ConnectionState.Open;

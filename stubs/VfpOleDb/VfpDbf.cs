@@ -1,6 +1,8 @@
 // Stands in for the table storage of the Visual FoxPro OLE DB provider (vfpoledb): reads and writes
 // the FoxPro/dBASE table files themselves (.dbf, with memo fields in .fpt), so the tables the host
-// program keeps are read as they are and what the code writes is a table the host can open.
+// program keeps are read as they are and what the code writes is a table the host can open. A table
+// of a database container names its .dbc in its header (the backlink); the .dbc, itself a table
+// (memo in .dct), holds the table's long field names.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -31,6 +33,7 @@ namespace System.Data.OleDb
         public List<byte[]> Records = new List<byte[]>();
         public int RecordLength;
         public Encoding Enc;
+        public string Backlink = "";
         VfpField nullFlags;
         byte[] memo;              // .fpt contents, read on first use
         string memoPath;
@@ -89,6 +92,18 @@ namespace System.Data.OleDb
                 if (f.Offset <= 0) f.Offset = offset;
                 offset = f.Offset + f.Length;
                 t.Fields.Add(f);
+            }
+            int end = 32 + 32 * t.Fields.Count + 1;
+            if (vfp && end + 263 <= headerLen)
+                t.Backlink = Encoding.ASCII.GetString(data, end, 263).Split('\0')[0].Trim();
+            if (t.Backlink.Length > 0)
+            {
+                string dbc = VfpPath.Table(System.IO.Path.GetDirectoryName(path), t.Backlink);
+                if (!File.Exists(dbc)) throw new OleDbException("File '" + System.IO.Path.GetFileName(dbc).ToLowerInvariant() + "' does not exist.");
+                List<string> names = VfpDbc.FieldNames(dbc, System.IO.Path.GetFileNameWithoutExtension(path));
+                int i = 0;
+                foreach (VfpField f in t.DataFields)
+                    if (i < names.Count) f.Name = names[i++];
             }
             int bit = 0;
             foreach (VfpField f in t.Fields)
@@ -203,10 +218,18 @@ namespace System.Data.OleDb
             if (memoPath == null)
             {
                 string dir = System.IO.Path.GetDirectoryName(Path);
-                string name = System.IO.Path.GetFileNameWithoutExtension(Path) + ".fpt";
-                memoPath = VfpPath.FindFile(dir, name) ?? System.IO.Path.Combine(dir, System.IO.Path.GetFileNameWithoutExtension(Path) + (System.IO.Path.GetExtension(Path) == ".DBF" ? ".FPT" : ".fpt"));
+                string name = System.IO.Path.GetFileNameWithoutExtension(Path) + MemoExt(Path);
+                memoPath = VfpPath.FindFile(dir, name) ?? System.IO.Path.Combine(dir, name);
             }
             return memoPath;
+        }
+
+        /// <summary>The memo file's extension: .fpt of a table, .dct of a database container (upper case beside an upper-case name).</summary>
+        static string MemoExt(string path)
+        {
+            string ext = System.IO.Path.GetExtension(path);
+            string memo = ext.Equals(".dbc", StringComparison.OrdinalIgnoreCase) ? ".dct" : ".fpt";
+            return ext == ext.ToUpperInvariant() && ext != "" ? memo.ToUpperInvariant() : memo;
         }
 
         void LoadMemo()
@@ -447,8 +470,12 @@ namespace System.Data.OleDb
             }
         }
 
-        /// <summary>Creates an empty Visual FoxPro free table (and its memo file when it has memo fields).</summary>
-        public static void Create(string path, List<VfpField> fields)
+        /// <summary>
+        /// Creates an empty Visual FoxPro table (and its memo file when it has memo fields): a free
+        /// table, or with a backlink a table of that database, whose field names in the file are the
+        /// first ten characters of the long ones, a repeated one ending in a number.
+        /// </summary>
+        public static void Create(string path, List<VfpField> fields, string backlink = null)
         {
             bool hasMemo = false, hasNull = false;
             int offset = 1, bit = 0;
@@ -474,9 +501,14 @@ namespace System.Data.OleDb
             h[28] = (byte)(hasMemo ? 0x02 : 0);
             h[29] = 0x03;
             int p = 32;
+            List<string> shortNames = new List<string>();
             foreach (VfpField f in all)
             {
-                byte[] nm = Encoding.ASCII.GetBytes(f.Name.ToUpperInvariant());
+                string name = f.Name.Length > 10 ? f.Name.Substring(0, 10) : f.Name;
+                for (int n = 1; backlink != null && shortNames.Contains(name); n++)
+                    name = name.Substring(0, Math.Min(name.Length, 10 - n.ToString().Length)) + n;
+                shortNames.Add(name);
+                byte[] nm = Encoding.ASCII.GetBytes(name.ToUpperInvariant());
                 Array.Copy(nm, 0, h, p, Math.Min(10, nm.Length));
                 h[p + 11] = (byte)f.Type;
                 Array.Copy(BitConverter.GetBytes(f.Offset), 0, h, p + 12, 4);
@@ -486,6 +518,8 @@ namespace System.Data.OleDb
                 p += 32;
             }
             h[p] = 0x0D;
+            if (backlink != null)
+                Encoding.ASCII.GetBytes(backlink, 0, Math.Min(backlink.Length, 263), h, p + 1);
             using (FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write))
             {
                 fs.Write(h, 0, h.Length);
@@ -496,8 +530,93 @@ namespace System.Data.OleDb
                 byte[] m = new byte[512];
                 WriteBE(m, 0, 512 / 64);
                 m[7] = 64;
-                File.WriteAllBytes(System.IO.Path.ChangeExtension(path, System.IO.Path.GetExtension(path) == ".DBF" ? ".FPT" : ".fpt"), m);
+                File.WriteAllBytes(System.IO.Path.ChangeExtension(path, MemoExt(path)), m);
             }
+        }
+    }
+
+    /// <summary>
+    /// A database container (.dbc): records of OBJECTID, PARENTID, OBJECTTYPE ("Database", "Table",
+    /// "Field", ...) and OBJECTNAME; a table's fields are the "Field" records under its "Table"
+    /// record, in field order.
+    /// </summary>
+    internal static class VfpDbc
+    {
+        static VfpField Field(VfpDbf dbc, string name)
+        {
+            foreach (VfpField f in dbc.DataFields)
+                if (f.Name == name) return f;
+            throw new OleDbException("File '" + Path.GetFileName(dbc.Path).ToLowerInvariant() + "' is not a database.");
+        }
+
+        static string Text(VfpDbf dbc, byte[] rec, string field)
+        {
+            return Convert.ToString(dbc.Read(rec, Field(dbc, field))).Trim();
+        }
+
+        /// <summary>The long field names of the table, in lower case as the provider returns names.</summary>
+        public static List<string> FieldNames(string path, string table)
+        {
+            VfpDbf dbc = VfpDbf.Load(path, true);
+            List<string> names = new List<string>();
+            long id = -1;
+            foreach (byte[] rec in dbc.Records)
+            {
+                if (VfpDbf.IsDeleted(rec)) continue;
+                string type = Text(dbc, rec, "objecttype");
+                if (id < 0 && type == "Table" && string.Equals(Text(dbc, rec, "objectname"), table, StringComparison.OrdinalIgnoreCase))
+                    id = (long)dbc.Read(rec, Field(dbc, "objectid"));
+                else if (id >= 0 && type == "Field" && (long)dbc.Read(rec, Field(dbc, "parentid")) == id)
+                    names.Add(Text(dbc, rec, "objectname").ToLowerInvariant());
+            }
+            return names;
+        }
+
+        /// <summary>An empty database: the table of its objects with the database's own records.</summary>
+        public static void Create(string path)
+        {
+            List<VfpField> fields = new List<VfpField>
+            {
+                new VfpField { Name = "objectid", Type = 'I', Length = 4 }, new VfpField { Name = "parentid", Type = 'I', Length = 4 },
+                new VfpField { Name = "objecttype", Type = 'C', Length = 10 }, new VfpField { Name = "objectname", Type = 'C', Length = 128 },
+                new VfpField { Name = "property", Type = 'M', Length = 4 }, new VfpField { Name = "code", Type = 'M', Length = 4 },
+                new VfpField { Name = "riinfo", Type = 'C', Length = 6 }, new VfpField { Name = "user", Type = 'M', Length = 4 }
+            };
+            VfpDbf.Create(path, fields);
+            VfpDbf dbc = VfpDbf.Load(path, true);
+            dbc.Header[28] |= 0x04;
+            Add(dbc, "Database", 1, "Database", "TransactionLog", "StoredProceduresSource", "StoredProceduresObject", "StoredProceduresDependencies");
+        }
+
+        /// <summary>Adds the "Table" record of a new table and a "Field" record for each of its fields.</summary>
+        public static void AddTable(string path, string table, List<VfpField> fields)
+        {
+            VfpDbf dbc = VfpDbf.Load(path, true);
+            int id = Add(dbc, "Table", 1, table.ToLowerInvariant());
+            List<string> names = new List<string>();
+            foreach (VfpField f in fields) names.Add(f.Name);
+            Add(dbc, "Field", id, names.ToArray());
+        }
+
+        /// <summary>Records of one type under a parent, numbered on from the last; gives the first one's id.</summary>
+        static int Add(VfpDbf dbc, string type, int parent, params string[] names)
+        {
+            int next = 1;
+            foreach (byte[] rec in dbc.Records)
+                next = Math.Max(next, (int)(long)dbc.Read(rec, Field(dbc, "objectid")) + 1);
+            int first = next;
+            foreach (string name in names)
+            {
+                byte[] rec = dbc.NewRecord();
+                dbc.Write(rec, Field(dbc, "objectid"), (long)next);
+                dbc.Write(rec, Field(dbc, "parentid"), (long)parent);
+                dbc.Write(rec, Field(dbc, "objecttype"), type);
+                dbc.Write(rec, Field(dbc, "objectname"), name);
+                dbc.Records.Add(rec);
+                next++;
+            }
+            dbc.Save();
+            return first;
         }
     }
 

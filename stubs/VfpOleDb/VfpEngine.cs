@@ -1,7 +1,8 @@
 // Stands in for the statement execution of the Visual FoxPro OLE DB provider (vfpoledb): each
 // statement loads the tables it names from their DBF files into an in-memory SQLite database, runs
 // there, and the tables that INSERT, UPDATE or DELETE changed are written back to their files.
-// CREATE TABLE, ALTER TABLE ... ADD, DROP TABLE, PACK, ZAP, USE, SET and ExecScript act on the files.
+// CREATE TABLE, CREATE DATABASE, ALTER TABLE ... ADD, DROP TABLE, PACK, ZAP, USE, SET and ExecScript
+// act on the files.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -501,7 +502,6 @@ namespace System.Data.OleDb
         static VfpField FieldDef(List<VfpTok> t, ref int p)
         {
             VfpField f = new VfpField { Name = t[p++].Text.ToLowerInvariant() };
-            if (f.Name.Length > 10) f.Name = f.Name.Substring(0, 10);
             f.Type = VfpSql.FieldType(t[p++].Text);
             int len = -1, dec = 0;
             if (t[p].Is("("))
@@ -539,10 +539,22 @@ namespace System.Data.OleDb
         {
             List<VfpTok> t = VfpLexer.Lex(text);
             int p = 1;
+            if (t[p].Is("DATABASE"))
+            {
+                p++;
+                string db = VfpSql.ReadName(t, ref p);
+                string dbc = VfpPath.Table(conn.Folder, Path.GetExtension(db).Length == 0 ? db + ".dbc" : db);
+                if (File.Exists(dbc)) throw new OleDbException("File '" + Path.GetFileName(dbc).ToLowerInvariant() + "' already exists.");
+                if (!Directory.Exists(Path.GetDirectoryName(dbc))) throw new OleDbException("File access is denied.");
+                VfpDbc.Create(dbc);
+                conn.Dbc = dbc;     // the new database is the current one
+                return new VfpResult { RecordsAffected = 0 };
+            }
             if (!(t[p].Is("TABLE") || t[p].Is("DBF"))) throw new OleDbException("Command contains unrecognized phrase/keyword.");
             p++;
             string name = VfpSql.ReadName(t, ref p);
             if (t[p].Is("NAME")) { p++; p++; }
+            bool free = conn.Dbc == null || t[p].Is("FREE");
             if (t[p].Is("FREE")) p++;
             bool ok;
             List<VfpField> fields = FieldList(t, ref p, out ok);
@@ -550,7 +562,12 @@ namespace System.Data.OleDb
             string path = VfpPath.Table(conn.Folder, name);
             if (File.Exists(path)) throw new OleDbException("File '" + Path.GetFileName(path).ToLowerInvariant() + "' already exists.");
             if (!Directory.Exists(Path.GetDirectoryName(path))) throw new OleDbException("File access is denied.");
-            VfpDbf.Create(path, fields);
+            foreach (VfpField f in fields)
+                if (f.Name.Length > (free ? 10 : 128)) f.Name = f.Name.Substring(0, free ? 10 : 128);
+            // a table of the database names its .dbc relative to its own folder
+            string backlink = free ? null : Uri.UnescapeDataString(new Uri(Path.GetFullPath(path)).MakeRelativeUri(new Uri(Path.GetFullPath(conn.Dbc))).ToString()).Replace('/', '\\');
+            VfpDbf.Create(path, fields, backlink);
+            if (!free) VfpDbc.AddTable(conn.Dbc, Path.GetFileNameWithoutExtension(path), fields);
             foreach (VfpField f in fields)
                 if ((f.Flags & 0x0C) == 0x0C) SetAutoInc(path, fields.IndexOf(f));
             conn.CurrentTable = path;
@@ -579,6 +596,7 @@ namespace System.Data.OleDb
             p++;
             if (t[p].Is("COLUMN")) p++;
             VfpField nf = FieldDef(t, ref p);
+            if (nf.Name.Length > 10) nf.Name = nf.Name.Substring(0, 10);
             VfpDbf old = VfpDbf.Load(path, true);
             foreach (VfpField f in old.DataFields)
                 if (f.Name == nf.Name) throw new OleDbException("Field '" + nf.Name.ToUpperInvariant() + "' already exists.");

@@ -367,22 +367,37 @@ namespace Enterprise.Tests.BelneBex
             Assert.Equal(50000d, Convert.ToDouble(Cell(xlsm, "Pt II", "F8")));
         }
 
-        // ANX-1's section tables have long column names (no free table holds them): the sections
-        // and the workbook are tried on a data set.
+        // ANX-1's section tables belong to the company's database container, which holds their long
+        // column names; the export runs from its entry, the terms and the export dialog agreed to.
         [Fact]
-        public void Anx1_FillsTheTemplate()
+        public void Anx1_FromTheEntry_FillsTheTemplate()
         {
-            var b2c = new DataTable("GXB2C");
-            foreach (string c in new[] { "Place_Of_Supply", "Differential_of_TaxRate", "SupplyCovered_Under_Sec_7", "Rate_Of_Tax", "Taxable_Value", "IGST_Amount", "CGST_Amount", "SGST_Amount", "Cess_Amount" })
-                b2c.Columns.Add(c);
-            b2c.Rows.Add("27-Maharashtra", "", "N", "18", "-500", "0", "45", "45", "0");
-            var all = new DataSet();
-            all.Tables.Add(b2c);
-            var h = new GAnx1Handler(co) { TemplateFilePath = GstTemplates.WriteZip("GSTANX1", co) };
+            string amounts = "Rate_Of_Tax N(6,2), Taxable_Value N(14,2), IGST_Amount N(14,2), CGST_Amount N(14,2), SGST_Amount N(14,2), Cess_Amount N(14,2)";
+            Sql(co, "CREATE DATABASE gst");
+            Sql(Path.Combine(co, "gst.dbc"),
+                "CREATE TABLE GXB2C (Place_Of_Supply C(40), Differential_of_TaxRate C(1), SupplyCovered_Under_Sec_7 C(1), " + amounts + ")",
+                "INSERT INTO GXB2C (Place_Of_Supply, SupplyCovered_Under_Sec_7, Rate_Of_Tax, Taxable_Value, CGST_Amount, SGST_Amount) VALUES ('27-Maharashtra', 'N', 18, -500, 45, 45)",
+                "CREATE TABLE GXB2B (GSTIN_of_Recipient C(15), Receiver_Name C(40), Document_Type C(2), Document_Number C(16), Document_Date C(10), Document_Value N(14,2), "
+                + "Place_Of_Supply C(40), Differential_of_TaxRate C(1), SupplyCovered_Under_Sec_7 C(1), HSN C(8), " + amounts + ")",
+                "INSERT INTO GXB2B (GSTIN_of_Recipient, Document_Number, Document_Date, Document_Value, Taxable_Value, IGST_Amount) VALUES ('29AAPFU0939F1ZV', 'INV-9', '05-04-2024', 1180, 1000, 180)");
+            File.Move(GstTemplates.WriteZip("GSTANX1", co), "GSTANX1.zip");
+            var t = new Timer { Interval = 200 };
+            t.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f is FrmAgree || f is frmGANX1ExpDlg).ToList())
+                    ((Button)f.AcceptButton).PerformClick();
+            };
+            t.Start();
+            try
+            {
+                Assert.Equal(1, MR.ExportMiracleGstAnx1(Gstin, co, "CO", Path.Combine(co, "anx1"), "2024-25", "2024-2025", 1));
+            }
+            finally { t.Dispose(); File.Delete("GSTANX1.zip"); }
             string xlsx = Path.Combine(co, "anx1.xlsx");
-            Assert.True(new GAnx1ExportManager().Excel_Export(h, h.ProcessMiracleData(all), xlsx));
             Assert.Equal("27-Maharashtra", Cell(xlsx, "B2C", "A3"));
             Assert.Equal(500d, Convert.ToDouble(Cell(xlsx, "B2C", "E3")));
+            Assert.Equal("INV-9", Cell(xlsx, "B2B", "D3"));
+            Assert.Equal(180d, Convert.ToDouble(Cell(xlsx, "B2B", "M3")));
         }
 
         [Fact]
