@@ -19,32 +19,32 @@ namespace Enterprise.Tests.MelriZo25
             "24AAACS5678D1Z2", "", "R", "SHOP", "4 Main Road", "", "Vadodara", "390001", "24", "24", "1000", "90", "90", "0", "0", "1180", "0", "0",
             "1", "450", "", "", "", "GJ05AB1234", "R", "Cloth", "Cotton cloth", "5208", "10", "MTR", "1000", "9+9+0+0+0", "90", "90", "0", "0", "G" };
 
-        // EWAYBILL's column names are longer than a free table's ten characters, so the vouchers
-        // are handed to the export EP_GENEWB runs (BelneBex's EWayBillHandler) as the rows it reads;
-        // the portal issues the bill from that JSON, and the entries take it from there.
+        static readonly string[] Numbers = "TOTALVAL TOTALCGST TOTALSGST TOTALIGST TOTALCESS TOTALINVOICEVAL TOTCESSNONADVOLVAL OTHERVALUE TRANSDISTANCE QTY ASSEBALEVAL CGSTAMT SGSTAMT IGSTAMT CESSAMT".Split(' ');
+
+        // The host keeps EWAYBILL in a database container (its column names are long); EP_GENEWB
+        // issues the voucher's bill from it at the portal and writes it to RKACCT61, which the
+        // refresh then updates, and the bill is cancelled.
         [Fact]
         public void Issued_RefreshWritesRkacct61_ThenCancelled()
         {
             using (Portal p = new Portal())
             {
-                string yr = p.Company("co", Gstin), data = p.Folder("data"), json = System.IO.Path.Combine(p.Dir, "Test.json");
-                DataTable vouchers = new DataTable();
-                foreach (string c in Columns) vouchers.Columns.Add(c, typeof(string));
-                vouchers.Columns.Add("DOCDATE", typeof(DateTime));
-                vouchers.Columns.Add("TRANSDOCDATE", typeof(DateTime));
-                vouchers.Rows.Add(Values.Cast<object>().Concat(new object[] { new DateTime(2024, 3, 5), new DateTime(2024, 3, 5) }).ToArray());
-                Assert.True(new global::BelneBex.EWAYBILL.EWayBillHandler(data).ExportData(vouchers, json, 1));
-
-                global::AxMRDLLGT95.GT95EWB portal = new global::AxMRDLLGT95.GT95EWB();
-                portal.SetCompanyPath(System.IO.Path.GetDirectoryName(yr.TrimEnd('\\')));
-                Assert.Equal("141000000001", portal.GENEWB(json).TableContent.Rows[0]["EWB No"]);
-                typeof(global::MelriZo.GlobalClass).Assembly.GetType("MelriZo.MR").GetField("objEP", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, portal);
-
+                string yr = p.Company("co", Gstin), data = p.Folder("data");
+                Portal.Exec(data, "CREATE DATABASE ewb");
+                Portal.Exec(System.IO.Path.Combine(data, "ewb.dbc"),
+                    "CREATE TABLE EWAYBILL (" + string.Join(", ", Columns.Select(c => c + (Numbers.Contains(c) ? " N(14,2)" : " C(40)"))) + ", DOCDATE D, TRANSDOCDATE D)",
+                    "INSERT INTO EWAYBILL (" + string.Join(", ", Columns) + ", DOCDATE, TRANSDOCDATE) VALUES ("
+                    + string.Join(", ", Columns.Select((c, i) => Numbers.Contains(c) ? Values[i] : "'" + Values[i] + "'")) + ", {^2024-03-05}, {^2024-03-05})");
                 Portal.Exec(yr, "CREATE TABLE RKACCT61 (T61F01 C(20), T61F02 C(2), T61F11 C(12), T61F14 T, T61F15 T)",
                     "INSERT INTO RKACCT61 (T61F01, T61F02, T61F11) VALUES ('V1', '1', '')");
-                Assert.True(1.Equals(Portal.Mr("EP_GETEWB", "141000000001", "V1", yr, Gstin)), Portal.LastError());
+                Assert.True(1.Equals(Portal.Mr("EP_GENEWB", data, "V1", yr, Gstin)), Portal.LastError());
                 DataRow r = Portal.Table(yr, "SELECT * FROM RKACCT61").Rows[0];
                 Assert.Equal("141000000001", ((string)r["T61F11"]).Trim());
+                Assert.Equal(DateTime.Today, ((DateTime)r["T61F14"]).Date);
+
+                Portal.Exec(yr, "UPDATE RKACCT61 SET T61F15 = {}");
+                Assert.True(1.Equals(Portal.Mr("EP_GETEWB", "141000000001", "V1", yr, Gstin)), Portal.LastError());
+                r = Portal.Table(yr, "SELECT * FROM RKACCT61").Rows[0];
                 Assert.Equal(DateTime.Today.AddDays(3).AddHours(23).AddMinutes(59).AddSeconds(59), r["T61F15"]);
 
                 Assert.Equal(1, Portal.Mr("EP_CENEWB", "141000000001", "2", "Order cancelled", yr));
