@@ -33,7 +33,6 @@ namespace System.Data.OleDb
         public List<byte[]> Records = new List<byte[]>();
         public int RecordLength;
         public Encoding Enc;
-        public string Backlink = "";
         VfpField nullFlags;
         byte[] memo;              // .fpt contents, read on first use
         string memoPath;
@@ -93,12 +92,12 @@ namespace System.Data.OleDb
                 offset = f.Offset + f.Length;
                 t.Fields.Add(f);
             }
+            // a table of a database container: the .dbc's path follows the field list, the long names are there
             int end = 32 + 32 * t.Fields.Count + 1;
-            if (vfp && end + 263 <= headerLen)
-                t.Backlink = Encoding.ASCII.GetString(data, end, 263).Split('\0')[0].Trim();
-            if (t.Backlink.Length > 0)
+            string backlink = vfp && end + 263 <= headerLen ? Encoding.ASCII.GetString(data, end, 263).Split('\0')[0].Trim() : "";
+            if (backlink.Length > 0)
             {
-                string dbc = VfpPath.Table(System.IO.Path.GetDirectoryName(path), t.Backlink);
+                string dbc = VfpPath.Table(System.IO.Path.GetDirectoryName(path), backlink);
                 if (!File.Exists(dbc)) throw new OleDbException("File '" + System.IO.Path.GetFileName(dbc).ToLowerInvariant() + "' does not exist.");
                 List<string> names = VfpDbc.FieldNames(dbc, System.IO.Path.GetFileNameWithoutExtension(path));
                 int i = 0;
