@@ -114,6 +114,7 @@ namespace IxmeDex.Classes
         public void Start()
         {
             GlobalClass.UpdateTrayIconText("M-Sync: " + _sSetup.CompanyName);
+            Tray.FrmNotification.UiContext = System.Threading.SynchronizationContext.Current as System.Windows.Forms.WindowsFormsSynchronizationContext;
             im = new ImportExportManager(_sSetup, this);
             um = new UploadManager(_sSetup);
             dm = new DownloadManager(_sSetup, this);

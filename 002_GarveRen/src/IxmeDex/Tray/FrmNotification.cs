@@ -7,13 +7,17 @@ namespace IxmeDex.Tray
 {
     /// <summary>
     /// A small notice at the bottom right of the screen that closes itself after the time given;
-    /// status "I" info, "W" warning, "E" error. Popup runs the notice's own message loop.
+    /// status "I" info, "W" warning, "E" error. Popup runs the notice's own message loop, unless the
+    /// thread that started the sync runs forms.
     /// </summary>
     public class FrmNotification : Form
     {
         Label lblTitle;
         Label lblMessage;
         Timer tmrClose;
+
+        /// <summary>The forms' context of the thread that started the sync, if it has one.</summary>
+        internal static System.Threading.SynchronizationContext UiContext;
 
         public FrmNotification()
         {
@@ -42,6 +46,13 @@ namespace IxmeDex.Tray
             Rectangle wa = Screen.PrimaryScreen.WorkingArea;
             Location = new Point(wa.Right - Width - 10, wa.Bottom - Height - 10);
             tmrClose.Interval = Math.Max(timeOut, 1);
+            // Mono's forms paint from one thread at a time only: the notice is shown on the thread that
+            // started the sync when that thread runs the program's forms
+            if (UiContext != null)
+            {
+                UiContext.Post(s => { tmrClose.Start(); Show(); }, null);
+                return;
+            }
             tmrClose.Start();
             Application.Run(this);
         }
