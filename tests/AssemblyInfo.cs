@@ -1,2 +1,26 @@
 // The forms and the stand-in servers share one display and one process: run the tests one at a time.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+[assembly: Enterprise.Tests.OnTestThread]
+
+namespace Enterprise.Tests
+{
+    // Mono's WindowsFormsSynchronizationContext posts every worker's end to one control, made on the thread
+    // that first made a context; the runner may go on with the tests on another thread, and the control is
+    // then made again there, so what a test's workers post reaches the thread that pumps its forms.
+    sealed class OnTestThreadAttribute : Xunit.Sdk.BeforeAfterTestAttribute
+    {
+        static int thread;
+
+        public override void Before(System.Reflection.MethodInfo methodUnderTest)
+        {
+            System.Reflection.FieldInfo control = typeof(System.Windows.Forms.WindowsFormsSynchronizationContext).GetField("invoke_control", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            if (control == null || thread == System.Threading.Thread.CurrentThread.ManagedThreadId)
+                return;
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(System.Windows.Forms.WindowsFormsSynchronizationContext).TypeHandle);
+            var c = new System.Windows.Forms.Control();
+            c.CreateControl();
+            control.SetValue(null, c);
+            thread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+        }
+    }
+}
