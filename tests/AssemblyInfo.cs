@@ -1,12 +1,12 @@
 // The forms and the stand-in servers share one display and one process: run the tests one at a time.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
-[assembly: Enterprise.Tests.OnTestThread]
 
 namespace Enterprise.Tests
 {
     // Mono's WindowsFormsSynchronizationContext posts every worker's end to one control, made on the thread
     // that first made a context; the runner may go on with the tests on another thread, and the control is
-    // then made again there, so what a test's workers post reaches the thread that pumps its forms.
+    // then made again there, so what a test's workers post reaches the thread that pumps its forms (for the
+    // tests whose entries wait in a dialog for a worker's end).
     sealed class OnTestThreadAttribute : Xunit.Sdk.BeforeAfterTestAttribute
     {
         static int thread;

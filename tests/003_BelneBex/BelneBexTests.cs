@@ -52,6 +52,7 @@ namespace Enterprise.Tests.BelneBex
     }
 
     [Collection("BelneBex")]
+    [OnTestThread]
     public class BelneBexTests
     {
         const string Gstin = "27AAACM1234A1Z5";
