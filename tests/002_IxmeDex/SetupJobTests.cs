@@ -10,6 +10,7 @@ using Xunit;
 
 namespace Enterprise.Tests.IxmeDex
 {
+    [OnTestThread]
     public class SetupJobTests
     {
         // Job 1 and 6: the node's registration lands in Dsync.config, which the program's other

@@ -10,6 +10,7 @@ using Xunit;
 
 namespace Enterprise.Tests.IxmeDex
 {
+    [OnTestThread]
     public class SyncJobTests
     {
         static string Account(GarveRenCompany c, string name)
