@@ -38,7 +38,9 @@ namespace IxmeDex.Classes
             lock (typeof(SyncWorker))
             {
                 lastWrite = Math.Max(DateTime.UtcNow.Ticks, lastWrite + TimeSpan.TicksPerMillisecond * 10);
-                System.IO.File.SetLastWriteTimeUtc(file, new DateTime(lastWrite, DateTimeKind.Utc));
+                // a packet the import pass has already taken needs no date
+                try { System.IO.File.SetLastWriteTimeUtc(file, new DateTime(lastWrite, DateTimeKind.Utc)); }
+                catch (System.IO.FileNotFoundException) { }
             }
         }
 
