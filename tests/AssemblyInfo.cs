@@ -6,7 +6,7 @@ namespace Enterprise.Tests
     // Mono's WindowsFormsSynchronizationContext posts every worker's end to one control, made on the thread
     // that first made a context; the runner may go on with the tests on another thread, and the control is
     // then made again there, so what a test's workers post reaches the thread that pumps its forms (for the
-    // tests whose entries wait in a dialog for a worker's end, and the sync whose notices show on its thread).
+    // tests that wait for a worker's end, and the sync whose notices show on its thread).
     sealed class OnTestThreadAttribute : Xunit.Sdk.BeforeAfterTestAttribute
     {
         static int thread;

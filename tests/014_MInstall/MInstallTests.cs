@@ -48,6 +48,7 @@ namespace Enterprise.Tests.MInstall
     }
 
     [Collection("MInstall")]
+    [OnTestThread]
     public class MInstallTests : IDisposable
     {
         readonly string tmp, target;
@@ -71,21 +72,11 @@ namespace Enterprise.Tests.MInstall
             foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) f.Dispose();
         }
 
-        sealed class PostedContext : SynchronizationContext
-        {
-            public readonly System.Collections.Concurrent.ConcurrentQueue<Action> Queue = new System.Collections.Concurrent.ConcurrentQueue<Action>();
-            public override void Post(SendOrPostCallback d, object state) { Queue.Enqueue(() => d(state)); }
-        }
-
-        static readonly PostedContext posted = new PostedContext();
-
         static void Pump(Func<bool> done)
         {
             Stopwatch sw = Stopwatch.StartNew();
             while (!done() && sw.Elapsed < TimeSpan.FromSeconds(30))
             {
-                Action a;
-                while (posted.Queue.TryDequeue(out a)) a();
                 Application.DoEvents();
                 Thread.Sleep(10);
             }
@@ -126,10 +117,6 @@ namespace Enterprise.Tests.MInstall
             Assert.Equal(4, MInstallDataHolder.cur_wiz);
             frm.btnnext.PerformClick();
             Assert.Equal(6, MInstallDataHolder.cur_wiz);
-            // the wizard's worker reports back through this thread's context, which the test pumps: showing
-            // the form put Mono's WindowsFormsSynchronizationContext there, and that posts to the thread
-            // that first made one, maybe another test's
-            SynchronizationContext.SetSynchronizationContext(posted);
             frm.btnnext.PerformClick();
             Assert.Equal(5, MInstallDataHolder.cur_wiz);
             Pump(() => MInstallDataHolder.Exit);

@@ -22,6 +22,7 @@ using Scale = global::RalleRel.WS.WS;
 namespace Enterprise.Tests.RalleRel
 {
     // The controls' token handshakes stay closed: each job starts behind them, at the handler the gated member wires up.
+    [OnTestThread]
     public class ControlsTests
     {
         const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
@@ -188,9 +189,6 @@ namespace Enterprise.Tests.RalleRel
             Assert.True(svr.Listen(port));
             try
             {
-                // the client's worker reports its end through the context it starts on: the thread pool here,
-                // as Mono's WindowsFormsSynchronizationContext posts to the thread that first made one
-                SynchronizationContext.SetSynchronizationContext(null);
                 Assert.True(clt.Connect("127.0.0.1", port));
                 Assert.True(Until(() => events.Contains("new 1")));
                 Assert.True(clt.Send("hello server"));
