@@ -89,8 +89,12 @@ namespace Enterprise.Tests.IxmeDex
         public void Dispose()
         {
             global::IxmeDex.MR.StopSync();
-            // a notice runs a message loop on a thread of its own; Mono's forms paint safely from one thread
-            // only, so each is closed on its thread before other tests show forms
+            // a notice still on its way to this thread is dropped, and each one shown is closed before other
+            // tests show forms
+            typeof(global::IxmeDex.Tray.FrmNotification).GetField("UiContext", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                .SetValue(null, new DropPosts());
+            DateTime settled = DateTime.Now.AddSeconds(1);
+            while (DateTime.Now < settled) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
             Func<Form[]> notices = () => System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OfType<global::IxmeDex.Tray.FrmNotification>(Application.OpenForms));
             foreach (Form f in notices())
                 try { f.BeginInvoke((Action)f.Close); } catch (InvalidOperationException) { }
@@ -102,6 +106,11 @@ namespace Enterprise.Tests.IxmeDex
             if (oldConfig != null) File.WriteAllBytes(Config, oldConfig);
             if (madeSData) Directory.Delete(SData, true);
             try { Directory.Delete(Work, true); } catch (IOException) { }
+        }
+
+        class DropPosts : System.Threading.SynchronizationContext
+        {
+            public override void Post(System.Threading.SendOrPostCallback d, object state) { }
         }
     }
 }
