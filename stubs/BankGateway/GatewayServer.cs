@@ -13,10 +13,8 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
-using System.Threading;
 
 namespace BankGateway
 {
@@ -38,7 +36,7 @@ namespace BankGateway
         readonly string key, prefix;
         readonly object sync = new object();
         readonly Random random = new Random();
-        HttpListener listener;
+        Stubs.LoopbackListener listener;
         int sequence;
 
         public readonly List<Account> Accounts = new List<Account>();
@@ -68,34 +66,14 @@ namespace BankGateway
         /// <summary>Listens on 127.0.0.1 at the port given, or at a free one when it is 0.</summary>
         public void Start(int port = 0)
         {
-            if (port == 0)
-            {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-            }
-            BaseUrl = "http://127.0.0.1:" + port + "/";
-            listener = new HttpListener();
-            listener.Prefixes.Add(BaseUrl);
-            listener.Start();
-            Thread t = new Thread(Serve) { IsBackground = true };
-            t.Start();
+            listener = new Stubs.LoopbackListener(port);
+            listener.Start(Answer);
+            BaseUrl = listener.Url;
         }
 
         public void Dispose()
         {
-            try { listener?.Close(); } catch { }
-        }
-
-        void Serve()
-        {
-            while (listener.IsListening)
-            {
-                HttpListenerContext ctx;
-                try { ctx = listener.GetContext(); } catch { return; }
-                ThreadPool.QueueUserWorkItem(_ => Answer(ctx));
-            }
+            listener?.Dispose();
         }
 
         void Answer(HttpListenerContext ctx)
@@ -126,12 +104,7 @@ namespace BankGateway
                 status = 400;
                 body = ex.Message;
             }
-            byte[] bytes = Encoding.UTF8.GetBytes(body);
-            ctx.Response.StatusCode = status;
-            ctx.Response.ContentType = "application/json";
-            ctx.Response.ContentLength64 = bytes.Length;
-            ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            ctx.Response.Close();
+            Stubs.LoopbackListener.Send(ctx.Response, status, "application/json", Encoding.UTF8.GetBytes(body));
         }
 
         string Crypt(string text, bool encrypt)

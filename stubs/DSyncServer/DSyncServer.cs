@@ -9,10 +9,8 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
-using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -61,8 +59,7 @@ namespace DSyncServer
 
     public class SyncServer : IDisposable
     {
-        private HttpListener listener;
-        private Thread thread;
+        private Stubs.LoopbackListener listener;
         private readonly object lockObj = new object();
         private int nextNode = 100, nextSync = 10, nextCompany = 500, nextPacket = 1;
 
@@ -79,8 +76,8 @@ namespace DSyncServer
         /// <summary>(method, path) → handler taking the form/query fields and the raw body.</summary>
         private readonly Dictionary<string, Func<NameValueCollection, string, Reply>> routes = new Dictionary<string, Func<NameValueCollection, string, Reply>>(StringComparer.OrdinalIgnoreCase);
 
-        public int Port { get; private set; }
-        public string Url { get { return "http://127.0.0.1:" + Port + "/"; } }
+        public int Port { get { return listener.Port; } }
+        public string Url { get { return listener.Url; } }
 
         public SyncServer()
         {
@@ -126,27 +123,9 @@ namespace DSyncServer
 
         public SyncServer Start()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            listener = new HttpListener();
-            listener.Prefixes.Add(Url);
-            listener.Start();
-            thread = new Thread(Loop) { IsBackground = true };
-            thread.Start();
+            listener = new Stubs.LoopbackListener();
+            listener.Start(Handle);
             return this;
-        }
-
-        private void Loop()
-        {
-            while (listener != null && listener.IsListening)
-            {
-                HttpListenerContext ctx;
-                try { ctx = listener.GetContext(); }
-                catch { return; }
-                ThreadPool.QueueUserWorkItem(_ => Handle(ctx));
-            }
         }
 
         private void Handle(HttpListenerContext ctx)
@@ -182,12 +161,8 @@ namespace DSyncServer
             {
                 reply = Reply.Fail(500, ex.Message);
             }
-            ctx.Response.StatusCode = reply.Status;
-            ctx.Response.ContentType = reply.ContentType;
             foreach (var h in reply.Headers) ctx.Response.AddHeader(h.Key, h.Value);
-            ctx.Response.ContentLength64 = reply.Body.Length;
-            ctx.Response.OutputStream.Write(reply.Body, 0, reply.Body.Length);
-            ctx.Response.Close();
+            Stubs.LoopbackListener.Send(ctx.Response, reply.Status, reply.ContentType, reply.Body);
         }
 
         private static int Int(string s)
@@ -394,9 +369,7 @@ namespace DSyncServer
 
         public void Dispose()
         {
-            HttpListener l = listener;
-            listener = null;
-            if (l != null) { try { l.Stop(); l.Close(); } catch { } }
+            if (listener != null) listener.Dispose();
         }
     }
 }

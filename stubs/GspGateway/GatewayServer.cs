@@ -18,10 +18,8 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
-using System.Threading;
 
 namespace GspGateway
 {
@@ -49,7 +47,7 @@ namespace GspGateway
         readonly object sync = new object();
         readonly Random random = new Random();
         readonly string dataDir;
-        HttpListener listener;
+        Stubs.LoopbackListener listener;
         long nextEwb = 331000000001, nextAck = 112410000000001;
 
         /// <summary>OTPs sent, by GSTIN|user name.</summary>
@@ -71,57 +69,37 @@ namespace GspGateway
         /// <summary>Listens on 127.0.0.1 at the port given, or at a free one when it is 0.</summary>
         public void Start(int port = 0)
         {
-            if (port == 0)
-            {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-            }
-            Url = "http://127.0.0.1:" + port + "/";
-            listener = new HttpListener();
-            listener.Prefixes.Add(Url);
-            listener.Start();
-            Thread t = new Thread(Loop) { IsBackground = true };
-            t.Start();
+            listener = new Stubs.LoopbackListener(port);
+            listener.Start(Answer);
+            Url = listener.Url;
         }
 
         public void Dispose()
         {
-            try { if (listener != null) listener.Close(); } catch { }
+            if (listener != null) listener.Dispose();
         }
 
-        void Loop()
+        void Answer(HttpListenerContext ctx)
         {
-            while (listener != null && listener.IsListening)
+            int status = 200;
+            string body;
+            try
             {
-                HttpListenerContext ctx;
-                try { ctx = listener.GetContext(); } catch { return; }
-                int status = 200;
-                string body;
-                try
+                string text;
+                using (StreamReader r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) text = r.ReadToEnd();
+                JObject req = JObject.Parse(text);
+                lock (sync)
                 {
-                    string text;
-                    using (StreamReader r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) text = r.ReadToEnd();
-                    JObject req = JObject.Parse(text);
-                    lock (sync)
-                    {
-                        Requests.Add(req);
-                        body = Handle(req, ref status);
-                    }
+                    Requests.Add(req);
+                    body = Handle(req, ref status);
                 }
-                catch (Exception ex)
-                {
-                    status = 400;
-                    body = Error("Bad request: " + ex.Message, "GW400");
-                }
-                byte[] bytes = Encoding.UTF8.GetBytes(body);
-                ctx.Response.StatusCode = status;
-                ctx.Response.ContentType = "application/json";
-                ctx.Response.ContentLength64 = bytes.Length;
-                ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                ctx.Response.Close();
             }
+            catch (Exception ex)
+            {
+                status = 400;
+                body = Error("Bad request: " + ex.Message, "GW400");
+            }
+            Stubs.LoopbackListener.Send(ctx.Response, status, "application/json", Encoding.UTF8.GetBytes(body));
         }
 
         static string P(JObject req, string group, string name)

@@ -6,10 +6,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
-using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -51,8 +49,7 @@ namespace MSyncServer
 
     public partial class SyncServer : IDisposable
     {
-        private HttpListener listener;
-        private Thread thread;
+        private Stubs.LoopbackListener listener;
         private readonly object lockObj = new object();
 
         public readonly List<AppUser> Users = new List<AppUser>();
@@ -66,8 +63,8 @@ namespace MSyncServer
         /// <summary>(method, path prefix) → handler taking the rest of the path, query and body.</summary>
         public readonly List<Tuple<string, string, Func<string, NameValueQuery, string, HttpReply>>> Routes = new List<Tuple<string, string, Func<string, NameValueQuery, string, HttpReply>>>();
 
-        public int Port { get; private set; }
-        public string Url { get { return "http://127.0.0.1:" + Port + "/"; } }
+        public int Port { get { return listener.Port; } }
+        public string Url { get { return listener.Url; } }
 
         public SyncServer()
         {
@@ -94,27 +91,9 @@ namespace MSyncServer
 
         public SyncServer Start()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            listener = new HttpListener();
-            listener.Prefixes.Add(Url);
-            listener.Start();
-            thread = new Thread(Loop) { IsBackground = true };
-            thread.Start();
+            listener = new Stubs.LoopbackListener();
+            listener.Start(Handle);
             return this;
-        }
-
-        private void Loop()
-        {
-            while (listener != null && listener.IsListening)
-            {
-                HttpListenerContext ctx;
-                try { ctx = listener.GetContext(); }
-                catch { return; }
-                ThreadPool.QueueUserWorkItem(_ => Handle(ctx));
-            }
         }
 
         private void Handle(HttpListenerContext ctx)
@@ -133,12 +112,7 @@ namespace MSyncServer
             {
                 reply = HttpReply.Fail(500, ex.Message);
             }
-            byte[] bytes = reply.Bytes ?? Encoding.UTF8.GetBytes(reply.Json);
-            ctx.Response.StatusCode = reply.Status;
-            ctx.Response.ContentType = "application/json";
-            ctx.Response.ContentLength64 = bytes.Length;
-            ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            ctx.Response.Close();
+            Stubs.LoopbackListener.Send(ctx.Response, reply.Status, "application/json", reply.Bytes ?? Encoding.UTF8.GetBytes(reply.Json));
         }
 
         /// <summary>One row per user and right: the user's fields, RID, RNAME and ISRIGHTS.</summary>
@@ -242,9 +216,7 @@ namespace MSyncServer
 
         public void Dispose()
         {
-            HttpListener l = listener;
-            listener = null;
-            if (l != null) { try { l.Stop(); l.Close(); } catch { } }
+            if (listener != null) listener.Dispose();
         }
     }
 

@@ -73,11 +73,7 @@ namespace SubServer
 
         private static void Reply(HttpListenerContext ctx, string json)
         {
-            byte[] b = Encoding.UTF8.GetBytes(json);
-            ctx.Response.ContentType = "application/json";
-            ctx.Response.ContentLength64 = b.Length;
-            ctx.Response.OutputStream.Write(b, 0, b.Length);
-            ctx.Response.Close();
+            Stubs.LoopbackListener.Send(ctx.Response, 200, "application/json", Encoding.UTF8.GetBytes(json));
         }
     }
 }

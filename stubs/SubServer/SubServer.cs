@@ -12,7 +12,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 
@@ -20,7 +19,7 @@ namespace SubServer
 {
     public class SubServer
     {
-        private readonly HttpListener listener = new HttpListener();
+        private readonly Stubs.LoopbackListener listener;
         private readonly string dllFile;
         public readonly string BaseURL;
         public string DemoFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Demo");
@@ -28,36 +27,18 @@ namespace SubServer
         public SubServer(string dllFile, int port = 0)
         {
             this.dllFile = dllFile;
-            if (port == 0)
-            {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-            }
-            BaseURL = "http://127.0.0.1:" + port + "/";
-            listener.Prefixes.Add(BaseURL);
+            listener = new Stubs.LoopbackListener(port);
+            BaseURL = listener.Url;
         }
 
         public void Start()
         {
-            listener.Start();
-            new Thread(() =>
-            {
-                while (listener.IsListening)
-                {
-                    HttpListenerContext ctx;
-                    try { ctx = listener.GetContext(); }
-                    catch { break; }
-                    ThreadPool.QueueUserWorkItem(_ => Serve(ctx));
-                }
-            }) { IsBackground = true }.Start();
+            listener.Start(Serve);
         }
 
         public void Stop()
         {
-            listener.Stop();
-            listener.Close();
+            listener.Dispose();
         }
 
         private void Serve(HttpListenerContext ctx)
@@ -92,9 +73,7 @@ namespace SubServer
                 {
                     body = Encoding.UTF8.GetBytes(text);
                 }
-                ctx.Response.ContentLength64 = body.Length;
-                ctx.Response.OutputStream.Write(body, 0, body.Length);
-                ctx.Response.Close();
+                Stubs.LoopbackListener.Send(ctx.Response, ctx.Response.StatusCode, ctx.Response.ContentType, body);
             }
             catch (Exception ex)
             {

@@ -7,7 +7,6 @@
 // (GSTR-7, read beside the program, and ANX-1) are written by: mono TemplateServer.exe write <code> <folder>
 using System;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 
@@ -15,41 +14,23 @@ namespace TemplateServer
 {
     public class TemplateServer
     {
-        private readonly HttpListener listener = new HttpListener();
+        private readonly Stubs.LoopbackListener listener;
         public readonly string BaseURL;
 
         public TemplateServer(int port = 0)
         {
-            if (port == 0)
-            {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-            }
-            BaseURL = "http://127.0.0.1:" + port + "/";
-            listener.Prefixes.Add(BaseURL);
+            listener = new Stubs.LoopbackListener(port);
+            BaseURL = listener.Url;
         }
 
         public void Start()
         {
-            listener.Start();
-            new Thread(() =>
-            {
-                while (listener.IsListening)
-                {
-                    HttpListenerContext ctx;
-                    try { ctx = listener.GetContext(); }
-                    catch { break; }
-                    ThreadPool.QueueUserWorkItem(_ => Serve(ctx));
-                }
-            }) { IsBackground = true }.Start();
+            listener.Start(Serve);
         }
 
         public void Stop()
         {
-            listener.Stop();
-            listener.Close();
+            listener.Dispose();
         }
 
         private void Serve(HttpListenerContext ctx)
@@ -75,9 +56,7 @@ namespace TemplateServer
                     ctx.Response.StatusCode = 404;
                     body = Encoding.UTF8.GetBytes("not found");
                 }
-                ctx.Response.ContentLength64 = body.Length;
-                ctx.Response.OutputStream.Write(body, 0, body.Length);
-                ctx.Response.Close();
+                Stubs.LoopbackListener.Send(ctx.Response, ctx.Response.StatusCode, ctx.Response.ContentType, body);
             }
             catch (Exception ex)
             {

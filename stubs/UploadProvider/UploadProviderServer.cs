@@ -20,11 +20,9 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
 
 namespace UploadProvider
 {
@@ -59,7 +57,7 @@ namespace UploadProvider
         readonly object sync = new object();
         readonly Random random = new Random();
         readonly RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(2048);
-        HttpListener listener;
+        Stubs.LoopbackListener listener;
         long nextEwb = 351000000001, nextRef = 1;
 
         /// <summary>The clock of the service; tests move it to reach an e-way bill's expiry.</summary>
@@ -80,18 +78,9 @@ namespace UploadProvider
         /// <summary>Listens on 127.0.0.1 at the port given, or at a free one when it is 0.</summary>
         public void Start(int port = 0)
         {
-            if (port == 0)
-            {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-            }
-            Url = "http://127.0.0.1:" + port;
-            listener = new HttpListener();
-            listener.Prefixes.Add(Url + "/");
-            listener.Start();
-            new Thread(Loop) { IsBackground = true }.Start();
+            listener = new Stubs.LoopbackListener(port);
+            listener.Start(Answer);
+            Url = listener.Url.TrimEnd('/');
         }
 
         /// <summary>Writes SYDERIOTEST.TXT (the address) and GSTN_PUBLICKEY.TXT (the public key) into dir.</summary>
@@ -103,35 +92,25 @@ namespace UploadProvider
 
         public void Dispose()
         {
-            try { if (listener != null) listener.Close(); } catch { }
+            if (listener != null) listener.Dispose();
         }
 
-        void Loop()
+        void Answer(HttpListenerContext ctx)
         {
-            while (listener != null && listener.IsListening)
+            int status = 200;
+            string body;
+            try
             {
-                HttpListenerContext ctx;
-                try { ctx = listener.GetContext(); } catch { return; }
-                int status = 200;
-                string body;
-                try
-                {
-                    string text;
-                    using (StreamReader r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) text = r.ReadToEnd();
-                    lock (sync) body = Handle(ctx.Request, text, ref status);
-                }
-                catch (Exception ex)
-                {
-                    status = 400;
-                    body = "Bad request: " + ex.Message;
-                }
-                byte[] bytes = Encoding.UTF8.GetBytes(body);
-                ctx.Response.StatusCode = status;
-                ctx.Response.ContentType = status == 200 ? "application/json" : "text/plain";
-                ctx.Response.ContentLength64 = bytes.Length;
-                ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                ctx.Response.Close();
+                string text;
+                using (StreamReader r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) text = r.ReadToEnd();
+                lock (sync) body = Handle(ctx.Request, text, ref status);
             }
+            catch (Exception ex)
+            {
+                status = 400;
+                body = "Bad request: " + ex.Message;
+            }
+            Stubs.LoopbackListener.Send(ctx.Response, status, status == 200 ? "application/json" : "text/plain", Encoding.UTF8.GetBytes(body));
         }
 
         string Handle(HttpListenerRequest req, string text, ref int status)

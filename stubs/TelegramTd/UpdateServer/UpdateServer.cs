@@ -9,7 +9,6 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -19,7 +18,7 @@ namespace TdUpdateServer
     public class UpdateServer : IDisposable
     {
         readonly string folder;
-        HttpListener listener;
+        Stubs.LoopbackListener listener;
 
         public string Url { get; private set; }
         public bool DamageDownload { get; set; }
@@ -31,29 +30,17 @@ namespace TdUpdateServer
 
         public UpdateServer Start()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Url = "http://127.0.0.1:" + port + "/";
-            listener = new HttpListener();
-            listener.Prefixes.Add(Url);
-            listener.Start();
-            new Thread(Serve) { IsBackground = true }.Start();
+            listener = new Stubs.LoopbackListener();
+            Url = listener.Url;
+            listener.Start(Serve);
             return this;
         }
 
-        void Serve()
+        void Serve(HttpListenerContext ctx)
         {
-            while (listener.IsListening)
-            {
-                HttpListenerContext ctx;
-                try { ctx = listener.GetContext(); }
-                catch { return; }
-                try { Answer(ctx); }
-                catch { ctx.Response.StatusCode = 500; }
-                ctx.Response.Close();
-            }
+            try { Answer(ctx); }
+            catch { ctx.Response.StatusCode = 500; }
+            ctx.Response.Close();
         }
 
         void Answer(HttpListenerContext ctx)
@@ -94,7 +81,7 @@ namespace TdUpdateServer
 
         public void Dispose()
         {
-            if (listener != null && listener.IsListening) listener.Close();
+            if (listener != null) listener.Dispose();
         }
 
         public static void Main(string[] args)
