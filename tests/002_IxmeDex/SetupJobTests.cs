@@ -91,7 +91,7 @@ namespace Enterprise.Tests.IxmeDex
                         DataGridView grid = (DataGridView)f.Controls.Find("dgvNodes", true)[0];
                         Assert.Equal(2, grid.Rows.Count);
                         grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().First(r => r.Cells["NodeID"].Value.ToString() == other.NodeID.ToString()).Cells[0];
-                        Button deny = All(f).OfType<Button>().First(b => b.Text == "Deny");
+                        Button deny = Ui.All(f).OfType<Button>().First(b => b.Text == "Deny");
                         deny.PerformClick();
                         f.Close();
                     }));
@@ -101,15 +101,6 @@ namespace Enterprise.Tests.IxmeDex
                 env.Use(branch);
                 Assert.Equal(0, MR.StartSync(cmp, "25", DeskSyncEnv.YearList, DeskSyncEnv.Guid));
                 Assert.StartsWith("Sync is not allowed", MR.GetLastError());
-            }
-        }
-
-        static System.Collections.Generic.IEnumerable<Control> All(Control c)
-        {
-            foreach (Control x in c.Controls)
-            {
-                yield return x;
-                foreach (Control y in All(x)) yield return y;
             }
         }
 

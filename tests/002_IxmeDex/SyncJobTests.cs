@@ -106,7 +106,7 @@ namespace Enterprise.Tests.IxmeDex
                 env.Use(nodeA);
                 Ui.Drive(() => MR.FullExportA(DeskSyncEnv.Guid, "25"), Ui.On<frmFullImportExport>(f =>
                 {
-                    Click(f, "Export");
+                    Ui.Click(f, "btnStart");
                     result = f.Controls.Find("lblResult", true)[0].Text;
                     f.Close();
                 }));
@@ -117,7 +117,7 @@ namespace Enterprise.Tests.IxmeDex
                 env.Use(nodeB);
                 Ui.Drive(() => MR.FullImportA(DeskSyncEnv.Guid, "25"), Ui.On<frmFullImportExport>(f =>
                 {
-                    Click(f, "Import");
+                    Ui.Click(f, "btnStart");
                     result = f.Controls.Find("lblResult", true)[0].Text;
                     f.Close();
                 }));
@@ -128,21 +128,13 @@ namespace Enterprise.Tests.IxmeDex
                 Assert.Equal(1, MR.StartSync(b.Folder, "25", DeskSyncEnv.YearList, DeskSyncEnv.Guid));
                 Ui.Drive(() => MR.FullImportRequest(), Ui.On<frmExport>(f =>
                 {
-                    Click(f, "Send Request");
+                    Ui.Click(f, "btnRequest");
                     result = f.Controls.Find("lblStatus", true)[0].Text;
                     f.Close();
                 }));
                 Assert.Contains("A full data request is open.", result);
                 Assert.Equal("R", env.Server.FullRequests.Values.Single());
             }
-        }
-
-        static void Click(Form f, string text)
-        {
-            foreach (Control c in f.Controls)
-                foreach (Control x in c.Controls)
-                    if (x is Button && x.Text == text)
-                        ((Button)x).PerformClick();
         }
     }
 }

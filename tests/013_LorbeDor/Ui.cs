@@ -61,7 +61,7 @@ namespace Enterprise.Tests.LorbeDor
             return fi != null ? Convert.ToString(fi.GetValue(f)) : f.Text;
         }
 
-        static IEnumerable<Control> All(Control c)
+        internal static IEnumerable<Control> All(Control c)
         {
             foreach (Control x in c.Controls)
             {
