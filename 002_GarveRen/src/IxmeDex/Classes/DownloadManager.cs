@@ -24,13 +24,13 @@ namespace IxmeDex.Classes
             Force();
         }
 
-        MDwn Model()
+        internal static MDwn Model(SyncConfig sc)
         {
             MDwn dwn = new MDwn();
-            dwn.NodeID = sConfig.NodeID;
-            dwn.SyncID = sConfig.SyncID;
-            dwn.CompanyID = sConfig.CompanyID;
-            dwn.CurrentYear = int.Parse(sConfig.CurrentYear);
+            dwn.NodeID = sc.NodeID;
+            dwn.SyncID = sc.SyncID;
+            dwn.CompanyID = sc.CompanyID;
+            dwn.CurrentYear = int.Parse(sc.CurrentYear);
             return dwn;
         }
 
@@ -44,9 +44,9 @@ namespace IxmeDex.Classes
 
         public int DownloadAll()
         {
-            Directory.CreateDirectory(Path.Combine(sConfig.CompanyPath, "DSYNC", "IMP"));
+            string imp = SyncFolder("IMP");
             DownloadHandler dh = new DownloadHandler();
-            MDwn dwn = Model();
+            MDwn dwn = Model(sConfig);
             int count = 0;
             ServerPendingCount = dh.GetPendingDownloadCount(dwn);
             while (ServerPendingCount > 0)
@@ -61,10 +61,10 @@ namespace IxmeDex.Classes
                 v.SHA1 = pktInfo._SHA1;
                 if (!dh.UpdatePacketStatus(v))
                 {
-                    File.Delete(Path.Combine(sConfig.CompanyPath, "DSYNC", "IMP", pktInfo.FIELD01));
+                    File.Delete(Path.Combine(imp, pktInfo.FIELD01));
                     break;
                 }
-                KeepOrder(Path.Combine(sConfig.CompanyPath, "DSYNC", "IMP", pktInfo.FIELD01));
+                KeepOrder(Path.Combine(imp, pktInfo.FIELD01));
                 count++;
                 int left;
                 ServerPendingCount = int.TryParse(pktInfo.PendingPacketCount, out left) ? left : dh.GetPendingDownloadCount(dwn);

@@ -227,7 +227,7 @@ namespace IxmeDex.Classes
             return years;
         }
 
-        static string DateText(DateTime? d)
+        internal static string DateText(DateTime? d)
         {
             return d.HasValue ? d.Value.ToString("yyyyMMdd") : "";
         }

@@ -106,8 +106,8 @@ namespace IxmeDex.Classes
         {
             MYR m = new MYR();
             m.YRNO = int.Parse(y._yearNo);
-            m.SDATE = y._fStartDate.HasValue ? y._fStartDate.Value.ToString("yyyyMMdd") : "";
-            m.EDATE = y._fEndDate.HasValue ? y._fEndDate.Value.ToString("yyyyMMdd") : "";
+            m.SDATE = SyncConfigHandler.DateText(y._fStartDate);
+            m.EDATE = SyncConfigHandler.DateText(y._fEndDate);
             return m;
         }
 

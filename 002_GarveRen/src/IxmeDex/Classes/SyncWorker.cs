@@ -26,6 +26,8 @@ namespace IxmeDex.Classes
 
         protected abstract void Process();
 
+        protected string SyncFolder(string name) { return System.IO.Directory.CreateDirectory(System.IO.Path.Combine(sConfig.CompanyPath, "DSYNC", name)).FullName; }
+
         static long lastWrite;
 
         /// <summary>

@@ -38,17 +38,17 @@ namespace IxmeDex.GUI
             StartPosition = FormStartPosition.CenterScreen;
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
-            Load += (s, e) => ShowStatus(new UploadHandler().CheckFullImportIsRunning(Model()));
+            Load += (s, e) => ShowStatus(new UploadHandler().CheckFullImportIsRunning(Model(sc, mode == "IMPR" ? "R" : "")));
         }
 
-        MFullDataImport Model()
+        internal static MFullDataImport Model(SyncConfig sc, string request)
         {
             MFullDataImport m = new MFullDataImport();
             m.NodeID = sc.NodeID;
             m.SyncID = sc.SyncID;
             m.CompanyID = sc.CompanyID;
             m.YRNO = int.Parse(sc.CurrentYear);
-            m.FullRequest = mode == "IMPR" ? "R" : "";
+            m.FullRequest = request;
             return m;
         }
 
@@ -60,7 +60,7 @@ namespace IxmeDex.GUI
 
         void SendRequest()
         {
-            string state = new UploadHandler().FullDataImportRequestStatus(Model());
+            string state = new UploadHandler().FullDataImportRequestStatus(Model(sc, mode == "IMPR" ? "R" : ""));
             if (state == "")
                 MessageBox.Show("The request was not accepted. " + GlobalClass.LastError, "Miracle", MessageBoxButtons.OK, MessageBoxIcon.Error);
             ShowStatus(state);

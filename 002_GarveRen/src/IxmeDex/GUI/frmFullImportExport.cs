@@ -49,27 +49,6 @@ namespace IxmeDex.GUI
             Load += (s, e) => ShowInfo();
         }
 
-        MDwn DownloadModel()
-        {
-            MDwn dwn = new MDwn();
-            dwn.NodeID = sc.NodeID;
-            dwn.SyncID = sc.SyncID;
-            dwn.CompanyID = sc.CompanyID;
-            dwn.CurrentYear = int.Parse(sc.CurrentYear);
-            return dwn;
-        }
-
-        MFullDataImport RequestModel(string request)
-        {
-            MFullDataImport m = new MFullDataImport();
-            m.NodeID = sc.NodeID;
-            m.SyncID = sc.SyncID;
-            m.CompanyID = sc.CompanyID;
-            m.YRNO = int.Parse(sc.CurrentYear);
-            m.FullRequest = request;
-            return m;
-        }
-
         void ShowInfo()
         {
             string info = sc.CompanyName + ", year " + sc.CurrentYear + Environment.NewLine;
@@ -82,7 +61,7 @@ namespace IxmeDex.GUI
             if (mode == "E")
                 lblInfo.Text = info + "Send every account, product and voucher of the year to the other nodes.";
             else
-                lblInfo.Text = info + new DownloadHandler().GetFullPacket(DownloadModel()) + " packet(s) of the other nodes on the sync server.";
+                lblInfo.Text = info + new DownloadHandler().GetFullPacket(DownloadManager.Model(sc)) + " packet(s) of the other nodes on the sync server.";
         }
 
         void Run()
@@ -144,7 +123,7 @@ namespace IxmeDex.GUI
         string FullImport()
         {
             UploadHandler uh = new UploadHandler();
-            if (uh.FullDataImportRequestStatus(RequestModel("Y")) != "Y")
+            if (uh.FullDataImportRequestStatus(frmExport.Model(sc, "Y")) != "Y")
                 return "The sync server refused the full import.";
             try
             {
@@ -154,7 +133,7 @@ namespace IxmeDex.GUI
             }
             finally
             {
-                uh.FullDataImportRequestStatus(RequestModel("N"));
+                uh.FullDataImportRequestStatus(frmExport.Model(sc, "N"));
             }
         }
     }

@@ -29,7 +29,6 @@ namespace IxmeDex.IMPEXP
         }
 
         string YearPath { get { return Path.Combine(sConfig.CompanyPath, "YR" + sConfig.CurrentYear); } }
-        string SyncFolder(string name) { return Directory.CreateDirectory(Path.Combine(sConfig.CompanyPath, "DSYNC", name)).FullName; }
 
         public void ForceImportExport()
         {
