@@ -108,9 +108,7 @@ namespace MelriZo
                 // share that one static instance.
                 GlobalClass.ddl.ShowDlg();
                 GlobalClass.ddl.ChangeTitle("Preparing for Upload...");
-                // The handler closes the progress dialog before its result window; the result is
-                // set when the worker ends.
-                while (Bgmain.IsBusy) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+                WaitForWorker(Bgmain);
             }
             catch (Exception ex)
             {
@@ -120,6 +118,13 @@ namespace MelriZo
             // Export_Result is read only after the worker ends. On the early-return paths above, 0
             // is returned instead, and the reason is left in _lastError.
             return Convert.ToInt32(MR.Export_Result);
+        }
+
+        // The handler closes the progress dialog before its result window; the result is set
+        // when the worker ends.
+        private static void WaitForWorker(BackgroundWorker worker)
+        {
+            while (worker.IsBusy) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
         }
 
         private static void Bgmain_DoWork(object sender, DoWorkEventArgs e)
@@ -182,9 +187,7 @@ namespace MelriZo
 
                 GlobalClass.ddl.ShowDlg();
                 GlobalClass.ddl.ChangeTitle("Preparing for Upload...");
-                // The handler closes the progress dialog before its result window; the result is
-                // set when the worker ends.
-                while (Bgmain.IsBusy) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+                WaitForWorker(Bgmain);
             }
             catch (Exception ex)
             {
@@ -340,9 +343,7 @@ namespace MelriZo
 
                 GlobalClass.ddl.ShowDlg();
                 GlobalClass.ddl.ChangeTitle("Preparing for Upload...");
-                // The handler closes the progress dialog before its result window; the result is
-                // set when the worker ends.
-                while (Bgmain.IsBusy) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+                WaitForWorker(Bgmain);
             }
             catch (Exception ex)
             {
@@ -412,9 +413,7 @@ namespace MelriZo
 
                 GlobalClass.ddl.ShowDlg();
                 GlobalClass.ddl.ChangeTitle("Preparing for Upload...");
-                // The handler closes the progress dialog before its result window; the result is
-                // set when the worker ends.
-                while (Bgmain.IsBusy) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+                WaitForWorker(Bgmain);
             }
             catch (Exception ex)
             {
@@ -486,9 +485,7 @@ namespace MelriZo
 
                 GlobalClass.ddl.ShowDlg();
                 GlobalClass.ddl.ChangeTitle("Preparing for Upload...");
-                // The handler closes the progress dialog before its result window; the result is
-                // set when the worker ends.
-                while (Bgmain.IsBusy) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+                WaitForWorker(Bgmain);
             }
             catch (Exception ex)
             {
