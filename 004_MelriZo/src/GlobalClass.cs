@@ -20,6 +20,13 @@ namespace MelriZo
         public static string logFile = "MelriZo.log";
         public static string msgFile = "MelriZo_MSG.log";
         public static string _lastError = "";
+
+        // SYDERIOTEST.TXT in the working directory holds the address of a test server.
+        internal static string SyderioBaseUrl()
+        {
+            return File.Exists("SYDERIOTEST.TXT") ? File.ReadAllText("SYDERIOTEST.TXT").Trim() : "https://api.wepgst.com";
+        }
+
         public enum LogType
         {
             Error,

@@ -27,8 +27,7 @@ namespace MelriZo.Class
         string m_GSP_ret_period;
         string m_GSP_GSTIN;
 
-        // SYDERIOTEST.TXT in the working directory holds the address of a test server.
-        string m_SYDERIO_GSP_BASE_URL = (System.IO.File.Exists("SYDERIOTEST.TXT") ? System.IO.File.ReadAllText("SYDERIOTEST.TXT").Trim() : "https://api.wepgst.com") + "/sa/gsp";
+        string m_SYDERIO_GSP_BASE_URL = GlobalClass.SyderioBaseUrl() + "/sa/gsp";
 
         string m_GSP_txn = "returns";
         string m_GSP_UserIP = "203.0.113.10";

@@ -14,8 +14,7 @@ namespace MelriZo.Class
     /// </summary>
     class SYDERIO_WebRequestHandler
     {
-        // SYDERIOTEST.TXT in the working directory holds the address of a test server.
-        private string m_SYDERIO_BASE_URL = File.Exists("SYDERIOTEST.TXT") ? File.ReadAllText("SYDERIOTEST.TXT").Trim() : "https://api.wepgst.com";
+        private string m_SYDERIO_BASE_URL = GlobalClass.SyderioBaseUrl();
         private string m_SYDERIO_SOURCE_TYPE = "ERP";
         private string m_SubscriptionKey = "<SUBSCRIPTION_KEY>";
         private string m_ReferenceNo = "<REFERENCE_NO>";

@@ -3,7 +3,6 @@ using MelriZo.Models;
 using Newtonsoft.Json;
 using RestSharp;
 using System;
-using System.IO;
 
 namespace MelriZo.E_WayBill
 {
@@ -14,8 +13,7 @@ namespace MelriZo.E_WayBill
     /// </summary>
     internal class Wewb_RequestHandler
     {
-        // SYDERIOTEST.TXT in the working directory holds the address of a test server.
-        private string m_SYDERIO_BASE_URL = File.Exists("SYDERIOTEST.TXT") ? File.ReadAllText("SYDERIOTEST.TXT").Trim() : "https://api.wepgst.com";
+        private string m_SYDERIO_BASE_URL = GlobalClass.SyderioBaseUrl();
         private string m_SYDERIO_SOURCE_TYPE = "ERP";
         SYDERIO_Params_Eway objParams;
 
