@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Enterprise.Tests.MelriZo24;
 using BelneBex.eInvoice;
 using MelriZo.GSP;
 using MelriZo.GSP.Models;
@@ -19,7 +20,7 @@ namespace Enterprise.Tests.MelriZo
 
         static ResultData Exec(global::MelriZo.GSP.GSP gsp, API api, object body)
         {
-            object h = Gateway.New("MelriZo.GSP.GspHandler");
+            object h = Provider.New("MelriZo.GSP.GspHandler");
             h.GetType().GetProperty("CustomerID").SetValue(h, "1001");
             ApiParameters ap = new ApiParameters();
             ap.ApiRequestData = new RequestData

@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.OleDb;
 using System.IO;
 using System.Windows.Forms;
+using Enterprise.Tests.MelriZo24;
 using MelriZo.E_WayBill;
 using MelriZo.GSP;
 using MelriZo.GSP.Models;
@@ -58,7 +59,7 @@ namespace Enterprise.Tests.MelriZo
 
         static ResultData Exec(API api, object body, Dictionary<string, string> query = null)
         {
-            object gsp = Gateway.New("MelriZo.GSP.GspHandler");
+            object gsp = Provider.New("MelriZo.GSP.GspHandler");
             gsp.GetType().GetProperty("CustomerID").SetValue(gsp, "1001");
             ApiParameters ap = new ApiParameters();
             ap.ApiRequestData = new RequestData
@@ -71,10 +72,7 @@ namespace Enterprise.Tests.MelriZo
 
         static DataRow T61(string yr, string vou)
         {
-            DataTable t = new DataTable();
-            using (OleDbConnection c = new OleDbConnection("Provider=vfpoledb;Data Source=" + yr))
-                new OleDbDataAdapter("SELECT * FROM RKACCT61 WHERE T61F01 = '" + vou + "'", c).Fill(t);
-            return t.Rows[0];
+            return Provider.Query(yr, "SELECT * FROM RKACCT61 WHERE T61F01 = '" + vou + "'").Rows[0];
         }
 
         [Fact]

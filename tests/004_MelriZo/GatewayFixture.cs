@@ -33,14 +33,6 @@ namespace Enterprise.Tests.MelriZo
             try { Directory.Delete(Dir, true); } catch { }
         }
 
-        static readonly Assembly MelriZo = typeof(global::MelriZo.GlobalClass).Assembly;
-
-        // The handlers the entries call are internal to the DLL.
-        public static object New(string type, params object[] args)
-        {
-            return Activator.CreateInstance(MelriZo.GetType(type, true), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args, null);
-        }
-
         public static object Call(object target, string method, params object[] args)
         {
             try

@@ -1,7 +1,7 @@
 using System;
 using System.Data;
-using System.Data.OleDb;
 using System.IO;
+using Enterprise.Tests.MelriZo24;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -22,7 +22,7 @@ namespace Enterprise.Tests.MelriZo
                     "{\"b2b\":[{\"ctin\":\"27AAACS5678D1Z2\",\"cfs\":\"Y\",\"inv\":[{\"chksum\":\"x\",\"inum\":\"S-101\",\"idt\":\"05-03-2024\",\"val\":1180,\"pos\":\"24\",\"rchrg\":\"N\",\"inv_typ\":\"R\"," +
                     "\"itms\":[{\"num\":1,\"itm_det\":{\"rt\":18,\"txval\":1000,\"iamt\":180,\"camt\":0,\"samt\":0,\"csamt\":0}}]}]}]}");
                 string down = Directory.CreateDirectory(Path.Combine(g.Dir, "down")).FullName;
-                object h = Gateway.New("MelriZo.GSP.Syderio.SyderioAPIHandler", "1001", Gstin, User, "24", "032024", down);
+                object h = Provider.New("MelriZo.GSP.Syderio.SyderioAPIHandler", "1001", Gstin, User, "24", "032024", down);
 
                 using (g.AnswerOtp())
                     Assert.Equal("OK", Gateway.Call(h, "Download_GSTR2A", new object[] { new[] { "B2B" } }));
@@ -32,9 +32,7 @@ namespace Enterprise.Tests.MelriZo
                 Assert.True(g.Server.Sessions.ContainsKey(Gstin + "|" + User));
 
                 Assert.Equal(1, global::BelneBex.MR.WebGenerateDBFFromGSTR2AJson_New(down, Gstin));
-                DataTable t = new DataTable();
-                using (OleDbConnection c = new OleDbConnection("Provider=vfpoledb;Data Source=" + down))
-                    new OleDbDataAdapter("SELECT * FROM G2AB2B", c).Fill(t);
+                DataTable t = Provider.Query(down, "SELECT * FROM G2AB2B");
                 Assert.Single(t.Rows);
                 Assert.Contains(t.Rows[0].ItemArray, v => (v as string ?? "").Trim() == "S-101");
             }
@@ -47,7 +45,7 @@ namespace Enterprise.Tests.MelriZo
             {
                 g.Server.Sessions[Gstin + "|" + User] = "t";
                 string down = Directory.CreateDirectory(Path.Combine(g.Dir, "down")).FullName;
-                object h = Gateway.New("MelriZo.GSP.Syderio.SyderioAPIHandler", "1001", Gstin, User, "24", "032024", down);
+                object h = Provider.New("MelriZo.GSP.Syderio.SyderioAPIHandler", "1001", Gstin, User, "24", "032024", down);
 
                 Assert.Equal("OK", Gateway.Call(h, "Download_GSTR2A", new object[] { new[] { "CDN" } }));
 
@@ -65,7 +63,7 @@ namespace Enterprise.Tests.MelriZo
                 g.Server.Sessions[Gstin + "|" + User] = "t";
                 File.WriteAllText(Path.Combine(g.Data, Gstin + "_032024_2B.json"), "{\"data\":{\"gstin\":\"" + Gstin + "\",\"rtnprd\":\"032024\",\"docdata\":{}}}");
                 string down = Directory.CreateDirectory(Path.Combine(g.Dir, "down")).FullName;
-                object h = Gateway.New("MelriZo.GSP.Syderio.SyderioAPIHandler", "1001", Gstin, User, "24", "032024", down);
+                object h = Provider.New("MelriZo.GSP.Syderio.SyderioAPIHandler", "1001", Gstin, User, "24", "032024", down);
 
                 Assert.Equal("OK", Gateway.Call(h, "Download_GSTR2B"));
 
@@ -81,7 +79,7 @@ namespace Enterprise.Tests.MelriZo
             using (Gateway g = new Gateway())
             {
                 string down = Directory.CreateDirectory(Path.Combine(g.Dir, "down")).FullName;
-                object h = Gateway.New("MelriZo.GSP.Syderio.SyderioAPIHandler", "1001", Gstin, User, "24", "032024", down);
+                object h = Provider.New("MelriZo.GSP.Syderio.SyderioAPIHandler", "1001", Gstin, User, "24", "032024", down);
                 System.Windows.Forms.Timer t = new System.Windows.Forms.Timer { Interval = 100 };
                 t.Tick += (s, e) =>
                 {

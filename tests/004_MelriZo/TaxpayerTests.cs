@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.OleDb;
 using System.IO;
+using Enterprise.Tests.MelriZo24;
 using MelriZo.GSP;
 using MelriZo.GSP.Models;
 using Xunit;
@@ -37,19 +38,11 @@ namespace Enterprise.Tests.MelriZo
 
         static ResultData Exec(API api, Dictionary<string, string> query)
         {
-            object gsp = Gateway.New("MelriZo.GSP.GspHandler");
+            object gsp = Provider.New("MelriZo.GSP.GspHandler");
             gsp.GetType().GetProperty("CustomerID").SetValue(gsp, "1001");
             ApiParameters ap = new ApiParameters();
             ap.ApiRequestData = new RequestData { RequestID = Guid.NewGuid().ToString("N").ToUpper(), GSTIN = Gstin, HeaderParameters = new Dictionary<string, string>(), QueryParameters = query };
             return (ResultData)Gateway.Call(gsp, "ExecAPI_V2", global::MelriZo.GSP.GSP.Syderio, api, ap);
-        }
-
-        static DataTable Read(string yr, string sql)
-        {
-            DataTable t = new DataTable();
-            using (OleDbConnection c = new OleDbConnection("Provider=vfpoledb;Data Source=" + yr))
-                new OleDbDataAdapter(sql, c).Fill(t);
-            return t;
         }
 
         [Fact]
@@ -67,14 +60,14 @@ namespace Enterprise.Tests.MelriZo
 
                 ResultData tp = Exec(API.GET_TPDETAILS, new Dictionary<string, string> { { "gstin", Party } });
                 Assert.True(tp.Success, tp.ReturnMessage);
-                object md = Gateway.New("MelriZo.GSP.Syderio.SyderioMDataHandler", yr);
+                object md = Provider.New("MelriZo.GSP.Syderio.SyderioMDataHandler", yr);
                 Gateway.Call(md, "UpdateTaxpayerDetails", "P001", tp.ReturnObject);
 
                 ResultData rs = Exec(API.GET_TPRETSTATUS, new Dictionary<string, string> { { "gstin", Party }, { "fy", "2024-25" } });
                 Assert.True(rs.Success, rs.ReturnMessage);
                 Gateway.Call(md, "UpdateReturnStatus", "P001", rs.ReturnObject);
 
-                DataTable regs = Read(yr, "SELECT * FROM RKGSTR05");
+                DataTable regs = Provider.Query(yr, "SELECT * FROM RKGSTR05");
                 Assert.Single(regs.Rows);
                 DataRow r = regs.Rows[0];
                 // The return status refresh is stamped on the account's registration row.
@@ -85,12 +78,12 @@ namespace Enterprise.Tests.MelriZo
                 Assert.Equal("12,MG Road,Pune,Maharashtra,411001", r["GR05F14"].ToString().Trim());
                 Assert.Equal("Mumbai,Nagpur", r["GR05F15"].ToString().Trim());
                 Assert.Equal("Wholesale,Retail", r["GR05F16"].ToString().Trim());
-                DataTable rets = Read(yr, "SELECT * FROM RKGSTR06");
+                DataTable rets = Provider.Query(yr, "SELECT * FROM RKGSTR06");
                 Assert.Single(rets.Rows);
                 Assert.Equal("042024", rets.Rows[0]["GR06F02"].ToString().Trim());
                 Assert.Equal(new DateTime(2024, 5, 11), (DateTime)rets.Rows[0]["GR06F05"]);
                 // Each update is queued for the sync with the account's record GUID.
-                DataTable queue = Read(yr, "SELECT * FROM SOLMEZAE");
+                DataTable queue = Provider.Query(yr, "SELECT * FROM SOLMEZAE");
                 Assert.Equal(2, queue.Rows.Count);
                 Assert.Equal("GUID-P001", queue.Rows[0]["FIELD12"].ToString().Trim());
             }

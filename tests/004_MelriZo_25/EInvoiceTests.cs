@@ -1,6 +1,7 @@
 using System.Data;
 using System.IO;
 using System.Linq;
+using Enterprise.Tests.MelriZo24;
 using Xunit;
 
 namespace Enterprise.Tests.MelriZo25
@@ -28,7 +29,7 @@ namespace Enterprise.Tests.MelriZo25
             using (Portal p = new Portal())
             {
                 string yr = p.Company("co", Seller), rs = p.Folder("rs"), json = Path.Combine(p.Dir, "einv.json");
-                Portal.Exec(yr, "CREATE TABLE RKACCT41 (FIELD01 C(12), FIELD02 D, FIELD04 C(8), FIELD12 C(16), FIELD98 C(2))",
+                Provider.Sql(yr, "CREATE TABLE RKACCT41 (FIELD01 C(12), FIELD02 D, FIELD04 C(8), FIELD12 C(16), FIELD98 C(2))",
                     "INSERT INTO RKACCT41 VALUES ('SS0000000001', {^2024-03-05}, 'A0000001', 'INV/1', 'SS')",
                     "CREATE TABLE RKACCM01 (FIELD01 C(8), FIELD02 C(60), M01F05 C(15))", "INSERT INTO RKACCM01 VALUES ('A0000001', 'SHOP', '" + Buyer + "')",
                     "CREATE TABLE RKACCM02 (FIELD01 C(8), FIELD02 C(60), FIELD03 C(60), FIELD05 C(30), FIELD07 C(10), FIELD21 C(15), FIELD43 C(50), FIELD52 C(2))",
@@ -43,7 +44,7 @@ namespace Enterprise.Tests.MelriZo25
                     "INSERT INTO RKACCT61 (T61F01, T61F02, T61F05, T61F08, T61F13) VALUES ('SS0000000001', '1', 'GJ05AB1234', 120, 'R')");
                 Assert.True(1.Equals(Portal.Mr("EP_GENEINV", Seller, "SUPPLIER AND CO", "12 Ring Road", "", "Surat", "24-Gujarat", "395003", yr, "SS0000000001",
                     "0", "0", "0", "", "", "", "", 0, "", "24", 1)), Portal.LastError());
-                DataRow t61 = Portal.Table(yr, "SELECT * FROM RKACCT61").Rows[0];
+                DataRow t61 = Provider.Query(yr, "SELECT * FROM RKACCT61").Rows[0];
                 string irn = ((string)t61["T61F16"]).Trim();
                 Assert.Equal("A", t61["T61F19"]);
                 Assert.Equal("141000000001", ((string)t61["T61F11"]).Trim());
@@ -56,13 +57,13 @@ namespace Enterprise.Tests.MelriZo25
                 Assert.Equal(string.Join("#C#", new[] { "EInvData", "EInv_Sec", "EInv_HSN" }.Select(t => Path.Combine(rs, t + ".dbf"))),
                     Portal.Mr("GSTR1_DownloadeInvData", "032024", rs, Seller, yr));
                 Assert.Equal(new[] { "B2B", "CDNR", "CDNUR", "EXP", "HSN" },
-                    Portal.Table(rs, "SELECT * FROM EInvData ORDER BY SRNO").Rows.Cast<DataRow>().Select(r => ((string)r["sec_nm"]).Trim()));
-                DataTable sec = Portal.Table(rs, "SELECT * FROM EInv_Sec ORDER BY SRNO");
+                    Provider.Query(rs, "SELECT * FROM EInvData ORDER BY SRNO").Rows.Cast<DataRow>().Select(r => ((string)r["sec_nm"]).Trim()));
+                DataTable sec = Provider.Query(rs, "SELECT * FROM EInv_Sec ORDER BY SRNO");
                 Assert.Equal("INV/1", ((string)sec.Rows[0]["inum"]).Trim());
                 Assert.Equal(1000m, sec.Rows[0]["txval"]);
                 Assert.Equal(issued.Rows[0]["IRN"], ((string)sec.Rows[1]["irn"]).Trim());
                 Assert.Equal("CN/1", ((string)sec.Rows[1]["nt_num"]).Trim());
-                DataRow hsn = Portal.Table(rs, "SELECT * FROM EInv_HSN").Rows.Cast<DataRow>().Single();
+                DataRow hsn = Provider.Query(rs, "SELECT * FROM EInv_HSN").Rows.Cast<DataRow>().Single();
                 Assert.Equal(20m, hsn["qty"]);
                 Assert.Equal(2000m, hsn["txval"]);
 

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Linq;
+using Enterprise.Tests.MelriZo24;
 using Xunit;
 
 namespace Enterprise.Tests.MelriZo25
@@ -30,21 +31,21 @@ namespace Enterprise.Tests.MelriZo25
             using (Portal p = new Portal())
             {
                 string yr = p.Company("co", Gstin), data = p.Folder("data");
-                Portal.Exec(data, "CREATE DATABASE ewb");
-                Portal.Exec(System.IO.Path.Combine(data, "ewb.dbc"),
+                Provider.Sql(data, "CREATE DATABASE ewb");
+                Provider.Sql(System.IO.Path.Combine(data, "ewb.dbc"),
                     "CREATE TABLE EWAYBILL (" + string.Join(", ", Columns.Select(c => c + (Numbers.Contains(c) ? " N(14,2)" : " C(40)"))) + ", DOCDATE D, TRANSDOCDATE D)",
                     "INSERT INTO EWAYBILL (" + string.Join(", ", Columns) + ", DOCDATE, TRANSDOCDATE) VALUES ("
                     + string.Join(", ", Columns.Select((c, i) => Numbers.Contains(c) ? Values[i] : "'" + Values[i] + "'")) + ", {^2024-03-05}, {^2024-03-05})");
-                Portal.Exec(yr, "CREATE TABLE RKACCT61 (T61F01 C(20), T61F02 C(2), T61F11 C(12), T61F14 T, T61F15 T)",
+                Provider.Sql(yr, "CREATE TABLE RKACCT61 (T61F01 C(20), T61F02 C(2), T61F11 C(12), T61F14 T, T61F15 T)",
                     "INSERT INTO RKACCT61 (T61F01, T61F02, T61F11) VALUES ('V1', '1', '')");
                 Assert.True(1.Equals(Portal.Mr("EP_GENEWB", data, "V1", yr, Gstin)), Portal.LastError());
-                DataRow r = Portal.Table(yr, "SELECT * FROM RKACCT61").Rows[0];
+                DataRow r = Provider.Query(yr, "SELECT * FROM RKACCT61").Rows[0];
                 Assert.Equal("141000000001", ((string)r["T61F11"]).Trim());
                 Assert.Equal(DateTime.Today, ((DateTime)r["T61F14"]).Date);
 
-                Portal.Exec(yr, "UPDATE RKACCT61 SET T61F15 = {}");
+                Provider.Sql(yr, "UPDATE RKACCT61 SET T61F15 = {}");
                 Assert.True(1.Equals(Portal.Mr("EP_GETEWB", "141000000001", "V1", yr, Gstin)), Portal.LastError());
-                r = Portal.Table(yr, "SELECT * FROM RKACCT61").Rows[0];
+                r = Provider.Query(yr, "SELECT * FROM RKACCT61").Rows[0];
                 Assert.Equal(DateTime.Today.AddDays(3).AddHours(23).AddMinutes(59).AddSeconds(59), r["T61F15"]);
 
                 Assert.Equal(1, Portal.Mr("EP_CENEWB", "141000000001", "2", "Order cancelled", yr));

@@ -2,6 +2,7 @@ using System.Data;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using Enterprise.Tests.MelriZo24;
 using Xunit;
 
 namespace Enterprise.Tests.MelriZo25
@@ -31,14 +32,14 @@ namespace Enterprise.Tests.MelriZo25
 
                 string rs = p.Folder("rs");
                 Assert.Equal(Path.Combine(rs, "GSTR1Main.dbf") + "#C#" + Path.Combine(rs, "GSTR1Sub.dbf"), Portal.Mr("GSTR1_GetGSTR1Summary", "032024", "R1", rs, 0, yr));
-                DataRow main = Portal.Table(rs, "SELECT * FROM GSTR1Main").Rows.Cast<DataRow>().Single();
+                DataRow main = Provider.Query(rs, "SELECT * FROM GSTR1Main").Rows.Cast<DataRow>().Single();
                 Assert.Equal("B2B", ((string)main["sec_nm"]).Trim());
                 Assert.Equal(Supplier, ((string)main["gstin"]).Trim());
                 Assert.Equal(2m, main["ttl_rec"]);
                 Assert.Equal(3000m, main["ttl_tax"]);
                 Assert.Equal(270m, main["ttl_cgst"]);
                 Assert.Equal(3540m, main["ttl_val"]);
-                DataRow sub = Portal.Table(rs, "SELECT * FROM GSTR1Sub").Rows.Cast<DataRow>().Single();
+                DataRow sub = Provider.Query(rs, "SELECT * FROM GSTR1Sub").Rows.Cast<DataRow>().Single();
                 Assert.Equal("B2B_4A", ((string)sub["sec_nm_s"]).Trim());
                 Assert.Equal(1m, sub["srno"]);
             }

@@ -1,6 +1,7 @@
 using System.Data;
 using System.IO;
 using System.Linq;
+using Enterprise.Tests.MelriZo24;
 using Xunit;
 
 namespace Enterprise.Tests.MelriZo25
@@ -29,20 +30,20 @@ namespace Enterprise.Tests.MelriZo25
                 string yr = Supply(p), rs = p.Folder("rs"), act = p.Folder("act");
 
                 Assert.Equal("IMS Section File is ready at : " + Path.Combine(rs, "ImsSection.dbf"), Portal.Mr("IMS_getInvoices", Buyer, yr, rs));
-                DataTable sec = Portal.Table(rs, "SELECT * FROM ImsSection ORDER BY inum");
+                DataTable sec = Provider.Query(rs, "SELECT * FROM ImsSection ORDER BY inum");
                 Assert.Equal(new[] { "S-1", "S-2" }, sec.Rows.Cast<DataRow>().Select(r => ((string)r["inum"]).Trim()));
                 Assert.Equal("SUPPLIER AND CO", ((string)sec.Rows[0]["tradenm"]).Trim());
                 Assert.Equal("N", ((string)sec.Rows[0]["act"]).Trim());
 
                 File.Copy(Path.Combine(rs, "ImsSection.dbf"), Path.Combine(act, "IMS_B2B.dbf"));
-                Portal.Exec(act, "UPDATE IMS_B2B SET ACT = 'A' WHERE inum = 'S-1'", "UPDATE IMS_B2B SET ACT = 'R' WHERE inum = 'S-2'");
+                Provider.Sql(act, "UPDATE IMS_B2B SET ACT = 'A' WHERE inum = 'S-1'", "UPDATE IMS_B2B SET ACT = 'R' WHERE inum = 'S-2'");
                 string saved = (string)Portal.Mr("IMS_SaveAction", Buyer, yr, act);
                 Assert.StartsWith("Reference_ID : IMS", saved);
                 Assert.Equal("IMS Saved Action Status : P, Count : 2, Error Count : 0",
                     Portal.Mr("IMS_GetSavedActionStatus", Buyer, yr, rs, saved.Substring("Reference_ID : ".Length)));
 
                 Assert.Equal("IMS GetCount File is ready at : " + Path.Combine(rs, "ImsCount.dbf"), Portal.Mr("IMS_getCount", Buyer, yr, rs));
-                DataRow b2b = Portal.Table(rs, "SELECT * FROM ImsCount").Rows.Cast<DataRow>().Single(r => ((string)r["sec_nm"]).Trim() == "B2B");
+                DataRow b2b = Provider.Query(rs, "SELECT * FROM ImsCount").Rows.Cast<DataRow>().Single(r => ((string)r["sec_nm"]).Trim() == "B2B");
                 Assert.Equal(new[] { 0m, 1m, 1m, 2m }, new[] { "noaction", "accept", "reject", "ttl_cnt" }.Select(c => (decimal)b2b[c]));
 
                 Assert.Equal("IMS Get Status : N for period : 032024", Portal.Mr("IMS_getStatus", Buyer, yr, rs));

@@ -1,6 +1,4 @@
 using System;
-using System.Data;
-using System.Data.OleDb;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -81,23 +79,6 @@ namespace Enterprise.Tests.MelriZo25
         public static string LastError()
         {
             return global::MelriZo.GlobalClass._lastError;
-        }
-
-        public static DataTable Table(string folder, string sql)
-        {
-            DataTable t = new DataTable();
-            using (OleDbConnection c = new OleDbConnection("Provider=vfpoledb;Data Source=" + folder))
-                new OleDbDataAdapter(sql, c).Fill(t);
-            return t;
-        }
-
-        public static void Exec(string folder, params string[] sql)
-        {
-            using (OleDbConnection c = new OleDbConnection("Provider=vfpoledb;Data Source=" + folder))
-            {
-                c.Open();
-                foreach (string s in sql) new OleDbCommand(s, c).ExecuteNonQuery();
-            }
         }
 
         // The user's side of the dialogs: terms agreed, the first signatory chosen, the OTP the

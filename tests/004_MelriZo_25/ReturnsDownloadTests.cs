@@ -1,6 +1,7 @@
 using System.Data;
 using System.IO;
 using System.Linq;
+using Enterprise.Tests.MelriZo24;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -30,7 +31,7 @@ namespace Enterprise.Tests.MelriZo25
 
         static string[] Invoices(string folder, string table)
         {
-            return Portal.Table(folder, "SELECT * FROM " + table).Rows.Cast<DataRow>()
+            return Provider.Query(folder, "SELECT * FROM " + table).Rows.Cast<DataRow>()
                 .Select(r => r.ItemArray.OfType<string>().Select(v => v.Trim()).First(v => v.StartsWith("S-"))).OrderBy(v => v).ToArray();
         }
 
@@ -65,7 +66,7 @@ namespace Enterprise.Tests.MelriZo25
                 string yr = Supply(p, true), rs = p.Folder("rs"), act = p.Folder("act"), dbf = p.Folder("g2b");
                 Portal.Mr("IMS_getInvoices", Buyer, yr, rs);
                 File.Copy(Path.Combine(rs, "ImsSection.dbf"), Path.Combine(act, "IMS_B2B.dbf"));
-                Portal.Exec(act, "UPDATE IMS_B2B SET ACT = 'R' WHERE inum = 'S-2'");
+                Provider.Sql(act, "UPDATE IMS_B2B SET ACT = 'R' WHERE inum = 'S-2'");
                 Assert.StartsWith("Reference_ID", (string)Portal.Mr("IMS_SaveAction", Buyer, yr, act));
                 Assert.StartsWith("2B", (string)Portal.Mr("IMS_Generate2B", Buyer, yr, "032024"));
 

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using Enterprise.Tests.MelriZo24;
 using Xunit;
 
 namespace Enterprise.Tests.MelriZo25
@@ -15,7 +16,7 @@ namespace Enterprise.Tests.MelriZo25
         static string Year(Portal p)
         {
             string yr = p.Company("co", Company);
-            Portal.Exec(yr,
+            Provider.Sql(yr,
                 "CREATE TABLE RKGSTR05 (GR05F01 C(10), GR05F02 C(10), GR05F03 C(15), GR05F04 C(20), GR05F05 T, GR05F06 C(100), GR05F07 C(100), GR05F08 C(10), GR05F09 D, GR05F10 D, " +
                 "GR05F11 C(30), GR05F12 C(100), GR05F13 C(100), GR05F14 C(254), GR05F15 C(254), GR05F16 C(254), GR05F17 C(50), GR05F18 T, GR05F19 C(1))",
                 "CREATE TABLE RKGSTR06 (GR06F01 C(10), GR06F02 C(6), GR06F03 C(10), GR06F04 C(20), GR06F05 D)");
@@ -37,13 +38,13 @@ namespace Enterprise.Tests.MelriZo25
                 string yr = Year(p);
 
                 Assert.True(1.Equals(Portal.Mr("GP_GetTPDetails", yr, Party, "P001", login)), Portal.LastError());
-                DataRow r = Portal.Table(yr, "SELECT * FROM RKGSTR05").Rows.Cast<DataRow>().Single();
+                DataRow r = Provider.Query(yr, "SELECT * FROM RKGSTR05").Rows.Cast<DataRow>().Single();
                 Assert.Equal(Party, ((string)r["GR05F03"]).Trim());
                 Assert.Equal("SUPPLIER AND CO", ((string)r["GR05F07"]).Trim());
                 Assert.Equal(new DateTime(2017, 7, 1), r["GR05F09"]);
 
                 Assert.True(1.Equals(Portal.Mr("GP_GetTPReturnStatus", yr, Party, "2023-24", "P001", login)), Portal.LastError());
-                DataRow s = Portal.Table(yr, "SELECT * FROM RKGSTR06").Rows.Cast<DataRow>().Single();
+                DataRow s = Provider.Query(yr, "SELECT * FROM RKGSTR06").Rows.Cast<DataRow>().Single();
                 Assert.Equal(new[] { "032024", "GSTR1", "Filed" }, new[] { "GR06F02", "GR06F03", "GR06F04" }.Select(c => ((string)s[c]).Trim()));
                 Assert.Equal(DateTime.Today, s["GR06F05"]);
             }
