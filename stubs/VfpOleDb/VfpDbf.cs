@@ -508,7 +508,7 @@ namespace System.Data.OleDb
                     name = name.Substring(0, Math.Min(name.Length, 10 - n.ToString().Length)) + n;
                 shortNames.Add(name);
                 byte[] nm = Encoding.ASCII.GetBytes(name.ToUpperInvariant());
-                Array.Copy(nm, 0, h, p, Math.Min(10, nm.Length));
+                Array.Copy(nm, 0, h, p, nm.Length);
                 h[p + 11] = (byte)f.Type;
                 Array.Copy(BitConverter.GetBytes(f.Offset), 0, h, p + 12, 4);
                 h[p + 16] = (byte)f.Length;

@@ -576,8 +576,6 @@ namespace System.Data.OleDb
             string path = VfpPath.Table(conn.Folder, name);
             if (File.Exists(path)) throw new OleDbException("File '" + Path.GetFileName(path).ToLowerInvariant() + "' already exists.");
             if (!Directory.Exists(Path.GetDirectoryName(path))) throw new OleDbException("File access is denied.");
-            foreach (VfpField f in fields)
-                if (f.Name.Length > (free ? 10 : 128)) f.Name = f.Name.Substring(0, free ? 10 : 128);
             // a table of the database names its .dbc relative to its own folder
             string backlink = free ? null : Uri.UnescapeDataString(new Uri(Path.GetFullPath(path)).MakeRelativeUri(new Uri(Path.GetFullPath(conn.Dbc))).ToString()).Replace('/', '\\');
             VfpDbf.Create(path, fields, backlink);
