@@ -39,8 +39,7 @@ namespace AxMRDLLGT95
 
         private string Me(out GstResponse refused)
         {
-            string gstin = Portal.SignIn(companyPath);
-            refused = gstin == null ? GstResponse.Fail("AUTH4033", "Not signed in to the GST portal: no GT95LOGIN.TXT in " + companyPath) : null;
+            string gstin = Portal.SignIn(companyPath, "AUTH4033", "GST portal", out refused);
             signedIn = gstin != null;
             return gstin;
         }
@@ -62,10 +61,14 @@ namespace AxMRDLLGT95
             return gstin + "_" + retPrd + ".json";
         }
 
+        private static JObject EmptyReturn(string gstin, string retPrd)
+        {
+            return new JObject { ["gstin"] = gstin, ["fp"] = retPrd, ["state"] = "NF", ["uploads"] = new JArray() };
+        }
+
         private static JObject Return(string gstin, string retPrd)
         {
-            return Portal.Read("returns", ReturnName(gstin, retPrd))
-                ?? new JObject { ["gstin"] = gstin, ["fp"] = retPrd, ["state"] = "NF", ["uploads"] = new JArray() };
+            return Portal.Read("returns", ReturnName(gstin, retPrd)) ?? EmptyReturn(gstin, retPrd);
         }
 
         private static void Save(JObject ret)
@@ -202,7 +205,7 @@ namespace AxMRDLLGT95
             if (gstin != me) return GstResponse.Fail("RET191110", "GSTIN " + gstin + " is not the GSTIN signed in " + me);
             JObject ret = Return(me, retPrd);
             if ((string)ret["state"] == "FIL") return Json(PortalError("RET191112", "GSTR1 for " + retPrd + " is already filed"));
-            Portal.Write("returns", ReturnName(me, retPrd), new JObject { ["gstin"] = me, ["fp"] = retPrd, ["state"] = "NF", ["uploads"] = new JArray() });
+            Save(EmptyReturn(me, retPrd));
             return Json(new JObject { ["status"] = 1, ["data"] = new JObject { ["reference_id"] = Portal.NewId("RS"), ["trans_id"] = Portal.NewId("TR") } });
         }
 
@@ -283,7 +286,7 @@ namespace AxMRDLLGT95
             }
         }
 
-        private static JObject Totals(string name, string sec, IEnumerable<JObject[]> docs)
+        private static JObject Totals(string name, IEnumerable<JObject[]> docs)
         {
             List<JObject[]> list = docs.ToList();
             Func<string, decimal> sum = f => list.Sum(d => d.Skip(1).Sum(i => Portal.Dec(i[f])));
@@ -301,20 +304,22 @@ namespace AxMRDLLGT95
             };
         }
 
+        /// <summary>The sub-section of the summary a B2B invoice counts in.</summary>
+        private static string SubKey(JObject inv)
+        {
+            return (string)inv["inv_typ"] == "SEWP" || (string)inv["inv_typ"] == "SEWOP" ? "B2B_6B" : (string)inv["inv_typ"] == "DE" ? "B2B_6C" : (string)inv["rchrg"] == "Y" ? "B2B_4B" : "B2B_4A";
+        }
+
         private static JObject Summary(JObject ret)
         {
             JObject data = (JObject)ret["data"] ?? new JObject();
             JArray secs = new JArray();
             foreach (JProperty sec in data.Properties().Where(p => p.Name != "gstin" && p.Name != "fp" && p.Name != "gt" && p.Name != "cur_gt"))
             {
-                JObject s = Totals(sec.Name.ToUpper(), sec.Name, Documents(sec.Name, sec.Value));
+                List<JObject[]> docs = Documents(sec.Name, sec.Value).ToList();
+                JObject s = Totals(sec.Name.ToUpper(), docs);
                 if (sec.Name == "b2b")
-                {
-                    var subs = sec.Value.SelectMany(g => (JArray)g["inv"]).GroupBy(i =>
-                        (string)i["inv_typ"] == "SEWP" || (string)i["inv_typ"] == "SEWOP" ? "B2B_6B" : (string)i["inv_typ"] == "DE" ? "B2B_6C" : (string)i["rchrg"] == "Y" ? "B2B_4B" : "B2B_4A");
-                    s["sub_sections"] = new JArray(subs.OrderBy(g => g.Key).Select(g =>
-                        Totals(g.Key, "b2b", g.Select(doc => new[] { (JObject)doc }.Concat(((JArray)doc["itms"] ?? new JArray()).Select(i => (JObject)i["itm_det"])).ToArray()))));
-                }
+                    s["sub_sections"] = new JArray(docs.GroupBy(d => SubKey(d[0])).OrderBy(g => g.Key).Select(g => Totals(g.Key, g)));
                 secs.Add(s);
             }
             return new JObject
@@ -504,11 +509,12 @@ namespace AxMRDLLGT95
 
         /// <summary>
         /// The invoices and notes the suppliers' GSTR-1 holds for the recipient, with their
-        /// section (B2B, CN, DN), supplier, period and the recipient's action (N, A, R, P).
+        /// section (B2B, CN, DN), supplier, period and the recipient's action (N, A, R, P), from
+        /// its IMS record (read when not given).
         /// </summary>
-        private static List<JObject> Inward(string gstin)
+        private static List<JObject> Inward(string gstin, JObject ims = null)
         {
-            JObject ims = Portal.Read("ims", gstin + ".json") ?? new JObject();
+            ims = ims ?? Portal.Read("ims", gstin + ".json") ?? new JObject();
             JObject actions = (JObject)ims["actions"] ?? new JObject();
             List<JObject> list = new List<JObject>();
             foreach (JObject ret in Portal.Gstr1Returns())
@@ -588,8 +594,8 @@ namespace AxMRDLLGT95
             if (me == null) return refused;
             JObject p = JObject.Parse(payload);
             if ((string)p["rtin"] != me) return GstResponse.Fail("RET191110", "GSTIN " + (string)p["rtin"] + " is not the GSTIN signed in " + me);
-            List<JObject> inward = Inward(me);
             JObject ims = Portal.Read("ims", me + ".json") ?? new JObject { ["actions"] = new JObject(), ["requests"] = new JObject() };
+            List<JObject> inward = Inward(me, ims);
             int proc = 0, err = 0;
             JArray errors = new JArray();
             foreach (var sec in new[] { new[] { "b2b", "B2B" }, new[] { "b2bcn", "CN" }, new[] { "b2bdn", "DN" } })

@@ -83,8 +83,9 @@ namespace AxMRDLLGT95
         /// </summary>
         public GstResponse GENEINV(string jsonPath)
         {
-            string me = Portal.SignIn(companyPath);
-            if (me == null) return GstResponse.Fail("1005", "Not signed in to the e-invoice portal: no GT95LOGIN.TXT in " + companyPath);
+            GstResponse refused;
+            string me = Portal.SignIn(companyPath, "1005", "e-invoice portal", out refused);
+            if (me == null) return refused;
             JToken file = JToken.Parse(File.ReadAllText(jsonPath));
             JArray invoices = file as JArray ?? new JArray(file);
             DataTable table = new DataTable();
@@ -127,8 +128,9 @@ namespace AxMRDLLGT95
         /// </summary>
         public GstResponse CANEINV(string irn, int reasonCode, string remarks)
         {
-            string me = Portal.SignIn(companyPath);
-            if (me == null) return GstResponse.Fail("1005", "Not signed in to the e-invoice portal: no GT95LOGIN.TXT in " + companyPath);
+            GstResponse refused;
+            string me = Portal.SignIn(companyPath, "1005", "e-invoice portal", out refused);
+            if (me == null) return refused;
             JObject rec = Portal.Read("einv", (irn ?? "").Trim() + ".json");
             if (rec == null || (string)rec["invoice"]["SellerDtls"]["Gstin"] != me) return GstResponse.Fail("2148", "No e-invoice with IRN " + irn);
             if ((string)rec["Status"] != "ACT") return GstResponse.Fail("9999", "E-invoice " + irn + " is already cancelled");

@@ -47,8 +47,9 @@ namespace AxMRDLLGT95
 
         public GstResponse GENEWB(string jsonPath)
         {
-            string me = Portal.SignIn(companyPath);
-            if (me == null) return GstResponse.Fail("238", "Not signed in to the e-way bill portal: no GT95LOGIN.TXT in " + companyPath);
+            GstResponse refused;
+            string me = Portal.SignIn(companyPath, "238", "e-way bill portal", out refused);
+            if (me == null) return refused;
             JObject model = JObject.Parse(File.ReadAllText(jsonPath));
             DataTable table = new DataTable();
             foreach (string c in new[] { "Doc No", "EWB No", "EWD Date", "Valid Till Date", "Error" }) table.Columns.Add(c);
@@ -78,13 +79,8 @@ namespace AxMRDLLGT95
 
         private JObject Bill(string ewbNo, out GstResponse refused)
         {
-            string me = Portal.SignIn(companyPath);
-            refused = null;
-            if (me == null)
-            {
-                refused = GstResponse.Fail("238", "Not signed in to the e-way bill portal: no GT95LOGIN.TXT in " + companyPath);
-                return null;
-            }
+            string me = Portal.SignIn(companyPath, "238", "e-way bill portal", out refused);
+            if (me == null) return null;
             JObject ewb = Portal.Read("ewb", (ewbNo ?? "").Trim() + ".json");
             if (ewb == null || (string)ewb["gstin"] != me)
                 refused = GstResponse.Fail("325", "No e-way bill " + ewbNo + " of GSTIN " + me);

@@ -73,6 +73,16 @@ namespace AxMRDLLGT95
             return string.IsNullOrEmpty(gstin) ? null : gstin.ToUpper();
         }
 
+        /// <summary>
+        /// The GSTIN signed in, or null with the portal's refusal (its error code) when there is none.
+        /// </summary>
+        internal static string SignIn(string companyPath, string code, string portalName, out GstResponse refused)
+        {
+            string gstin = SignIn(companyPath);
+            refused = gstin == null ? GstResponse.Fail(code, "Not signed in to the " + portalName + ": no GT95LOGIN.TXT in " + companyPath) : null;
+            return gstin;
+        }
+
         internal static string Sha256(string text)
         {
             using (SHA256 sha = SHA256.Create())
