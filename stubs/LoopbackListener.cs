@@ -1,8 +1,10 @@
 // Part of the stand-ins in stubs/: the HTTP listener on 127.0.0.1 that each stand-in server answers on.
 // Each server's project compiles this file.
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 
 namespace Stubs
@@ -47,11 +49,23 @@ namespace Stubs
             }) { IsBackground = true }.Start();
         }
 
+        /// <summary>The whole request body as UTF-8 text.</summary>
+        public static string ReadBody(HttpListenerRequest request)
+        {
+            using (StreamReader r = new StreamReader(request.InputStream, Encoding.UTF8)) return r.ReadToEnd();
+        }
+
         /// <summary>Writes the whole answer and ends it.</summary>
         public static void Send(HttpListenerResponse response, int status, string contentType, byte[] body)
         {
             response.StatusCode = status;
             response.ContentType = contentType;
+            Send(response, body);
+        }
+
+        /// <summary>Writes the whole answer, with the status and type already set, and ends it.</summary>
+        public static void Send(HttpListenerResponse response, byte[] body)
+        {
             response.ContentLength64 = body.Length;
             response.OutputStream.Write(body, 0, body.Length);
             response.Close();

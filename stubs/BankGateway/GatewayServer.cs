@@ -82,7 +82,7 @@ namespace BankGateway
             string body;
             try
             {
-                string raw = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
+                string raw = Stubs.LoopbackListener.ReadBody(ctx.Request);
                 string plain = Crypt(JsonConvert.DeserializeObject<string>(raw), false);
                 if (!plain.StartsWith(prefix)) throw new InvalidDataException("BAD REQUEST");
                 JObject req = JObject.Parse(plain.Substring(prefix.Length));

@@ -134,8 +134,7 @@ namespace DSyncServer
             try
             {
                 string path = ctx.Request.Url.AbsolutePath.Trim('/');
-                string body;
-                using (StreamReader sr = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = sr.ReadToEnd();
+                string body = Stubs.LoopbackListener.ReadBody(ctx.Request);
                 NameValueCollection fields = new NameValueCollection(ctx.Request.QueryString);
                 if (body.TrimStart().StartsWith("{"))
                 {
@@ -300,9 +299,10 @@ namespace DSyncServer
                 MemoryStream ms;
                 if (!TempFiles.TryGetValue(f["FNAME"] ?? "", out ms)) return Reply.Fail(404, "File not found.");
                 byte[] data = ms.ToArray();
-                if (Sha1(data) != (f["SHA1"] ?? "").ToUpper()) return Reply.Fail(400, "File hash mismatch.");
+                string sha = Sha1(data);
+                if (sha != (f["SHA1"] ?? "").ToUpper()) return Reply.Fail(400, "File hash mismatch.");
                 TempFiles.Remove(f["FNAME"]);
-                Packets.Add(new Packet { ID = nextPacket++, SyncID = m.SyncID, FromNode = m.NodeID, Year = Int(f["YRNO"]), Data = data, SHA1 = Sha1(data), Info = new NameValueCollection(f) });
+                Packets.Add(new Packet { ID = nextPacket++, SyncID = m.SyncID, FromNode = m.NodeID, Year = Int(f["YRNO"]), Data = data, SHA1 = sha, Info = new NameValueCollection(f) });
                 return Reply.Json("Saved");
             });
         }

@@ -85,9 +85,7 @@ namespace GspGateway
             string body;
             try
             {
-                string text;
-                using (StreamReader r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) text = r.ReadToEnd();
-                JObject req = JObject.Parse(text);
+                JObject req = JObject.Parse(Stubs.LoopbackListener.ReadBody(ctx.Request));
                 lock (sync)
                 {
                     Requests.Add(req);

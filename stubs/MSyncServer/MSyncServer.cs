@@ -102,8 +102,7 @@ namespace MSyncServer
             try
             {
                 string path = ctx.Request.Url.AbsolutePath.TrimStart('/');
-                string body;
-                using (StreamReader sr = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = sr.ReadToEnd();
+                string body = Stubs.LoopbackListener.ReadBody(ctx.Request);
                 var route = Routes.FirstOrDefault(r => r.Item1 == ctx.Request.HttpMethod && path.StartsWith(r.Item2, StringComparison.OrdinalIgnoreCase));
                 reply = route == null ? HttpReply.Fail(404, "Not found: " + path)
                     : route.Item3(path.Substring(route.Item2.Length), new NameValueQuery(ctx.Request.QueryString), body);

@@ -73,7 +73,7 @@ namespace SubServer
                 {
                     body = Encoding.UTF8.GetBytes(text);
                 }
-                Stubs.LoopbackListener.Send(ctx.Response, ctx.Response.StatusCode, ctx.Response.ContentType, body);
+                Stubs.LoopbackListener.Send(ctx.Response, body);
             }
             catch (Exception ex)
             {

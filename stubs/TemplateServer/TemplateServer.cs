@@ -56,7 +56,7 @@ namespace TemplateServer
                     ctx.Response.StatusCode = 404;
                     body = Encoding.UTF8.GetBytes("not found");
                 }
-                Stubs.LoopbackListener.Send(ctx.Response, ctx.Response.StatusCode, ctx.Response.ContentType, body);
+                Stubs.LoopbackListener.Send(ctx.Response, body);
             }
             catch (Exception ex)
             {

@@ -101,8 +101,7 @@ namespace UploadProvider
             string body;
             try
             {
-                string text;
-                using (StreamReader r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) text = r.ReadToEnd();
+                string text = Stubs.LoopbackListener.ReadBody(ctx.Request);
                 lock (sync) body = Handle(ctx.Request, text, ref status);
             }
             catch (Exception ex)
@@ -146,7 +145,8 @@ namespace UploadProvider
         {
             JObject value = body["gstValue"] as JObject;
             string fp = value == null ? "" : (string)value["fp"] ?? "";
-            string refused = value == null ? "gstValue is missing" : (string)value["gstin"] != gstin ? "GSTIN of the return differs from GSTINNO" : !Period(fp).HasValue ? "Invalid return period " + fp : null;
+            DateTime? period = Period(fp);
+            string refused = value == null ? "gstValue is missing" : (string)value["gstin"] != gstin ? "GSTIN of the return differs from GSTINNO" : !period.HasValue ? "Invalid return period " + fp : null;
             if (refused != null)
             {
                 status = 400;
@@ -161,7 +161,7 @@ namespace UploadProvider
                 JArray errors = new JArray();
                 foreach (JObject rec in records)
                 {
-                    string[] error = Check(ret, gstin, Period(fp).Value, rec);
+                    string[] error = Check(ret, gstin, period.Value, rec);
                     if (error == null) continue;
                     rec["gstin"] = gstin;
                     rec["fp"] = fp;
