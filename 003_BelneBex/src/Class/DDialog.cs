@@ -9,6 +9,12 @@ namespace BelneBex.Class
 
         private string _title = "";
 
+        // The form of an earlier export is closed, or this one's is not up yet.
+        private bool NoWindow
+        {
+            get { return fpg == null || fpg.IsDisposed || !fpg.IsHandleCreated; }
+        }
+
         public DDialog(string title)
         {
             this._title = title;
@@ -27,7 +33,7 @@ namespace BelneBex.Class
         public void CloseDlg()
         {
             // A dialog already closed (by the worker itself) has no window left to close.
-            if (fpg == null || fpg.IsDisposed || !fpg.IsHandleCreated) return;
+            if (NoWindow) return;
             
             if (fpg.InvokeRequired)
             {
@@ -44,15 +50,14 @@ namespace BelneBex.Class
 
         public void ChangeTitle(string tlt)
         {
-            // The form of an earlier export is closed, and this one's is not up yet.
-            if (fpg == null || fpg.IsDisposed || !fpg.IsHandleCreated) return;
+            if (NoWindow) return;
 
             fpg.ChangeTitle(tlt);
         }
 
         public void ChangeProgress(string desc)
         {
-            if (fpg == null || fpg.IsDisposed || !fpg.IsHandleCreated) return;
+            if (NoWindow) return;
 
             fpg.ChangeProgress(desc);
         }
