@@ -10,10 +10,10 @@ namespace Enterprise.Tests
     sealed class OnTestThreadAttribute : Xunit.Sdk.BeforeAfterTestAttribute
     {
         static int thread;
+        static readonly System.Reflection.FieldInfo control = typeof(System.Windows.Forms.WindowsFormsSynchronizationContext).GetField("invoke_control", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
 
         public override void Before(System.Reflection.MethodInfo methodUnderTest)
         {
-            System.Reflection.FieldInfo control = typeof(System.Windows.Forms.WindowsFormsSynchronizationContext).GetField("invoke_control", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
             if (control == null || thread == System.Threading.Thread.CurrentThread.ManagedThreadId)
                 return;
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(System.Windows.Forms.WindowsFormsSynchronizationContext).TypeHandle);

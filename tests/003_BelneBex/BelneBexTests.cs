@@ -20,6 +20,7 @@ using Ionic.Zip;
 using Newtonsoft.Json;
 using OfficeOpenXml;
 using Xunit;
+using Ui = Enterprise.Tests.LorbeDor.Ui;
 
 namespace Enterprise.Tests.BelneBex
 {
@@ -382,18 +383,12 @@ namespace Enterprise.Tests.BelneBex
                 + "Place_Of_Supply C(40), Differential_of_TaxRate C(1), SupplyCovered_Under_Sec_7 C(1), HSN C(8), " + amounts + ")",
                 "INSERT INTO GXB2B (GSTIN_of_Recipient, Document_Number, Document_Date, Document_Value, Taxable_Value, IGST_Amount) VALUES ('29AAPFU0939F1ZV', 'INV-9', '05-04-2024', 1180, 1000, 180)");
             File.Move(GstTemplates.WriteZip("GSTANX1", co), "GSTANX1.zip");
-            var t = new Timer { Interval = 200 };
-            t.Tick += (s, e) =>
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f is FrmAgree || f is frmGANX1ExpDlg).ToList())
-                    ((Button)f.AcceptButton).PerformClick();
-            };
-            t.Start();
             try
             {
-                Assert.Equal(1, MR.ExportMiracleGstAnx1(Gstin, co, "CO", Path.Combine(co, "anx1"), "2024-25", "2024-2025", 1));
+                Ui.Drive(() => Assert.Equal(1, MR.ExportMiracleGstAnx1(Gstin, co, "CO", Path.Combine(co, "anx1"), "2024-25", "2024-2025", 1)),
+                    Ui.On<FrmAgree>(f => ((Button)f.AcceptButton).PerformClick()), Ui.On<frmGANX1ExpDlg>(f => ((Button)f.AcceptButton).PerformClick()));
             }
-            finally { t.Dispose(); File.Delete("GSTANX1.zip"); }
+            finally { File.Delete("GSTANX1.zip"); }
             string xlsx = Path.Combine(co, "anx1.xlsx");
             Assert.Equal("27-Maharashtra", Cell(xlsx, "B2C", "A3"));
             Assert.Equal(500d, Convert.ToDouble(Cell(xlsx, "B2C", "E3")));

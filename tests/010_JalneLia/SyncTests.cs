@@ -53,9 +53,11 @@ namespace Enterprise.Tests.JalneLia
         void UploadPass()
         {
             UploadManager um = Loop();
-            BackgroundWorker bw = (BackgroundWorker)typeof(UploadManager).GetField("bw", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(um);
-            typeof(UploadManager).GetMethod("bw_DoWork", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(um, new object[] { bw, null });
+            work.Invoke(um, new object[] { worker.GetValue(um), null });
         }
+
+        static readonly FieldInfo worker = typeof(UploadManager).GetField("bw", BindingFlags.NonPublic | BindingFlags.Instance);
+        static readonly MethodInfo work = typeof(UploadManager).GetMethod("bw_DoWork", BindingFlags.NonPublic | BindingFlags.Instance);
 
         /// <summary>The upload manager as its Start leaves it once checkCondition has passed.</summary>
         UploadManager Loop()
@@ -65,9 +67,8 @@ namespace Enterprise.Tests.JalneLia
             um.dm = new DownloadManager(sh._sSetup, m);
             um.im = new ImportManager(sh._sSetup, m);
             BackgroundWorker bw = new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
-            MethodInfo work = typeof(UploadManager).GetMethod("bw_DoWork", BindingFlags.NonPublic | BindingFlags.Instance);
             bw.DoWork += (o, e) => work.Invoke(um, new object[] { o, e });
-            typeof(UploadManager).GetField("bw", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(um, bw);
+            worker.SetValue(um, bw);
             m.IsSubscriptionOK = m.IsSyncIDVerify = m.IsActiveNodeExist = true;
             return um;
         }
@@ -294,15 +295,11 @@ namespace Enterprise.Tests.JalneLia
         {
             Company();
             File.WriteAllText(Path.Combine(env.Cmp, "WifiUser.xml"), "<NewDataSet><User><Uname>Ravi</Uname><Mobile>98200</Mobile><Imei>IMEI1</Imei><Allow>LS</Allow><Mode>A</Mode></User></NewDataSet>");
-            System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            l.Start();
-            using (System.Net.Sockets.TcpClient phone = new System.Net.Sockets.TcpClient("127.0.0.1", ((System.Net.IPEndPoint)l.LocalEndpoint).Port))
+            StreamReader rd;
+            StreamWriter wr;
+            using (System.Net.Sockets.TcpClient phone = Phone(out rd, out wr))
             {
-                Activator.CreateInstance(typeof(SyncHandler).Assembly.GetType("JalneLia.Class.WSync"), l.AcceptTcpClient(), sh._sSetup, m);
-                l.Stop();
                 phone.ReceiveTimeout = 20000;
-                StreamReader rd = new StreamReader(phone.GetStream());
-                StreamWriter wr = new StreamWriter(phone.GetStream()) { AutoFlush = true };
                 Func<string, string> ask = c => { wr.WriteLine(c); return rd.ReadLine(); };
                 Assert.Equal("INFO~R~OK", ask("INFO~R~Ravi~C~98201~C~IMEI1"));
                 Assert.StartsWith("REGISTER~R~Shree Traders~R~" + cmp.CompanyGuid + "~R~24~Y~2024-04-01~C~2025-03-31", ask("REGISTER~R~Ravi~C~98201~C~IMEI1"));
@@ -397,14 +394,10 @@ namespace Enterprise.Tests.JalneLia
         public void Wifi_NewPhoneAndManualSyncAskFirst(string syncAnswer, string authReply)
         {
             Company();
-            System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            l.Start();
-            using (System.Net.Sockets.TcpClient phone = new System.Net.Sockets.TcpClient("127.0.0.1", ((System.Net.IPEndPoint)l.LocalEndpoint).Port))
+            StreamReader rd;
+            StreamWriter wr;
+            using (Phone(out rd, out wr))
             {
-                Activator.CreateInstance(typeof(SyncHandler).Assembly.GetType("JalneLia.Class.WSync"), l.AcceptTcpClient(), sh._sSetup, m);
-                l.Stop();
-                StreamReader rd = new StreamReader(phone.GetStream());
-                StreamWriter wr = new StreamWriter(phone.GetStream()) { AutoFlush = true };
                 // The popups show on the session's thread; this one keeps the test's forms pumping meanwhile.
                 Func<string, string> ask = c =>
                 {
@@ -421,6 +414,19 @@ namespace Enterprise.Tests.JalneLia
                 wr.WriteLine("EXIT");
             }
             Assert.Equal("98201", new global::ElbeTor.WifiSetup(sh._sSetup).GetSyncMobile("IMEI2"));
+        }
+
+        /// <summary>A phone connected to a Wi-Fi line session of the company, with its line reader and writer.</summary>
+        System.Net.Sockets.TcpClient Phone(out StreamReader rd, out StreamWriter wr)
+        {
+            System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            l.Start();
+            System.Net.Sockets.TcpClient phone = new System.Net.Sockets.TcpClient("127.0.0.1", ((System.Net.IPEndPoint)l.LocalEndpoint).Port);
+            Activator.CreateInstance(typeof(SyncHandler).Assembly.GetType("JalneLia.Class.WSync"), l.AcceptTcpClient(), sh._sSetup, m);
+            l.Stop();
+            rd = new StreamReader(phone.GetStream());
+            wr = new StreamWriter(phone.GetStream()) { AutoFlush = true };
+            return phone;
         }
 
         /// <summary>Mono's folder dialog: OK pressed, and the dialog's chosen folder set before it returns.</summary>
