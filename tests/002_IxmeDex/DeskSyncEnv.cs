@@ -69,10 +69,10 @@ namespace Enterprise.Tests.IxmeDex
         }
 
         /// <summary>Queues an entry for the sync the way the program does.</summary>
-        public static void Queue(GarveRenCompany c, string entryType, string action, string code, string syncType, string vouType, int second)
+        public static void Queue(GarveRenCompany c, string entryType, string action, string code, string syncType, string vouType, int second, string guid = "")
         {
-            GarveRenCompany.Exec(c.Year, string.Format("INSERT INTO SOLMEZAE (FIELD01, FIELD02, FIELD03, FIELD04, FIELD05, FIELD06, FIELD07, FIELD09, FIELD10, FIELD14) VALUES ('S', '{0}', '{1}', '{2}', 'A', '{3}', 'U0000001', 'P', {{^2025-05-02 10:00:{4:00}}}, '{5}')",
-                entryType, action, code, syncType, second, vouType));
+            GarveRenCompany.Exec(c.Year, string.Format("INSERT INTO SOLMEZAE (FIELD01, FIELD02, FIELD03, FIELD04, FIELD05, FIELD06, FIELD07, FIELD09, FIELD10, FIELD12, FIELD14) VALUES ('S', '{0}', '{1}', '{2}', 'A', '{3}', 'U0000001', 'P', {{^2025-05-02 10:00:{4:00}}}, '{6}', '{5}')",
+                entryType, action, code, syncType, second, vouType, guid));
         }
 
         public static void WaitFor(Func<bool> done, string what)

@@ -71,6 +71,32 @@ namespace Enterprise.Tests.IxmeDex
             }
         }
 
+        // Job 4: an account deleted in node A (its row and GUID gone, the GUID in the queue) is
+        // deleted in node B, which keeps a zooming record of it.
+        [Fact]
+        public void ForcedSync_DeletesInNodeBAnAccountDeletedInNodeA()
+        {
+            using (var env = new DeskSyncEnv())
+            using (var a = DeskSyncEnv.Company("Alpha", true))
+            using (var b = DeskSyncEnv.Company("Beta", false))
+            {
+                byte[] nodeA = Node(env, a, "Alpha"), nodeB = Node(env, b, "Alpha");
+                DeskSyncEnv.Queue(a, "ACCT", "A", "AU000001", "M", "", 1);
+                Sync(env, nodeA, a, () => env.Server.Packets.Count == 1, "node A uploads the account");
+                Sync(env, nodeB, b, () => Account(b, "Unused Account") != null, "node B takes the account");
+                string code = Account(b, "Unused Account");
+
+                string guid = GarveRenCompany.Query(a.Folder, "SELECT FIELD03 FROM RKACCGID WHERE FIELD02 = 'AU000001'").Rows[0][0].ToString();
+                GarveRenCompany.Exec(a.Year, "DELETE FROM RKACCM01 WHERE FIELD01 = 'AU000001'");
+                GarveRenCompany.Exec(a.Folder, "DELETE FROM RKACCGID WHERE FIELD02 = 'AU000001'");
+                DeskSyncEnv.Queue(a, "ACCT", "D", "AU000001", "M", "", 2, guid);
+                Sync(env, nodeA, a, () => env.Server.Packets.Count == 2, "node A uploads the deletion");
+                Sync(env, nodeB, b, () => Account(b, "Unused Account") == null, "node B deletes the account");
+                Assert.Empty(GarveRenCompany.Query(b.Folder, "SELECT * FROM RKACCGID WHERE FIELD03 = '" + guid + "'").Rows);
+                Assert.Single(GarveRenCompany.Query(b.Year, "SELECT * FROM RKACCZ01 WHERE ZM01F06 = 'D' AND ZM01F04 = '" + code + "'").Rows);
+            }
+        }
+
         // Job 5: the status window, from the host's call and from the tray menu, while the sync runs.
         [Fact]
         public void StatusWindow_FromHostAndTrayMenu()

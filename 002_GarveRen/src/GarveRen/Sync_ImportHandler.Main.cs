@@ -78,6 +78,8 @@ namespace GarveRen
         /// </summary>
         public string Import()
         {
+            if (objParameters.Action == Action.D)
+                return Delete_Entity();
             objCommonHandler = new Sync_CommonHandler(SynchronizationType.Import, objGlobal, objParameters.listOfExportedDBFName);
             ReadExportedDBFToDataset();
             if (!dsDataToImport.Tables.Contains("RKACCGID"))
@@ -159,6 +161,25 @@ namespace GarveRen
                 Process_Update_HelpFile();
             Copy_ImageFiles_Of_Userfield();
 
+            new ZoomingHandler(objGlobal, objParameters).AddZoomingRecord();
+            return objParameters.Actual_Code_of_Imported_Entity;
+        }
+
+        /// <summary>
+        /// An entity deleted in the other company (action D) is found here by its GUID and deleted
+        /// with the usage checks (one still in use is refused), and its zooming record is kept. One
+        /// that never arrived here is passed over.
+        /// </summary>
+        string Delete_Entity()
+        {
+            objParameters.Actual_Code_of_Imported_Entity = objParameters.Guid_of_Exported_Entity.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
+                .SelectMany(guid => objGlobal.dbHandler_Company.GetData("SELECT FIELD02 FROM RKACCGID WHERE FIELD03 = ?", guid.Trim()).AsEnumerable())
+                .Select(r => r["FIELD02"].ConvertToString().Trim()).FirstOrDefault() ?? "";
+            if (objParameters.Actual_Code_of_Imported_Entity == "")
+                return "";
+            DeleteHandler handler = new DeleteHandler(objParameters, objGlobal);
+            if (!handler.Delete(true, true))
+                throw new DesktopSynchronizationException(handler.validationError);
             new ZoomingHandler(objGlobal, objParameters).AddZoomingRecord();
             return objParameters.Actual_Code_of_Imported_Entity;
         }

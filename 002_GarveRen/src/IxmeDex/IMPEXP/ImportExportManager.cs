@@ -104,7 +104,8 @@ namespace IxmeDex.IMPEXP
 
         /// <summary>
         /// Exports one entity with what it links to and zips it into DSYNC\EXP, the packet's
-        /// details in the zip comment. Returns the zip's path.
+        /// details in the zip comment. Returns the zip's path. A deleted entity (action D) goes
+        /// without rows, named by its GUID.
         /// </summary>
         public string ExportEntity(PendingUpload pu)
         {
@@ -129,6 +130,7 @@ namespace IxmeDex.IMPEXP
                 objParameters.CodeFieldName = codeField;
                 objParameters.EntryType = pu.ActionName;
                 objParameters.Code_of_Exported_Entity = pu.M_Code;
+                objParameters.Guid_of_Exported_Entity = pu.GUID;
                 objParameters.SubVoucherType = pu.SubVoucherType;
                 objParameters.ExportLocation = folder;
 
@@ -136,7 +138,7 @@ namespace IxmeDex.IMPEXP
                 info.Name = dbf;
                 info.CodeFieldName = codeField;
                 info.Data = objGlobal.dbHandler_Year.GetData("SELECT * FROM " + dbf + " WHERE " + codeField + " = ?", pu.M_Code);
-                if (info.Data.Rows.Count == 0)
+                if (info.Data.Rows.Count == 0 && action != GarveRen.Action.D)
                     throw new Exception("Record " + pu.M_Code + " not found in " + dbf + ".");
 
                 Sync_ExportHandler objExport = new Sync_ExportHandler(objParameters, objGlobal);
