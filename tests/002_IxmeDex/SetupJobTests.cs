@@ -47,6 +47,7 @@ namespace Enterprise.Tests.IxmeDex
                 env.Use(env.RegisterNode("1001"));
                 Assert.Equal(0, MR.RegisterCompany(cmp, "Alpha", "", DeskSyncEnv.Guid, "24", DeskSyncEnv.YearList));
                 Assert.Equal(1, MR.RegisterCompany(cmp, "Alpha", "", DeskSyncEnv.Guid, "25", DeskSyncEnv.YearList + "~R~24~Y~2024-04-01~C~2025-03-31"));
+                Assert.Equal("", MR.GetLastError());
                 Assert.Equal("1", MR.GetCmpSetup(DeskSyncEnv.Guid, "regtype", "25"));
                 Assert.Equal("Alpha", MR.GetCmpSetup(DeskSyncEnv.Guid, "companyname", "25"));
                 var company = env.Server.Companies.Single();

@@ -106,6 +106,7 @@ namespace IxmeDex.Classes
                 }
                 if (!(bool)rs["result"])
                     throw new Exception("Company registration failed. " + GlobalClass.LastError);
+                GlobalClass.LastError = "";
 
                 if (cData == null)
                 {
