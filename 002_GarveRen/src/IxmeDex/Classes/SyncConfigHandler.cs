@@ -3,7 +3,6 @@ using IxmeDex.APIHandler;
 using IxmeDex.Models;
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -206,26 +205,14 @@ namespace IxmeDex.Classes
         }
 
         /// <summary>
-        /// Years of the host's year list: "yy~Y~yyyy-MM-dd~C~yyyy-MM-dd" entries joined by "~R~".
+        /// Years of the host's year list ("yy~Y~yyyy-MM-dd~C~yyyy-MM-dd" entries joined by "~R~"), as the
+        /// program's shared setup reads it.
         /// </summary>
         public static List<Year> FillYears(string yearList)
         {
-            List<Year> years = new List<Year>();
-            foreach (string entry in (yearList ?? "").Split(new string[] { "~R~" }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                string[] p = entry.Split(new string[] { "~Y~", "~C~" }, StringSplitOptions.None);
-                if (p[0].Trim() == "")
-                    continue;
-                Year y = new Year();
-                y._yearNo = p[0].Trim();
-                DateTime d;
-                if (p.Length > 1 && DateTime.TryParseExact(p[1].Trim(), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out d))
-                    y._fStartDate = d;
-                if (p.Length > 2 && DateTime.TryParseExact(p[2].Trim(), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out d))
-                    y._fEndDate = d;
-                years.Add(y);
-            }
-            return years;
+            AxMRDLLST91.MApp.SyncConfig sc = new AxMRDLLST91.MApp.SyncConfig();
+            sc.FillYears(yearList ?? "");
+            return sc.Years.Select(y => new Year { _yearNo = y._yearNo, _fStartDate = y._fStartDate, _fEndDate = y._fEndDate }).ToList();
         }
 
         internal static string DateText(DateTime? d)
