@@ -62,7 +62,7 @@ namespace IxmeDex.GUI
         {
             string state = new UploadHandler().FullDataImportRequestStatus(Model(sc, mode == "IMPR" ? "R" : ""));
             if (state == "")
-                MessageBox.Show("The request was not accepted. " + GlobalClass.LastError, "Miracle", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show("The request was not accepted. " + GlobalClass.LastError, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             ShowStatus(state);
         }
     }

@@ -68,7 +68,7 @@ namespace IxmeDex.GUI
             int uNodeID = Convert.ToInt32(row["NodeID"]);
             if (uNodeID == nodeID)
             {
-                MessageBox.Show("The main node's own rights can not be changed.", "Miracle", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBox.Show("The main node's own rights can not be changed.", Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;
             }
             NSetRights model = new NSetRights();
@@ -80,7 +80,7 @@ namespace IxmeDex.GUI
             model.Status = status;
             string error = new CompanyHandler().SetNodeRights(model);
             if (!string.IsNullOrEmpty(error))
-                MessageBox.Show(error, "Miracle", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(error, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             LoadNodes();
         }
     }
