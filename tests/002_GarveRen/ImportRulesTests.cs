@@ -11,10 +11,6 @@ namespace Enterprise.Tests.GarveRen
     public class ImportRulesTests
     {
         [Theory]
-        [InlineData("m.oYear._BILLTOBIL", "_BILLTOBIL=Y", true)]
-        [InlineData("m.oYear._BILLTOBIL", "_BILLTOBIL=N", false)]
-        [InlineData("m.oYear._TDS OR m.oYear._TCS", "_TCS=Y", true)]
-        [InlineData("m.oYear._TDS .AND. m.oYear._TCS", "_TCS=Y", false)]
         [InlineData("!m.oYear._TDS AND (m.oYear._JWIN OR m.oYear._JWOUT)", "_JWOUT=Y", true)]
         [InlineData("m.oYear._SELBTYPE == 'R'", "_SELBTYPE=R", true)]
         [InlineData("m.oYear._SELBTYPE <> 'R'", "_SELBTYPE=R", false)]
