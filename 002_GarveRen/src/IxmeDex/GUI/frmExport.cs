@@ -16,7 +16,7 @@ namespace IxmeDex.GUI
         readonly SyncConfig sc;
         readonly string mode;
         Label lblStatus;
-        Button btnRequest, btnClose;
+        Button btnRequest;
 
         public frmExport(SyncConfig sc, string mode)
         {
@@ -24,18 +24,8 @@ namespace IxmeDex.GUI
             this.mode = mode;
             lblStatus = new Label { Name = "lblStatus", Dock = DockStyle.Fill, Padding = new Padding(8), TextAlign = ContentAlignment.MiddleLeft };
             btnRequest = new Button { Text = "Send Request", Width = 110 };
-            btnClose = new Button { Text = "Close", Width = 100 };
             btnRequest.Click += (s, e) => SendRequest();
-            btnClose.Click += (s, e) => Close();
-            FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 40, FlowDirection = FlowDirection.RightToLeft };
-            buttons.Controls.Add(btnClose);
-            buttons.Controls.Add(btnRequest);
-            Controls.Add(lblStatus);
-            Controls.Add(buttons);
-            Name = "frmExport";
-            Text = "Full Data Request";
-            Size = new Size(440, 190);
-            StartPosition = FormStartPosition.CenterScreen;
+            DialogLayout.Lay(this, "frmExport", "Full Data Request", new Size(440, 190), lblStatus, null, btnRequest);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
             Load += (s, e) => ShowStatus(new UploadHandler().CheckFullImportIsRunning(Model(sc, mode == "IMPR" ? "R" : "")));

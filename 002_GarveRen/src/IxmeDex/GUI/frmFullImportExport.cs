@@ -22,7 +22,7 @@ namespace IxmeDex.GUI
         readonly string mode;
         readonly SyncConfig sc;
         Label lblInfo, lblResult;
-        Button btnStart, btnClose;
+        Button btnStart;
 
         public frmFullImportExport(string mode, SyncConfig sc)
         {
@@ -31,19 +31,8 @@ namespace IxmeDex.GUI
             lblInfo = new Label { Dock = DockStyle.Top, Height = 60, Padding = new Padding(8), TextAlign = ContentAlignment.MiddleLeft };
             lblResult = new Label { Name = "lblResult", Dock = DockStyle.Fill, Padding = new Padding(8), TextAlign = ContentAlignment.MiddleLeft };
             btnStart = new Button { Text = mode == "E" ? "Export" : "Import", Width = 100 };
-            btnClose = new Button { Text = "Close", Width = 100 };
             btnStart.Click += (s, e) => Run();
-            btnClose.Click += (s, e) => Close();
-            FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 40, FlowDirection = FlowDirection.RightToLeft };
-            buttons.Controls.Add(btnClose);
-            buttons.Controls.Add(btnStart);
-            Controls.Add(lblResult);
-            Controls.Add(buttons);
-            Controls.Add(lblInfo);
-            Name = "frmFullImportExport";
-            Text = mode == "E" ? "Full Export" : "Full Import";
-            Size = new Size(460, 220);
-            StartPosition = FormStartPosition.CenterScreen;
+            DialogLayout.Lay(this, "frmFullImportExport", mode == "E" ? "Full Export" : "Full Import", new Size(460, 220), lblResult, lblInfo, btnStart);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
             Load += (s, e) => ShowInfo();

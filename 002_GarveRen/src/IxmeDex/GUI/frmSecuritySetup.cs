@@ -17,7 +17,7 @@ namespace IxmeDex.GUI
         readonly int nodeID, syncID, companyID;
         readonly bool canSetNodeAuth;
         DataGridView dgvNodes;
-        Button btnAllow, btnDeny, btnClose;
+        Button btnAllow, btnDeny;
         Label lblInfo;
 
         public frmSecuritySetup(int nodeID, int syncID, int companyID, bool canSetNodeAuth, string companyPath, string password)
@@ -31,21 +31,9 @@ namespace IxmeDex.GUI
             dgvNodes = new DataGridView { Name = "dgvNodes", Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false, SelectionMode = DataGridViewSelectionMode.FullRowSelect, MultiSelect = false, AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill };
             btnAllow = new Button { Text = "Allow", Width = 90, Enabled = canSetNodeAuth };
             btnDeny = new Button { Text = "Deny", Width = 90, Enabled = canSetNodeAuth };
-            btnClose = new Button { Text = "Close", Width = 90 };
             btnAllow.Click += (s, e) => SetRights("A");
             btnDeny.Click += (s, e) => SetRights("D");
-            btnClose.Click += (s, e) => Close();
-            FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 40, FlowDirection = FlowDirection.RightToLeft };
-            buttons.Controls.Add(btnClose);
-            buttons.Controls.Add(btnDeny);
-            buttons.Controls.Add(btnAllow);
-            Controls.Add(dgvNodes);
-            Controls.Add(buttons);
-            Controls.Add(lblInfo);
-            Name = "frmSecuritySetup";
-            Text = "Node Security";
-            Size = new Size(560, 320);
-            StartPosition = FormStartPosition.CenterScreen;
+            DialogLayout.Lay(this, "frmSecuritySetup", "Node Security", new Size(560, 320), dgvNodes, lblInfo, btnAllow, btnDeny);
             Load += (s, e) => LoadNodes();
         }
 

@@ -12,25 +12,15 @@ namespace IxmeDex.GUI
     public class frmStatus : Form
     {
         Label lblStatus;
-        Button btnSync, btnClose;
+        Button btnSync;
         Timer tmrRefresh;
 
         public frmStatus()
         {
             lblStatus = new Label { Dock = DockStyle.Fill, Font = new Font(FontFamily.GenericMonospace, 9f), Padding = new Padding(8) };
             btnSync = new Button { Text = "Sync Now", Width = 100 };
-            btnClose = new Button { Text = "Close", Width = 100 };
             btnSync.Click += (s, e) => { MR.ForceSync(); ShowStatus(); };
-            btnClose.Click += (s, e) => Close();
-            FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 40, FlowDirection = FlowDirection.RightToLeft };
-            buttons.Controls.Add(btnClose);
-            buttons.Controls.Add(btnSync);
-            Controls.Add(lblStatus);
-            Controls.Add(buttons);
-            Name = "frmStatus";
-            Text = "M-Sync Status";
-            Size = new Size(520, 330);
-            StartPosition = FormStartPosition.CenterScreen;
+            DialogLayout.Lay(this, "frmStatus", "M-Sync Status", new Size(520, 330), lblStatus, null, btnSync);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
             tmrRefresh = new Timer { Interval = 1000 };
