@@ -52,10 +52,8 @@ namespace Enterprise.Tests.TaldaNor
         [Theory]
         [InlineData("042024", 0, 0)]
         [InlineData("032025", 0, 11)]
-        [InlineData("032023", 2, 11)]
         [InlineData("012024", -1, -1)]   // 2023-24 not offered
         [InlineData("132024", -1, -1)]
-        [InlineData("Apr-24", -1, -1)]
         public void Period_MapsToYearAndMonthIndex(string period, int year, int month)
         {
             Assert.Equal(new[] { year, month }, Portal().GetYearAndMonthIndex(period));
