@@ -397,19 +397,7 @@ namespace RenteZo
         public int Delete(string tableName, string field, string code)
         {
             _whereParams.Clear();
-            try
-            {
-                ReOpenConnection();
-                using (OleDbCommand cmd = new OleDbCommand("DELETE FROM " + tableName + " WHERE " + field + " = ?", con))
-                {
-                    cmd.Parameters.Add(new OleDbParameter("code", code));
-                    return cmd.ExecuteNonQuery();
-                }
-            }
-            finally
-            {
-                Close();
-            }
+            return ExecQuery("DELETE FROM " + tableName + " WHERE " + field + " = ?", code);
         }
 
         /// <summary>
