@@ -269,7 +269,10 @@ namespace JalneLia
 
         private void cmbRegister_SelectedValueChanged(object sender, EventArgs e)
         {
-            if (!IsLoading) PrevValue = cmbRegister.Text;
+            // Mono raises this before SelectionChangeCommitted for a pick from the open list (Windows
+            // after it), so there the pick is recorded once that handler has compared it.
+            if (!IsLoading && cmbRegister.DroppedDown && Type.GetType("Mono.Runtime") != null) BeginInvoke(new Action(() => PrevValue = cmbRegister.Text));
+            else if (!IsLoading) PrevValue = cmbRegister.Text;
         }
 
         private void cmbRegister_SelectionChangeCommitted(object sender, EventArgs e)

@@ -28,10 +28,11 @@ namespace Enterprise.Tests.JalneLia
                     Ui.On<frmAdvanceSetup>(x =>
                     {
                         ComboBox cmb = Ui.Field<ComboBox>(x, "cmbRegister");
-                        cmb.SelectedValue = "1";
-                        // A pick raises SelectionChangeCommitted before the value-changed event records it.
-                        x.GetType().GetField("PrevValue", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(x, "No");
-                        Ui.Call(x, "cmbRegister_SelectionChangeCommitted", cmb, EventArgs.Empty);
+                        // The list is opened and "Yes" clicked in it (Mono's drop-down list).
+                        cmb.DroppedDown = true;
+                        int y = cmb.FindStringExact("Yes") * cmb.ItemHeight + cmb.ItemHeight / 2 + 1;
+                        typeof(Control).GetMethod("OnMouseUp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                            .Invoke(Ui.Field<Control>(cmb, "listbox_ctrl"), new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, y, 0) });
                         Assert.Equal("No", cmb.Text);
                         x.Close();
                     }));
