@@ -331,17 +331,11 @@ namespace Enterprise.Tests.JalneLia
         public void ReportRequests_FetchedAndRenderedFileUploaded()
         {
             Company();
-            string sdata = Directory.CreateDirectory(Path.Combine(env.Exe, "SData")).FullName;
-            SyncEnv.Sql(sdata, "CREATE TABLE RKANDR05 (AM05F00 C(12), AM05F01 T, AM05F02 C(12), AM05F03 C(32), AM05F04 C(1), AM05F05 C(1), AM05F06 C(12), AM05F07 C(40), AM05F08 C(1), AM05F09 T, AM05F10 C(100), AM05F11 C(12), AM05F12 C(200), AM05F13 C(5), AM05F14 C(2), AM05F15 C(40), AM05F16 C(10), AM05F17 C(10))",
-                "INSERT INTO RKANDR05 (AM05F00, AM05F02, AM05F04, AM05F08, AM05F10, AM05F13, AM05F14) VALUES ('RQ1', '7', 'P', 'S', 'LEDGER7', '1', '24')");
-            SyncEnv.Sql(env.YrDir, "CREATE TABLE RKANDR06 (AM06F02 C(12), AM06F03 C(40), AM06F04 C(40), AM06F07 C(40))");
-            File.Move(Path.Combine(env.YrDir, "RKANDR06.dbf"), Path.Combine(env.YrDir, "rkandr06.dbf"));
+            string sdata = Reports();
+            SyncEnv.Sql(sdata, "INSERT INTO RKANDR05 (AM05F00, AM05F02, AM05F04, AM05F08, AM05F10, AM05F13, AM05F14) VALUES ('RQ1', '7', 'P', 'S', 'LEDGER7', '1', '24')");
             byte[] pdf = System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 ledger");
             File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(Path.Combine(env.YrDir, "APS")).FullName, "LEDGER7.PDF"), pdf);
             env.Srv.AddReportRequest(Newtonsoft.Json.Linq.JObject.FromObject(new { SyncID = cmp.SyncId, YearNo = SyncEnv.Yr, AM05F02 = "7", Fetched = true }));
-            env.Srv.AddReportRequest(Newtonsoft.Json.Linq.JObject.FromObject(new { SyncID = cmp.SyncId, YearNo = SyncEnv.Yr, AM05F02 = "8", AM05F03 = "PHONE9", AM05F04 = "P", AM05F05 = "T", AM05F06 = "LEDGER", AM05F07 = "LEDGER.FRX", AM05F11 = "" }));
-            File.WriteAllText(Path.Combine(env.Root, "o.xml"), "<NewDataSet><Table><Field03>Owner</Field03><Field04>U01</Field04><Field09>PHONE9</Field09></Table></NewDataSet>");
-            new EncrDecrHandler("").WFA_EncryptFile(Path.Combine(env.Root, "o.xml"), Path.Combine(env.Cmp, "OwnerUser.mir"), GlobalClass.EncryKey);
             m.FillUserTable(env.Cmp, ref m.dtOwnerUse, "OwnerUser.mir");
             sh._sSetup.SyncInterval = 0;
             sh._sSetup.MiraclePath = env.Exe;
@@ -365,6 +359,47 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal("8", r05.Rows[1]["AM05F02"].ToString().Trim());
             Assert.Equal("P", r05.Rows[1]["AM05F08"].ToString());
             Assert.Equal("U01", r05.Rows[1]["AM05F15"].ToString().Trim());
+        }
+
+        /// <summary>
+        /// The report requests' tables, named as the program keeps them (sdata\RKANDR05.dbf beside it,
+        /// YRnn\rkandr06.dbf), the owner app user PHONE9, and the ledger PHONE9 asked for on the service.
+        /// </summary>
+        string Reports()
+        {
+            File.WriteAllText(Path.Combine(env.Root, "o.xml"), "<NewDataSet><Table><Field03>Owner</Field03><Field04>U01</Field04><Field09>PHONE9</Field09></Table></NewDataSet>");
+            new EncrDecrHandler("").WFA_EncryptFile(Path.Combine(env.Root, "o.xml"), Path.Combine(env.Cmp, "OwnerUser.mir"), GlobalClass.EncryKey);
+            string sdata = Directory.CreateDirectory(Path.Combine(env.Exe, "sdata")).FullName;
+            SyncEnv.Sql(sdata, "CREATE TABLE RKANDR05 (AM05F00 C(12), AM05F01 T, AM05F02 C(12), AM05F03 C(32), AM05F04 C(1), AM05F05 C(1), AM05F06 C(12), AM05F07 C(40), AM05F08 C(1), AM05F09 T, AM05F10 C(100), AM05F11 C(12), AM05F12 C(200), AM05F13 C(5), AM05F14 C(2), AM05F15 C(40), AM05F16 C(10), AM05F17 C(10))");
+            SyncEnv.Sql(env.YrDir, "CREATE TABLE rkandr06 (AM06F02 C(12), AM06F03 C(40), AM06F04 C(40), AM06F07 C(40))");
+            env.Srv.AddReportRequest(Newtonsoft.Json.Linq.JObject.FromObject(new { SyncID = cmp.SyncId, YearNo = SyncEnv.Yr, AM05F02 = "8", AM05F03 = "PHONE9", AM05F04 = "P", AM05F05 = "T", AM05F06 = "LEDGER", AM05F07 = "LEDGER.FRX", AM05F11 = "" }));
+            return sdata;
+        }
+
+        // Job 3 with the report app: on a company whose tables are named as the program keeps them, force
+        // sync wakes the request worker the web sync started, which fetches the app's report request.
+        [Fact]
+        public void ForceSync_StartsRequestWorker()
+        {
+            env.Setup("ANDROIDIOSY");
+            env.SeedSoftware(wifi: false);
+            cmp = env.SeedCompany();
+            string sdata = Reports();
+            m = new msyncMain(env.Exe);
+            Assert.Equal(1, m.StartWebSync(env.Cmp, SyncEnv.Yr, SyncEnv.YearList, "24", "SD", 0, 0, 0, "-999999"));
+            DataTable r05 = null;
+            try
+            {
+                // The upload loop is refused by the subscription check first, as in WebSync_StartRefusedBySubscriptionThenStop.
+                string log = Path.Combine(env.Cmp, "msync.log");
+                for (DateTime until = DateTime.Now.AddSeconds(20); DateTime.Now < until && !(File.Exists(log) && File.ReadAllText(log).Contains("AMC Error")); System.Threading.Thread.Sleep(200)) { }
+                m.ForceSyncWeb(true);
+                for (DateTime until = DateTime.Now.AddSeconds(20); DateTime.Now < until && (r05 == null || r05.Rows.Count == 0); System.Threading.Thread.Sleep(200))
+                    r05 = SyncEnv.Query(sdata, "SELECT AM05F02, AM05F08 FROM RKANDR05");
+            }
+            finally { m.StopWebSync(); }
+            Assert.Equal("8", r05.Rows.Cast<DataRow>().Single()["AM05F02"].ToString().Trim());
+            Assert.Equal("P", r05.Rows[0]["AM05F08"].ToString());
         }
 
         // Job 7: the company catalog chosen is uploaded to the service as the company's catalog.

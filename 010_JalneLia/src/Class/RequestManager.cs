@@ -134,7 +134,7 @@ namespace JalneLia.Class
                     if (GlobalClass.CheckSyncURI(ref URI))
                     {
 
-                        dbh_Upload = new DbHandler(Path.Combine(sConfig.MiraclePath, "SData"));
+                        dbh_Upload = new DbHandler(Path.Combine(sConfig.MiraclePath, "sdata"));
                         DataTable dtRequest = new DataTable();
                         string squery = "Select RECNO() As Srno, * FROM RKANDR05 WHERE AM05F08 IN ('S','E') AND AM05F13 = '" + CMPNBR + "' AND AM05F14 = '" + sConfig.CurrentYear + "'";
                         dbh_Upload.conManager.GetData(squery, ref dtRequest);
@@ -365,7 +365,7 @@ namespace JalneLia.Class
                         objApi.CmpPath = sConfig.CompanyPath;
                         dtRequest = new DataTable();
                         
-                        dbh = new DbHandler(Path.Combine(sConfig.MiraclePath, "SData"));
+                        dbh = new DbHandler(Path.Combine(sConfig.MiraclePath, "sdata"));
 
                         if (objApi.DownloadRequest(sConfig.SyncID, sConfig.CurrentYear, ref dtRequest) && dbh.isConnected)
                         {

@@ -433,7 +433,7 @@ namespace JalneLia.Class
             // exist; when the flag is off, a manager left from an earlier start is stopped.
             if (_sSetup._mSetup.ANDROIDIOS)
             {
-                if (File.Exists(Path.Combine(objMsync.miraclePath, "SData", "RKANDR05.dbf")) && File.Exists(Path.Combine(_sSetup.CompanyPath, "YR" + _sSetup.CurrentYear, "RKANDR06.dbf")))
+                if (File.Exists(Path.Combine(objMsync.miraclePath, "sdata", "RKANDR05.dbf")) && File.Exists(Path.Combine(_sSetup.CompanyPath, "YR" + _sSetup.CurrentYear, "rkandr06.dbf")))
                 {
                     // A blank MiraclePath in the config is filled from the main form before the
                     // request manager reads it.
