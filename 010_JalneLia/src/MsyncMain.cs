@@ -265,9 +265,6 @@ namespace JalneLia
             {
                 shFile = new Class.SyncHandler(cmpPath, cmpYr, yearList, cmpStcode, this, "-999999");
                 retVal = shFile.IsFileSyncValied(ref errMsg, "F", _CompanyGuid, _CompanyLangId) ? 1 : 0;
-                // Runs before the errMsg check and needs _sSetup to be non-null, even when
-                // validation fails.
-                shFile._sSetup.CompanyName = cmpName;
                 if (GlobalClass.IsBlankEmptyNull(errMsg)) { break; }
                 GlobalClass.WriteLog(errMsg, LogType.Error, "");
             } while (errMsg == "VFPoledb is not installed!" && GlobalClass.DownloadVFPOLEDB());
@@ -277,6 +274,7 @@ namespace JalneLia
                 if (File.Exists("msync.log")) { if ((new FileInfo("msync.log").Length / 1048576) > 10) { File.Delete("msync.log"); } }
                 //Log Cleaner ==> Company Location
                 if (File.Exists(Path.Combine(cmpPath, "msync.log"))) { if ((new FileInfo(Path.Combine(cmpPath, "msync.log")).Length / 1048576) > 10) { File.Delete(Path.Combine(cmpPath, "msync.log")); } }
+                shFile._sSetup.CompanyName = cmpName;
                 retVal = shFile.StartFileSync();
             }
             shFile = null;

@@ -248,6 +248,9 @@ namespace Enterprise.Tests.JalneLia
                 z["RKACCM01.mir"].Extract(ms);
                 Assert.Contains("A0001~W~Ramesh Stores", Decrypt(ms.ToArray()));
             }
+            // A year whose folder is missing: the reason reaches the caller.
+            Assert.Equal(0, m.FileSync(env.Cmp, "23", SyncEnv.YearList, cmp.CompanyGuid, "02", "24", "Shree Traders"));
+            Assert.Equal("Company year path not found (" + Path.Combine(env.Cmp, "YR23") + ")!", MR.GetLastError());
         }
 
         // Job 2, receipts: a cash receipt from the phone becomes a voucher with its two ledger lines
