@@ -166,6 +166,8 @@ namespace LorbeDor
                     DataGridViewCellStyle style1 = new DataGridViewCellStyle();
                     style1.Font = new Font("Verdana", 10);
                     style1.ForeColor = Color.Black;
+                    style1.SelectionBackColor = SystemColors.Highlight;
+                    style1.SelectionForeColor = SystemColors.HighlightText;
                     dgvShortage.DefaultCellStyle = new DataGridViewCellStyle(style1);
 
                     dgvShortage.Columns["Shortage Qty"].DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
@@ -225,6 +227,8 @@ namespace LorbeDor
             DataGridViewCellStyle style1 = new DataGridViewCellStyle();
             style1.Font = new Font("Verdana", 10);
             style1.ForeColor = Color.Black;
+            style1.SelectionBackColor = SystemColors.Highlight;
+            style1.SelectionForeColor = SystemColors.HighlightText;
             dgvShortage.DefaultCellStyle = new DataGridViewCellStyle(style1);
         }
 

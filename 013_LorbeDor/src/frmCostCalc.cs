@@ -52,6 +52,8 @@ namespace LorbeDor
             DataGridViewCellStyle dwgvCst1 = new DataGridViewCellStyle();
             dwgvCst1.Font = new System.Drawing.Font("Verdana", 10F);
             dwgvCst1.ForeColor = System.Drawing.Color.Black;
+            dwgvCst1.SelectionBackColor = System.Drawing.SystemColors.Highlight;
+            dwgvCst1.SelectionForeColor = System.Drawing.SystemColors.HighlightText;
             dgvProductCost.DefaultCellStyle = new DataGridViewCellStyle(dwgvCst1);
 
             dgvProductCost.RowHeadersVisible = false;
