@@ -3,7 +3,8 @@
 // standard input:
 //   new Namespace.Class arg...          create an instance and keep it for later calls
 //   Namespace.Class.Method arg...       call a static method, or the kept instance's method; an argument
-//                                       that names a kept instance's class passes that instance
+//                                       that names a kept instance's class passes that instance, one that
+//                                       names a public field (Namespace.Class.field) passes its value
 //   control ProgId                      create the COM control whose ProgId matches, on a form, and print its events
 //   wait milliseconds                   let the forms and the controls' events run
 // Each result is printed, and the class's GetLastError() where it has one.
@@ -205,6 +206,8 @@ namespace Host
         static object ConvertOne(string word, Type type)
         {
             if (type.IsByRef) type = type.GetElementType();
+            object value;
+            if (FieldValue(word, out value)) return value;
             Type underlying = Nullable.GetUnderlyingType(type);
             if (underlying != null)
             {
@@ -218,6 +221,19 @@ namespace Host
             object kept;
             if (word == type.FullName && instances.TryGetValue(type, out kept)) return kept;
             return System.Convert.ChangeType(word, type, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The value of the public field a word names: a static field, or the kept instance's.</summary>
+        static bool FieldValue(string word, out object value)
+        {
+            value = null;
+            int dot = word.LastIndexOf('.');
+            if (dot <= 0 || !word.All(c => char.IsLetterOrDigit(c) || c == '.' || c == '_')) return false;
+            Type owner = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(word.Substring(0, dot), false)).FirstOrDefault(t => t != null);
+            FieldInfo field = owner == null ? null : owner.GetField(word.Substring(dot + 1));
+            if (field == null || (!field.IsStatic && !instances.ContainsKey(owner))) return false;
+            value = field.GetValue(field.IsStatic ? null : instances[owner]);
+            return true;
         }
 
         static string Show(object value)
