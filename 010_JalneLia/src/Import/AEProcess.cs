@@ -46,7 +46,9 @@ namespace JalneLia.Import
 
         public void Delete()
         {
-            dbh.conManager.ExecuteNonQuery(CommandType.Text, "DELETE FROM ('YR" + vBase.YearNo + "\\" + "RKACCT01') WHERE FIELD01 = '" + vBase.VouCode + "' ");
+            dbh.conManager.CreateParameters(1);
+            dbh.conManager.AddParameter(0, "@FIELD01", vBase.VouCode);
+            dbh.conManager.ExecuteNonQuery(CommandType.Text, "DELETE FROM ('YR" + vBase.YearNo + "\\" + "RKACCT01') WHERE FIELD01 = ?");
         }
 
         public void Reset()
