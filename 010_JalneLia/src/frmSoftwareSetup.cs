@@ -61,7 +61,7 @@ namespace JalneLia
         {
             if (GlobalClass.IsBlankEmptyNull(txtServer.Text))
             {
-                MessageBox.Show("Please enter sync server.", "Miracle", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBox.Show("Please enter sync server.", Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;
             }
             DataTable dtSoft = new DataTable("SoftwareSetup");

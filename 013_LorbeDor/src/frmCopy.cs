@@ -68,7 +68,7 @@ namespace LorbeDor
         {
             if (cmbSource.SelectedValue == null)
             {
-                MessageBox.Show("No user with a saved selection found.", "Miracle Inform", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBox.Show("No user with a saved selection found.", Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;
             }
             string SourceNode = cmbSource.SelectedValue.ToString();
@@ -90,7 +90,7 @@ namespace LorbeDor
             }
             if (Nodes.Count == 0)
             {
-                MessageBox.Show("Please Selection Approve User(s).", "Miracle Inform", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBox.Show("Please Selection Approve User(s).", Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;
             }
             GlobalClass.EncryptSourceFile(dbh.dbPath, FileName, dsSource);
@@ -103,7 +103,7 @@ namespace LorbeDor
                 else
                     dbh.InsertANDR02Request("RKACCM01", "A", "S", CurrentYear, node, "", AppName, "ACCT");
             }
-            MessageBox.Show((IsProduct ? "Product" : "Account") + " selection copied.", "MIRACLE");
+            MessageBox.Show((IsProduct ? "Product" : "Account") + " selection copied.", Text);
             this.Close();
         }
     }
