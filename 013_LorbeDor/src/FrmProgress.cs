@@ -1,14 +1,12 @@
-using System.Windows.Forms;
-
 namespace LorbeDor
 {
     // Progress box shown modally by the callers' DDialog while a BackgroundWorker runs; the
-    // worker changes its two lines and the caller closes it.
-    public partial class FrmProgress : Form
+    // worker changes its two lines and the caller closes it. The wait box's layout, with no work
+    // of its own to run.
+    public class FrmProgress : frmWait
     {
-        public FrmProgress()
+        public FrmProgress() : base("Please Wait...", "", null)
         {
-            InitializeComponent();
         }
 
         public void ChangeTitle(string title)
@@ -18,24 +16,7 @@ namespace LorbeDor
 
         public void ChangeProgress(string progress)
         {
-            SetText(lblProgress, progress);
-        }
-
-        private void SetText(Label lbl, string text)
-        {
-            if (IsDisposed) return;
-
-            if (InvokeRequired)
-            {
-                Invoke(new MethodInvoker(delegate ()
-                {
-                    lbl.Text = text;
-                }));
-            }
-            else
-            {
-                lbl.Text = text;
-            }
+            ChangeMessage(progress);
         }
     }
 }

@@ -59,7 +59,7 @@ namespace LorbeDor
 
         }
 
-        private System.Windows.Forms.Label lblTitle;
+        protected System.Windows.Forms.Label lblTitle;
         private System.Windows.Forms.Label lblMessage;
     }
 }

@@ -33,23 +33,30 @@ namespace LorbeDor
 
         public void ChangeMessage(string message)
         {
+            SetText(lblMessage, message);
+        }
+
+        protected void SetText(Label lbl, string text)
+        {
             if (IsDisposed) return;
 
             if (InvokeRequired)
             {
                 Invoke(new MethodInvoker(delegate ()
                 {
-                    lblMessage.Text = message;
+                    lbl.Text = text;
                 }));
             }
             else
             {
-                lblMessage.Text = message;
+                lbl.Text = text;
             }
         }
 
         private void frmWait_Shown(object sender, EventArgs e)
         {
+            // Without work (FrmProgress) the box stays up until its caller closes it.
+            if (_work == null) return;
             Thread th = new Thread(() =>
             {
                 try
