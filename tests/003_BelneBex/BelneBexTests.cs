@@ -186,6 +186,25 @@ namespace Enterprise.Tests.BelneBex
             });
         }
 
+        // As the host calls it, with no dialogs and no forms' context on the caller's thread, the worker
+        // ends on the thread pool; a section the return does not have ends it at once, before the
+        // progress dialog is up, and the export still returns.
+        [Fact]
+        public void Gstr1_WorkerEndsBeforeTheDialogIsUp_TheExportReturns()
+        {
+            var context = System.Threading.SynchronizationContext.Current;
+            try
+            {
+                Ui.Drive(() =>
+                {
+                    System.Threading.SynchronizationContext.SetSynchronizationContext(null);
+                    Assert.Equal(0, MR.ExportMiracleGstr1_IFF2(Gstin, "042024", co, "zzz", Path.Combine(co, "iff"), "CO", 0, 0, "2024-25", 0, "", 0, "SHOWGUI#C#0"));
+                });
+            }
+            finally { System.Threading.SynchronizationContext.SetSynchronizationContext(context); }
+            Assert.False(File.Exists(Path.Combine(co, "iff.json")));
+        }
+
         // A row without a mandatory field is listed for MR.DisplayError; IFF carries its four sections only.
         [Fact]
         public void Gstr1_MissingFieldListed_AndIffSections()

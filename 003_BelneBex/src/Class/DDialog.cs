@@ -9,6 +9,9 @@ namespace BelneBex.Class
 
         private string _title = "";
 
+        // A close asked for before the window was up (the worker ended first), carried out once it shows.
+        private bool closeAsked = false;
+
         // The form of an earlier export is closed, or this one's is not up yet.
         private bool NoWindow
         {
@@ -25,15 +28,16 @@ namespace BelneBex.Class
             if (fpg == null || fpg.IsDisposed)
             {
                 fpg = new FrmProgress();
+                fpg.Shown += delegate { lock (this) { if (closeAsked) fpg.Close(); } };
             }
 
             fpg.ShowDialog();
+            closeAsked = false;
         }
 
         public void CloseDlg()
         {
-            // A dialog already closed (by the worker itself) has no window left to close.
-            if (NoWindow) return;
+            lock (this) { if (NoWindow) { closeAsked = true; return; } }
             
             if (fpg.InvokeRequired)
             {
