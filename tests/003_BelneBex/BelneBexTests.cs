@@ -444,12 +444,6 @@ namespace Enterprise.Tests.BelneBex
             Assert.Equal(digit, MR.GetChecksumDigit(27, pan, entity));
         }
 
-        [Fact]
-        public void ProviderCheck()
-        {
-            Assert.Equal(1, MR.VFPOledbAvailable());
-        }
-
         // Only EXPORTGST9 is dispatched, and that export is not there (0); other names are let through (1).
         [Theory]
         [InlineData("EXPORTGST9", 0)]

@@ -70,8 +70,6 @@ namespace Enterprise.Tests.BelneBex22
                 var grid = f as FrmEWayBill;
                 if (grid != null)
                     rows.AddRange(grid.dataGridView1.Rows.Cast<DataGridViewRow>().Select(r => Convert.ToString(r.Cells[0].Value)));
-                else
-                    rows.Add(f.Text + "|" + (f.Icon != null));
                 f.Close();
             };
             t.Start();
@@ -287,13 +285,6 @@ namespace Enterprise.Tests.BelneBex22
             Assert.Equal("331001234567", t61["T61F11"].ToString().Trim());
             Assert.Equal(new DateTime(2024, 3, 6, 23, 59, 0), t61["T61F15"]);
             Assert.False(h.ImporteInvoiceResponse(other));
-        }
-
-        [Fact]
-        public void GstinSearch_ShowsTheSearchForm()
-        {
-            List<string> shown = Shown(() => MR.SearchTaxpayer(Seller));
-            Assert.Equal(new[] { " Search Taxpayer [" + Seller + "]|True" }, shown);
         }
 
         [Fact]

@@ -133,13 +133,13 @@ namespace BelneBex.Class
         {
             if (string.IsNullOrEmpty(txtFilename.Text.Trim()) || txtFilename.Text.IndexOfAny(Path.GetInvalidFileNameChars()) != -1)
             {
-                MessageBox.Show("Invalid filename!", "Miracle", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show("Invalid filename!", Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 txtFilename.Focus();
                 return;
             }
             if (string.IsNullOrEmpty(txtPath.Text.Trim()) || !Directory.Exists(txtPath.Text))
             {
-                MessageBox.Show("Invalid path!", "Miracle", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show("Invalid path!", Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 txtPath.Focus();
                 return;
             }
