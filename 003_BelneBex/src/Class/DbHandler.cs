@@ -54,6 +54,55 @@ namespace BelneBex.Class
             return Directory.GetFiles(dbPath).Any(f => string.Equals(Path.GetFileName(f), dbf + ".dbf", StringComparison.OrdinalIgnoreCase));
         }
 
+        /// <summary>
+        /// A handler's export: opens dbPath (fp as in the constructor), hands the connection to load
+        /// and what it loaded to export. False when the database does not open or anything throws
+        /// (logged); the connection is closed on every path.
+        /// </summary>
+        public static bool Export<T>(string dbPath, string fp, Func<DbHandler, T> load, Func<T, bool> export)
+        {
+            DbHandler dbH = null;
+            try
+            {
+                GlobalClass.ddl.ChangeProgress("Generating data...");
+                dbH = new DbHandler(dbPath, fp);
+                if (!dbH.isConnected)
+                {
+                    GlobalClass.WriteLog(new Exception("VFPOLEDB Connection Problem!"), GlobalClass.LogType.Error);
+                    return false;
+                }
+                T data = load(dbH);
+                GlobalClass.WriteLog("Exporting data...", GlobalClass.LogType.Info);
+                return export(data);
+            }
+            catch (Exception ex)
+            {
+                GlobalClass.WriteLog(ex, GlobalClass.LogType.Error);
+                return false;
+            }
+            finally
+            {
+                if (dbH != null && dbH.conManager != null)
+                    dbH.conManager.Close();
+            }
+        }
+
+        /// <summary>
+        /// The sheet tables of the sections loaded: each (table, convert) whose table is in dsAll,
+        /// converted; empty results are left out.
+        /// </summary>
+        public static DataSet Sheets(DataSet dsAll, params (string table, Func<DataTable, DataTable> convert)[] sections)
+        {
+            DataSet dsData = new DataSet();
+            foreach (var s in sections.Where(s => dsAll.Tables.Contains(s.table)))
+            {
+                DataTable dt = s.convert(dsAll.Tables[s.table]);
+                if (dt != null && dt.Rows.Count > 0)
+                    dsData.Tables.Add(dt);
+            }
+            return dsData;
+        }
+
         #region Loaders
         /// <summary>
         /// Adds one table per DBF that exists in dbPath, named as the section the callers read.

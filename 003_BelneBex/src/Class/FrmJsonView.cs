@@ -19,21 +19,9 @@ namespace BelneBex.Class
         {
             dsJson = dsjson;
             Text = title;
-            Size = new Size(960, 420);
-            StartPosition = FormStartPosition.CenterScreen;
-            KeyPreview = true;
-            dataGridView1 = new DataGridView
-            {
-                Dock = DockStyle.Fill,
-                ReadOnly = true,
-                AllowUserToAddRows = false,
-                AllowUserToDeleteRows = false,
-                RowHeadersVisible = false,
-                SelectionMode = DataGridViewSelectionMode.FullRowSelect,
-                AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.DisplayedCells
-            };
+            dataGridView1 = Grid(this);
+            dataGridView1.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             cmbSection = new ComboBox { Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList };
-            Controls.Add(dataGridView1);
             Controls.Add(cmbSection);
             cmbSection.SelectedIndexChanged += (s, e) => RefreshData();
             KeyDown += FrmJsonView_KeyDown;
@@ -44,6 +32,25 @@ namespace BelneBex.Class
                 if (cmbSection.Items.Count > 0)
                     cmbSection.SelectedIndex = 0;
             }
+        }
+
+        /// <summary>Sizes a viewer form and fills it with a read-only grid, which it returns.</summary>
+        internal static DataGridView Grid(Form f)
+        {
+            f.Size = new Size(960, 420);
+            f.StartPosition = FormStartPosition.CenterScreen;
+            f.KeyPreview = true;
+            DataGridView grid = new DataGridView
+            {
+                Dock = DockStyle.Fill,
+                ReadOnly = true,
+                AllowUserToAddRows = false,
+                AllowUserToDeleteRows = false,
+                RowHeadersVisible = false,
+                AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.DisplayedCells
+            };
+            f.Controls.Add(grid);
+            return grid;
         }
 
         private void RefreshData()

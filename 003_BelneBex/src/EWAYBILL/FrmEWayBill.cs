@@ -1,5 +1,4 @@
 using System.Data;
-using System.Drawing;
 using System.Windows.Forms;
 
 namespace BelneBex.EWAYBILL
@@ -14,19 +13,7 @@ namespace BelneBex.EWAYBILL
 
         public FrmEWayBill(DataTable dt)
         {
-            Size = new Size(960, 420);
-            StartPosition = FormStartPosition.CenterScreen;
-            KeyPreview = true;
-            dataGridView1 = new DataGridView
-            {
-                Dock = DockStyle.Fill,
-                ReadOnly = true,
-                AllowUserToAddRows = false,
-                AllowUserToDeleteRows = false,
-                RowHeadersVisible = false,
-                AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.DisplayedCells
-            };
-            Controls.Add(dataGridView1);
+            dataGridView1 = Class.FrmJsonView.Grid(this);
             // The columns are made here from the table rather than generated on binding, which
             // may make them again when the form is shown and lose the headers callers set.
             dataGridView1.AutoGenerateColumns = false;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.ComponentModel;
 
 namespace BelneBex.EWAYBILL
 {
@@ -58,28 +57,5 @@ namespace BelneBex.EWAYBILL
         public List<EWayBillItem> itemList { get; set; }
     }
 
-    public class EWayBillItem
-    {
-        public int itemNo { get; set; }
-        public string productName { get; set; }
-        public string productDesc { get; set; }
-        [DefaultValue(null)]
-        public string hsnCode { get; set; }
-        [DefaultValue(null)]
-        public decimal quantity { get; set; }
-        [DefaultValue(null)]
-        public string qtyUnit { get; set; }
-        [DefaultValue(null)]
-        public decimal taxableAmount { get; set; }
-        [DefaultValue(null)]
-        public decimal sgstRate { get; set; }
-        [DefaultValue(null)]
-        public decimal cgstRate { get; set; }
-        [DefaultValue(null)]
-        public decimal igstRate { get; set; }
-        [DefaultValue(null)]
-        public decimal cessRate { get; set; }
-        [DefaultValue(null)]
-        public decimal cessNonAdvol { get; set; }
-    }
+    public class EWayBillItem : E_WayBill.EWayBillItem_SYDERIO { }
 }

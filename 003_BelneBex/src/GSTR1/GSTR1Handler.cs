@@ -113,21 +113,9 @@ namespace BelneBex.GSTR1
         /// </summary>
         public bool ExportMiracleData(string sectionName, int expType, string expPath)
         {
-            try
+            List<Section> sections = null;
+            return DbHandler.Export(_dbPath, ReturnPeriod, dbH => dbH.LoadMiracleDataGSTR1((sections = Selected(sectionName)).Select(s => s.Name).ToArray()), dsAll =>
             {
-                GlobalClass.ddl.ChangeProgress("Generating data...");
-                List<Section> sections = Selected(sectionName);
-                dbH = new DbHandler(_dbPath, ReturnPeriod);
-                DataSet dsAll;
-                if (dbH.isConnected)
-                    dsAll = dbH.LoadMiracleDataGSTR1(sections.Select(s => s.Name).ToArray());
-                else
-                {
-                    GlobalClass.WriteLog(new Exception("VFPOLEDB Connection Problem!"), GlobalClass.LogType.Error);
-                    return false;
-                }
-                GlobalClass.WriteLog("Exporting data...", GlobalClass.LogType.Info);
-
                 GSTR1ExportManager exportManager = new GSTR1ExportManager();
                 bool result = false;
                 switch (expType)
@@ -153,17 +141,7 @@ namespace BelneBex.GSTR1
                 }
                 MR.errorValidation = sections.Select(s => s.Errors()).Where(e => !string.IsNullOrWhiteSpace(e)).ToArray();
                 return result;
-            }
-            catch (Exception ex)
-            {
-                GlobalClass.WriteLog(ex, GlobalClass.LogType.Error);
-            }
-            finally
-            {
-                if (dbH != null && dbH.conManager != null)
-                    dbH.conManager.Close();
-            }
-            return false;
+            });
         }
 
         /// <summary>The JSON model of the sections; null when the connection fails.</summary>

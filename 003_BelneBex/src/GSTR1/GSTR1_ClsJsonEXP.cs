@@ -51,23 +51,7 @@ namespace BelneBex.GSTR1
         public List<CDNURAItem> itms { get; set; }
     }
 
-    public class CDNURAItemDetail
-    {
-        [DefaultValue((string)null)] public decimal rt { get; set; }
-        [DefaultValue((string)null)] public decimal txval { get; set; }
-        public decimal iamt { get; set; }
-        public decimal camt { get; set; }
-        public decimal samt { get; set; }
-        [DefaultValue((string)null)] public decimal csamt { get; set; }
-    }
+    public class CDNURAItemDetail : CDNURItemDetail { }
 
-    public class CDNRItemDetail
-    {
-        [DefaultValue((string)null)] public decimal rt { get; set; }
-        [DefaultValue((string)null)] public decimal txval { get; set; }
-        public decimal iamt { get; set; }
-        public decimal camt { get; set; }
-        public decimal samt { get; set; }
-        [DefaultValue((string)null)] public decimal csamt { get; set; }
-    }
+    public class CDNRItemDetail : CDNURItemDetail { }
 }

@@ -1,6 +1,4 @@
 using BelneBex.Class;
-using System;
-using System.Data;
 using System.IO;
 
 namespace BelneBex.GSTR3B
@@ -12,7 +10,6 @@ namespace BelneBex.GSTR3B
     /// </summary>
     public class G3BHandler
     {
-        public DbHandler dbH = null;
         public string GSTIN { get; set; }
         public string PersonName { get; set; }
         public string FinancialYear { get; set; }
@@ -29,36 +26,12 @@ namespace BelneBex.GSTR3B
         /// </summary>
         public bool ExportMiracleData(string expPath, int exportType)
         {
-            try
+            return DbHandler.Export(_dbPath, "", dbH => dbH.LoadMiracleDataGSTR3B(), dtAll =>
             {
-                GlobalClass.ddl.ChangeProgress("Generating data...");
-                DataTable dtAll;
-                dbH = new DbHandler(_dbPath, "");
-                if (dbH.isConnected)
-                    dtAll = dbH.LoadMiracleDataGSTR3B();
-                else
-                {
-                    GlobalClass.WriteLog(new Exception("VFPOLEDB Connection Problem!"), GlobalClass.LogType.Error);
-                    return false;
-                }
-                GlobalClass.WriteLog("Exporting data...", GlobalClass.LogType.Info);
                 bool useNewTemplate = File.Exists("GSTR3BNEW.zip") || !File.Exists("GSTR3B.zip");
-                if (exportType == 0 && new DownloadHandler().CheckAndDownload(useNewTemplate ? "GSTR3BNEW.zip" : "GSTR3B.zip", useNewTemplate ? Templates.GSTR3BNEW : Templates.GSTR3B))
-                {
-                    DataTable dt = new G3b().GetDataTable(dtAll);
-                    return new GSTR3BExportManager().Excel_Export(GSTIN, PersonName, FinancialYear, MonthName, dt, expPath, useNewTemplate);
-                }
-            }
-            catch (Exception ex)
-            {
-                GlobalClass.WriteLog(ex, GlobalClass.LogType.Error);
-            }
-            finally
-            {
-                if (dbH != null && dbH.conManager != null)
-                    dbH.conManager.Close();
-            }
-            return false;
+                return exportType == 0 && new DownloadHandler().CheckAndDownload(useNewTemplate ? "GSTR3BNEW.zip" : "GSTR3B.zip", useNewTemplate ? Templates.GSTR3BNEW : Templates.GSTR3B)
+                    && new GSTR3BExportManager().Excel_Export(GSTIN, PersonName, FinancialYear, MonthName, new G3b().GetDataTable(dtAll), expPath, useNewTemplate);
+            });
         }
     }
 }

@@ -15,7 +15,6 @@ namespace BelneBex.GSTR7
     /// </summary>
     public class GSTR7Handler
     {
-        public DbHandler dbH = null;
         public string GSTIN { get; set; }
         public string Financial_Year { get; set; }
         public string Tax_Period_Month { get; set; }
@@ -33,24 +32,11 @@ namespace BelneBex.GSTR7
         /// </summary>
         public bool ExportMiracleData(string sectionName, int expType, string expPath)
         {
-            try
+            return DbHandler.Export(_dbPath, "", dbH => dbH.LoadMiracleDataGSTR7(), dsAll =>
             {
-                GlobalClass.ddl.ChangeProgress("Generating data...");
                 GSTR7Section section = GSTR7Section.All;
                 if (!string.IsNullOrEmpty(sectionName))
                     section = (GSTR7Section)Enum.Parse(typeof(GSTR7Section), sectionName, true);
-
-                dbH = new DbHandler(_dbPath, "");
-                DataSet dsAll;
-                if (dbH.isConnected)
-                    dsAll = dbH.LoadMiracleDataGSTR7();
-                else
-                {
-                    GlobalClass.WriteLog(new Exception("VFPOLEDB Connection Problem!"), GlobalClass.LogType.Error);
-                    return false;
-                }
-                GlobalClass.WriteLog("Exporting data...", GlobalClass.LogType.Info);
-
                 GSTR7ExportManager exportManager = new GSTR7ExportManager();
                 switch (expType)
                 {
@@ -59,17 +45,8 @@ namespace BelneBex.GSTR7
                     case 1:
                         return exportManager.Json_Export(GetJsonModel(section, dsAll), expPath);
                 }
-            }
-            catch (Exception ex)
-            {
-                GlobalClass.WriteLog(ex, GlobalClass.LogType.Error);
-            }
-            finally
-            {
-                if (dbH != null && dbH.conManager != null)
-                    dbH.conManager.Close();
-            }
-            return false;
+                return false;
+            });
         }
 
         /// <summary>

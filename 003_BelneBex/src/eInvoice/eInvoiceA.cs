@@ -40,16 +40,8 @@ namespace BelneBex.eInvoice
         public string Dt { get; set; }
     }
 
-    public class Sellerdtls
+    public class Sellerdtls : Shipdtls
     {
-        public string Gstin { get; set; }
-        public string LglNm { get; set; }
-        public string TrdNm { get; set; }
-        public string Addr1 { get; set; }
-        public string Addr2 { get; set; }
-        public string Loc { get; set; }
-        public int Pin { get; set; }
-        public string Stcd { get; set; }
         public string Ph { get; set; }
         public string Em { get; set; }
     }
