@@ -2,7 +2,8 @@
 // loopback port taking POST of the request GspHandler builds (CustomerID, GspCode, ApiCode,
 // ApiVersion, RequestID, GSTIN, HeaderParameters, QueryParameters, Body) and answering as the
 // gateway does: the returns APIs (A0018, A0026, A0027, A0032) with the portal's own body, the
-// others with {success, message, result[, info]}.
+// others with {success, message, result[, info]}. GET api/url/app002/U0014 (the URL look-up that
+// GETURLTEST.txt points GspHandler at) answers with that URL.
 // It keeps in memory the OTPs it sent and the sessions they opened, the e-way bills and e-invoices
 // it issued (numbers, dates and IRNs made from the request), and answers later calls from them.
 // What the portal holds about other taxpayers is read from the data folder when asked for:
@@ -81,6 +82,11 @@ namespace GspGateway
 
         void Answer(HttpListenerContext ctx)
         {
+            if (ctx.Request.HttpMethod == "GET" && ctx.Request.Url.AbsolutePath.Equals("/api/url/app002/U0014", StringComparison.OrdinalIgnoreCase))
+            {
+                Stubs.LoopbackListener.Send(ctx.Response, 200, "text/plain", Encoding.UTF8.GetBytes(Url));
+                return;
+            }
             int status = 200;
             string body;
             try

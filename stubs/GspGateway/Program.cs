@@ -1,7 +1,7 @@
 // Starts the GSP gateway stand-in by hand:
 //   mono GspGateway.exe [--port N] [--data DIR] [--url-dir DIR]
-// It prints its URL; --url-dir writes GSP_DALREVAN.TXT there with it (the setting GspHandler.GetURL
-// reads). OTPs it sends are printed (they stand for the SMS the portal would send).
+// It prints its URL; --url-dir writes GETURLTEST.txt there with it (the URL look-up setting, which
+// this server answers for GspHandler.GetURL). OTPs it sends are printed (they stand for the SMS the portal would send).
 using System;
 using System.IO;
 using System.Threading;
@@ -23,7 +23,7 @@ namespace GspGateway
             }
             GatewayServer server = new GatewayServer(data ?? Directory.GetCurrentDirectory());
             server.Start(port);
-            if (urlDir != null) File.WriteAllText(Path.Combine(urlDir, "GSP_DALREVAN.TXT"), server.Url);
+            if (urlDir != null) File.WriteAllText(Path.Combine(urlDir, "GETURLTEST.txt"), server.Url);
             Console.WriteLine("GSP gateway listening at " + server.Url);
             Thread.Sleep(Timeout.Infinite);
             return 0;

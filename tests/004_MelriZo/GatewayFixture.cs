@@ -8,7 +8,8 @@ using GspGateway;
 namespace Enterprise.Tests.MelriZo
 {
     // A gateway stand-in on a free loopback port, with its data folder, and the working directory
-    // moved to a folder holding GSP_DALREVAN.TXT with its URL (the setting GspHandler.GetURL reads).
+    // moved to a folder holding GETURLTEST.txt with its URL (the look-up setting; the stand-in answers
+    // GspHandler.GetURL's look-up with its own URL).
     public sealed class Gateway : IDisposable
     {
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "gsp" + Guid.NewGuid().ToString("N"));
@@ -22,7 +23,7 @@ namespace Enterprise.Tests.MelriZo
             Work = Directory.CreateDirectory(Path.Combine(Dir, "work")).FullName;
             Server = new GatewayServer(Data) { Log = TextWriter.Null };
             Server.Start();
-            File.WriteAllText(Path.Combine(Work, "GSP_DALREVAN.TXT"), Server.Url);
+            File.WriteAllText(Path.Combine(Work, "GETURLTEST.txt"), Server.Url);
             Directory.SetCurrentDirectory(Work);
         }
 

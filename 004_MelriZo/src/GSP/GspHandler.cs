@@ -539,7 +539,7 @@ namespace MelriZo.GSP
         /// <summary>
         /// Order of precedence is GSP_DALREVAN.TXT contents, then the sandbox address when
         /// GSP_SANDBOX.TXT exists, then a download from the primary and then the backup lookup
-        /// service.
+        /// service (or from the look-up service GETURLTEST.txt names).
         /// </summary>
         private void GetURL()
         {
@@ -560,7 +560,7 @@ namespace MelriZo.GSP
                     using (WebClient webClient = new WebClient())
                     {
                         // Download failures are swallowed so the backup lookup still runs.
-                        URL = webClient.DownloadString("https://geturl.example/api/url/app002/U0014");
+                        URL = webClient.DownloadString(BelneBex.GlobalClass.GetURL("https://geturl.example/api/url/app002/U0014"));
                     }
                 }
                 catch { }
@@ -573,7 +573,7 @@ namespace MelriZo.GSP
                     {
                         using (WebClient webClient = new WebClient())
                         {
-                            URL = webClient.DownloadString("https://geturl1.example/api/url/app002/U0014");
+                            URL = webClient.DownloadString(BelneBex.GlobalClass.GetURL("https://geturl1.example/api/url/app002/U0014"));
                         }
                     }
                 }
