@@ -33,6 +33,12 @@ namespace AxMRDLLGT95
             return Convert.ToBase64String(Encoding.UTF8.GetBytes(text)).TrimEnd('=').Replace('+', '-').Replace('/', '_');
         }
 
+        /// <summary>An e-way bill's date as the e-invoice portal sends it, in the format of AckDt.</summary>
+        private static string EinvDate(JToken ewbDate)
+        {
+            return DateTime.ParseExact((string)ewbDate, GT95EWB.DateFormat, CultureInfo.InvariantCulture).ToString(AckFormat);
+        }
+
         /// <summary>
         /// The IRN is the SHA-256 of the seller's GSTIN, the financial year, the document type and
         /// number, so one document gets one IRN.
@@ -70,8 +76,8 @@ namespace AxMRDLLGT95
             {
                 JObject ewb = GT95EWB.Issue(me, no, (string)inv["DocDtls"]["Dt"], Portal.Dec(inv["EwbDtls"]["Distance"]), inv["EwbDtls"]);
                 rec["EwbNo"] = ewb["ewbNo"];
-                rec["EwbDt"] = ewb["ewbDate"];
-                rec["EwbValidTill"] = ewb["validUpto"];
+                rec["EwbDt"] = EinvDate(ewb["ewbDate"]);
+                rec["EwbValidTill"] = EinvDate(ewb["validUpto"]);
             }
             Portal.Write("einv", irn + ".json", rec);
             return rec;

@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -48,6 +49,9 @@ namespace Enterprise.Tests.MelriZo25
                 string irn = ((string)t61["T61F16"]).Trim();
                 Assert.Equal("A", t61["T61F19"]);
                 Assert.Equal("141000000001", ((string)t61["T61F11"]).Trim());
+                // 120 km: one day, to the end of the day after today.
+                Assert.Equal(DateTime.Today, ((DateTime)t61["T61F14"]).Date);
+                Assert.Equal(DateTime.Today.AddDays(1).AddHours(23).AddMinutes(59).AddSeconds(59), (DateTime)t61["T61F15"]);
 
                 File.WriteAllText(json, "[" + Invoice("CN/1", "CRN") + "]");
                 global::AxMRDLLGT95.GT95EINV portal = new global::AxMRDLLGT95.GT95EINV();
