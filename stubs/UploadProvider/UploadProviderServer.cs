@@ -311,11 +311,11 @@ namespace UploadProvider
             return new JObject { ["Success"] = "N", ["errorCodes"] = code, ["errorDescription"] = description };
         }
 
-        /// <summary>Valid for one day per 200 km (20 km for over-dimensional cargo) from the time given, to the end of the last day.</summary>
+        /// <summary>Valid for one day per 200 km (20 km for over-dimensional cargo) from the time given, to the end of the day after the last day.</summary>
         static DateTime Validity(DateTime from, int distance, bool odc)
         {
             int days = Math.Max(1, (int)Math.Ceiling(distance / (odc ? 20m : 200m)));
-            return from.Date.AddDays(days).AddSeconds(-1);
+            return from.Date.AddDays(days + 1).AddSeconds(-1);
         }
 
         static string Ewb(DateTime d) { return d.ToString(EwbFormat, Inv); }
@@ -354,7 +354,11 @@ namespace UploadProvider
             }
             EwayBill same = EwayBills.Values.FirstOrDefault(b => b.Gstin == gstin && b.DocNo == docNo && b.DocType == S(e, "docType") && b.Status == "ACT");
             if (same != null)
-                return Reply(Refuse("604", "An e-way bill (" + same.No + ") is already generated for this document"));
+            {
+                JObject refusal = Refuse("604", "An e-way bill (" + same.No + ") is already generated for this document");
+                refusal["docNo"] = docNo;
+                return Reply(refusal);
+            }
             EwayBill ewb = new EwayBill
             {
                 No = nextEwb++, Gstin = gstin, DocType = S(e, "docType"), DocNo = docNo, Date = Now(), VehicleNo = vehicle,

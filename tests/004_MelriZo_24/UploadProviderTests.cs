@@ -150,31 +150,35 @@ namespace Enterprise.Tests.MelriZo24
 
         // SYDERIO_EWAY: the export of the vouchers (EWAYBILL's field names are longer than a free
         // table holds, so the rows come as the export reads them), each sent, issued ones written
-        // to RKACCT61, and the upload summary.
+        // to RKACCT61, and the upload summary (a document sent twice is refused, under its number).
         [Fact]
         public void EwayBillGenerate_NumbersIntoRkacct61_RejectedFieldsInSummary()
         {
             Rkacct61("V1", "V2");
             object handler = New("MelriZo.E_WayBill.Wewb_Handler", Eway());
             List<EWayBillStatus> statuses = new List<EWayBillStatus>();
-            foreach (SYDERIO_EWayBills bill in new global::BelneBex.EWAYBILL.EWayBillHandler("").GenerateDataForJsonExport_SYDERIO_Multiple(Vouchers("V1||5208", "V2|MH12AB1234|52")))
+            var bills = new global::BelneBex.EWAYBILL.EWayBillHandler("").GenerateDataForJsonExport_SYDERIO_Multiple(Vouchers("V1||5208", "V2|MH12AB1234|52"));
+            foreach (SYDERIO_EWayBills bill in bills.Concat(bills.Take(1)))
             {
                 EWayBillStatus status = new EWayBillStatus { DocumentNo = bill.DocumentNo, VoucherCode = bill.VoucherCode };
                 status = (EWayBillStatus)Call(New("MelriZo.E_WayBill.Wewb_RequestHandler", Eway()), "UploadEwayBill", Own, Json(bill.modelEWayBill_SYDERIO), status);
                 Call(handler, "InsertEwayBillNumber_N", new DbHandler(p.Yr, ""), status, SetStatus.Insert);
                 statuses.Add(status);
             }
-            Assert.Equal(new[] { "Success", "ErrorWithData" }, statuses.Select(s => s.uploadStatus.ToString()));
+            Assert.Equal(new[] { "Success", "ErrorWithData", "Error" }, statuses.Select(s => s.uploadStatus.ToString()));
+            object[] docs = null;
             Assert.Equal(new[] { "frmUploadSummary", "frmViewErrors" }, Windows(() => Call(handler, "ShowUploadSummary", statuses), f =>
             {
                 if (f is frmUploadSummary)
                 {
-                    Assert.Equal(new[] { "Success", "ErrorWithData" }, Grid(f).Rows.Cast<DataRow>().Select(r => r["Success"]));
+                    Assert.Equal(new[] { "Success", "ErrorWithData", "Error" }, Grid(f).Rows.Cast<DataRow>().Select(r => r["Success"]));
+                    docs = Grid(f).Rows.Cast<DataRow>().Select(r => r["DocumentNo"]).ToArray();
                     Click(f, "View Error");
                 }
                 else
                     Assert.Equal("Invalid HSN code 52 of item 1", Grid(f).Rows[0]["Errormessage"]);
             }));
+            Assert.Equal(new object[] { "INV/V1", "INV/V2", "INV/V1" }, docs);
             DataTable t = Query(p.Yr, "SELECT T61F01, T61F11, T61F14, T61F15 FROM RKACCT61 ORDER BY T61F01");
             Assert.Equal(statuses[0].ewb_Response.OutputResponse.ewayBillNo, ((string)t.Rows[0]["T61F11"]).Trim());
             Assert.Equal(DateTime.Today, ((DateTime)t.Rows[0]["T61F14"]).Date);
@@ -213,7 +217,7 @@ namespace Enterprise.Tests.MelriZo24
             string validUpto = null;
             Assert.Equal(new[] { "frmUpdateVehicle" }, Windows(() => Assert.Equal(1, Call(New("MelriZo.E_WayBill.Wewb_Handler", prm), "UpdateVehicleNo")),
                 f => validUpto = (string)Grid(f).Rows[0]["ValidUpto"]));
-            Assert.Equal(DateTime.Today.AddDays(3).AddSeconds(-1), DateTime.ParseExact(validUpto, EwbFormat, CultureInfo.InvariantCulture));
+            Assert.Equal(DateTime.Today.AddDays(4).AddSeconds(-1), DateTime.ParseExact(validUpto, EwbFormat, CultureInfo.InvariantCulture));
             Assert.Equal("MH12AB1234", p.Server.EwayBills[long.Parse(ewbNo)].VehicleNo);
         }
 
@@ -244,10 +248,10 @@ namespace Enterprise.Tests.MelriZo24
             Func<int> extend = () => { int r = -1; Windows(() => r = (int)Call(New("MelriZo.E_WayBill.Wewb_Handler", prm), "ExtendValidity")); return r; };
             Assert.Equal(0, extend());
             Assert.Equal("322", LastErrorCode("EwayResponseModel_ExtendValidity"));
-            DateTime end = DateTime.Today.AddDays(3).AddSeconds(-1);
+            DateTime end = DateTime.Today.AddDays(4).AddSeconds(-1);
             p.Server.Now = () => end.AddHours(-2);
             Assert.Equal(1, extend());
-            Assert.Equal(end.AddDays(1), p.Server.EwayBills[long.Parse(ewbNo)].ValidUpto);
+            Assert.Equal(end.AddDays(2), p.Server.EwayBills[long.Parse(ewbNo)].ValidUpto);
         }
 
         static string LastErrorCode(string field)
