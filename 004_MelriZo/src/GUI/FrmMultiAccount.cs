@@ -111,7 +111,7 @@ namespace MelriZo.GUI
             }
             FillAccounts();
             if (errors.Length > 0)
-                MessageBox.Show(errors, "Taxpayer Details | Miracle", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(errors, Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }
 
         /// <summary>
@@ -148,14 +148,14 @@ namespace MelriZo.GUI
             try
             {
                 string filePath = ExportToExcel();
-                if (MessageBox.Show("Exported to " + filePath + Environment.NewLine + "Open the file?", "Taxpayer Details | Miracle",
+                if (MessageBox.Show("Exported to " + filePath + Environment.NewLine + "Open the file?", Text,
                     MessageBoxButtons.YesNo, MessageBoxIcon.Information) == DialogResult.Yes)
                     Process.Start(filePath);
             }
             catch (Exception ex)
             {
                 GlobalClass.WriteLog(ex, GlobalClass.LogType.Error);
-                MessageBox.Show(ex.Message, "Taxpayer Details | Miracle", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 

@@ -6,37 +6,27 @@ using System.Text;
 namespace MelriZo.Properties
 {
     /// <summary>
-    /// The DLL's resources. The originals are not at hand: the terms are plain placeholder
-    /// documents, the window icon is blank, ctag01 (a compiled host program written into the
-    /// company folder) is a placeholder file, and the language map is an empty table.
+    /// The DLL's resources. The originals are not at hand: the window icon is a plain one, ctag01 (a
+    /// compiled host program written into the company folder) is a placeholder file, and the
+    /// language map is an empty table.
     /// </summary>
     internal static class Resources
     {
-        private static Icon _miracle;
-
-        internal static string eula
-        {
-            get { return @"{\rtf1\ansi\deff0{\fonttbl{\f0 Verdana;}}\f0\fs20 Terms and conditions of use of the GST online services.\par}"; }
-        }
-
-        internal static string eulaewb
-        {
-            get { return @"{\rtf1\ansi\deff0{\fonttbl{\f0 Verdana;}}\f0\fs20 Terms and conditions of use of the e-way bill services.\par}"; }
-        }
+        private static Icon _icon;
 
         internal static Icon miracle
         {
             get
             {
-                if (_miracle == null)
+                if (_icon == null)
                 {
                     using (Bitmap bmp = new Bitmap(16, 16))
                     {
                         using (Graphics g = Graphics.FromImage(bmp)) { g.Clear(Color.SteelBlue); }
-                        _miracle = Icon.FromHandle(bmp.GetHicon());
+                        _icon = Icon.FromHandle(bmp.GetHicon());
                     }
                 }
-                return _miracle;
+                return _icon;
             }
         }
 
