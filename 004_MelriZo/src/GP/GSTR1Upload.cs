@@ -319,36 +319,20 @@ namespace MelriZo.GP
             public List<EInv_inv> inv { get; set; }
         }
 
-        public class EInv_Data_hsn
+        public class EInv_Data_hsn : EInv_itm_det
         {
             public int num { get; set; }
             public string hsn_sc { get; set; }
             public string desc { get; set; }
             public string uqc { get; set; }
             public decimal qty { get; set; }
-            public decimal rt { get; set; }
-            public decimal txval { get; set; }
-            public decimal iamt { get; set; }
-            public decimal camt { get; set; }
-            public decimal samt { get; set; }
-            public decimal csamt { get; set; }
         }
 
-        public class EInv_Itms
-        {
-            public int num { get; set; }
-            public EInv_itm_det itm_det { get; set; }
-        }
+        /// <summary>An item (num, itm_det) as GSTR-2A's B2B item of 003.</summary>
+        public class EInv_Itms : BelneBex.GSTR2.B2bItm { }
 
-        public class EInv_itm_det
-        {
-            public decimal rt { get; set; }
-            public decimal txval { get; set; }
-            public decimal iamt { get; set; }
-            public decimal camt { get; set; }
-            public decimal samt { get; set; }
-            public decimal csamt { get; set; }
-        }
+        /// <summary>Rate, taxable value and taxes of an item, as GSTR-2A's of 003.</summary>
+        public class EInv_itm_det : BelneBex.GSTR2.B2bItmDet { }
 
         #endregion
 
@@ -434,27 +418,12 @@ namespace MelriZo.GP
             public List<IMS_Invoice> b2bdn { get; set; }
         }
 
-        public class IMS_Invoice
+        /// <summary>A document as the IMS lists it: the fields of an action's section and those below.</summary>
+        public class IMS_Invoice : IMS_PayLoad_Section
         {
-            public string stin { get; set; }
             public string tradenm { get; set; }
             public string ispendactblocked { get; set; }
-            public string rtnprd { get; set; }
-            public string srcform { get; set; }
-            public string inum { get; set; }
-            public string idt { get; set; }
-            public string nt_num { get; set; }
-            public string nt_dt { get; set; }
-            public string inv_typ { get; set; }
-            public string pos { get; set; }
             public string srcfilstatus { get; set; }
-            public decimal val { get; set; }
-            public decimal txval { get; set; }
-            public decimal iamt { get; set; }
-            public decimal camt { get; set; }
-            public decimal samt { get; set; }
-            public decimal cess { get; set; }
-            public string action { get; set; }
             public string hash { get; set; }
         }
 
