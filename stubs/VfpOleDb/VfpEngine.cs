@@ -168,6 +168,9 @@ namespace System.Data.OleDb
             using (SqliteConnection db = new SqliteConnection("Data Source=:memory:"))
             {
                 db.Open();
+                // a join through SQLite's automatic index first probes a filter that knows no collation, where
+                // 'A  ' and 'A    ' differ: without it the join compares by the collation, trailing blanks ignored
+                using (SqliteCommand c = new SqliteCommand("PRAGMA automatic_index = 0", db)) c.ExecuteNonQuery();
                 Dictionary<VfpTableRef, Dictionary<long, object[]>> loaded = new Dictionary<VfpTableRef, Dictionary<long, object[]>>();
                 foreach (VfpTableRef r in tables)
                     loaded[r] = Load(db, r, coll);

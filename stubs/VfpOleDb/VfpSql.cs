@@ -428,7 +428,7 @@ namespace System.Data.OleDb
 
         public static string Ident(string name) { return "\"" + name.Replace("\"", "\"\"").ToLowerInvariant() + "\""; }
 
-        /// <summary>A table name (a path of words, backslashes, slashes and dots, or a quoted name) and its alias.</summary>
+        /// <summary>A table name (a path of words, backslashes, slashes, dots and hyphens, or a quoted name) and its alias.</summary>
         string TableRef(bool target, bool allowAlias)
         {
             VfpTok k = Peek();
@@ -476,7 +476,7 @@ namespace System.Data.OleDb
             return s + " ";
         }
 
-        /// <summary>A table name as written: a quoted name, or adjacent words, backslashes, slashes and dots.</summary>
+        /// <summary>A table name as written: a quoted name, or adjacent words, backslashes, slashes, dots and hyphens.</summary>
         public static string ReadName(List<VfpTok> t, ref int p)
         {
             VfpTok k = t[Math.Min(p, t.Count - 1)];
@@ -489,7 +489,7 @@ namespace System.Data.OleDb
                 if (c.Kind == VfpTokKind.End) break;
                 if (p > start && c.Start != t[p - 1].End) break;   // whitespace ends the name
                 if (c.Is("(") || c.Is(")") || c.Is(",") || c.Is(";")) break;
-                if (c.Kind == VfpTokKind.Op && !(c.Is("\\") || c.Is("/") || c.Is(".") || c.Is(":") || c.Is("!"))) break;
+                if (c.Kind == VfpTokKind.Op && !(c.Is("\\") || c.Is("/") || c.Is(".") || c.Is(":") || c.Is("!") || c.Is("-"))) break;
                 if (c.Kind == VfpTokKind.String || c.Kind == VfpTokKind.Param || c.Kind == VfpTokKind.Date) break;
                 sb.Append(c.Text);
                 p++;

@@ -24,7 +24,7 @@ namespace Enterprise.Tests.MelriZo24
         public Provider()
         {
             Work = Directory.CreateDirectory(Path.Combine(Dir, "work")).FullName;
-            Co = Directory.CreateDirectory(Path.Combine(Dir, "co")).FullName;
+            Co = Directory.CreateDirectory(Path.Combine(Dir, "my-co")).FullName;   // a company folder's name may hold a '-'
             Yr = Directory.CreateDirectory(Path.Combine(Co, "YR24")).FullName;
             Server.Start();
             Server.WriteSettings(Work);
@@ -114,8 +114,8 @@ namespace Enterprise.Tests.MelriZo24
                     seen.Add(f);
                     f.BeginInvoke((Action)(() =>
                     {
-                        if (look != null) look(f);
-                        if (!f.IsDisposed && f.Visible) f.Close();
+                        try { if (look != null) look(f); }
+                        finally { if (!f.IsDisposed && f.Visible) f.Close(); }
                     }));
                 }
             };

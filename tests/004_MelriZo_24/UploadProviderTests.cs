@@ -200,7 +200,8 @@ namespace Enterprise.Tests.MelriZo24
             Assert.Equal(result == 1 ? "CNL" : "ACT", p.Server.EwayBills[long.Parse(ewbNo)].Status);
         }
 
-        // SYDERIO_UpdateVehicleNo: Part-B given, the validity starts.
+        // SYDERIO_UpdateVehicleNo: Part-B given, the validity starts. The bill is read from RKACCT61 by its
+        // path, unquoted, in a company folder whose name holds a '-'.
         [Fact]
         public void EwayBillVehicleUpdate_StartsValidity()
         {

@@ -96,5 +96,27 @@ namespace Enterprise.Tests.MelriZoMR
             }
             finally { Directory.Delete(Path.GetDirectoryName(yr), true); }
         }
+
+        // The many-accounts grid shows an unlicensed user the stored details: the account's code, C(8),
+        // finds its RKGSTR05 row by GR05F01, C(10).
+        [Fact]
+        public void ManyAccountsGrid_ShowsTheStoredDetails()
+        {
+            string yr = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "mrz" + Guid.NewGuid().ToString("N"), "YR24")).FullName;
+            try
+            {
+                Provider.Sql(yr, "CREATE TABLE RKACCM01 (FIELD01 C(8), FIELD02 C(40), M01F05 C(15))",
+                    "CREATE TABLE RKGSTR05 (GR05F01 C(10), GR05F04 C(20), GR05F05 T, GR05F06 C(100), GR05F11 C(30))",
+                    "CREATE TABLE RKGSTR06 (GR06F01 C(10), GR06F02 C(6), GR06F03 C(10))",
+                    "INSERT INTO RKACCM01 VALUES ('P001', 'Supplier', '27AAACS5678D1Z2')",
+                    "INSERT INTO RKGSTR05 (GR05F01, GR05F04, GR05F06) VALUES ('P001', 'Active', 'SUPPLIER PRIVATE LIMITED')");
+                DataRow shown = null;
+                Assert.Equal(new[] { "FrmMultiAccount" }, Provider.Windows(() => Assert.Equal(1, MR.ShowTPDetailsMulti("24AAACB1234C1Z5", "1001", yr, "2024-25", "")),
+                    f => shown = Provider.Grid(f).Rows[0]));
+                Assert.Equal("Active", shown["GSTIN Status"]);
+                Assert.Equal("SUPPLIER PRIVATE LIMITED", shown["Legal Name Of Business"]);
+            }
+            finally { Directory.Delete(Path.GetDirectoryName(yr), true); }
+        }
     }
 }
