@@ -117,6 +117,9 @@ namespace Enterprise.Tests.MInstall
             Assert.Equal(4, MInstallDataHolder.cur_wiz);
             frm.btnnext.PerformClick();
             Assert.Equal(6, MInstallDataHolder.cur_wiz);
+            frm.btnprevious.PerformClick();   // back from the demo company to the installation type
+            Assert.Equal(4, MInstallDataHolder.cur_wiz);
+            frm.btnnext.PerformClick();
             frm.btnnext.PerformClick();
             Assert.Equal(5, MInstallDataHolder.cur_wiz);
             Pump(() => MInstallDataHolder.Exit);

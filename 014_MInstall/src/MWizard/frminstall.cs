@@ -104,7 +104,7 @@ namespace MInstall.MWizard
                 this.BackgroundImage = Image.FromStream(MInstallDataHolder.bgimage);
             }
 
-            this.btnprevious.Enabled = wiz > 1 && wiz < 5;
+            this.btnprevious.Enabled = (wiz > 1 && wiz < 5) || wiz == 6;
             this.btnnext.Text = wiz == 6 || (wiz == 4 && (MInstallDataHolder.Rinstall || this.wzS31.chkshortcut.Checked)) ? "&Install" : "&Next >";
         }
 
