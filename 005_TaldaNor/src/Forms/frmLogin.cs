@@ -26,19 +26,28 @@ namespace TaldaNor.Forms
             txtUserName.Text = MR.Username;
             txtPassword.Text = MR.Password;
 
-            try
+            WithWaitCursor(() =>
             {
-                Cursor = Cursors.WaitCursor;
                 if (!string.IsNullOrWhiteSpace(MR.Selectors.LoginUrl))
                 {
                     MR.gstr2aHelper.Driver.Navigate().GoToUrl(MR.Selectors.LoginUrl);
                 }
                 LoadCaptcha();
+            }, "Could not open the login page.", "Login page");
+        }
+
+        // Runs a step on the portal's page under the wait cursor; a failure shows error and is logged as what.
+        private void WithWaitCursor(Action step, string error, string what)
+        {
+            try
+            {
+                Cursor = Cursors.WaitCursor;
+                step();
             }
             catch (Exception ex)
             {
-                lblError.Text = "Could not open the login page.";
-                Utils.Log(MR.LogFile, $"Error :: Login page :: {ex.Message}");
+                lblError.Text = error;
+                Utils.Log(MR.LogFile, $"Error :: {what} :: {ex.Message}");
             }
             finally
             {
@@ -58,22 +67,12 @@ namespace TaldaNor.Forms
 
         private void btnRefresh_Click(object sender, EventArgs e)
         {
-            try
+            WithWaitCursor(() =>
             {
-                Cursor = Cursors.WaitCursor;
                 MR.gstr2aHelper.BtnClick(MR.Selectors.CaptchaRefreshBtn);
                 System.Threading.Thread.Sleep(1000);
                 LoadCaptcha();
-            }
-            catch (Exception ex)
-            {
-                lblError.Text = "Could not refresh the captcha.";
-                Utils.Log(MR.LogFile, $"Error :: Captcha :: {ex.Message}");
-            }
-            finally
-            {
-                Cursor = Cursors.Default;
-            }
+            }, "Could not refresh the captcha.", "Captcha");
         }
 
         private void btnLogin_Click(object sender, EventArgs e)

@@ -13,16 +13,9 @@ namespace MInstall.Models
         }
     }
 
-    // One entry of install.ini's [W4] Inst list ("code~C~name"): single user, multi user and the like.
-    public class InstType
+    // One entry of install.ini's [W4] Inst list ("code~C~name"), code and name as a copy's: single user, multi user and the like.
+    public class InstType : CopyType
     {
-        public string Code { get; set; }
-        public string Name { get; set; }
-
-        public InstType(string code, string name)
-        {
-            Code = code;
-            Name = name;
-        }
+        public InstType(string code, string name) : base(code, name) { }
     }
 }

@@ -44,8 +44,10 @@ namespace TelneTo.Tally_XML.Master
         public List<REPORTINGUQCDETAILSLIST> REPORTINGUQCDETAILSLIST { get; set; }
     }
 
-    [XmlRoot(ElementName = "GODOWN")]
-    public class GODOWN
+    /// <summary>
+    /// The name attributes and the GUID that a godown, group, stock group, stock category and stock item start with.
+    /// </summary>
+    public class MASTERRECORD
     {
         [XmlAttribute(AttributeName = "NAME")]
         public string NAME { get; set; }
@@ -55,23 +57,18 @@ namespace TelneTo.Tally_XML.Master
 
         [XmlElement(ElementName = "GUID")]
         public string GUID { get; set; }
+    }
 
+    [XmlRoot(ElementName = "GODOWN")]
+    public class GODOWN : MASTERRECORD
+    {
         [XmlElement(ElementName = "LANGUAGENAME.LIST")]
         public List<LANGUAGENAMELIST> LANGUAGENAMELIST { get; set; }
     }
 
     [XmlRoot(ElementName = "GROUP")]
-    public class GROUP
+    public class GROUP : MASTERRECORD
     {
-        [XmlAttribute(AttributeName = "NAME")]
-        public string NAME { get; set; }
-
-        [XmlAttribute(AttributeName = "RESERVEDNAME")]
-        public string RESERVEDNAME { get; set; }
-
-        [XmlElement(ElementName = "GUID")]
-        public string GUID { get; set; }
-
         [XmlElement(ElementName = "PARENT")]
         public string PARENT { get; set; }
 
@@ -189,17 +186,8 @@ namespace TelneTo.Tally_XML.Master
     }
 
     [XmlRoot(ElementName = "STOCKGROUP")]
-    public class STOCKGROUP
+    public class STOCKGROUP : MASTERRECORD
     {
-        [XmlAttribute(AttributeName = "NAME")]
-        public string NAME { get; set; }
-
-        [XmlAttribute(AttributeName = "RESERVEDNAME")]
-        public string RESERVEDNAME { get; set; }
-
-        [XmlElement(ElementName = "GUID")]
-        public string GUID { get; set; }
-
         [XmlElement(ElementName = "COSTINGMETHOD")]
         public string COSTINGMETHOD { get; set; }
 
@@ -214,17 +202,8 @@ namespace TelneTo.Tally_XML.Master
     }
 
     [XmlRoot(ElementName = "STOCKCATEGORY")]
-    public class STOCKCATEGORY
+    public class STOCKCATEGORY : MASTERRECORD
     {
-        [XmlAttribute(AttributeName = "NAME")]
-        public string NAME { get; set; }
-
-        [XmlAttribute(AttributeName = "RESERVEDNAME")]
-        public string RESERVEDNAME { get; set; }
-
-        [XmlElement(ElementName = "GUID")]
-        public string GUID { get; set; }
-
         [XmlElement(ElementName = "PARENT")]
         public string PARENT { get; set; }
 
@@ -239,17 +218,8 @@ namespace TelneTo.Tally_XML.Master
     }
 
     [XmlRoot(ElementName = "STOCKITEM")]
-    public class STOCKITEM
+    public class STOCKITEM : MASTERRECORD
     {
-        [XmlAttribute(AttributeName = "NAME")]
-        public string NAME { get; set; }
-
-        [XmlAttribute(AttributeName = "RESERVEDNAME")]
-        public string RESERVEDNAME { get; set; }
-
-        [XmlElement(ElementName = "GUID")]
-        public string GUID { get; set; }
-
         [XmlElement(ElementName = "PARENT")]
         public string PARENT { get; set; }
 

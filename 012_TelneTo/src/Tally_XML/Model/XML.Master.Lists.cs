@@ -23,16 +23,6 @@ namespace TelneTo.Tally_XML.Model
         public string LANGUAGEID { get; set; }
     }
 
-    [XmlRoot(ElementName = "ADDRESS.LIST")]
-    public class ADDRESSLIST
-    {
-        [XmlElement(ElementName = "ADDRESS")]
-        public List<string> ADDRESS { get; set; }
-
-        [XmlAttribute(AttributeName = "TYPE")]
-        public string TYPE { get; set; }
-    }
-
     [XmlRoot(ElementName = "PAYMENTDETAILS.LIST")]
     public class PAYMENTDETAILSLIST
     {
@@ -106,19 +96,6 @@ namespace TelneTo.Tally_XML.Model
 
         [XmlElement(ElementName = "COUNTRY")]
         public string COUNTRY { get; set; }
-    }
-
-    [XmlRoot(ElementName = "BILLCREDITPERIOD")]
-    public class BILLCREDITPERIOD
-    {
-        [XmlAttribute(AttributeName = "JD")]
-        public string JD { get; set; }
-
-        [XmlAttribute(AttributeName = "P")]
-        public string P { get; set; }
-
-        [XmlText]
-        public string Text { get; set; }
     }
 
     /// <summary>
@@ -275,5 +252,32 @@ namespace TelneTo.Tally_XML.Model
 
         [XmlElement(ElementName = "REMOTECMPSTATE")]
         public string REMOTECMPSTATE { get; set; }
+    }
+}
+
+namespace TelneTo.Tally_XML
+{
+    // written in both the master and the voucher messages
+    [XmlRoot(ElementName = "ADDRESS.LIST")]
+    public class ADDRESSLIST
+    {
+        [XmlElement(ElementName = "ADDRESS")]
+        public List<string> ADDRESS { get; set; }
+
+        [XmlAttribute(AttributeName = "TYPE")]
+        public string TYPE { get; set; }
+    }
+
+    [XmlRoot(ElementName = "BILLCREDITPERIOD")]
+    public class BILLCREDITPERIOD
+    {
+        [XmlAttribute(AttributeName = "JD")]
+        public string JD { get; set; }
+
+        [XmlAttribute(AttributeName = "P")]
+        public string P { get; set; }
+
+        [XmlText]
+        public string Text { get; set; }
     }
 }

@@ -112,16 +112,6 @@ namespace TelneTo.Tally_XML.Transaction.Class
         public List<INVENTORYENTRIESOUTLIST> INVENTORYENTRIESOUTLIST { get; set; }
     }
 
-    [XmlRoot(ElementName = "ADDRESS.LIST")]
-    public class ADDRESSLIST
-    {
-        [XmlElement(ElementName = "ADDRESS")]
-        public List<string> ADDRESS { get; set; }
-
-        [XmlAttribute(AttributeName = "TYPE")]
-        public string TYPE { get; set; }
-    }
-
     /// <summary>
     /// A ledger line of an accounting voucher (journal, receipt, payment, contra).
     /// </summary>
@@ -176,19 +166,6 @@ namespace TelneTo.Tally_XML.Transaction.Class
 
         [XmlElement(ElementName = "BILLALLOCATIONS.LIST")]
         public List<BILLALLOCATIONSLIST> BILLALLOCATIONSLIST { get; set; }
-    }
-
-    [XmlRoot(ElementName = "BILLCREDITPERIOD")]
-    public class BILLCREDITPERIOD
-    {
-        [XmlAttribute(AttributeName = "JD")]
-        public string JD { get; set; }
-
-        [XmlAttribute(AttributeName = "P")]
-        public string P { get; set; }
-
-        [XmlText]
-        public string Text { get; set; }
     }
 
     [XmlRoot(ElementName = "BILLALLOCATIONS.LIST")]
@@ -355,34 +332,11 @@ namespace TelneTo.Tally_XML.Transaction.Class
     }
 
     /// <summary>
-    /// An item going out on a stock journal.
+    /// An item going out on a stock journal: the fields of one coming in.
     /// </summary>
     [XmlRoot(ElementName = "INVENTORYENTRIESOUT.LIST")]
-    public class INVENTORYENTRIESOUTLIST
+    public class INVENTORYENTRIESOUTLIST : INVENTORYENTRIESINLIST
     {
-        [XmlElement(ElementName = "STOCKITEMNAME")]
-        public string STOCKITEMNAME { get; set; }
-
-        [XmlElement(ElementName = "ISDEEMEDPOSITIVE")]
-        public string ISDEEMEDPOSITIVE { get; set; }
-
-        [XmlElement(ElementName = "ISLASTDEEMEDPOSITIVE")]
-        public string ISLASTDEEMEDPOSITIVE { get; set; }
-
-        [XmlElement(ElementName = "RATE")]
-        public decimal RATE { get; set; }
-
-        [XmlElement(ElementName = "AMOUNT")]
-        public decimal AMOUNT { get; set; }
-
-        [XmlElement(ElementName = "ACTUALQTY")]
-        public decimal ACTUALQTY { get; set; }
-
-        [XmlElement(ElementName = "BILLEDQTY")]
-        public decimal BILLEDQTY { get; set; }
-
-        [XmlElement(ElementName = "BATCHALLOCATIONS.LIST")]
-        public List<BATCHALLOCATIONSLIST> BATCHALLOCATIONSLIST { get; set; }
     }
 
     [XmlRoot(ElementName = "BATCHALLOCATIONS.LIST")]
