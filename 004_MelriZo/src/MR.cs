@@ -339,11 +339,13 @@ namespace MelriZo
                 BackgroundWorker Bgmain = new BackgroundWorker();
                 Bgmain.DoWork += BgCancleewaybill_DoWork;
                 Bgmain.RunWorkerCompleted += BgCancleewaybill_RunWorkerCompleted;
-                Bgmain.RunWorkerAsync(new object[] { syderioParams });
+                Wewb_Handler wehandler = new Wewb_Handler(syderioParams);
+                Bgmain.RunWorkerAsync(new object[] { wehandler });
 
                 GlobalClass.ddl.ShowDlg();
                 GlobalClass.ddl.ChangeTitle("Preparing for Upload...");
                 WaitForWorker(Bgmain);
+                wehandler.ShowCancelResult();
             }
             catch (Exception ex)
             {
@@ -360,9 +362,7 @@ namespace MelriZo
 
         private static void BgCancleewaybill_DoWork(object sender, DoWorkEventArgs e)
         {
-            SYDERIO_Params_Eway syderioParams = (SYDERIO_Params_Eway)((object[])e.Argument)[0];
-
-            Wewb_Handler wehandler = new Wewb_Handler(syderioParams);
+            Wewb_Handler wehandler = (Wewb_Handler)((object[])e.Argument)[0];
             MR.Eway_Export_Result = wehandler.CancelEwayBill() == 1;
         }
 

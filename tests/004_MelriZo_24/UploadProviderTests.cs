@@ -198,7 +198,8 @@ namespace Enterprise.Tests.MelriZo24
             prm.CancelCode = "3";
             prm.CancelRemark = "Data Entry mistake";
             int cancelled = -1;
-            Assert.Equal(new[] { "frmCancelEway" }, Windows(() => cancelled = (int)Call(New("MelriZo.E_WayBill.Wewb_Handler", prm), "CancelEwayBill"),
+            object handler = New("MelriZo.E_WayBill.Wewb_Handler", prm);
+            Assert.Equal(new[] { "frmCancelEway" }, Windows(() => { cancelled = (int)Call(handler, "CancelEwayBill"); Call(handler, "ShowCancelResult"); },
                 f => Assert.Equal(success, Grid(f).Rows[0]["Success"])));
             Assert.Equal(result, cancelled);
             Assert.Equal(result == 1 ? "CNL" : "ACT", p.Server.EwayBills[long.Parse(ewbNo)].Status);

@@ -14,6 +14,7 @@ namespace Enterprise.Tests.MelriZoMR
 {
     // The host's own calls of MelriZo.MR that need no licence: the last error, the AES helpers, and
     // an e-way bill cancel whose result comes back to the caller.
+    [OnTestThread]
     public class MREntryTests
     {
         // AES-128-CBC with the key (zero-padded to 16 bytes) as the IV; the ciphertext is what
@@ -35,7 +36,8 @@ namespace Enterprise.Tests.MelriZoMR
         }
 
         // SYDERIO_CancelEwayBill asks no licence: the cancel runs in its worker behind the progress
-        // dialog, shows its result window, and the entry returns 1 once the provider cancelled.
+        // dialog, the result window shows once the worker has ended, and the entry returns 1 once the
+        // provider cancelled.
         [Fact]
         public void CancelEwayBill_ReturnsTheProvidersResult()
         {

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using TdUpdateServer;
 using Xunit;
@@ -47,32 +46,24 @@ namespace Enterprise.Tests.TalraVex
                 if (Directory.Exists(d)) Directory.Delete(d, true);
         }
 
-        // Types the code the stand-in wrote into its database folder once the code dialog is up.
-        static void AnswerCodeDialog(string database)
-        {
-            new Thread(() =>
-            {
-                string codeFile = Path.Combine(database, "login_code.txt");
-                for (int i = 0; i < 100; i++)
-                {
-                    Thread.Sleep(100);
-                    Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Text == "Telegram Login");
-                    if (f == null || !File.Exists(codeFile)) continue;
-                    string code = File.ReadAllText(codeFile);
-                    f.Invoke(new Action(() =>
-                    {
-                        f.Controls.OfType<TextBox>().First().Text = code;
-                        f.Controls.OfType<Button>().First(b => b.DialogResult == DialogResult.OK).PerformClick();
-                    }));
-                    return;
-                }
-            }) { IsBackground = true }.Start();
-        }
-
+        // Types the code the stand-in wrote into its database folder once the code dialog is up; the timer
+        // ticks on this thread, in the dialog's own loop, so the forms are not read from another thread.
         static int DesktopLogin()
         {
-            AnswerCodeDialog(Path.Combine(App, "td_miracle"));
-            return MR.Login(Mobile, 1);
+            string codeFile = Path.Combine(App, "td_miracle", "login_code.txt");
+            using (Timer t = new Timer { Interval = 100 })
+            {
+                t.Tick += (s, e) =>
+                {
+                    Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Text == "Telegram Login" && x.Visible);
+                    if (f == null || !File.Exists(codeFile)) return;
+                    t.Stop();
+                    f.Controls.OfType<TextBox>().First().Text = File.ReadAllText(codeFile);
+                    f.Controls.OfType<Button>().First(b => b.DialogResult == DialogResult.OK).PerformClick();
+                };
+                t.Start();
+                return MR.Login(Mobile, 1);
+            }
         }
 
         static string Outbox(string database, string name)

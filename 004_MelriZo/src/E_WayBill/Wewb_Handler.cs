@@ -188,7 +188,7 @@ namespace MelriZo.E_WayBill
                        
                     }
                     GlobalClass.ddl.CloseDlg();
-                    ShowCancelEwayBill(ewayCancel);
+                    cancelResult = ewayCancel;
                 }
 
 
@@ -212,6 +212,17 @@ namespace MelriZo.E_WayBill
         }
 
 
+
+        // The cancel's result once it was sent; the caller shows it when the worker has ended.
+        private int? cancelResult;
+
+        // Called on the caller's thread: a window shown from the worker runs a modal loop beside the
+        // caller's progress dialog, which a fast worker's close may not have reached yet; Mono's dialogs
+        // disable each other across threads and the two threads' windows then hang or crash.
+        public void ShowCancelResult()
+        {
+            if (cancelResult.HasValue) ShowCancelEwayBill(cancelResult.Value);
+        }
 
         private void ShowCancelEwayBill(int ewayCancel)
         {
