@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using TdUpdateServer;
 using Xunit;
+using Ui = Enterprise.Tests.LorbeDor.Ui;
 using MR = TalraVex.MR;
 using MRWeb = TalraVex.MRWeb;
 
@@ -46,24 +47,21 @@ namespace Enterprise.Tests.TalraVex
                 if (Directory.Exists(d)) Directory.Delete(d, true);
         }
 
-        // Types the code the stand-in wrote into its database folder once the code dialog is up; the timer
-        // ticks on this thread, in the dialog's own loop, so the forms are not read from another thread.
+        // Types the code the stand-in wrote into its database folder into the code dialog.
         static int DesktopLogin()
         {
-            string codeFile = Path.Combine(App, "td_miracle", "login_code.txt");
-            using (Timer t = new Timer { Interval = 100 })
+            int result = 0;
+            Ui.Drive(() => result = MR.Login(Mobile, 1), new Ui.Step
             {
-                t.Tick += (s, e) =>
+                Name = "Telegram Login",
+                Match = f => f.Text == "Telegram Login",
+                Act = f =>
                 {
-                    Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Text == "Telegram Login" && x.Visible);
-                    if (f == null || !File.Exists(codeFile)) return;
-                    t.Stop();
-                    f.Controls.OfType<TextBox>().First().Text = File.ReadAllText(codeFile);
+                    f.Controls.OfType<TextBox>().First().Text = File.ReadAllText(Path.Combine(App, "td_miracle", "login_code.txt"));
                     f.Controls.OfType<Button>().First(b => b.DialogResult == DialogResult.OK).PerformClick();
-                };
-                t.Start();
-                return MR.Login(Mobile, 1);
-            }
+                }
+            });
+            return result;
         }
 
         static string Outbox(string database, string name)
