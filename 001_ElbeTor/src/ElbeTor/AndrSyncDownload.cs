@@ -95,6 +95,7 @@ namespace ElbeTor
                     {
                         File.Delete(Path.Combine(tempPath, tmp_flname + ".zip"));
                     }
+                    System.Threading.Thread.Sleep(500);
                 }
             }
         }
