@@ -25,6 +25,7 @@ namespace ElbeTor
         private string tnode_id = "";
         private string ver_info = "";
         private string cguid = "";
+        private HashSet<string> triedIds = new HashSet<string>();
         
         /// <summary>
         /// Holds at most one packet per round because ReadPacket stops at the first match.
@@ -65,7 +66,7 @@ namespace ElbeTor
 
         /// <summary>
         /// Picks the first row whose column 1 equals the year, column 6 is "S" and column 8 is "N"
-        /// (new) or "E" (error), so failed packets are retried.
+        /// (new) or "E" (error), once per run, so failed packets are retried on the next run.
         /// </summary>
         private void ReadPacket()
         {
@@ -81,8 +82,9 @@ namespace ElbeTor
                     // upper-cased.
                     if (dbr[1].Trim() == yrno && dbr[6].ToUpper() == "S")
                     {
-                        if (dbr[8].ToUpper() == "N" || dbr[8].ToUpper() == "E")
+                        if ((dbr[8].ToUpper() == "N" || dbr[8].ToUpper() == "E") && !triedIds.Contains(dbr[0]))
                         {
+                            triedIds.Add(dbr[0]);
                             semi_tbl_name = dbr[5];
                             tnode_id = dbr[11];
                             pkts.Add(new _packet(dbr[0], dbr[9]));
@@ -187,7 +189,13 @@ namespace ElbeTor
                                 // "N.mir".
                                 File.WriteAllText(Path.Combine(tm_dir, i.ToString() + ".mir"),pkts[i].PacketData);
                                 MR.WFA_EncryptFile(Path.Combine(tm_dir, i.ToString() + ".mir"),Path.Combine(tm_dir, "e"+i.ToString() + ".mir"),GlobalClass.enkey);
-                                AddFile(Path.Combine(tm_dir, "e" + i.ToString() + ".mir"), i.ToString() + ".mir");
+                                if (!AddFile(Path.Combine(tm_dir, "e" + i.ToString() + ".mir"), i.ToString() + ".mir"))
+                                {
+                                    // An incomplete archive is discarded so the packet keeps its status.
+                                    Close();
+                                    File.Delete(Path.Combine(tm_dir, "mirupdsemi.zip"));
+                                    break;
+                                }
                             }
 
                             // Close commits pending zip updates; the zip is complete on disk only
@@ -238,7 +246,9 @@ namespace ElbeTor
                                     }
                                 }
                                 catch
-                                {                                   
+                                {
+                                    ChangePacketStatus("E");
+                                    GlobalClass.updprogress[id] = "Synchronization Error.~R~100";
                                 }
                             }
                             GlobalClass.updprogress.Remove(id);
