@@ -55,8 +55,8 @@ namespace ElbeTor
         private void DwndFile()
         {
             string tmp_flname;
-            // Loop ends only on a status reply; exceptions delete the temp file and go round again
-            // with no pause.
+            // Loop ends on a status reply or on an exception; exceptions delete the temp file
+            // before leaving.
             while (true)
             {
                 tmp_flname = "";
@@ -86,6 +86,7 @@ namespace ElbeTor
                     {
                         File.Delete(Path.Combine(tempPath, tmp_flname + ".zip"));
                     }
+                    break;
                 }
             }
         }
