@@ -33,6 +33,7 @@ namespace ElbeTor
         private string db_ptype = "";
         private string db_pkt_type = "";
         private string db_tnode = "";
+        private HashSet<string> triedIds = new HashSet<string>();
 
         /// <summary>
         /// Log file kept in the company path.
@@ -67,7 +68,7 @@ namespace ElbeTor
         }
 
         /// <summary>
-        /// Takes the first row whose column 10 is "N" or "E". A "delmypkt" type in column 11 marks
+        /// Takes the first row whose column 10 is "N" or "E", once per run. A "delmypkt" type in column 11 marks
         /// it "X" (clear node data) and skips reading the other fields.
         /// </summary>
         private void ReadPacket()
@@ -79,8 +80,9 @@ namespace ElbeTor
 
                 while (dbr != null)
                 {
-                    if (dbr[10].ToUpper() == "N" || dbr[10].ToUpper() == "E")
+                    if ((dbr[10].ToUpper() == "N" || dbr[10].ToUpper() == "E") && !triedIds.Contains(dbr[0]))
                     {
+                        triedIds.Add(dbr[0]);
                         // The packet data here is the path of "<id>.zip" in the upload folder, not
                         // the content.
                         pkts = new _packet(dbr[0], Path.Combine(UpPath, dbr[0].Trim() + ".zip"));
