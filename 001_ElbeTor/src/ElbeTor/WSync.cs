@@ -9,14 +9,14 @@ namespace ElbeTor
 {
     class WSync
     {
-        private static TcpClient tc = null;
-        private static handleClient hc;
-        private static string yrno = "";
-        private static StreamWriter sw;
-        private static DbfFile dbf;
-        private static DbfRecord dbr;
-        private static int RecordIndex = 0;
-        private static List<_packet> pkts = new List<_packet>();
+        private TcpClient tc = null;
+        private handleClient hc;
+        private string yrno = "";
+        private StreamWriter sw;
+        private DbfFile dbf;
+        private DbfRecord dbr;
+        private int RecordIndex = 0;
+        private List<_packet> pkts = new List<_packet>();
 
         public WSync(TcpClient tcl)
         {
