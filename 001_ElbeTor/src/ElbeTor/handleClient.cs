@@ -21,6 +21,11 @@ namespace ElbeTor
                 try
                 {
                     String data = sr.ReadLine();
+                    if (data == null)
+                    {
+                        tcl.Close();
+                        break;
+                    }
                     // ReadLine returns null at end of stream. With no handler attached, lines are
                     // dropped and "EXIT" is not acted on.
                     if (data != null && eh != null)
