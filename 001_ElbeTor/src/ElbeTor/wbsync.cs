@@ -157,7 +157,13 @@ namespace ElbeTor
                             // follow the list order.
                             File.WriteAllText(Path.Combine(tmpath, i.ToString() + ".mir"), pkts[i].PacketData);
                             MR.WFA_EncryptFile(Path.Combine(tmpath, i.ToString() + ".mir"), Path.Combine(tmpath, "e" + i.ToString() + ".mir"), GlobalClass.enkey);
-                            AddFile(Path.Combine(tmpath, "e" + i.ToString() + ".mir"), i.ToString() + ".mir");
+                            if (!AddFile(Path.Combine(tmpath, "e" + i.ToString() + ".mir"), i.ToString() + ".mir"))
+                            {
+                                // An incomplete archive is discarded so the packets stay "N".
+                                Close();
+                                File.Delete(Path.Combine(tmpath, "mirupd.zip"));
+                                break;
+                            }
                         }
                         // The zip has to be closed before it is read back from disk for the
                         // upload.
