@@ -88,9 +88,8 @@ namespace GarveRen
                             }
                         }
                     }
-                    // The key is put straight into the filter without doubling quotes, unlike the
-                    // GetData call above. A quote in CH_02 would break this Select.
-                    DataRow[] temp = dsDataToImport.Tables["RKACCT11"].Select(string.Format(" FIELD01 + FIELD08 + FIELD13 = '{0}' ", cl.CH_02));
+                    // The key has its quotes doubled here too, as in the GetData call above.
+                    DataRow[] temp = dsDataToImport.Tables["RKACCT11"].Select(string.Format(" FIELD01 + FIELD08 + FIELD13 = '{0}' ", cl.CH_02.Replace("'", "''")));
 
                     if (temp != null && temp.Length > 0) //found data
                     {
@@ -143,14 +142,13 @@ namespace GarveRen
                                 if (objParameters.SyncType == SyncType.Transaction)
                                 {
                                     // The transaction totals are added to the values read from
-                                    // dt_Exists before the first update. This overwrites the
-                                    // FIELD04 and FIELD27 just written above, so the opening
-                                    // amount added to those two is lost when both updates run.
-                                    objGlobal.dbHandler_Year._params.Add("FIELD04", dt_Exists.Rows[0]["FIELD04"].ConvertToDecimal() + _T02CrAmount);
+                                    // dt_Exists before the first update. FIELD04 and FIELD27 also
+                                    // include the opening amount written above, so it is kept.
+                                    objGlobal.dbHandler_Year._params.Add("FIELD04", dt_Exists.Rows[0]["FIELD04"].ConvertToDecimal() + (objGlobal.objGlobalSetupData.openFlag == "O" ? 0 : temp[0]["FIELD15"].ConvertToDecimal()) + _T02CrAmount);
                                     objGlobal.dbHandler_Year._params.Add("FIELD05", dt_Exists.Rows[0]["FIELD05"].ConvertToDecimal() + _T02DrAmount);
                                     objGlobal.dbHandler_Year._params.Add("FIELD09", dt_Exists.Rows[0]["FIELD09"].ConvertToDecimal() + _T02DrAmount);
                                     objGlobal.dbHandler_Year._params.Add("FIELD18", dt_Exists.Rows[0]["FIELD18"].ConvertToDecimal() + _T28CrAmount);
-                                    objGlobal.dbHandler_Year._params.Add("FIELD27", dt_Exists.Rows[0]["FIELD27"].ConvertToDecimal() + _T28CrAmount);
+                                    objGlobal.dbHandler_Year._params.Add("FIELD27", dt_Exists.Rows[0]["FIELD27"].ConvertToDecimal() + (objGlobal.objGlobalSetupData.openFlag == "O" ? 0 : temp[0]["FIELD26"].ConvertToDecimal()) + _T28CrAmount);
                                     objGlobal.dbHandler_Year._params.Add("FIELD28", dt_Exists.Rows[0]["FIELD28"].ConvertToDecimal() + _T28DrAmount);
                                     objGlobal.dbHandler_Year._params.Add("FIELD29", dt_Exists.Rows[0]["FIELD29"].ConvertToDecimal() + _T28CrAmount);
 
@@ -325,7 +323,7 @@ namespace GarveRen
                 {
                     // If any of FIELD32, FIELD30 or FIELD07 differs from the target, the row
                     // counts as new ("A"). An exact match is an edit ("E").
-                    _codeExists = _RKACCM41.Select(string.Format(" FIELD31 = '{0}' AND FIELD32 = '{1}' AND \r\n                                                          FIELD30 = '{2}' AND FIELD01 = '{3}' AND \r\n                                                          FIELD07 = '{4}' AND NOT FIELD91 ", _field31, _field32, _field30, _ufCode, _tallyName)).Length == 0;
+                    _codeExists = _RKACCM41.Select(string.Format(" FIELD31 = '{0}' AND FIELD32 = '{1}' AND \r\n                                                          FIELD30 = '{2}' AND FIELD01 = '{3}' AND \r\n                                                          FIELD07 = '{4}' AND NOT FIELD91 ", _field31, _field32.Replace("'", "''"), _field30.Replace("'", "''"), _ufCode, _tallyName.Replace("'", "''"))).Length == 0;
                     UF_M4102MatchAction = _codeExists ? "A" : "E";
                     if (UF_M4102MatchAction == "E")
                     {
