@@ -102,6 +102,21 @@ namespace Enterprise.Tests.GarveRen
         }
     
         [Fact]
+        public void DeleteRefusesVoucherInGstFreezeWhoseTransferDatesAreEmpty()
+        {
+            using (var a = new GarveRenCompany("Alpha", true))
+            {
+                GarveRenCompany.Exec(a.Year, "UPDATE RKACCT41 SET FIELD98 = 'A1'",
+                    "INSERT INTO RKYRMM (FIELD01, FIELD02, FIELD03) VALUES ('GSTDFREEZE', '01/04/2025,31/03/2026', 'GST00001')",
+                    "INSERT INTO RKACCT53 (T53F01) VALUES ('SS0000000001')");
+                var delete = new global::GarveRen.Delete.DeleteHandler(new Parameters { DBFName = "RKACCT41", Actual_Code_of_Imported_Entity = "SS0000000001", SubVoucherType = "SS", Action = global::GarveRen.Action.D }, a.Open());
+                Assert.False(delete.Delete(true, true));
+                Assert.Equal("Voucher is in GST data freeze range;cannot Add,Modify or Delete", delete.validationError);
+                Assert.Single(GarveRenCompany.Query(a.Year, "SELECT * FROM RKACCT41").Rows);
+            }
+        }
+
+        [Fact]
         public void VoucherActionsSetBankDateOptionalFormAndAudit()
         {
             const string vou = "SS0000000001";

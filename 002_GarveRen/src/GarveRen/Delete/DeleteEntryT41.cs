@@ -109,8 +109,8 @@ namespace GarveRen.Delete
                             DateTime vdate = Convert.ToDateTime(dtVouData.Rows[0]["FIELD02"]);
                             if (vATBT.Contains(dtVouData.Rows[0]["FIELD98"]))
                             {
-                                DateTime vdateUpdated = dtStkTRData.Rows[0]["T53F02"] != null ? Convert.ToDateTime(dtStkTRData.Rows[0]["T53F02"]) : vdate;
-                                DateTime vdateDispatch = dtStkTRData.Rows[0]["T53F03"] != null ? Convert.ToDateTime(dtStkTRData.Rows[0]["T53F03"]) : vdate;
+                                DateTime vdateUpdated = dtStkTRData.Rows[0]["T53F02"] != DBNull.Value && Convert.ToDateTime(dtStkTRData.Rows[0]["T53F02"]) != new DateTime(1899, 12, 30) ? Convert.ToDateTime(dtStkTRData.Rows[0]["T53F02"]) : vdate;
+                                DateTime vdateDispatch = dtStkTRData.Rows[0]["T53F03"] != DBNull.Value && Convert.ToDateTime(dtStkTRData.Rows[0]["T53F03"]) != new DateTime(1899, 12, 30) ? Convert.ToDateTime(dtStkTRData.Rows[0]["T53F03"]) : vdate;
 
                                 if (vdateUpdated >= dtFrmFrezzDate && vdateUpdated <= dtToFrzzDate)
                                 {
@@ -251,7 +251,7 @@ namespace GarveRen.Delete
                 DataTable dtAcct12 = objGlobal.dbHandler_Year.GetDataTable("SELECT * FROM RKACCT12 WHERE SUBSTR(T12FLD04,1,12) == '" + objParameter.Actual_Code_of_Imported_Entity + "'");
                 foreach (DataRow row in dtAcct12.Rows)
                 {
-                    if (!(row["T12FLD05"].ConvertToString() != "CHP" || row["T12FLD05"].ConvertToString() != "BP"))
+                    if (!(row["T12FLD05"].ConvertToString() == "CHP" || row["T12FLD05"].ConvertToString() == "BP"))
                         objGlobal.dbHandler_Year.ExecQuery("DELETE FROM RKACCT12 WHERE T12FLD04 == '" + row["T12FLD04"].ConvertToString() + "'");
                 }
             }
