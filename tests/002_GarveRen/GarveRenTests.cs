@@ -102,6 +102,18 @@ namespace Enterprise.Tests.GarveRen
         }
     
         [Fact]
+        public void DeletingGroupDeletesItsLinkedAccount()
+        {
+            using (var a = new GarveRenCompany("Alpha", true))
+            {
+                GarveRenCompany.Exec(a.Year, "INSERT INTO RKACCM11 (FIELD01, FIELD25) VALUES ('GR000001', 'AU000001')");
+                Assert.True(new global::GarveRen.Delete.DeleteHandler(new Parameters { DBFName = "RKACCM11", Actual_Code_of_Imported_Entity = "GR000001", Action = global::GarveRen.Action.D }, a.Open()).Delete(true, true));
+                Assert.Empty(GarveRenCompany.Query(a.Year, "SELECT * FROM RKACCM11").Rows);
+                Assert.Empty(GarveRenCompany.Query(a.Year, "SELECT * FROM RKACCM01 WHERE FIELD01 = 'AU000001'").Rows);
+            }
+        }
+
+        [Fact]
         public void DeleteRefusesVoucherInGstFreezeWhoseTransferDatesAreEmpty()
         {
             using (var a = new GarveRenCompany("Alpha", true))

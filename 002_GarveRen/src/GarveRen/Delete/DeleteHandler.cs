@@ -343,6 +343,8 @@ namespace GarveRen.Delete
                 {
                     objZoom = Get_M11_M01_ZoomingRecord(objZoominghandler, fieldValue);
                     DeleteHandler objDlt = new DeleteHandler(objParameter, objGlobal);
+                    objDlt.dbfName = "RKACCM01";
+                    objDlt.code = fieldValue;
                     if (objDlt.Delete(true, false))
                         objZoominghandler.AddZoomingRecord(objZoom, "");
                 }
@@ -351,6 +353,8 @@ namespace GarveRen.Delete
                 {
                     objZoom = Get_M11_M01_ZoomingRecord(objZoominghandler, fieldValue);
                     DeleteHandler objDlt = new DeleteHandler(objParameter, objGlobal);
+                    objDlt.dbfName = "RKACCM01";
+                    objDlt.code = fieldValue;
                     if (objDlt.Delete(true, false))
                         objZoominghandler.AddZoomingRecord(objZoom, "");
                 }
@@ -359,6 +363,8 @@ namespace GarveRen.Delete
                 {
                     objZoom = Get_M11_M01_ZoomingRecord(objZoominghandler, fieldValue);
                     DeleteHandler objDlt = new DeleteHandler(objParameter, objGlobal);
+                    objDlt.dbfName = "RKACCM01";
+                    objDlt.code = fieldValue;
                     if (objDlt.Delete(true, false))
                         objZoominghandler.AddZoomingRecord(objZoom, "");
                 }
