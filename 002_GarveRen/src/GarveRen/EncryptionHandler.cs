@@ -32,7 +32,7 @@ namespace GarveRen
                         {
                             cPos = (cPos % cKeyLength) + 1;
                         }
-                        if (cEncrKey.Substring(cPos, 1) != " ")
+                        if (cEncrKey.Substring(cPos - 1, 1) != " ")
                             break;
                     }
                 }
