@@ -80,7 +80,7 @@ namespace GarveRen
                 {
                     case "PROD":
                         PrepareCZ01();
-                        if (objParameters.ZoomingAction == Action.D)
+                        if (objZ01.ZM01F06 == "D")
                         {
                             UpdateZoomingRecordCZ01();
                             AddZoomingRecordCZ01();
@@ -94,7 +94,7 @@ namespace GarveRen
                         break;
                     case "TRAN":
                         PrepareCZ01();
-                        if (objParameters.ZoomingAction == Action.D)
+                        if (objZ01.ZM01F06 == "D")
                         {
                             UpdateZoomingRecordCZ01();
                             AddZoomingRecordCZ01();
