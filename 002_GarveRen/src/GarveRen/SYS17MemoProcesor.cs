@@ -249,8 +249,8 @@ namespace GarveRen
 
         /// <summary>
         /// Reads T49F02C for the flag and voucher. The memo is rewritten only in write mode for
-        /// flags "D", "E" and "F", and is returned trimmed but unescaped. Unlike the other methods,
-        /// this one dereferences objCommonHandler without a null check whenever it maps.
+        /// flags "D", "E" and "F", and is returned trimmed but unescaped. Like the other methods,
+        /// this one maps only when objCommonHandler is set.
         /// </summary>
         public string T49_F02(string voucherCode, string identificationFlag, bool isWriteMode)
         {
@@ -262,7 +262,7 @@ namespace GarveRen
                 memoField = Convert.ToString(dt.Rows[0]["T49F02C"]).TrimEnd();
                 // For flag "D", rows are split by "~R~" and columns by "~C~", and every column is
                 // tried as an RKACCT41 code.
-                if (identificationFlag == "D" && !string.IsNullOrEmpty(memoField) && isWriteMode)
+                if (identificationFlag == "D" && !string.IsNullOrEmpty(memoField) && isWriteMode && objCommonHandler != null)
                 {
                     var oldCodes = memoField.Split(new string[] { "~R~" }, StringSplitOptions.RemoveEmptyEntries);
                     foreach (var ocode in oldCodes)
@@ -281,7 +281,7 @@ namespace GarveRen
                 }
                 // The else below pairs with this "E" test only. Flag "D" also falls through to the
                 // "F" test, but that test cannot match "D".
-                if (identificationFlag == "E" && !string.IsNullOrEmpty(memoField) && isWriteMode)
+                if (identificationFlag == "E" && !string.IsNullOrEmpty(memoField) && isWriteMode && objCommonHandler != null)
                 {
                     var oldCodes = memoField.Split(new string[] { "~R~" }, StringSplitOptions.RemoveEmptyEntries);
                     foreach (var ocode in oldCodes)
@@ -333,7 +333,7 @@ namespace GarveRen
                         }
                     }
                 }
-                else if (identificationFlag == "F" && !string.IsNullOrEmpty(memoField) && isWriteMode)
+                else if (identificationFlag == "F" && !string.IsNullOrEmpty(memoField) && isWriteMode && objCommonHandler != null)
                 {
                     var oldCodes = memoField.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
                     for (int j = 0; j < oldCodes.Length; j++)
