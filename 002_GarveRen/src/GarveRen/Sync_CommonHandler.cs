@@ -332,7 +332,7 @@ namespace GarveRen
 
                                 if (!String.IsNullOrEmpty(itemCode))
                                 {
-                                    var code = new List<string>();
+                                    var code = itemCode.Split(new char[] { ',' }).Select(i => i.Trim()).ToList();
                                     foreach (string item in code)
                                     {
                                         if (!string.IsNullOrEmpty(item) && this.listChildCodeTable.Where(i => i.CH_01.Equals(objS17.S17F02) && i.CH_02.Equals(item)).Count() <= 0)
