@@ -589,6 +589,7 @@ namespace GarveRen
             {
                 if (!listOfExceptions.Contains(dbfName))
                 {
+                    toGuidColmunName = string.Empty; toDbfName = string.Empty; customCondition = string.Empty;
                     SOLMEZA02 item = objGlobal.listOfDSYNC02.Where(i => i.SY2F03 == dbfName).SingleOrDefault();
                     if (item != null)
                     {
@@ -1276,6 +1277,8 @@ namespace GarveRen
                     string fld06 = dr["FIELD06"].ConvertToString();
                     if (fld06 == "C" || fld06 == "S" || fld06 == "L")
                     {
+                        listOfGID = new List<string>();
+                        listOfGIDWithCV = new List<string>();
                         //code with challan no
                         string item = dr["FIELD04"].ConvertToString();
                         item = !string.IsNullOrEmpty(item) && item.Length >= 12 ? item.Substring(0, 12) : "";
@@ -1339,6 +1342,7 @@ namespace GarveRen
                 foreach (DataRow dr in dsDataToExport.Tables["RKACCT43"].Rows)
                 {
                     listOfGIDWithCV = new List<string>();
+                    listOfGIDOnly = new List<string>();
                     string fld06 = dr["FIELD06"].ConvertToString();
                     if (fld06 == "T" || fld06 == "R" || fld06 == "Y")
                     {
