@@ -57,7 +57,7 @@ namespace GarveRen
                     {
                         t17F01 = objDSYNC02.SY2F04;
                     }
-                    else//Check SYS-14
+                    else if (dbfName != GlobalDataHolder.MasterNames.RKACCM45.ToString())//Check SYS-14
                     {
                         var checkSYS14 = objGlobal.listOfSYS14.Where(i => i.FIELD01 == dbfName).SingleOrDefault();
                         if (checkSYS14 != null)
@@ -475,7 +475,7 @@ namespace GarveRen
                             objGlobal.dbHandler_Year._params.Add("FIELD07", objRKACCT43_FIELD07.FIELD07);
                             objGlobal.dbHandler_Year._whereParams.Add("FIELD01", oldCode);
 
-                            objGlobal.dbHandler_Year.ExecuteQueryWithParameters(GlobalDataHolder.MasterNames.RKACCT43.ToString(), "FIELD01 = ?");
+                            objGlobal.dbHandler_Year.ExecuteQueryWithParameters(GlobalDataHolder.MasterNames.RKACCT43.ToString(), "FIELD01 = ? AND RECNO() = " + rowToUpdate["RNO"].ConvertToString());
                         }
                     }
                 }
