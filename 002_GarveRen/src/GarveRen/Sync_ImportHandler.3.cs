@@ -240,6 +240,9 @@ namespace GarveRen
                                 guidFieldValueInCompany = ExtensionMethods.ConvertToString(dr["EI_GUID"]);
                             }
 
+                            if (string.IsNullOrEmpty(guidFieldValueInCompany))
+                                continue;
+
                             DataTable dtFindCode = objGlobal.dbHandler_Company.GetDataTable(string.Format("SELECT * FROM RKACCGID WHERE FIELD03 = '{0}'", guidFieldValueInCompany));
 
                             if (dtFindCode != null)
@@ -335,7 +338,7 @@ namespace GarveRen
             if (dsDataToImport.Tables.Contains("RKACCT06"))
             {
                 var query = dsDataToImport.Tables["RKACCT06"].AsEnumerable()
-                                                  .Where(r => !string.IsNullOrEmpty(r.Field<string>("EI_GID_R").Trim()));
+                                                  .Where(r => !string.IsNullOrWhiteSpace(r.Field<string>("EI_GID_R")));
 
                 DataTable dtTemp = query.Any() ? query.CopyToDataTable<DataRow>() : null;
 
@@ -384,7 +387,7 @@ namespace GarveRen
             if (dsDataToImport.Tables.Contains("RKACCT06"))
             {
                 var query = dsDataToImport.Tables["RKACCT06"].AsEnumerable()
-                                                  .Where(r => !string.IsNullOrEmpty(r.Field<string>("EI_GID_I").Trim()));
+                                                  .Where(r => !string.IsNullOrWhiteSpace(r.Field<string>("EI_GID_I")));
 
                 DataTable dtTemp = query.Any() ? query.CopyToDataTable<DataRow>() : null;
 
@@ -476,7 +479,7 @@ namespace GarveRen
             if (dsDataToImport.Tables.Contains("RKACCT06"))
             {
                 var query = dsDataToImport.Tables["RKACCT06"].AsEnumerable()
-                                                  .Where(r => !string.IsNullOrEmpty(r.Field<string>("EI_GID_I").Trim()));
+                                                  .Where(r => !string.IsNullOrWhiteSpace(r.Field<string>("EI_GID_I")));
 
                 DataTable dtTemp = query.Any() ? query.CopyToDataTable<DataRow>() : null;
 
@@ -506,15 +509,13 @@ namespace GarveRen
                         (
                           @"UPDATE RKACCT06 
                                                       SET FIELD06 = '{0}',
-                                                          FIELD07 = DATE({1},{2},{3}),
-                                                          FIELD08 = '{4}',
-                                                          FIELD09 = '{5}'
-                                                    WHERE ALLTRIM(FIELD00) = '{6}' 
-                                                          AND (ALLTRIM(FIELD06) = '' OR  ALLTRIM(FIELD06) ='{7}' )",
+                                                          FIELD07 = {1},
+                                                          FIELD08 = '{2}',
+                                                          FIELD09 = '{3}'
+                                                    WHERE ALLTRIM(FIELD00) = '{4}' 
+                                                          AND (ALLTRIM(FIELD06) = '' OR  ALLTRIM(FIELD06) ='{5}' )",
                             codeFromRKACCGIDForIssuer,
-                            Convert.ToDateTime(dr["FIELD07"]).Year,
-                            Convert.ToDateTime(dr["FIELD07"]).Month,
-                            Convert.ToDateTime(dr["FIELD07"]).Day,
+                            (dr["FIELD07"] == DBNull.Value || Convert.ToDateTime(dr["FIELD07"]) == new DateTime(1899, 12, 30)) ? " {} " : string.Format(" DATE({0},{1},{2})", Convert.ToDateTime(dr["FIELD07"]).Year, Convert.ToDateTime(dr["FIELD07"]).Month, Convert.ToDateTime(dr["FIELD07"]).Day),
                             System.Convert.ToString(dr["FIELD08"]),
                             System.Convert.ToString(dr["FIELD09"]),
                             codeFromRKACCGIDForAllChallan,
@@ -569,7 +570,7 @@ namespace GarveRen
             if (dsDataToImport.Tables.Contains("RKACCN03"))
             {
                 var query = dsDataToImport.Tables["RKACCN03"].AsEnumerable()
-                                                  .Where(r => !string.IsNullOrEmpty(r.Field<string>("EI_GID_R").Trim()));
+                                                  .Where(r => !string.IsNullOrWhiteSpace(r.Field<string>("EI_GID_R")));
 
                 DataTable dtTemp = query.Any() ? query.CopyToDataTable<DataRow>() : null;
 
@@ -617,7 +618,7 @@ namespace GarveRen
             if (dsDataToImport.Tables.Contains("RKACCT58"))
             {
                 var query = dsDataToImport.Tables["RKACCT58"].AsEnumerable()
-                                                  .Where(r => !string.IsNullOrEmpty(r.Field<string>("EI_GID_P").Trim()));
+                                                  .Where(r => !string.IsNullOrWhiteSpace(r.Field<string>("EI_GID_P")));
 
                 DataTable dtTemp = query.Any() ? query.CopyToDataTable<DataRow>() : null;
 
@@ -638,6 +639,8 @@ namespace GarveRen
 
                             var codeTable = objCommonHandler.listChildCodeTable.Where(i => i.CH_01 == "RKACCT58" && i.CH_02 == oldCodeOfChild).SingleOrDefault();
                             string oldCode = codeTable != null ? codeTable.CH_03: "";
+                            if (string.IsNullOrEmpty(oldCode))
+                                continue;
 
                             objGlobal.ExecuteQuery("RKACCT58", string.Format
                                                       (
@@ -680,7 +683,9 @@ namespace GarveRen
 
                             if(columnName_EI_CHValueOLD.Length <= 255)
                             {
-                                objGlobal.dbHandler_Year.ExecQuery(string.Format("UPDATE RKACCT45 SET {0} = '{1}' WHERE FIELD01 = '{2}' ", columnName, columnName_EI_CHValueOLD,  idCode));
+                                objGlobal.dbHandler_Year._params.Add(columnName, columnName_EI_CHValueOLD);
+                                objGlobal.dbHandler_Year._whereParams.Add("FIELD01", idCode);
+                                objGlobal.dbHandler_Year.ExecuteQueryWithParameters("RKACCT45", "FIELD01 = ?");
                             }
                             else
                             {
@@ -692,11 +697,11 @@ namespace GarveRen
                                     string foxProSQL = "";
                                     if(ind == 0)
                                     {
-                                        foxProSQL = string.Format(sqlFormat, string.Format("{0} = '{1}'", columnName, listOfSubString[ind] ), idCode);
+                                        foxProSQL = string.Format(sqlFormat, string.Format("{0} = '{1}'", columnName, listOfSubString[ind].Replace("'", "''") ), idCode);
                                     }
                                     else
                                     {
-                                        foxProSQL = string.Format(sqlFormat, string.Format("{0} = {0} + '{1}'", columnName, listOfSubString[ind]), idCode);
+                                        foxProSQL = string.Format(sqlFormat, string.Format("{0} = {0} + '{1}'", columnName, listOfSubString[ind].Replace("'", "''")), idCode);
                                     }
 
                                     objGlobal.dbHandler_Year.ExecQuery(foxProSQL);
