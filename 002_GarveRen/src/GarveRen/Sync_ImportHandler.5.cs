@@ -112,13 +112,13 @@ namespace GarveRen
                     foreach (var dr in objCommonHandler.listChildCodeTable.Where(i => i.CH_01 == "RKYRIMG").ToList())
                     {
                         string uniqueCode_of_RKCMPIMG_Source = objGlobal.dbHandler_Import.GetFieldValue(
-                            string.Format("SELECT FIELD05 FROM RKYRIMG WHERE FIELD04 = '{0}'", dr.CH_02)).ConvertToString();
+                            string.Format("SELECT FIELD05 FROM RKYRIMG WHERE FIELD04 = '{0}'", dr.CH_02.Replace("'", "''"))).ConvertToString();
 
                         string RKCMPIMG_FIELD02_Source = objGlobal.dbHandler_Import.GetFieldValue(
-                            string.Format("SELECT FIELD02 FROM RKCMPIMG WHERE FIELD01 = '{0}'", uniqueCode_of_RKCMPIMG_Source)).ConvertToString();
+                            string.Format("SELECT FIELD02 FROM RKCMPIMG WHERE FIELD01 = '{0}'", uniqueCode_of_RKCMPIMG_Source.Replace("'", "''"))).ConvertToString();
 
                         string uniqueCode_of_RKCMPIMG_Target = objGlobal.dbHandler_Company.GetFieldValue(
-                            string.Format("SELECT FIELD01 FROM RKCMPIMG WHERE FIELD02 = '{0}'", RKCMPIMG_FIELD02_Source)).ConvertToString();
+                            string.Format("SELECT FIELD01 FROM RKCMPIMG WHERE FIELD02 = '{0}'", RKCMPIMG_FIELD02_Source.Replace("'", "''"))).ConvertToString();
 
                         if (!string.IsNullOrWhiteSpace(uniqueCode_of_RKCMPIMG_Target))
                         {
@@ -177,14 +177,14 @@ namespace GarveRen
                 string status = "A";
                 string newCode = "";
 
-                foreach (DataRow dr in dsDataToImport.Tables[dbfName].Select(string.Format(" TRIM({0}) = '{1}'", uniqueFieldDetails.SY2F04, parentCode)))
+                foreach (DataRow dr in dsDataToImport.Tables[dbfName].Select(string.Format(" TRIM({0}) = '{1}'", uniqueFieldDetails.SY2F04, parentCode.Replace("'", "''"))))
                 {
                     string strFilter = "";
 
                     if (child.CH_06 == "G")
-                        strFilter = string.Format(" FIELD06 = 'G' AND FIELD02 = '{0}'", dr["FIELD02"].ConvertToString());
+                        strFilter = string.Format(" FIELD06 = 'G' AND FIELD02 = '{0}'", dr["FIELD02"].ConvertToString().Replace("'", "''"));
                     else
-                        strFilter = string.Format(" FIELD06 = 'U' AND FIELD03 = '{0}'", dr["FIELD03"].ConvertToString());
+                        strFilter = string.Format(" FIELD06 = 'U' AND FIELD03 = '{0}'", dr["FIELD03"].ConvertToString().Replace("'", "''"));
 
                     DataRow[] drArr = dt.Select(strFilter);
 
