@@ -457,9 +457,10 @@ namespace GarveRen
                                 {
                                     //Revert back the opbl bal if refcode and opbal same code
                                     string opblGuid = dtCodeGuid.Rows[0]["FIELD02"].ConvertToString();
-                                    DataTable dtOpbl = objGlobal.GetData("RKACCT05", string.Format("SELECT * FROM RKACCT05 WHERE FIELD01 = '{0}' ", opblGuid));
+                                    DataTable dtOpbl = objGlobal.GetData("RKACCT05", string.Format("SELECT *, RECNO() AS RNO FROM RKACCT05 WHERE FIELD01 = '{0}' ", opblGuid));
                                     foreach (DataRow drOpbl in dtOpbl.Rows)
                                     {
+                                        isAccomplished = false;
                                         string opblType = drOpbl["FIELD04"].ConvertToString();
                                         string opblAdded = drOpbl["FIELD15"].ConvertToString();
                                         decimal dBalance = drOpbl["FIELD10"].ConvertToString() != "" ? System.Convert.ToDecimal(drOpbl["FIELD10"]) : 0;
@@ -471,27 +472,28 @@ namespace GarveRen
                                                 isAccomplished = true;
                                                 loopingTransNo = drOpbl["FIELD05"].ConvertToString();
                                                 DataTable dtRevertOpl41 = objGlobal.GetData("RKACCT41", string.Format("SELECT FIELD10 FROM RKACCT41 WHERE FIELD01 = '{0}' ", opblGuid));
+                                                string revertOpl41Value = dtRevertOpl41 != null && dtRevertOpl41.Rows.Count > 0 ? dtRevertOpl41.Rows[0]["FIELD10"].ConvertToString() : "";
 
                                                 if (dBalance == qty)
                                                 {
                                                     objGlobal.ExecuteQuery("RKACCT05", $@"UPDATE RKACCT05
                                                                                                    SET FIELD04 = 'A',
                                                                                                        FIELD03 = '{codeGuidNumber}',
-                                                                                                       FIELD21 = '{dtRevertOpl41.Rows[0]["FIELD10"].ConvertToString()}'
-                                                                                                 WHERE FIELD01 = '{opblGuid}' AND RECNO() = {dr["RNO"].ConvertToString()}");
+                                                                                                       FIELD21 = '{revertOpl41Value}'
+                                                                                                 WHERE FIELD01 = '{opblGuid}' AND RECNO() = {drOpbl["RNO"].ConvertToString()}");
                                                 }
                                                 else
                                                 {
                                                     objGlobal.ExecuteQuery("RKACCT05", $@"UPDATE RKACCT05
                                                                                                    SET FIELD10  = FIELD10 - {qty}
-                                                                                                 WHERE FIELD01 = '{opblGuid}' AND RECNO() = {dr["RNO"].ConvertToString()} ");
+                                                                                                 WHERE FIELD01 = '{opblGuid}' AND RECNO() = {drOpbl["RNO"].ConvertToString()} ");
                                                     DataTable dtRev05 = dtOpbl.Clone();
 
                                                     drOpbl["FIELD04"] = "A";
                                                     drOpbl["FIELD03"] = codeGuidNumber;
                                                     drOpbl["FIELD10"] = qty;
                                                     drOpbl["FIELD06"] = System.Convert.ToInt32(drOpbl["FIELD06"]) + 1;
-                                                    drOpbl["FIELD21"] = dtRevertOpl41.Rows[0]["FIELD10"].ConvertToString();
+                                                    drOpbl["FIELD21"] = revertOpl41Value;
                                                     dtRev05.ImportRow(drOpbl);
                                                     objGlobal.InsertDataToDBF("RKACCT05", dtRev05);
                                                 }
