@@ -48,7 +48,7 @@ namespace GarveRen
                                 drCurrent["FIELD01"] = currCTItem.CH_03;
                                 dt_Entry.ImportRow(drCurrent);
 
-                                string _rkaccT07ActCode = dsDataToImport.Tables["RKACCGID"].AsEnumerable().Where(i => (i.Field<string>("FIELD02").ConvertToString() == currCTItem.CH_02)).Select(i => i.Field<string>("FIELD03")).SingleOrDefault();
+                                string _rkaccT07ActCode = dsDataToImport.Tables["RKACCGID"].AsEnumerable().Where(i => (i.Field<string>("FIELD01").ConvertToString().Trim() == "YRT43" && i.Field<string>("FIELD02").ConvertToString() == currCTItem.CH_02)).Select(i => i.Field<string>("FIELD03")).SingleOrDefault();
                                 DataTable dtToInsert = dt_RKACCGID.Clone();
                                 DataRow drT06 = dtToInsert.NewRow();
                                 drT06["FIELD01"] = "YRT43";
