@@ -162,6 +162,7 @@ namespace GarveRen
                             objInsert.S17F04 = objS14.FIELD07;
                             objInsert.S17F05 = objS14.FIELD08;
                         }
+                        listOfS17_SC.Add(objInsert);
                     }
                     // This is the bill-to-bill counterpart of the case above. The key becomes
                     // FIELD01 as the table and FIELD13 as the code, and the group code must still
@@ -190,12 +191,13 @@ namespace GarveRen
                             objInsert.S17F04 = objS14.FIELD07;
                             objInsert.S17F05 = objS14.FIELD08;
                         }
+                        listOfS17_SC.Add(objInsert);
                     }
 
                     // This case applies when FIELD10 is zero and does not depend on a group code.
                     // It uses the same FIELD01/FIELD13 key as the previous case. If the previous
-                    // case matched, this one can also match, because that earlier step added
-                    // nothing to listOfS17_SC.
+                    // case matched, this one cannot match, because that earlier step already added
+                    // the key to listOfS17_SC.
                     if (billToBillFlag && identify_field10 == 0 && !allow_ie.Contains("IE") && listOfS17_SC.Where(i =>
                         i.S17F01.Equals(identify_field01, StringComparison.OrdinalIgnoreCase) &&
                         i.S17F03.Equals(identify_field13, StringComparison.OrdinalIgnoreCase)).Count() <= 0)
@@ -224,6 +226,7 @@ namespace GarveRen
                         {
                             objInsert.S17F04 = objS14.FIELD07;
                         }
+                        listOfS17_SC.Add(objInsert);
                     }
                 }
             }
