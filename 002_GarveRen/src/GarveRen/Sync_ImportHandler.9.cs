@@ -318,14 +318,14 @@ namespace GarveRen
                     {
                         string oldAccountCodeImport = row["FIELD04"].ConvertToString();
                         string prevOldAccountCodeImport = "";
-                        string invoiceTypeImport = row["FIELD98"].ConvertToString();
-                        string invoiceNoImport = row["FIELD99"].ConvertToString();
+                        string invoiceTypeImport = EscapeSqlText(row["FIELD98"].ConvertToString());
+                        string invoiceNoImport = EscapeSqlText(row["FIELD99"].ConvertToString());
                         string invoiceDateImport = Convert.ToDateTime(row["FIELD02"]).ToString("yyyyMMdd");
-                        string invoiceSerialImport = row["FIELD10"].ConvertToString();
-                        string departmentImport = row["FIELD12"].ConvertToString();
+                        string invoiceSerialImport = EscapeSqlText(row["FIELD10"].ConvertToString());
+                        string departmentImport = EscapeSqlText(row["FIELD12"].ConvertToString());
                         string invoiceValueImport = string.Format("{0:0.00}", Convert.ToDecimal(row["FIELD06"]));
 
-                        var matchedAccount = dsDataToImport.Tables["RKACCM01"].Select(string.Format(" FIELD01 = '{0}' ", oldAccountCodeImport));
+                        var matchedAccount = dsDataToImport.Tables["RKACCM01"].Select(string.Format(" FIELD01 = '{0}' ", EscapeSqlText(oldAccountCodeImport)));
 
                         if (matchedAccount.Count() > 0)
                         {
@@ -341,7 +341,7 @@ namespace GarveRen
                         }
                         else
                         {
-                            DataTable dtAccount = objGlobal.GetData(CONSTANT.UpperRKACCM01DBFName, string.Format("SELECT  * FROM RKACCM01 WHERE UPPER(FIELD02) = '{0}'", prevOldAccountCodeImport));
+                            DataTable dtAccount = objGlobal.GetData(CONSTANT.UpperRKACCM01DBFName, string.Format("SELECT  * FROM RKACCM01 WHERE UPPER(FIELD02) = '{0}'", EscapeSqlText(prevOldAccountCodeImport)));
 
                             if (dtAccount != null && dtAccount.Rows.Count > 0)
                             {
@@ -363,7 +363,7 @@ namespace GarveRen
                                                         invoiceSerialImport,
                                                         departmentImport,
                                                         invoiceValueImport,
-                                                        newAccountCode
+                                                        EscapeSqlText(newAccountCode)
                                                       ));
 
                         if (t41Data != null && t41Data.Rows.Count > 0)
@@ -445,6 +445,11 @@ namespace GarveRen
 
         #region HelperFunctions
 
+        private static string EscapeSqlText(string value)
+        {
+            return value == null ? null : value.Replace("'", "''");
+        }
+
         public string GenerateRandomString(int length)
         {
             Random random = new Random();
@@ -518,7 +523,7 @@ namespace GarveRen
 
             foreach (DataRow row in dtUserMaster.Rows)
             {
-                string userSign = row["FIELD08"].ConvertToString();
+                string userSign = Path.GetFileName(row["FIELD08"].ConvertToString());
 
                 if (!string.IsNullOrWhiteSpace(userSign) && File.Exists(Path.Combine(objParameters.ImportLocation, "Image", userSign)))
                 {
