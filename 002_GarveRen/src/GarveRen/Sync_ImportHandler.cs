@@ -240,7 +240,7 @@ namespace GarveRen
                 // M01 and M02 Special CONDITION
                 if (dbfName == "RKACAMB1")
                 {
-                    String code_In_TransactionFile = objParameters.Action == Action.A ? objParameters.Code_of_Exported_Entity : objParameters.Actual_Code_of_Imported_Entity;
+                    String code_In_TransactionFile = (objParameters.Action == Action.A ? objParameters.Code_of_Exported_Entity : objParameters.Actual_Code_of_Imported_Entity).ConvertToString().Replace("'", "''");
                     if (objGlobal.dbHandler_Year.RecordExist(string.Format("SELECT COUNT(*) FROM RKACAMB1 WHERE MB1F01='{0}'", code_In_TransactionFile)))
                     {
                         objGlobal.dbHandler_Year.ExecQuery(string.Format("UPDATE RKACAMB1 SET MB1F90={0},MB1F99 = ( {0} + (MB1F97 - MB1F98)) WHERE MB1F01='{1}'", dtToAppend.Rows[0]["MB1F90"].ConvertToDecimal(), code_In_TransactionFile));
@@ -263,7 +263,7 @@ namespace GarveRen
                 }
                 else if (dbfName == "RKACPMB2")
                 {
-                    String code_In_TransactionFile = objParameters.Action == Action.A ? objParameters.Code_of_Exported_Entity : objParameters.Actual_Code_of_Imported_Entity;
+                    String code_In_TransactionFile = (objParameters.Action == Action.A ? objParameters.Code_of_Exported_Entity : objParameters.Actual_Code_of_Imported_Entity).ConvertToString().Replace("'", "''");
                     if (objGlobal.dbHandler_Year.RecordExist(string.Format("SELECT COUNT(*) FROM RKACPMB2 WHERE MB2F01='{0}'", code_In_TransactionFile)))
                     {
                         objGlobal.dbHandler_Year.ExecQuery(string.Format("UPDATE RKACPMB2 SET MB2F80={0},MB2F81={1},MB2F82={2},MB2F98=( {0} + (MB2F94-MB2F96) ) WHERE MB2F01='{3}'",
@@ -309,7 +309,7 @@ namespace GarveRen
 
             foreach (DataRow objRow in dsDataToImport.Tables[dbfName].Rows)
             {
-                string uniqueKey = objRow["FIELD03"].ConvertToString();
+                string uniqueKey = objRow["FIELD03"].ConvertToString().Replace("'", "''");
                 string childCode = objRow["FIELD02"].ConvertToString();
 
                 DataTable dtCheck = objGlobal.dbHandler_Company.GetDataTable(string.Format("SELECT * FROM RKACCGID WHERE FIELD03 = '{0}'", uniqueKey));
@@ -498,8 +498,8 @@ namespace GarveRen
                             {
                                 foreach (String setFields in setCondition.Split(','))
                                 {
-                                    updateFieldName = setFields.Split('=')[0].Trim();
-                                    updateFieldNVlaue = setFields.Split('=')[1].Trim();
+                                    updateFieldName = setFields.Split(new char[] { '=' }, 2)[0].Trim();
+                                    updateFieldNVlaue = setFields.Split(new char[] { '=' }, 2)[1].Trim();
                                     if (dtToUpdate.Columns[updateFieldName].DataType == typeof(String))
                                     {
                                         updatingRow[updateFieldName] = updateFieldNVlaue.Trim().Trim(new char[] { '\'' });
@@ -536,8 +536,8 @@ namespace GarveRen
 
             foreach (String setFields in queryInfo.listOfUpdateFields)
             {
-                updateFieldName = setFields.Split('=')[0].Trim();
-                updateFieldNVlaue = setFields.Split('=')[1].Trim();
+                updateFieldName = setFields.Split(new char[] { '=' }, 2)[0].Trim();
+                updateFieldNVlaue = setFields.Split(new char[] { '=' }, 2)[1].Trim();
 
                 if (updateFieldNVlaue.Length <= 255)
                 {
@@ -562,8 +562,8 @@ namespace GarveRen
 
             foreach (String updateFields in listOfUpdateFields_Exceeding_255_Length)
             {
-                updateFieldName = updateFields.Split('=')[0].Trim();
-                updateFieldNVlaue = updateFields.Split('=')[1].Trim().Trim(new char[] { '\'' });
+                updateFieldName = updateFields.Split(new char[] { '=' }, 2)[0].Trim();
+                updateFieldNVlaue = updateFields.Split(new char[] { '=' }, 2)[1].Trim().Trim(new char[] { '\'' });
 
                 List<String> listOfByte = updateFieldNVlaue.SplitInChunkAnyLength(250);
 
@@ -583,8 +583,11 @@ namespace GarveRen
                 }
             }
 
-            string UPDATE_QUERY = string.Format(query, queryInfo.DBFName, string.Join(",", listOfUpdateFields), string.Join(" AND ", listOfWhereFields));
-            objGlobal.ExecuteQuery(queryInfo.DBFName, UPDATE_QUERY);
+            if (listOfUpdateFields.Count > 0)
+            {
+                string UPDATE_QUERY = string.Format(query, queryInfo.DBFName, string.Join(",", listOfUpdateFields), string.Join(" AND ", listOfWhereFields));
+                objGlobal.ExecuteQuery(queryInfo.DBFName, UPDATE_QUERY);
+            }
         }
 
         /// <summary>
