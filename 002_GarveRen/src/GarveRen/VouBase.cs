@@ -310,7 +310,7 @@ namespace GarveRen
                 objSys10 = objGlobal.listOfSYS10.Where(r => r.FIELD01 == _vouType).FirstOrDefault();
             }
             DataTable dr = objGlobal.dbHandler_Year.GetDataTable(string.Format("SELECT * FROM RKACCT02 WHERE FIELD01='{0}'", _vouCode));
-            bool IsBatch = false, IsLoca = false;
+            bool IsBatch = false, IsLoca = false, forceLoca = false;
             string fieldNames = "I,L";
             string roughtJWpriemUpdation = objSys10.FIELD25;
             bool IsLocationIsAccount = objGlobal.objGlobalSetupData._LOCATIONW;
@@ -330,7 +330,7 @@ namespace GarveRen
                 string field98Value = ExtensionMethods.ConvertToString(objGlobal.dbHandler_Year.GetFieldValue(string.Format("SELECT FIELD98 FROM RKACCT41 WHERE FIELD01 = '{0}'", T12FLD04)));
                 if ("T5,TA,T6,TB,TE,T8".Contains(field98Value))
                 {
-                    objSys10.FIELD09 = "Y";
+                    forceLoca = true;
                 }
             }
 
@@ -339,7 +339,7 @@ namespace GarveRen
                 DataTable dt21 = objGlobal.dbHandler_Year.GetDataTable(string.Format("SELECT FIELD51,FIELD52,FIELD57,FIELD59 FROM RKACCM21 WHERE FIELD01='{0}'", ExtensionMethods.ConvertToString(dt2["FIELD03"])));
                 if (dt21 == null || dt21.Rows.Count == 0) continue;
                 IsBatch = ((objSys10.FIELD08 == "Y")) && (((ExtensionMethods.ConvertToString(dt21.Rows[0]["FIELD51"]) == "Y") || (objSys10.FIELD33 == "Y") || (objGlobal.objGlobalSetupData._BATCHSTOC)) && ExtensionMethods.ConvertToString(dt21.Rows[0]["FIELD52"]) == "Y");
-                IsLoca = (objSys10.FIELD09 == "Y") && ((ExtensionMethods.ConvertToString(dt21.Rows[0]["FIELD57"]) == "Y") || (objSys10.FIELD33 == "Y") || IsLocationIsAccount) && (ExtensionMethods.ConvertToString(dt21.Rows[0]["FIELD52"]) == "Y");
+                IsLoca = (objSys10.FIELD09 == "Y" || forceLoca) && ((ExtensionMethods.ConvertToString(dt21.Rows[0]["FIELD57"]) == "Y") || (objSys10.FIELD33 == "Y") || IsLocationIsAccount) && (ExtensionMethods.ConvertToString(dt21.Rows[0]["FIELD52"]) == "Y");
                 if ((IsBatch || IsLoca) && fieldNames.Contains(ExtensionMethods.ConvertToString(dt2["FIELD04"])))
                 {
                     if ((string.IsNullOrWhiteSpace(_vouType) || !("HS,HP,SS,PP").Contains(_vouType)) || string.IsNullOrWhiteSpace(ExtensionMethods.ConvertToString(dt2["FIELD13"])))
@@ -1558,7 +1558,7 @@ namespace GarveRen
                 {
                     continue;
                 }
-                if (docLine == "JII" && (!(string.IsNullOrWhiteSpace(ExtensionMethods.ConvertToString(dt1.Rows[0]["T41F08"]))) || !ExtensionMethods.ConvertToString(dt1.Rows[0]["T41F08"]).Contains("F")))
+                if (docLine == "JII" && (dt1.Rows.Count == 0 || !ExtensionMethods.ConvertToString(dt1.Rows[0]["T41F08"]).Contains("F")))
                 {
                     continue;
                 }
