@@ -57,7 +57,7 @@ namespace IxmeDex.APIHandler
             }
             else
             {
-                Classes.GlobalClass.WriteLog("Status: " + response.StatusCode.ToString() + Environment.NewLine + (string)Classes.GlobalClass.ConvertJsonToData(response.Content), Classes.LogType.Info);
+                Classes.GlobalClass.WriteLog("Status: " + response.StatusCode.ToString() + Environment.NewLine + Convert.ToString(Classes.GlobalClass.ConvertJsonToData(response.Content)), Classes.LogType.Info);
             }
             return res;
         }
@@ -78,7 +78,7 @@ namespace IxmeDex.APIHandler
             }
             else
             {
-                Classes.GlobalClass.WriteLog("Status: " + response.StatusCode.ToString() + Environment.NewLine + (string)Classes.GlobalClass.ConvertJsonToData(response.Content), Classes.LogType.Info);
+                Classes.GlobalClass.WriteLog("Status: " + response.StatusCode.ToString() + Environment.NewLine + Convert.ToString(Classes.GlobalClass.ConvertJsonToData(response.Content)), Classes.LogType.Info);
             }
             return res;
         }
@@ -100,7 +100,7 @@ namespace IxmeDex.APIHandler
             }
             else
             {
-                Classes.GlobalClass.WriteLog("Status: " + response.StatusCode.ToString() + Environment.NewLine + (string)Classes.GlobalClass.ConvertJsonToData(response.Content), Classes.LogType.Info);
+                Classes.GlobalClass.WriteLog("Status: " + response.StatusCode.ToString() + Environment.NewLine + Convert.ToString(Classes.GlobalClass.ConvertJsonToData(response.Content)), Classes.LogType.Info);
             }
             return res;
         }
@@ -117,7 +117,7 @@ namespace IxmeDex.APIHandler
             if (response.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 res = false;
-                Classes.GlobalClass.WriteLog("Status: " + response.StatusCode.ToString() + Environment.NewLine + (string)Classes.GlobalClass.ConvertJsonToData(response.Content), Classes.LogType.Info);
+                Classes.GlobalClass.WriteLog("Status: " + response.StatusCode.ToString() + Environment.NewLine + Convert.ToString(Classes.GlobalClass.ConvertJsonToData(response.Content)), Classes.LogType.Info);
             }
             return res;
         }
@@ -134,7 +134,7 @@ namespace IxmeDex.APIHandler
             RestSharp.IRestResponse response = Execute(req);
             if (response.StatusCode != System.Net.HttpStatusCode.OK)
             {
-                Classes.GlobalClass.WriteLog(((string)Classes.GlobalClass.ConvertJsonToData(response.Content)), Classes.LogType.APIResponse);
+                Classes.GlobalClass.WriteLog(Convert.ToString(Classes.GlobalClass.ConvertJsonToData(response.Content)), Classes.LogType.APIResponse);
             }
         }
     }
