@@ -14,7 +14,7 @@ namespace IxmeDex.APIHandler
         public bool FileInfo(string FileName, string SyncID, out FileInformation FI)
         {
             FI = null;
-            RestSharp.RestRequest req = new RestRequest("DESKSYNC/Sync/FileInfo?FileName=" + FileName + "&SyncID=" + SyncID, Method.GET);
+            RestSharp.RestRequest req = new RestRequest("DESKSYNC/Sync/FileInfo?FileName=" + WebUtility.UrlEncode(FileName) + "&SyncID=" + SyncID, Method.GET);
             var response = Execute(req);
             if (response.StatusCode == System.Net.HttpStatusCode.OK || response.StatusCode == System.Net.HttpStatusCode.NotFound)
             {
@@ -37,7 +37,7 @@ namespace IxmeDex.APIHandler
         }
         public bool FileDelete(string FileName)
         {
-            RestSharp.RestRequest req = new RestRequest("DESKSYNC/Sync/FileDelete?FileName=" +FileName, Method.DELETE);
+            RestSharp.RestRequest req = new RestRequest("DESKSYNC/Sync/FileDelete?FileName=" + WebUtility.UrlEncode(FileName), Method.DELETE);
             var response = Execute(req);
             return response.StatusCode == System.Net.HttpStatusCode.OK;
         }
