@@ -151,8 +151,8 @@ namespace IxmeDex.Classes
                 int.TryParse(date.Substring(6, 2), out Day);
             }
 
-            // Unlike the 8-character form, zeros here are not checked, so a month of 00 or an
-            // impossible date makes the DateTime constructor throw.
+            // As in the 8-character form, a zero year, month or day returns null; an impossible
+            // date still makes the DateTime constructor throw.
             if (date.Length == 14)
             {
                 int Hour = 0;
@@ -164,7 +164,9 @@ namespace IxmeDex.Classes
                 int.TryParse(date.Substring(8, 2), out Hour);
                 int.TryParse(date.Substring(10, 2), out Minute);
                 int.TryParse(date.Substring(12, 2), out Second);
-                return new DateTime(Year, Month, Day, Hour, Minute, Second);
+                if (Year != 0 && Month != 0 && Day != 0)
+                    return new DateTime(Year, Month, Day, Hour, Minute, Second);
+                return null;
             }
 
             if (Year != 0 && Month != 0 && Day != 0)
