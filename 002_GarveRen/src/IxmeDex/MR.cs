@@ -226,6 +226,8 @@ namespace IxmeDex
                 catch (Exception ex)
                 {
                     GlobalClass.WriteLog(ex);
+                    isStart = 0;
+                    sh = null;
                 }
             }
 
