@@ -62,9 +62,12 @@ namespace BelneBex.Class
 
         private void Wc_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
-            if (e.Error != null && this.DownloadError != null)
+            if (e.Error != null)
             {
-                DownloadError(e.Error.StackTrace);
+                if (this.DownloadError != null)
+                {
+                    DownloadError(e.Error.StackTrace);
+                }
                 if (File.Exists(_dPath))
                 {
                     File.Delete(_dPath);
