@@ -136,9 +136,6 @@ namespace BelneBex.EWAYBILL
                         Marshal.ReleaseComObject(oXL);
                         oXL = null;
                     }
-                    // Also runs after failures, so no Excel process of this user is left holding
-                    // the temp file.
-                    Utilities.KillCurrentUserExcelApplication();
                 }
                 catch (Exception)
                 {
