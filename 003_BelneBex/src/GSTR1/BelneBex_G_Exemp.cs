@@ -145,8 +145,8 @@ namespace BelneBex.GSTR1
         }
 
         /// <summary>
-        /// Reads only the first four rows, because there are four supply types; Convert.ToDecimal
-        /// treats DBNull as zero only through an explicit check, so a null amount cell throws here.
+        /// Reads only the first four rows, because there are four supply types; amounts are read
+        /// through ConvertToDecimal, so a null amount cell does not throw here.
         /// </summary>
         public NIL GetModel(DataTable dt)
         {
@@ -159,9 +159,9 @@ namespace BelneBex.GSTR1
             {
                 _Detail1.sply_ty =
                     this.GetCodeFromString(dt.Rows[0]["Description"].ToString());
-                _Detail1.nil_amt = Convert.ToDecimal(dt.Rows[0]["Nil_Value"]);
-                _Detail1.expt_amt = Convert.ToDecimal(dt.Rows[0]["Exempted_Value"]);
-                _Detail1.ngsup_amt = Convert.ToDecimal(dt.Rows[0]["NonGST_Value"]);
+                _Detail1.nil_amt = dt.Rows[0]["Nil_Value"].ConvertToDecimal();
+                _Detail1.expt_amt = dt.Rows[0]["Exempted_Value"].ConvertToDecimal();
+                _Detail1.ngsup_amt = dt.Rows[0]["NonGST_Value"].ConvertToDecimal();
 
                 if (_Detail1.nil_amt != Decimal.Zero ||
                     _Detail1.expt_amt != Decimal.Zero ||
@@ -177,9 +177,9 @@ namespace BelneBex.GSTR1
 
                 _Detail1.sply_ty =
                     this.GetCodeFromString(dt.Rows[1]["Description"].ToString());
-                _Detail1.nil_amt = Convert.ToDecimal(dt.Rows[1]["Nil_Value"]);
-                _Detail1.expt_amt = Convert.ToDecimal(dt.Rows[1]["Exempted_Value"]);
-                _Detail1.ngsup_amt = Convert.ToDecimal(dt.Rows[1]["NonGST_Value"]);
+                _Detail1.nil_amt = dt.Rows[1]["Nil_Value"].ConvertToDecimal();
+                _Detail1.expt_amt = dt.Rows[1]["Exempted_Value"].ConvertToDecimal();
+                _Detail1.ngsup_amt = dt.Rows[1]["NonGST_Value"].ConvertToDecimal();
 
                 if (_Detail1.nil_amt != Decimal.Zero ||
                     _Detail1.expt_amt != Decimal.Zero ||
@@ -195,9 +195,9 @@ namespace BelneBex.GSTR1
 
                 _Detail1.sply_ty =
                     this.GetCodeFromString(dt.Rows[2]["Description"].ToString());
-                _Detail1.nil_amt = Convert.ToDecimal(dt.Rows[2]["Nil_Value"]);
-                _Detail1.expt_amt = Convert.ToDecimal(dt.Rows[2]["Exempted_Value"]);
-                _Detail1.ngsup_amt = Convert.ToDecimal(dt.Rows[2]["NonGST_Value"]);
+                _Detail1.nil_amt = dt.Rows[2]["Nil_Value"].ConvertToDecimal();
+                _Detail1.expt_amt = dt.Rows[2]["Exempted_Value"].ConvertToDecimal();
+                _Detail1.ngsup_amt = dt.Rows[2]["NonGST_Value"].ConvertToDecimal();
 
                 if (_Detail1.nil_amt != Decimal.Zero ||
                     _Detail1.expt_amt != Decimal.Zero ||
@@ -213,9 +213,9 @@ namespace BelneBex.GSTR1
 
                 _Detail1.sply_ty =
                     this.GetCodeFromString(dt.Rows[3]["Description"].ToString());
-                _Detail1.nil_amt = Convert.ToDecimal(dt.Rows[3]["Nil_Value"]);
-                _Detail1.expt_amt = Convert.ToDecimal(dt.Rows[3]["Exempted_Value"]);
-                _Detail1.ngsup_amt = Convert.ToDecimal(dt.Rows[3]["NonGST_Value"]);
+                _Detail1.nil_amt = dt.Rows[3]["Nil_Value"].ConvertToDecimal();
+                _Detail1.expt_amt = dt.Rows[3]["Exempted_Value"].ConvertToDecimal();
+                _Detail1.ngsup_amt = dt.Rows[3]["NonGST_Value"].ConvertToDecimal();
 
                 if (_Detail1.nil_amt != Decimal.Zero ||
                     _Detail1.expt_amt != Decimal.Zero ||
@@ -272,10 +272,9 @@ namespace BelneBex.GSTR1
                     foreach (NilDetial item in jmodelEXEMP.inv)
                     {
                         DataRow dr = _Detail.NewRow();
-                        // This stores the enum in a string column, so Description gets the code
-                        // (for example "INTRB2B"), not the long text used by GetExcelData. Feeding
-                        // this table back into GetModel therefore maps every row to INTRB2B.
-                        dr["Description"] = item.sply_ty;
+                        // Description gets the same long text used by GetExcelData, so this table
+                        // can be fed back into GetModel.
+                        dr["Description"] = this.GetStringFromCode(item.sply_ty);
                         dr["Nil_Value"] = item.nil_amt;
                         dr["Exempted_Value"] = item.expt_amt;
                         dr["NonGST_Value"] = item.ngsup_amt;
@@ -296,6 +295,23 @@ namespace BelneBex.GSTR1
             }
 
             return _Detail;
+        }
+
+        private string GetStringFromCode(NilSupplyType code)
+        {
+            if (code == NilSupplyType.INTRAB2B)
+            {
+                return "Intra-State supplies to registered persons";
+            }
+            if (code == NilSupplyType.INTRB2C)
+            {
+                return "Inter-State supplies to unregistered persons";
+            }
+            if (code == NilSupplyType.INTRAB2C)
+            {
+                return "Intra-State supplies to unregistered persons";
+            }
+            return "Inter-State supplies to registered persons";
         }
 
         /// <summary>
