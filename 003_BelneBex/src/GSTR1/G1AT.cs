@@ -84,9 +84,9 @@ namespace BelneBex.GSTR1
                                    T52F11 = g.First()["T52F11"],
                                    T52F18 = g.First()["T52F18"],
                                    T52F46 = g.First()["T52F46"],
-                                   T52F15 = g.First()["T52F15"],
-                                   T52F17 = g.First()["T52F17"],
-                                   T52F19 = g.First()["T52F19"],
+                                   T52F15 = g.Sum(y => y.Field<decimal>("T52F15")),
+                                   T52F17 = g.Sum(y => y.Field<decimal>("T52F17")),
+                                   T52F19 = g.Sum(y => y.Field<decimal>("T52F19")),
                                    T52F13 = g.Sum(y => y.Field<decimal>("T52F13")),
                                    T52F39 = g.Sum(y => y.Field<decimal>("T52F39"))
                                }).ToList();
