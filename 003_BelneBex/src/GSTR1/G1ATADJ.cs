@@ -71,7 +71,7 @@ namespace BelneBex.GSTR1
 
         private object FilterData(DataTable dtAll) {
             // Groups rows by place of supply and rate, ordered by place of supply and then rate.
-            // Only advance received and cess are summed; the flag and tax amounts come from the
+            // Advance received, cess and tax amounts are summed; the flag comes from the
             // first row of each group. For example, two rows for the same place at rate 18 with
             // advances 1000 and 500 give one entry with 1500.
             var _ATADJList = dtAll.AsEnumerable().GroupBy(m => new
@@ -82,8 +82,8 @@ namespace BelneBex.GSTR1
             .Select(g => new
             {
                 T52F11 = g.First()["T52F11"], T52F18 = g.First()["T52F18"],
-                T52F46 = g.First()["T52F46"], T52F15 = g.First()["T52F15"],
-                T52F17 = g.First()["T52F17"], T52F19 = g.First()["T52F19"],
+                T52F46 = g.First()["T52F46"], T52F15 = g.Sum(y => y.Field<decimal>("T52F15")),
+                T52F17 = g.Sum(y => y.Field<decimal>("T52F17")), T52F19 = g.Sum(y => y.Field<decimal>("T52F19")),
                 T52F13 = g.Sum(y => y.Field<decimal>("T52F13")),
                 T52F39 = g.Sum(y => y.Field<decimal>("T52F39"))
             });
