@@ -88,9 +88,9 @@ namespace BelneBex.GSTR1
         private dynamic FilterData(DataTable dtAll)
         {
             // Groups sales rows by invoice number and tax rate, so each invoice yields one row per
-            // rate. Taxable value and cess are summed within the group. Every other field is taken
-            // from the first row of the group. Example: two rows at 18% with taxable values 100
-            // and 50 give one row at 18% with 150.
+            // rate. Taxable value, cess and the tax amounts are summed within the group. Every
+            // other field is taken from the first row of the group. Example: two rows at 18% with
+            // taxable values 100 and 50 give one row at 18% with 150.
             return (from m in dtAll.AsEnumerable()
                     group m by new { t = m.Field<string>("TAFIELD12"), tax = m.Field<decimal>("T52F18") } into g
                     orderby g.First()["T52F02"], g.First()["TAT41F83"], g.First()["TAFIELD12"], g.First()["T52F18"]
@@ -108,10 +108,10 @@ namespace BelneBex.GSTR1
                         T52F13 = g.Sum(y => y.Field<decimal>("T52F13")),
                         T52F39 = g.Sum(y => y.Field<decimal>("T52F39")),
                         T52F14 = g.First()["T52F14"],
-                        T52F15 = g.First()["T52F15"],
+                        T52F15 = g.Sum(y => y.Field<decimal>("T52F15")),
                         T52F16 = g.First()["T52F16"],
-                        T52F17 = g.First()["T52F17"],
-                        T52F19 = g.First()["T52F19"],
+                        T52F17 = g.Sum(y => y.Field<decimal>("T52F17")),
+                        T52F19 = g.Sum(y => y.Field<decimal>("T52F19")),
                         T52F46 = g.First()["T52F46"],
                         TAFIELD06 = g.First()["TAFIELD06"],
                         T52F18 = g.First()["T52F18"],
@@ -308,7 +308,7 @@ namespace BelneBex.GSTR1
                                 dr["GSTIN_of_Recipient"] = b.ctin;
                                 dr["Invoice_Number"] = i.inum;
                                 dr["Invoice_Date"] = i.idt;
-                                dr["Invoice_Value"] = i.val;
+                                dr["Invoice_Value"] = (object)i.val ?? DBNull.Value;
                                 dr["Place_Of_Supply"] = Utilities.GetStateNameWithCode(i.pos);
                                 dr["Reverse_Charge"] = i.rchrg;
                                 dr["Invoice_Type"] = GetInvoiceTypeNameFromEnum(i.inv_typ);
@@ -415,6 +415,7 @@ namespace BelneBex.GSTR1
         {
             switch (code.ToLower())
             {
+                case "regular":
                 case "regular b2b":
                     return B2BInvoiceType.R;
                 case "sez supplies without payment":
