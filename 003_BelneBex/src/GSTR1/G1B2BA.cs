@@ -130,9 +130,9 @@ namespace BelneBex.GSTR1
                 invoiceNumList = dt.AsEnumerable().Where(r => r.Field<string>("GSTIN_of_Recipient") == ctinNumber).Select(s => s.Field<string>("Revised_Invoice_Number")).Distinct().ToList();
                 foreach (string invoiceNumber in invoiceNumList)
                 {
-                    // Rows are selected by invoice number only, not by recipient, so one number
-                    // used under two recipients merges both recipients' rows into each invoice.
-                    DataTable dt_Ctin_Inum = (dt.AsEnumerable().Where(r => r.Field<string>("Revised_Invoice_Number") == invoiceNumber).Any()) ? dt.AsEnumerable().Where(r => r.Field<string>("Revised_Invoice_Number") == invoiceNumber).CopyToDataTable() : null;
+                    // Rows are selected by both recipient and invoice number, so one number
+                    // used under two recipients stays separate for each recipient.
+                    DataTable dt_Ctin_Inum = (dt.AsEnumerable().Where(r => r.Field<string>("GSTIN_of_Recipient") == ctinNumber && r.Field<string>("Revised_Invoice_Number") == invoiceNumber).Any()) ? dt.AsEnumerable().Where(r => r.Field<string>("GSTIN_of_Recipient") == ctinNumber && r.Field<string>("Revised_Invoice_Number") == invoiceNumber).CopyToDataTable() : null;
                     B2BAInvoice _objInvB2BA_Gos = new B2BAInvoice();
                     if (dt_Ctin_Inum != null && dt_Ctin_Inum.Rows.Count > 0)
                     {
@@ -237,7 +237,7 @@ namespace BelneBex.GSTR1
                                 drow["Original_Invoice_Date"] = _objInv.oidt;
                                 drow["Revised_Invoice_Number"] = _objInv.inum;
                                 drow["Revised_Invoice_Date"] = _objInv.idt;
-                                drow["Invoice_Value"] = _objInv.val;
+                                drow["Invoice_Value"] = (object)_objInv.val ?? DBNull.Value;
                                 // Converts the state code back to the display name-with-code form
                                 // used in the spreadsheet.
                                 drow["Place_Of_Supply"] = Utilities.GetStateNameWithCode(_objInv.pos);
