@@ -35,13 +35,13 @@ namespace BelneBex.GSTR1
             {
                 DataRow _dr = _B2CLData.NewRow();
 
-                _dr["Invoice_Number"] = Convert.ToString(rd.TAFIELD12).Trim();
-                _dr["Invoice_Date"] = Utilities.FormatDateString(rd.T52F02, "dd-MMM-yyyy");
-                _dr["Invoice_Value"] = rd.TAFIELD06;
-                _dr["Place_Of_Supply"] = Utilities.GetStateNameWithCode(Convert.ToString(rd.T52F11));
-                _dr["Rate"] = rd.T52F18;
-                _dr["Taxable_Value"] = rd.T52F13;
-                _dr["Cess_Amount"] = rd.T52F39;
+                _dr["Invoice_Number"] = Convert.ToString(rd.InvNo).Trim();
+                _dr["Invoice_Date"] = Utilities.FormatDateString(rd.Invdt, "dd-MMM-yyyy");
+                _dr["Invoice_Value"] = rd.TotInvVal;
+                _dr["Place_Of_Supply"] = Utilities.GetStateNameWithCode(Convert.ToString(rd.Pos));
+                _dr["Rate"] = rd.Rate;
+                _dr["Taxable_Value"] = rd.Taxable;
+                _dr["Cess_Amount"] = rd.CessAmt;
                 _dr["ECommerceGSTN"] = "";
                 _dr["Sale_from_Bonded_WH"] = "N";
 
@@ -65,17 +65,17 @@ namespace BelneBex.GSTR1
             {
                 DataRow _dr = _b2clData.NewRow();
 
-                _dr["Invoice_Number"] = Convert.ToString(rd.TAFIELD12).Trim();
-                _dr["Invoice_Date"] = Utilities.FormatDateString(rd.T52F02, "dd-MM-yyyy");
-                _dr["Invoice_Value"] = rd.TAFIELD06;
-                _dr["Place_Of_Supply"] = Convert.ToString(rd.T52F11);
-                _dr["Rate"] = rd.T52F18;
-                _dr["Taxable_Value"] = rd.T52F13;
-                _dr["Cess_Amount"] = rd.T52F39;
+                _dr["Invoice_Number"] = Convert.ToString(rd.InvNo).Trim();
+                _dr["Invoice_Date"] = Utilities.FormatDateString(rd.Invdt, "dd-MM-yyyy");
+                _dr["Invoice_Value"] = rd.TotInvVal;
+                _dr["Place_Of_Supply"] = Convert.ToString(rd.Pos);
+                _dr["Rate"] = rd.Rate;
+                _dr["Taxable_Value"] = rd.Taxable;
+                _dr["Cess_Amount"] = rd.CessAmt;
                 _dr["ECommerceGSTN"] = "";
-                _dr["SGST_Amount"] = rd.T52F15;
-                _dr["IGST_Amount"] = rd.T52F19;
-                _dr["CGST_Amount"] = rd.T52F17;
+                _dr["SGST_Amount"] = rd.SGST;
+                _dr["IGST_Amount"] = rd.IGST;
+                _dr["CGST_Amount"] = rd.CGST;
 
                 // The first row missing a mandatory field ends the loop. That row and every row
                 // after it are left out, while rows before it stay.
@@ -89,10 +89,10 @@ namespace BelneBex.GSTR1
         }
 
         /// <summary>
-        /// Produces one entry per invoice number and rate pair. Taxable value and cess are summed
-        /// over the group, and every other value comes from the group's first row. For example, two
-        /// lines of one invoice at rate 18 with taxable values 100 and 50 become a single entry
-        /// with 150.
+        /// Produces one entry per invoice number and rate pair. Taxable value, cess and the tax
+        /// amounts are summed over the group, and every other value comes from the group's first
+        /// row. For example, two lines of one invoice at rate 18 with taxable values 100 and 50
+        /// become a single entry with 150.
         /// </summary>
         private dynamic FilterData(DataTable dtAll)
         {
@@ -112,11 +112,10 @@ namespace BelneBex.GSTR1
                         Pos = g.First()["T52F11"],
                         Taxable = g.Sum(y => y.Field<decimal>("T52F13")),
                         CessAmt = g.Sum(y => y.Field<decimal>("T52F39")),
-                        IGST = g.First()["T52F14"],
-                        SGST = g.First()["T52F15"],
+                        IGST = g.Sum(y => y.Field<decimal>("T52F19")),
+                        SGST = g.Sum(y => y.Field<decimal>("T52F15")),
                         UTGST = g.First()["T52F16"],
-                        CGST = g.First()["T52F17"],
-                        CESS = g.First()["T52F19"],
+                        CGST = g.Sum(y => y.Field<decimal>("T52F17")),
                         TotInvVal = g.First()["TAFIELD06"],
                         Rate = g.First()["T52F18"],
                         EComGSTN = ""
@@ -273,7 +272,7 @@ namespace BelneBex.GSTR1
                                 _dr["Place_Of_Supply"] = Utilities.GetStateNameWithCode(itm.pos);
                                 _dr["Invoice_Number"] = inv.inum;
                                 _dr["Invoice_Date"] = inv.idt;
-                                _dr["Invoice_Value"] = inv.val;
+                                _dr["Invoice_Value"] = (object)inv.val ?? DBNull.Value;
                                 _dr["ECommerceGSTN"] = inv.etin;
                                 _dr["Rate"] = im.itm_det.rt;
                                 _dr["Taxable_Value"] = im.itm_det.txval;
