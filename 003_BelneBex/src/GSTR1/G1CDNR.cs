@@ -150,8 +150,8 @@ namespace BelneBex.GSTR1
         private object FilterData(DataTable dtAll)
         {
             // Groups vouchers by note number (TAFIELD12, or tafield10 when TAFIELD12 is blank) and
-            // by rate. Only taxable value and cess are summed; every other field is taken from the
-            // group's first row. For example, two rows for note 17 at rate 18 with taxable values
+            // by rate. Taxable value, cess and the tax amounts are summed; every other field is
+            // taken from the group's first row. For example, two rows for note 17 at rate 18 with taxable values
             // 100 and 50 give one row with taxable value 150. TAFIELD12 must not be null, because
             // Trim is called on it.
             var TABLEITEM = (from m in dtAll.AsEnumerable()
@@ -192,9 +192,9 @@ namespace BelneBex.GSTR1
                                  T52F11 = g.First()["T52F11"],
                                  tafield06 = g.First()["tafield06"],
                                  T52F18 = g.First()["T52F18"],
-                                 T52F15 = g.First()["T52F15"],
-                                 T52F17 = g.First()["T52F17"],
-                                 T52F19 = g.First()["T52F19"],
+                                 T52F15 = g.Sum(y => y.Field<decimal>("T52F15")),
+                                 T52F17 = g.Sum(y => y.Field<decimal>("T52F17")),
+                                 T52F19 = g.Sum(y => y.Field<decimal>("T52F19")),
                                  T52F13 = g.Sum(y => y.Field<decimal>("T52F13")),
                                  T52F39 = g.Sum(y => y.Field<decimal>("T52F39"))
 
@@ -314,7 +314,7 @@ namespace BelneBex.GSTR1
                 foreach (var invoiceNumber in invoiceNumbers)
                 {
                     var invoiceRows = dt.AsEnumerable()
-                                        .Where(r => r.Field<string>("Note_Number") == invoiceNumber);
+                                        .Where(r => r.Field<string>("GSTIN_of_Recipient") == ctinNumber && r.Field<string>("Note_Number") == invoiceNumber);
 
                     // Every row for a note becomes one item of that note. Header fields are read
                     // from the note's first row only.
@@ -400,7 +400,7 @@ namespace BelneBex.GSTR1
                                 // the next export.
                                 dr["Place_Of_Supply"] = Utilities.GetStateNameWithCode(itemInvoice.pos.Substring(0, 2));
                                 dr["Reverse_Charge"] = itemInvoice.rchrg;
-                                dr["Note_Value"] = itemInvoice.val;
+                                dr["Note_Value"] = (object)itemInvoice.val ?? DBNull.Value;
                                 dr["Rate"] = item.itm_det.rt;
                                 dr["Taxable_Value"] = item.itm_det.txval;
                                 dr["Cess_Amount"] = item.itm_det.csamt;
@@ -511,35 +511,37 @@ namespace BelneBex.GSTR1
             }
             if (string.IsNullOrWhiteSpace(dr["Receiver_Name"].ToString()))
             {
+                // The return file carries no receiver name, so it is named only after a missing
+                // GSTIN and never fails a row alone.
                 str = string.IsNullOrWhiteSpace(str) ? "" : str + ", " + "Receiver Name";
             }
             if (string.IsNullOrWhiteSpace(dr["Note_Number"].ToString()))
             {
-                str = string.IsNullOrWhiteSpace(str) ? "" : str + ", " + "Note Number";
+                str = string.IsNullOrWhiteSpace(str) ? "Note Number" : str + ", " + "Note Number";
             }
             if (string.IsNullOrWhiteSpace(dr["Note_Date"].ToString()))
             {
-                str = string.IsNullOrWhiteSpace(str) ? "" : str + ", " + "Note Date";
+                str = string.IsNullOrWhiteSpace(str) ? "Note Date" : str + ", " + "Note Date";
             }
             if (string.IsNullOrWhiteSpace(dr["Note_Type"].ToString()))
             {
-                str = string.IsNullOrWhiteSpace(str) ? "" : str + ", " + "Note Type";
+                str = string.IsNullOrWhiteSpace(str) ? "Note Type" : str + ", " + "Note Type";
             }
             if (string.IsNullOrWhiteSpace(dr["Place_Of_Supply"].ToString()))
             {
-                str = string.IsNullOrWhiteSpace(str) ? "" : str + ", " + "Place Of Supply";
+                str = string.IsNullOrWhiteSpace(str) ? "Place Of Supply" : str + ", " + "Place Of Supply";
             }
             if (string.IsNullOrWhiteSpace(dr["Reverse_Charge"].ToString()))
             {
-                str = string.IsNullOrWhiteSpace(str) ? "" : str + ", " + "Reverse Charge";
+                str = string.IsNullOrWhiteSpace(str) ? "Reverse Charge" : str + ", " + "Reverse Charge";
             }
             if (string.IsNullOrWhiteSpace(dr["Note_Supply_Type"].ToString()))
             {
-                str = string.IsNullOrWhiteSpace(str) ? "" : str + ", " + "Note Supply Type";
+                str = string.IsNullOrWhiteSpace(str) ? "Note Supply Type" : str + ", " + "Note Supply Type";
             }
             if (string.IsNullOrWhiteSpace(dr["Note_Value"].ToString()))
             {
-                str = string.IsNullOrWhiteSpace(str) ? "" : str + ", " + "Note Value";
+                str = string.IsNullOrWhiteSpace(str) ? "Note Value" : str + ", " + "Note Value";
             }
             // No blank field found, so errString is left unchanged.
             if (string.IsNullOrWhiteSpace(str))
