@@ -119,10 +119,9 @@ namespace BelneBex.GSTR1
 
                 foreach (var invoiceNumber in dt.AsEnumerable().Where(r => r.Field<string>("GSTIN_of_Recipient") == ctinNumber).Select(s => s.Field<string>("Original_Note_Number")).Distinct().ToList())
                 {
-                    // This lookup filters on the note number alone, without the recipient. If two
-                    // recipients share an original note number, each recipient's note gets the
-                    // rows of both.
-                    var orgInvRows = dt.AsEnumerable().Where(r => r.Field<string>("Original_Note_Number") == invoiceNumber);
+                    // This lookup filters on both the recipient and the note number, so each
+                    // recipient's note gets only its own rows.
+                    var orgInvRows = dt.AsEnumerable().Where(r => r.Field<string>("GSTIN_of_Recipient") == ctinNumber && r.Field<string>("Original_Note_Number") == invoiceNumber);
                     var orgInvoice = orgInvRows.Any() ? orgInvRows.CopyToDataTable() : null;
                     var invoiceModel = new CDNRAInvoice();
 
@@ -220,8 +219,11 @@ namespace BelneBex.GSTR1
                                 dr["Revised_Note_Number"] = invoiceModel.nt_num;
                                 dr["Revised_Note_Date"] = invoiceModel.nt_dt;
                                 dr["Note_Type"] = invoiceModel.ntty;
+                                dr["Place_Of_Supply"] = invoiceModel.pos;
+                                dr["Reverse_Charge"] = invoiceModel.rchrg;
+                                dr["Note_Supply_Type"] = GetInvoiceTypeNameFromEnum(invoiceModel.inv_typ);
                                 // A null val is stored as DBNull in the decimal column.
-                                dr["Note_Value"] = invoiceModel.val;
+                                dr["Note_Value"] = (object)invoiceModel.val ?? DBNull.Value;
                                 dr["Rate"] = itemsModel.itm_det.rt;
                                 dr["Taxable_Value"] = itemsModel.itm_det.txval;
                                 dr["Cess_Amount"] = itemsModel.itm_det.csamt;
