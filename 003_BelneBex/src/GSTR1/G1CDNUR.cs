@@ -131,7 +131,7 @@ namespace BelneBex.GSTR1
                     // Rows are grouped by the reference number (TAFIELD12, or tafield10 when
                     // TAFIELD12 is blank or whitespace) together with the tax rate, so one note
                     // yields one group per distinct rate.
-                    Reference = string.IsNullOrEmpty(m.Field<string>("TAFIELD12").Trim()) ? m.Field<string>("tafield10") : m.Field<string>("TAFIELD12"),
+                    Reference = string.IsNullOrWhiteSpace(m.Field<string>("TAFIELD12")) ? m.Field<string>("tafield10") : m.Field<string>("TAFIELD12"),
                     TaxRate = m.Field<decimal>("T52F18")
                 } into g
                 orderby
@@ -143,9 +143,9 @@ namespace BelneBex.GSTR1
 
                 select new
                 {
-                    // Every field except taxable value and cess comes from the first row of the
-                    // group, so rows that share a reference and rate are assumed to carry the same
-                    // header values.
+                    // Every field except taxable value, the tax amounts and cess comes from the
+                    // first row of the group, so rows that share a reference and rate are assumed
+                    // to carry the same header values.
                     TQT56F03 = g.First()["TQT56F03"],
                     T52F06 = g.First()["T52F06"],
                     TQT56F02 = g.First()["TQT56F02"],
@@ -157,9 +157,9 @@ namespace BelneBex.GSTR1
                     T52F11 = g.First()["T52F11"],
                     tafield06 = g.First()["tafield06"],
                     T52F18 = g.First()["T52F18"],
-                    T52F15 = g.First()["T52F15"],
-                    T52F17 = g.First()["T52F17"],
-                    T52F19 = g.First()["T52F19"],
+                    T52F15 = g.Sum(y => y.Field<decimal>("T52F15")),
+                    T52F17 = g.Sum(y => y.Field<decimal>("T52F17")),
+                    T52F19 = g.Sum(y => y.Field<decimal>("T52F19")),
                     T52F13 = g.Sum(y => y.Field<decimal>("T52F13")),
                     T52F39 = g.Sum(y => y.Field<decimal>("T52F39"))
                 }).ToList();
@@ -284,7 +284,7 @@ namespace BelneBex.GSTR1
                             // A null or one-character pos throws. The catch below then turns the
                             // whole result into null, not just this row.
                             USPrsBnfcr["Place_Of_Supply"] = item.pos.Substring(0, 2);
-                            USPrsBnfcr["Note_Value"] = item.val;
+                            USPrsBnfcr["Note_Value"] = (object)item.val ?? DBNull.Value;
                             USPrsBnfcr["Rate"] = nitem.itm_det.rt;
                             USPrsBnfcr["Taxable_Value"] = nitem.itm_det.txval;
                             USPrsBnfcr["Cess_Amount"] = nitem.itm_det.csamt;
