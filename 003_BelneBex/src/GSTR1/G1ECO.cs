@@ -82,12 +82,12 @@ namespace BelneBex.GSTR1
 
         private dynamic FilterData(DataTable dtAll)
         {
-            // Groups by nature code and operator, ordered by both. Net value and cess are summed
-            // over the group, while operator name and the three tax amounts come from the group's
+            // Groups by nature code and operator, ordered by both. Net value, cess and the three tax
+            // amounts are summed over the group, while operator name comes from the group's
             // first row. For example, two rows with net values 100 and 50 give 150.
             var joinedData =
                 (from rw in dtAll.AsEnumerable()
-                 group rw by new { ECOF01 = rw.Field<string>("MAM01F23"), ECOF02 = rw.Field<decimal>("MAM01F24") } into grp
+                 group rw by new { ECOF01 = rw.Field<string>("MAM01F23"), ECOF02 = rw.Field<string>("MAM01F24") } into grp
                  orderby grp.First()["MAM01F23"], grp.First()["MAM01F24"]
                  select grp)
                .Select(s => new
@@ -97,9 +97,9 @@ namespace BelneBex.GSTR1
                    MAM01F02 = Convert.ToString(s.First()["MAM01F02"]),
                    T52F13 = s.Sum(y => y.Field<decimal>("T52F13")),
                    T52F39 = s.Sum(y => y.Field<decimal>("T52F39")),
-                   T52F15 = s.First()["T52F15"],
-                   T52F17 = s.First()["T52F17"],
-                   T52F19 = s.First()["T52F19"],
+                   T52F15 = s.Sum(y => y.Field<decimal>("T52F15")),
+                   T52F17 = s.Sum(y => y.Field<decimal>("T52F17")),
+                   T52F19 = s.Sum(y => y.Field<decimal>("T52F19")),
                }).ToList();
             return joinedData;
         }
