@@ -175,7 +175,7 @@ namespace BelneBex.GSTR1
                                 _drnew["Original_Invoice_Date"] = expAInv.oidt;
                                 _drnew["Revised_Invoice_Number"] = expAInv.inum;
                                 _drnew["Revised_Invoice_Date"] = expAInv.idt;
-                                _drnew["Invoice_Value"] = expAInv.val;
+                                _drnew["Invoice_Value"] = (object)expAInv.val ?? DBNull.Value;
                                 _drnew["Port_Code"] = expAInv.sbpcode;
                                 _drnew["Shipping_Bill_Number"] = expAInv.sbnum;
                                 _drnew["Shipping_Bill_Date"] = expAInv.sbdt;
