@@ -536,7 +536,7 @@ namespace BelneBex.GSTR1
             }
             if (string.IsNullOrWhiteSpace(dr["UQC"].ToString()))
             {
-                columns = string.IsNullOrWhiteSpace(columns) ? "" : columns + ", UQC";
+                columns = string.IsNullOrWhiteSpace(columns) ? "UQC" : columns + ", UQC";
             }
 
             if (string.IsNullOrWhiteSpace(columns))
