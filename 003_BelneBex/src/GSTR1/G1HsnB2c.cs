@@ -229,9 +229,8 @@ namespace BelneBex.GSTR1
 
             if (string.IsNullOrWhiteSpace(dr["UQC"].ToString()))
             {
-                // When HSN is present and UQC is missing, this leaves the list empty, so the row
-                // passes as complete and no error is recorded.
-                MissingMandFields = string.IsNullOrWhiteSpace(MissingMandFields) ? "" : MissingMandFields + ", UQC";
+                // When HSN is present and UQC is missing, the list holds UQC alone.
+                MissingMandFields = string.IsNullOrWhiteSpace(MissingMandFields) ? "UQC" : MissingMandFields + ", UQC";
             }
 
             if (string.IsNullOrWhiteSpace(MissingMandFields))
