@@ -220,6 +220,33 @@ namespace Enterprise.Tests.BelneBex
             MR.errorValidation = null;
         }
 
+        // The older layout holds the voucher lines: lines of one invoice, advance or operator at one
+        // rate are summed, tax included, and document numbers keep their zeros.
+        [Fact]
+        public void Gstr1_OldLayout_SumsTheLinesAndKeepsTheNumbers()
+        {
+            string t52 = "T52F11 C(2), T52F18 N(6,2), T52F13 N(14,2), T52F15 N(14,2), T52F17 N(14,2), T52F19 N(14,2), T52F39 N(14,2)";
+            Sql(co, "CREATE TABLE G1B2CL (TAFIELD12 C(16), T52F02 D, TAT41F83 C(10), TAFIELD06 N(14,2), T52F14 N(6,2), T52F16 N(6,2), " + t52 + ")",
+                "INSERT INTO G1B2CL (TAFIELD12, T52F02, TAFIELD06, T52F11, T52F18, T52F13, T52F19) VALUES ('L-1', {^2024-04-05}, 354000, '29', 18, 200000, 36000)",
+                "INSERT INTO G1B2CL (TAFIELD12, T52F02, TAFIELD06, T52F11, T52F18, T52F13, T52F19) VALUES ('L-1', {^2024-04-05}, 354000, '29', 18, 100000, 18000)",
+                "CREATE TABLE G1AT (T52F46 C(1), " + t52 + ")",
+                "INSERT INTO G1AT (T52F46, T52F11, T52F18, T52F13, T52F15, T52F17) VALUES ('S', '27', 18, 1000, 90, 90)",
+                "INSERT INTO G1AT (T52F46, T52F11, T52F18, T52F13, T52F15, T52F17) VALUES ('S', '27', 18, 500, 45, 45)",
+                "CREATE TABLE G1ECO (MAM01F23 C(1), MAM01F24 C(15), MAM01F02 C(40), " + t52 + ")",
+                "INSERT INTO G1ECO (MAM01F23, MAM01F24, MAM01F02, T52F13, T52F19) VALUES ('C', '29AAACE1234F1Z5', 'OPERATOR', 1000, 10)",
+                "CREATE TABLE G1DOCS (TAFIELD12 C(16), T52F98 C(2))",
+                "INSERT INTO G1DOCS (TAFIELD12, T52F98) VALUES ('DN/001', 'ND')", "INSERT INTO G1DOCS (TAFIELD12, T52F98) VALUES ('DN/003', 'ND')");
+            var h = new GSTR1Handler(co) { GSTIN = Gstin, ReturnPeriod = "042024" };
+            string json = Path.Combine(co, "old.json");
+            Assert.True(h.ExportMiracleData("", 1, json));
+            var m = JsonConvert.DeserializeObject<MGSTR1>(File.ReadAllText(json));
+            Assert.Equal(54000m, m.b2cl.Single().inv.Single().itms.Single().itm_det.iamt);
+            Assert.Equal(135m, m.at.Single().itms.Single().samt);
+            Assert.Equal("29AAACE1234F1Z5", m.supeco.clttx.Single().etin);
+            Docs docs = m.doc_issue.doc_det.Single().docs.Single();
+            Assert.Equal("DN/001 DN/003 1", docs.from + " " + docs.to + " " + docs.cancel);
+        }
+
         // The zip's JSON must belong to the company: another GSTIN is refused and nothing is written.
         [Theory]
         [InlineData(Gstin, 1)]

@@ -10,6 +10,7 @@ namespace BelneBex.GSTR1
     class G1Docs
     {
         public string errString = "";
+        private Dictionary<string, int> seriesWidth = new Dictionary<string, int>();
         public G1Docs()
         {
         }
@@ -23,6 +24,7 @@ namespace BelneBex.GSTR1
         {
             Dictionary<string, Dictionary<String, List<Int64>>> inv_range = new Dictionary<string, Dictionary<String, List<Int64>>>();
             DataTable dtExceldocs = GetDocsDataTableStructure();
+            seriesWidth.Clear();
 
             foreach (DataRow row in dtAll.Rows)
             {
@@ -48,8 +50,10 @@ namespace BelneBex.GSTR1
                     dr["Nature_of_Doc"] = Class.Utilities.docs_nature[docType];
                     // Zero stands for a number with no numeric part, so only the series text is
                     // shown.
-                    dr["Sr_no_From"] = series + (minNumber == 0 ? "" : minNumber.ToString());
-                    dr["Sr_no_To"] = series + (maxNumber == 0 ? "" : maxNumber.ToString());
+                    int width;
+                    seriesWidth.TryGetValue(docType + "|" + series, out width);
+                    dr["Sr_no_From"] = series + (minNumber == 0 ? "" : minNumber.ToString().PadLeft(width, '0'));
+                    dr["Sr_no_To"] = series + (maxNumber == 0 ? "" : maxNumber.ToString().PadLeft(width, '0'));
                     dr["Total_Number"] = data[series].Max() - data[series].Min() + 1;
                     // Numbers missing between min and max count as cancelled. This relies on
                     // duplicates having been dropped in AddInvoiceDetails.
@@ -251,13 +255,16 @@ namespace BelneBex.GSTR1
             }
 
             string series = "";
-            // With no numeric part, the whole number becomes the series. Otherwise every
-            // occurrence of the numeric text is removed from the number to leave the series
-            // prefix.
+            // With no numeric part, the whole number becomes the series. Otherwise the trailing
+            // numeric text is removed from the number to leave the series prefix.
             if (string.IsNullOrEmpty(numericValue.Trim()))
                 series = inv_no;
             else
-                series = inv_no.Replace(numericValue, "");
+                series = inv_no.EndsWith(numericValue) ? inv_no.Substring(0, inv_no.Length - numericValue.Length) : inv_no.Replace(numericValue, "");
+
+            string widthKey = inv_type + "|" + series;
+            if (numericValue.Length > 1 && numericValue.StartsWith("0") && (!seriesWidth.ContainsKey(widthKey) || seriesWidth[widthKey] < numericValue.Length))
+                seriesWidth[widthKey] = numericValue.Length;
 
             if (inv_range[inv_type].ContainsKey(series))
             {
