@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 
 namespace BelneBex.GSTR2
 {
@@ -40,9 +41,12 @@ namespace BelneBex.GSTR2
                                 newRow["CGST_Amount"] = item1.itm_det.camt;
                                 newRow["SGST_Amount"] = item1.itm_det.samt;
                                 newRow["Cess_Amount"] = item1.itm_det.csamt;
-                                // Invoice_Number and Invoice_Date exist as columns, but this loop
-                                // never writes them, so they stay DBNull even though CdnInv
-                                // carries inum and idt.
+                                // Invoice_Date is written only when idt parses as dd-MM-yyyy;
+                                // otherwise it stays DBNull.
+                                newRow["Invoice_Number"] = item.inum;
+                                DateTime invoiceDate;
+                                if (DateTime.TryParseExact(item.idt, "dd-MM-yyyy", null, DateTimeStyles.None, out invoiceDate))
+                                    newRow["Invoice_Date"] = invoiceDate;
                                 newRow["Upload_By"] = item.updby;
                                 newRow["Checksum"] = item.chksum;
                                 newRow["Cfs"] = cdn.cfs;
