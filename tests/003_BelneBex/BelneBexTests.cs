@@ -149,6 +149,21 @@ namespace Enterprise.Tests.BelneBex
             });
         }
 
+        // Two notes from an unregistered supplier against one invoice stay two notes.
+        [Fact]
+        public void Gstr2_TwoNotesOnOneInvoice()
+        {
+            Sql(co, "CREATE TABLE G2CDNUR (Cdnur002 C(16), Cdnur003 D, Cdnur004 C(16), Cdnur005 D, Cdnur006 C(1), Cdnur007 C(1), Cdnur008 C(40), Cdnur009 C(20), "
+                + "Cdnur010 N(14,2), Cdnur011 N(6,2), Cdnur012 N(14,2), Cdnur013 N(14,2), Cdnur014 N(14,2), Cdnur015 N(14,2), Cdnur016 N(14,2), Cdnur017 C(20))",
+                "INSERT INTO G2CDNUR (Cdnur002, Cdnur003, Cdnur004, Cdnur005, Cdnur007, Cdnur010, Cdnur011, Cdnur012) VALUES ('CN-1', {^2024-04-10}, 'P-9', {^2024-04-01}, 'C', 118, 18, 100)",
+                "INSERT INTO G2CDNUR (Cdnur002, Cdnur003, Cdnur004, Cdnur005, Cdnur007, Cdnur010, Cdnur011, Cdnur012) VALUES ('CN-2', {^2024-04-20}, 'P-9', {^2024-04-01}, 'C', 59, 18, 50)");
+            string json = Path.Combine(co, "cdnur.json");
+            Assert.True(new GSTR2Handler(co) { ReturnPeriod = "042024" }.ExportMiracleData("cdnur", 1, json));
+            var notes = JsonConvert.DeserializeObject<MGSTR2>(File.ReadAllText(json)).cdnur;
+            Assert.Equal(new[] { "CN-1", "CN-2" }, notes.Select(n => n.nt_num));
+            Assert.Equal(new[] { 118m, 59m }, notes.Select(n => n.val));
+        }
+
         void Gstr1Tables()
         {
             Sql(co, "CREATE TABLE G1B2B (B2b002 C(15), B2b003 C(16), B2b004 D, B2b005 N(14,2), B2b006 C(40), B2b007 C(1), B2b008 C(30), B2b009 C(15), B2b010 N(6,2), "

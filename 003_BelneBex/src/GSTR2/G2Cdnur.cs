@@ -107,19 +107,18 @@ namespace BelneBex.GSTR2
         }
 
         /// <summary>
-        /// Groups rows by invoice number into one note per invoice. Header fields come from the
-        /// first row of each group, so rows with the same invoice number but different note data
-        /// lose everything past the first row.
+        /// Groups rows by invoice number and note number into one note per pair. Header fields
+        /// come from the first row of each group.
         /// </summary>
         public List<CDNUR> GetModel(DataTable dt)
         {
 
             List<CDNUR> _jMoldel = new List<CDNUR>();
-            // Distinct keeps first-seen order, so notes come out in the order their invoices first
-            // appear. A null invoice number forms its own group.
-            foreach (string invoiceNumber in dt.AsEnumerable().Select(s => s.Field<string>("Invoice_Number")).Distinct().ToList())
+            // Distinct keeps first-seen order, so notes come out in the order their invoice and
+            // note pairs first appear. A null invoice or note number forms its own group.
+            foreach (var noteKey in dt.AsEnumerable().Select(s => new { Inv = s.Field<string>("Invoice_Number"), Note = s.Field<string>("Note_Refund_Voucher_No") }).Distinct().ToList())
             {
-                var RowColl = dt.AsEnumerable().Where(r => r.Field<string>("Invoice_Number") == invoiceNumber);
+                var RowColl = dt.AsEnumerable().Where(r => r.Field<string>("Invoice_Number") == noteKey.Inv && r.Field<string>("Note_Refund_Voucher_No") == noteKey.Note);
                 // A distinct key taken from the same rows always matches at least one row, so the
                 // null branch does not arise in practice.
                 var result = RowColl.Any() ? RowColl.CopyToDataTable() : null;
