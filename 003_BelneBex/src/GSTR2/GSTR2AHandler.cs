@@ -135,9 +135,9 @@ namespace BelneBex.GSTR2
                                             sec_data = gd.sec_data;
                                             MGSTR2A mSc2A = JsonConvert.DeserializeObject<MGSTR2A>(sec_data);
                                             mSc2A.fp = objGstr2A.ret_period;
-                                            // Each section overwrites _sucess, so the method's
-                                            // result reflects only the last loaded section.
-                                            _sucess = dbH.CreateDBFFilesGSTR2A_New(PrepareDataSetFromJson_New(sec_data, filePath, finf.ToString(), objGstr2A.ret_period));
+                                            // Any section that loads sets _sucess; a later section
+                                            // that loads nothing does not clear it.
+                                            _sucess = dbH.CreateDBFFilesGSTR2A_New(PrepareDataSetFromJson_New(sec_data, filePath, finf.ToString(), objGstr2A.ret_period)) || _sucess;
                                         }
                                         else
                                         {
