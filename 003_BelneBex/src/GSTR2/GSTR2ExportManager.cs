@@ -219,9 +219,9 @@ namespace BelneBex.GSTR2
                     foreach (DataRow row in dataTable.Rows)
                     {
                         // DBNull.ToString() returns an empty string, so null cells become empty
-                        // fields. Values are written exactly as ToString() renders them, in the
-                        // current culture, with no quoting.
-                        var dr = row.ItemArray.Select(field => field.ToString());
+                        // fields. Values are written as ToString() renders them, in the current
+                        // culture, and quoted when they contain a comma, quote or line break.
+                        var dr = row.ItemArray.Select(field => CsvField(field.ToString()));
 
                         // Fields are joined with a plain comma, so the number of values on each
                         // line equals the number of columns in the table.
@@ -249,6 +249,15 @@ namespace BelneBex.GSTR2
             }
 
             return false;
+        }
+
+        private static string CsvField(string value)
+        {
+            if (value.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0)
+            {
+                return value;
+            }
+            return "\"" + value.Replace("\"", "\"\"") + "\"";
         }
 
         /// <summary>
