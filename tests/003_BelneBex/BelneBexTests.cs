@@ -333,6 +333,24 @@ namespace Enterprise.Tests.BelneBex
             }
         }
 
+        // A row without invoice date or type: the sheet shows the date blank and the type "Regular".
+        [Fact]
+        public void Gstr2AMatch_BlankDateAndType_OnTheMismatchedSheet()
+        {
+            Sql(co, "CREATE TABLE G2AMISMATCHED (SRNO C(5), TAFIELD10 C(16), FLDFLAG C(1), TAFIELD11 C(10), TQT56F03 C(16), TQT56F02 C(10), GR03F25 C(10), MAM01F02 C(40), "
+                + "MAM01F05 C(15), T52F11 C(2), T52F46 C(1), T52F06 C(2), T52F43 C(1), T52F18 N(6,2), T52F13 N(14,2), T52F19 N(14,2), T52F17 N(14,2), T52F15 N(14,2), "
+                + "T52F25 N(14,2), TAFIELD06 N(14,2), RETURN_CP C(1), GR03F28 C(40), RETURN_PRD C(6), GR03F26 C(40))",
+                "INSERT INTO G2AMISMATCHED (SRNO, TAFIELD10, FLDFLAG, GR03F25, MAM01F05, T52F11, T52F13, TAFIELD06) VALUES ('1', 'S-102', 'M', 'B2B', '27AAPFU0939F1ZV', '27', 500, 590)");
+            string xlsx = Path.Combine(co, "mm.xlsx");
+            Assert.True(new GSTR2AMatchHandler(co) { ReturnPeriod = "042024" }.ExportMiracleData(0, xlsx));
+            using (var p = new ExcelPackage(new FileInfo(xlsx)))
+            {
+                var ws = p.Workbook.Worksheets["Mismatched"];
+                Assert.Contains(ws.Cells, c => Equals(c.Value, "Regular"));
+                Assert.DoesNotContain(ws.Cells, c => Equals(c.Value, "SEZ supplies with payment"));
+            }
+        }
+
         [Fact]
         public void Gstr9_FillsTheDownloadedTemplate()
         {

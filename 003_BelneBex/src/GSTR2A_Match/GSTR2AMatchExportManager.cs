@@ -440,9 +440,8 @@ namespace BelneBex.GSTR2A_Match
                 worksheet.Cells[row, 1].Value = drGSTR1B2B["Sr_No"].ConvertToString() == "0" ? "" : drGSTR1B2B["Sr_No"].ConvertToString();
                 worksheet.Cells[row, 2].Value = drGSTR1B2B["Invoice_Number"].ConvertToString();
                 worksheet.Cells[row, 3].Value = drGSTR1B2B["Source"].ConvertToString();
-                // Only this sheet lets Invoice_Date be blank. Every other fill calls
-                // Convert.ToDateTime directly, so a blank date throws there and the whole export
-                // fails.
+                // A blank Invoice_Date is written as an empty cell. Unparsable text still throws
+                // and the whole export fails.
                 worksheet.Cells[row, 4].Value = string.IsNullOrWhiteSpace(drGSTR1B2B["Invoice_Date"].ToString()) ? "" : Convert.ToDateTime(drGSTR1B2B["Invoice_Date"]).ToString("dd/MM/yyyy");
                 worksheet.Cells[row, 5].Value = drGSTR1B2B["Note_No"].ConvertToString();
                 // Dates are written as dd/MM/yyyy strings, not DateTime values, so the column's
@@ -505,9 +504,9 @@ namespace BelneBex.GSTR2A_Match
                 worksheet.Cells[row, 1].Value = drGSTR1B2B["Sr_No"].ToString() == "0" ? "" : drGSTR1B2B["Sr_No"].ConvertToString();
                 worksheet.Cells[row, 2].Value = drGSTR1B2B["Invoice_Number"].ConvertToString();
                 worksheet.Cells[row, 3].Value = drGSTR1B2B["Source"].ConvertToString();
-                // DBNull or unparsable text in Invoice_Date throws here and aborts the whole
-                // export.
-                worksheet.Cells[row, 4].Value = Convert.ToDateTime(drGSTR1B2B["Invoice_Date"]).ToString("dd/MM/yyyy");
+                // A blank Invoice_Date gives an empty cell. Unparsable text throws here and aborts
+                // the whole export.
+                worksheet.Cells[row, 4].Value = string.IsNullOrWhiteSpace(drGSTR1B2B["Invoice_Date"].ToString()) ? "" : Convert.ToDateTime(drGSTR1B2B["Invoice_Date"]).ToString("dd/MM/yyyy");
                 worksheet.Cells[row, 5].Value = drGSTR1B2B["Note_No"].ConvertToString();
                 worksheet.Cells[row, 6].Value = string.IsNullOrWhiteSpace(drGSTR1B2B["Note_Date"].ToString()) ? "" : Convert.ToDateTime(drGSTR1B2B["Note_Date"]).ToString("dd/MM/yyyy");
                 worksheet.Cells[row, 7].Value = drGSTR1B2B["Section"].ConvertToString();
@@ -567,7 +566,7 @@ namespace BelneBex.GSTR2A_Match
                 worksheet.Cells[row, 1].Value = drGSTR1B2B["Sr_No"].ConvertToString() == "0" ? "" : drGSTR1B2B["Sr_No"].ConvertToString();
                 worksheet.Cells[row, 2].Value = drGSTR1B2B["Invoice_Number"].ConvertToString();
                 worksheet.Cells[row, 3].Value = drGSTR1B2B["Source"].ConvertToString();
-                worksheet.Cells[row, 4].Value = Convert.ToDateTime(drGSTR1B2B["Invoice_Date"]).ToString("dd/MM/yyyy");
+                worksheet.Cells[row, 4].Value = string.IsNullOrWhiteSpace(drGSTR1B2B["Invoice_Date"].ToString()) ? "" : Convert.ToDateTime(drGSTR1B2B["Invoice_Date"]).ToString("dd/MM/yyyy");
                 worksheet.Cells[row, 5].Value = drGSTR1B2B["Note_No"].ConvertToString();
                 worksheet.Cells[row, 6].Value = string.IsNullOrWhiteSpace(drGSTR1B2B["Note_Date"].ToString()) ? "" : Convert.ToDateTime(drGSTR1B2B["Note_Date"]).ToString("dd/MM/yyyy");
                 worksheet.Cells[row, 7].Value = drGSTR1B2B["Section"].ConvertToString();
@@ -622,7 +621,7 @@ namespace BelneBex.GSTR2A_Match
                 worksheet.Cells[row, 1].Value = drGSTR1B2B["Sr_No"].ConvertToString() == "0" ? "" : drGSTR1B2B["Sr_No"].ConvertToString();
                 worksheet.Cells[row, 2].Value = drGSTR1B2B["Invoice_Number"].ConvertToString();
                 worksheet.Cells[row, 3].Value = drGSTR1B2B["Source"].ConvertToString();
-                worksheet.Cells[row, 4].Value = Convert.ToDateTime(drGSTR1B2B["Invoice_Date"]).ToString("dd/MM/yyyy");
+                worksheet.Cells[row, 4].Value = string.IsNullOrWhiteSpace(drGSTR1B2B["Invoice_Date"].ToString()) ? "" : Convert.ToDateTime(drGSTR1B2B["Invoice_Date"]).ToString("dd/MM/yyyy");
                 worksheet.Cells[row, 5].Value = drGSTR1B2B["Note_No"].ConvertToString();
                 worksheet.Cells[row, 6].Value = string.IsNullOrWhiteSpace(drGSTR1B2B["Note_Date"].ToString()) ? "" : Convert.ToDateTime(drGSTR1B2B["Note_Date"]).ToString("dd/MM/yyyy");
                 worksheet.Cells[row, 7].Value = drGSTR1B2B["Section"].ConvertToString();
@@ -684,7 +683,7 @@ namespace BelneBex.GSTR2A_Match
                 // The Books-only layout has no Source column, so every value sits one column left
                 // of the 23-column sheets. No colouring is applied, so the SetCellColor numbers do
                 // not matter here.
-                worksheet.Cells[row, 3].Value = Convert.ToDateTime(drGSTR1B2B["Invoice_Date"]).ToString("dd/MM/yyyy");
+                worksheet.Cells[row, 3].Value = string.IsNullOrWhiteSpace(drGSTR1B2B["Invoice_Date"].ToString()) ? "" : Convert.ToDateTime(drGSTR1B2B["Invoice_Date"]).ToString("dd/MM/yyyy");
                 worksheet.Cells[row, 4].Value = drGSTR1B2B["Note_No"].ConvertToString();
                 worksheet.Cells[row, 5].Value = string.IsNullOrWhiteSpace(drGSTR1B2B["Note_Date"].ToString()) ? "" : Convert.ToDateTime(drGSTR1B2B["Note_Date"]).ToString("dd/MM/yyyy");
                 worksheet.Cells[row, 6].Value = drGSTR1B2B["Section"].ConvertToString();
@@ -721,7 +720,7 @@ namespace BelneBex.GSTR2A_Match
 
                 worksheet.Cells[row, 1].Value = drGSTR1B2B["Sr_No"].ConvertToString() == "0" ? "" : drGSTR1B2B["Sr_No"].ConvertToString();
                 worksheet.Cells[row, 2].Value = drGSTR1B2B["Invoice_Number"].ConvertToString();
-                worksheet.Cells[row, 3].Value = Convert.ToDateTime(drGSTR1B2B["Invoice_Date"]).ToString("dd/MM/yyyy");
+                worksheet.Cells[row, 3].Value = string.IsNullOrWhiteSpace(drGSTR1B2B["Invoice_Date"].ToString()) ? "" : Convert.ToDateTime(drGSTR1B2B["Invoice_Date"]).ToString("dd/MM/yyyy");
                 worksheet.Cells[row, 4].Value = drGSTR1B2B["Note_No"].ConvertToString();
                 worksheet.Cells[row, 5].Value = string.IsNullOrWhiteSpace(drGSTR1B2B["Note_Date"].ToString()) ? "" : Convert.ToDateTime(drGSTR1B2B["Note_Date"]).ToString("dd/MM/yyyy");
                 worksheet.Cells[row, 6].Value = drGSTR1B2B["Section"].ConvertToString();
