@@ -110,11 +110,11 @@ namespace BelneBex.GSTR2A_Match
         private string GetInvoiceTypeFromCode(string code)
         {
             string output = "";
-            if ("7,F".Contains(code))
+            if (!string.IsNullOrEmpty(code) && "7,F".Contains(code))
             {
                 output = "SEZ supplies with payment";
             }
-            else if ("8,9".Contains(code))
+            else if (!string.IsNullOrEmpty(code) && "8,9".Contains(code))
             {
                 output = "DEEMED EXP";
             }
