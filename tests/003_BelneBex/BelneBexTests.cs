@@ -316,6 +316,19 @@ namespace Enterprise.Tests.BelneBex
             Assert.True(File.Exists(Path.Combine(co, "YR", "GSTR2B", "R2B_" + period + ".zip")));
         }
 
+        // The sections of a downloaded file carry no period of their own: the file's gives it.
+        [Fact]
+        public void Gstr2B_FolderOfSectionFiles_PeriodOfTheFile()
+        {
+            var inv = new { inum = "S-202", dt = "05-04-2024", val = 590, pos = "27", rev = "N", itcavl = "Y", typ = "R", txval = 500, cgst = 45, sgst = 45,
+                items = new[] { new { num = 1, rt = 18, txval = 500, cgst = 45, sgst = 45 } } };
+            string sec = JsonConvert.SerializeObject(new { data = new { docdata = new { b2b = new[] { new { ctin = "27AAPFU0939F1ZV", trdnm = "SUPPLIER ONE", supfildt = "11-04-2024", supprd = "042024", inv = new[] { inv } } } } } });
+            File.WriteAllText(Path.Combine(co, "R2B.json"), JsonConvert.SerializeObject(new { gstin = Gstin, ret_period = "042024",
+                data = new[] { new { status = 1, name = "B2B", sec_data = sec, error = "" } } }));
+            Assert.Equal(1, MR.WebGenerateDBFFromGSTR2BJson_New(co, Gstin, "N"));
+            Assert.Equal("202404", Read(co, "G2BB2B").Rows[0]["FP"].ToString().Trim());
+        }
+
         [Fact]
         public void Gstr2AMatch_WritesTheMatchedSheet()
         {

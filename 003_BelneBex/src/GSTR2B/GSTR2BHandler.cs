@@ -768,6 +768,8 @@ namespace BelneBex.GSTR2B
                 MGSTR2B objGstr2B = JsonConvert.DeserializeObject<MGSTR2B>(jsonData);
                 if (objGstr2B != null)
                 {
+                    if (!string.IsNullOrWhiteSpace(retPeriod))
+                        objGstr2B.data.rtnprd = retPeriod;
                     resultDs = new DataSet();
                     #region B2B
                     if (objGstr2B.data.docdata.b2b != null)
@@ -781,8 +783,8 @@ namespace BelneBex.GSTR2B
 
                             dt.Rows.Cast<DataRow>().ToList().ForEach(r =>
                             {
-                                // The period comes from the rtnprd inside sec_data, using the same
-                                // MMYYYY to YYYYMM conversion.
+                                // The period comes from retPeriod when given, else from the rtnprd
+                                // inside sec_data, using the same MMYYYY to YYYYMM conversion.
                                 r.SetField<string>("fp", objGstr2B.data.rtnprd.Substring(2, 4) + objGstr2B.data.rtnprd.Substring(0, 2));
                             }
                             );
