@@ -142,11 +142,11 @@ namespace BelneBex.GSTR2BMatch
         private string GetInvoiceTypeFromCode(string code)
         {
             string Type = "";
-            if ("7,F".Contains(code))
+            if (!string.IsNullOrEmpty(code) && "7,F".Contains(code))
             {
                 Type = "SEZ supplies with payment";
             }
-            else if ("8,9".Contains(code))
+            else if (!string.IsNullOrEmpty(code) && "8,9".Contains(code))
             {
                 Type = "DEEMED EXP";
             }
