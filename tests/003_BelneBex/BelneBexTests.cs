@@ -508,6 +508,28 @@ namespace Enterprise.Tests.BelneBex
             }
         }
 
+        // A matched pair without cess is totalled as 0; a row without an invoice type is "Regular".
+        [Fact]
+        public void Gstr2BMatch_BlankCessAndInvoiceType()
+        {
+            string cols = "FLDFLAG C(1), GR03F20 C(10), GR03F25 C(10), GR03F26 C(10), GR03F28 C(10), GR03F33 C(10), GR03F34 C(10), GR03F35 C(1), GR03F36 C(10), GR03F37 C(10), "
+                + "GR03F38 C(10), GR03F39 C(10), GR03F40 C(40), MAM01F02 C(40), MAM01F05 C(15), RETURN_CP C(1), RETURN_PRD C(6), SRNO C(5), T52F06 C(2), T52F11 C(2), T52F13 N(14,2), "
+                + "T52F15 N(14,2), T52F17 N(14,2), T52F18 N(6,2), T52F19 N(14,2), T52F25 N(14,2), T52F39 N(14,2) NULL, T52F43 C(1), T52F46 C(1), T52F54 C(1), T52F55 C(6), "
+                + "TAFIELD06 N(14,2), TAFIELD10 C(16), TAFIELD11 C(10), TQT56F02 C(10), TQT56F03 C(16), Tat41fvno C(16), GSTR2Flg C(1)";
+            Sql(co, "CREATE TABLE G2BCOMPACT (" + cols + ")", "CREATE TABLE G2BMISMATCHED (" + cols + ")",
+                "INSERT INTO G2BCOMPACT (FLDFLAG, SRNO, T52F13, T52F39, TAFIELD10, GSTR2Flg) VALUES ('M', '1', 1000, NULL, 'S-301', 'M')",
+                "INSERT INTO G2BCOMPACT (FLDFLAG, SRNO, T52F13, T52F39, TAFIELD10, GSTR2Flg) VALUES ('G', '0', 1000, NULL, 'S-301', 'M')",
+                "INSERT INTO G2BMISMATCHED (FLDFLAG, SRNO, T52F13, TAFIELD10) VALUES ('M', '1', 500, 'S-302')");
+            string xlsx = Path.Combine(co, "c2b.xlsx");
+            Assert.True(new GSTR2BMatchHandler(co) { ReturnPeriod = "112024" }.ExportMiracleData(0, xlsx));
+            using (var p = new ExcelPackage(new FileInfo(xlsx)))
+            {
+                Assert.Contains(p.Workbook.Worksheets["GSTR_2BCompact"].Cells, c => Equals(c.Value, "S-301"));
+                Assert.Contains(p.Workbook.Worksheets["Mismatched"].Cells, c => Equals(c.Value, "Regular"));
+                Assert.DoesNotContain(p.Workbook.Worksheets["Mismatched"].Cells, c => Equals(c.Value, "SEZ supplies with payment"));
+            }
+        }
+
         [Theory]
         [InlineData("AAACM1234A", "1Z", "8")]
         [InlineData("AAPFU0939F", "1Z", "V")]

@@ -65,9 +65,9 @@ namespace BelneBex.GSTR2BMatch
                 col++;
                 worksheet.Cells[row, col].Value = it["SGST_Amount"].ConvertToDecimal();
                 col++;
-                // Cess is the only amount stored without conversion. Convert.ToDecimal in the
-                // matched total still turns a DBNull value here into 0.
-                worksheet.Cells[row, col].Value = it["Cess_Amount"];
+                // Cess is stored as a decimal like the other amounts, so the matched total can
+                // read it.
+                worksheet.Cells[row, col].Value = it["Cess_Amount"].ConvertToDecimal();
                 col++;
                 worksheet.Cells[row, col].Value = it["Invoice_Value"].ConvertToDecimal();
                 col++;
