@@ -121,11 +121,11 @@ namespace BelneBex.GSTR2BMatch
         private string GetInvoiceTypeFromCode(string code)
         {
             string result = "";
-            if ("7,F".Contains(code))
+            if (!string.IsNullOrEmpty(code) && "7,F".Contains(code))
             {
                 result = "SEZ supplies with payment";
             }
-            else if ("8,9".Contains(code))
+            else if (!string.IsNullOrEmpty(code) && "8,9".Contains(code))
             {
                 result = "DEEMED EXP";
             }
