@@ -176,6 +176,21 @@ namespace Enterprise.Tests.BelneBex22
             Assert.Equal("SI/501", Cell(xls4a, 3, "C7"));
         }
 
+        // Empty amounts of imports and of the tax on outward supplies go into the JSON as 0.
+        [Fact]
+        public void Gstr4Json_EmptyAmountsAreZero()
+        {
+            Sql(co, "CREATE TABLE G4IMPS (Imps001 C(16), Imps002 D, Imps003 N(14,2), Imps004 C(30), Imps005 N(6,2), Imps006 N(14,2), Imps007 N(14,2), Imps008 N(14,2) NULL)",
+                "INSERT INTO G4IMPS VALUES ('IM/1', {^2024-01-12}, 1180, '24-Gujarat', 18, 1000, 180, NULL)",
+                "CREATE TABLE G4TXOS (Txos001 N(6,2), Txos002 N(14,2), Txos003 N(14,2), Txos004 N(14,2) NULL)",
+                "INSERT INTO G4TXOS VALUES (1, 50000, 250, NULL)");
+            string json = Path.Combine(co, "g4.json");
+            Assert.True(new GSTR4Handler(co) { GSTIN = Seller, FinancialYear = "2023-24", MonthName = "Jan-Mar" }.ExportMiracleData(json, 1));
+            JObject g4 = JObject.Parse(File.ReadAllText(json));
+            Assert.Equal(0m, (decimal)g4["imp_s"][0]["itms"][0]["csamt"]);
+            Assert.Equal(0m, (decimal)g4["txos"][0]["samt"]);
+        }
+
         // Two vouchers of the company: SI/001 within the state with its transport, SI/002 to another state.
         void Vouchers(string hsn = "5007", string buyerPin = "390001")
         {

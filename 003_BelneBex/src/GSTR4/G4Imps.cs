@@ -93,11 +93,11 @@ namespace BelneBex.GSTR4
                         for (int i = 0; i < filteredTable.Rows.Count; i++)
                         {
                             ImpItm impItm = new ImpItm();
-                            // Empty cells become 0 through Convert.ToDecimal.
-                            impItm.txval = Convert.ToDecimal(filteredTable.Rows[i]["Taxable_Value"]);
+                            // Empty taxable value, IGST and cess cells become 0.
+                            impItm.txval = filteredTable.Rows[i]["Taxable_Value"] is DBNull ? 0m : Convert.ToDecimal(filteredTable.Rows[i]["Taxable_Value"]);
                             impItm.rt = Convert.ToDecimal(filteredTable.Rows[i]["Rate"]);
-                            impItm.iamt = Convert.ToDecimal(filteredTable.Rows[i]["IGST_Amount"]);
-                            impItm.csamt = Convert.ToDecimal(filteredTable.Rows[i]["Cess_Amount"]);
+                            impItm.iamt = filteredTable.Rows[i]["IGST_Amount"] is DBNull ? 0m : Convert.ToDecimal(filteredTable.Rows[i]["IGST_Amount"]);
+                            impItm.csamt = filteredTable.Rows[i]["Cess_Amount"] is DBNull ? 0m : Convert.ToDecimal(filteredTable.Rows[i]["Cess_Amount"]);
                             imps.itms.Add(impItm);
                         }
                         // Each invoice is added straight to the list with no wrapper. An empty
