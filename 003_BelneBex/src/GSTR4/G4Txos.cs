@@ -47,11 +47,11 @@ namespace BelneBex.GSTR4
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     Txo txo = new Txo();
-                    // Null cells become 0 through Convert.ToDecimal.
-                    txo.rt = Convert.ToDecimal(dt.Rows[i]["Rate"]);
-                    txo.trnovr = Convert.ToDecimal(dt.Rows[i]["Turnover"]);
-                    txo.camt = Convert.ToDecimal(dt.Rows[i]["CGST_Amount"]);
-                    txo.samt = Convert.ToDecimal(dt.Rows[i]["SGST_Amount"]);
+                    // Null and DBNull cells become 0.
+                    txo.rt = Convert.IsDBNull(dt.Rows[i]["Rate"]) ? 0m : Convert.ToDecimal(dt.Rows[i]["Rate"]);
+                    txo.trnovr = Convert.IsDBNull(dt.Rows[i]["Turnover"]) ? 0m : Convert.ToDecimal(dt.Rows[i]["Turnover"]);
+                    txo.camt = Convert.IsDBNull(dt.Rows[i]["CGST_Amount"]) ? 0m : Convert.ToDecimal(dt.Rows[i]["CGST_Amount"]);
+                    txo.samt = Convert.IsDBNull(dt.Rows[i]["SGST_Amount"]) ? 0m : Convert.ToDecimal(dt.Rows[i]["SGST_Amount"]);
                     txos.Add(txo);
                 }
             }
