@@ -399,6 +399,24 @@ namespace Enterprise.Tests.BelneBex
             Assert.Equal("KILOGRAMS", Cell(xlsm, "4", "I5"));
         }
 
+        // Job-work returns whose quantity is left blank are still exported.
+        [Fact]
+        public void Itc04_JobWorkReturnsWithABlankQuantity()
+        {
+            foreach (string t in new[] { "JWTOMFG", "JWTOMFGO" })
+            {
+                string f = t == "JWTOMFG" ? "JWTOMFGA" : "JWTOMFGO";
+                Sql(co, "CREATE TABLE " + t + " (" + string.Join(", ", Enumerable.Range(1, 12).Select(i => f + i.ToString("00") + (i == 4 || i == 6 ? " D" : i == 10 ? " N(12,3) NULL" : " C(20)"))) + ")",
+                    "INSERT INTO " + t + " (" + f + "01, " + f + "05, " + f + "10) VALUES ('27AAPFU0939F1ZV', 'JW-" + t + "', NULL)");
+            }
+            File.Delete("ITC04.zip");
+            Type h = typeof(MR).Assembly.GetType("BelneBex.ITC04.ITC04Handler");
+            string xlsm = Path.Combine(co, "jw.xlsm");
+            Assert.True((bool)h.GetMethod("ExportMiracleData").Invoke(Activator.CreateInstance(h, co), new object[] { xlsm, 0 }));
+            Assert.Equal("JW-JWTOMFG", Cell(xlsm, "5A", "F5"));
+            Assert.Equal("JW-JWTOMFGO", Cell(xlsm, "5B", "F5"));
+        }
+
         // GSTR3BNEW.zip is downloaded when missing; a GSTR3B.zip at hand alone is used as it is.
         [Theory]
         [InlineData(false)]

@@ -90,9 +90,10 @@ namespace BelneBex.ITC04
                     objNew["Nature_of_Transaction"] = objRow["JWTOMFGA07"].ConvertToString();
                     objNew["Description_of_Good"] = objRow["JWTOMFGA08"].ConvertToString();
                     objNew["UQC"] = _uqc.ContainsKey(objRow["JWTOMFGA09"].ConvertToString()) ? _uqc[objRow["JWTOMFGA09"].ConvertToString()] : "";
-                    // Total_Quantity is a decimal column. Text that does not convert to decimal
-                    // throws here and aborts the whole table.
-                    objNew["Total_Quantity"] = objRow["JWTOMFGA10"].ConvertToString();
+                    // Total_Quantity is a decimal column. Blank text is stored as null; other text
+                    // that does not convert to decimal throws here and aborts the whole table.
+                    string totalQuantity = objRow["JWTOMFGA10"].ConvertToString();
+                    objNew["Total_Quantity"] = string.IsNullOrWhiteSpace(totalQuantity) ? (object)DBNull.Value : totalQuantity;
                     objNew["Loss_UQC"] = _uqc.ContainsKey(objRow["JWTOMFGA11"].ConvertToString()) ? _uqc[objRow["JWTOMFGA11"].ConvertToString()] : "";
                     objNew["Loss_Quantity"] = objRow["JWTOMFGA12"].ConvertToString();
 
