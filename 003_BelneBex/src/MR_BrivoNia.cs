@@ -211,6 +211,7 @@ namespace BelneBex
                     {
                         // Stdout is read to the end before WaitForExit. Waiting first could stall
                         // both processes once the pipe buffer fills.
+                        proc.BeginErrorReadLine();
                         var stdOutput = proc.StandardOutput.ReadToEnd();
                         proc.WaitForExit();
 
