@@ -86,6 +86,20 @@ namespace MelriZo.Class
         }
 
         /// <summary>
+        /// Drops a helper table left over from an earlier call. A missing table is not an error.
+        /// </summary>
+        private void DropHelperTable(string tableName)
+        {
+            try
+            {
+                conManager.ExecuteNonQuery(CommandType.Text, "DROP TABLE " + tableName);
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        /// <summary>
         /// orderBy is appended as raw FoxPro text. A null, empty or whitespace value leaves out the
         /// ORDER BY clause.
         /// </summary>
@@ -121,9 +135,9 @@ namespace MelriZo.Class
             try
             {
                 DataTable dbTable = new DataTable();
-                // CREATE TABLE fails if G1B2B_New is left over from an earlier call. That
-                // exception skips the query and the method returns null, so the table must be gone
-                // before this runs again.
+                // CREATE TABLE fails if G1B2B_New is left over from an earlier call, so any such
+                // table is dropped first.
+                DropHelperTable("G1B2B_New");
                 string DbDeleteG1B2B = "CREATE TABLE G1B2B_New(T52F01 CHAR(12))";
                 conManager.ExecuteNonQuery(CommandType.Text, DbDeleteG1B2B);
                                 
@@ -168,7 +182,8 @@ namespace MelriZo.Class
             try
             {
                 DataTable dbTable = new DataTable();
-                // This fails if G1B2CS_New already exists, and the method then returns null.
+                // Any G1B2CS_New left over from an earlier call is dropped first.
+                DropHelperTable("G1B2CS_New");
                 string DbDeleteG1B2CS = "CREATE TABLE G1B2CS_New(T52F01 CHAR(12))";
                 conManager.ExecuteNonQuery(CommandType.Text, DbDeleteG1B2CS);
 
@@ -209,7 +224,8 @@ namespace MelriZo.Class
                 DataTable dbTable = new DataTable();
 
 
-                // This fails if G1B2CL_New already exists, and the method then returns null.
+                // Any G1B2CL_New left over from an earlier call is dropped first.
+                DropHelperTable("G1B2CL_New");
                 string DbDeleteG1B2CL = "CREATE TABLE G1B2CL_New(T52F01 CHAR(12))";
                 conManager.ExecuteNonQuery(CommandType.Text, DbDeleteG1B2CL);
 
@@ -282,7 +298,8 @@ namespace MelriZo.Class
             try
             {
                 DataTable dbTable = new DataTable();
-                // This fails if G1EXEMP_New already exists, and the method then returns null.
+                // Any G1EXEMP_New left over from an earlier call is dropped first.
+                DropHelperTable("G1EXEMP_New");
                 string DbDeleteG1EXEMP = "CREATE TABLE G1EXEMP_New(T52F01 CHAR(12))";
                 conManager.ExecuteNonQuery(CommandType.Text, DbDeleteG1EXEMP);
 
@@ -319,7 +336,8 @@ namespace MelriZo.Class
             try
             {
                 DataTable dbTable = new DataTable();
-                // This fails if G1AT_New already exists, and the method then returns null.
+                // Any G1AT_New left over from an earlier call is dropped first.
+                DropHelperTable("G1AT_New");
                 string DbDeleteG1AT = "CREATE TABLE G1AT_New(T52F01 CHAR(12))";
                 conManager.ExecuteNonQuery(CommandType.Text, DbDeleteG1AT);
 
@@ -357,7 +375,8 @@ namespace MelriZo.Class
             try
             {
                 DataTable dbTable = new DataTable();
-                // This fails if G1EXP_New already exists, and the method then returns null.
+                // Any G1EXP_New left over from an earlier call is dropped first.
+                DropHelperTable("G1EXP_New");
                 string DbDeleteG1EXP = "CREATE TABLE G1EXP_New(T52F01 CHAR(12))";
                 conManager.ExecuteNonQuery(CommandType.Text, DbDeleteG1EXP);
 
