@@ -294,6 +294,8 @@ namespace MelriZo.Class
         /// </summary>
         public void FillDBF(DataTable dt, string _dbf)
         {
+            try
+            {
             using (OleDbDataAdapter adapter = new OleDbDataAdapter())
             {
                 DataTable dataTable = new DataTable();
@@ -343,6 +345,11 @@ namespace MelriZo.Class
                         num++;
                     }
                 }
+            }
+            }
+            finally
+            {
+                this.Close();
             }
         }
 
