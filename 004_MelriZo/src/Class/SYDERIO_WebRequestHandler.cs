@@ -53,9 +53,9 @@ namespace MelriZo.Class
 
                 var response = restClient.Execute<MelriZo.Syderio_GSTR1.GSTR1Response>(restRequest);
 
-                // Success depends only on RestSharp managing to deserialize a body; the HTTP
-                // status is not checked.
-                if (response.Data != null)
+                // Success needs a 2xx HTTP status as well as a body that RestSharp could
+                // deserialize.
+                if (response.Data != null && (int)response.StatusCode >= 200 && (int)response.StatusCode < 300)
                 {
                     isSuccess = true;
                     // The response is written to a relative path, so the file lands in the current
@@ -105,7 +105,7 @@ namespace MelriZo.Class
                 // return.
                 var response = restClient.Execute<MelriZo.Syderio_GSTR2.GSTR2Response>(restRequest);
 
-                if (response.Data != null)
+                if (response.Data != null && (int)response.StatusCode >= 200 && (int)response.StatusCode < 300)
                 {
                     isSuccess = true;
                     // This shares its response file with the GSTR-1 upload, so whichever call runs
