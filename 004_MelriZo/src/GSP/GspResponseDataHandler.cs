@@ -181,7 +181,7 @@ namespace MelriZo.GSP
                 objResultData.ReturnMessage = objResponse.message;
                 // The duplicate-IRN list is parsed only when the message contains this exact text,
                 // spacing included. Any other failure leaves ReturnObject null.
-                if (!string.IsNullOrEmpty(objResponse.message) && objResponse.message.Contains("2150 : Duplicate IRN") && !string.IsNullOrEmpty(objResponse.result.ToString()))
+                if (!string.IsNullOrEmpty(objResponse.message) && objResponse.message.Contains("2150 : Duplicate IRN") && objResponse.result != null && !string.IsNullOrEmpty(objResponse.result.ToString()))
                     objResultData.ReturnObject = JsonConvert.DeserializeObject<List<Adaequare.Response.AdqErrorInfo_2150>>(objResponse.result.ToString());
                 // Logs the result body when there is one, otherwise the message.
                 GlobalClass.WriteLog(objResponse.result == null ? objResponse.message : objResponse.result.ToString(), GlobalClass.LogType.Info);
