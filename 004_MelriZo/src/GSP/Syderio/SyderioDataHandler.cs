@@ -43,10 +43,10 @@ namespace MelriZo.GSP.Syderio
             ResultData objResultData = new ResultData();
             A0028 objResponse;
 
-            objResponse = JsonConvert.DeserializeObject<A0028>(objResponseData.Content);
+            objResponse = JsonConvert.DeserializeObject<A0028>(objResponseData.Content ?? "");
             // Success means OutputResponse is present with Status "ACT". Any other status falls
             // through to the error branches.
-            if (objResponse.OutputResponse != null && objResponse.OutputResponse.Status == "ACT")
+            if (objResponse?.OutputResponse != null && objResponse.OutputResponse.Status == "ACT")
             {
                 objResultData.Success = true;
                 objResultData.ReturnObject = objResponse.OutputResponse;
@@ -67,7 +67,7 @@ namespace MelriZo.GSP.Syderio
                     }
                 }
             }
-            else if (objResponse.OutputResponse != null && objResponse.OutputResponse.ErrorDetails != null)
+            else if (objResponse?.OutputResponse != null && objResponse.OutputResponse.ErrorDetails != null)
             {
                 foreach (ErrorDesc detailInfo in objResponse.OutputResponse.ErrorDetails)
                 {
@@ -91,13 +91,13 @@ namespace MelriZo.GSP.Syderio
             ResultData objResultData = new ResultData();
             A0029 objResponse;
 
-            objResponse = JsonConvert.DeserializeObject<A0029>(objResponseData.Content);
-            if (objResponse.OutputResponse != null && (!string.IsNullOrWhiteSpace(objResponse.OutputResponse.Irn)))
+            objResponse = JsonConvert.DeserializeObject<A0029>(objResponseData.Content ?? "");
+            if (objResponse?.OutputResponse != null && (!string.IsNullOrWhiteSpace(objResponse.OutputResponse.Irn)))
             {
                 objResultData.Success = true;
                 objResultData.ReturnObject = objResponse.OutputResponse;
             }
-            else if (objResponse.OutputResponse != null)
+            else if (objResponse?.OutputResponse != null && objResponse.OutputResponse.ErrorDetails != null)
             {
                 foreach (ErrorDesc detailInfo in objResponse.OutputResponse.ErrorDetails)
                 {
