@@ -50,6 +50,22 @@ namespace Enterprise.Tests.MelriZo25
             }
         }
 
+        // A party keyed by its GSTIN alone is refreshed without the row of the account that has
+        // the same GSTIN.
+        [Fact]
+        public void DetailsByGstin_KeepTheAccountsRow()
+        {
+            using (Portal p = new Portal())
+            {
+                p.Taxpayer(Party, "SUPPLIER AND CO", "ABCPM1234K");
+                string yr = Year(p);
+                Provider.Sql(yr, "INSERT INTO RKGSTR05 (GR05F01, GR05F03, GR05F04) VALUES ('P001', '" + Party + "', 'Active')");
+                Assert.True(1.Equals(Portal.Mr("GP_GetTPDetails", yr, Party, Party, "O")), Portal.LastError());
+                Assert.Equal(new[] { "", "P001" }, Provider.Query(yr, "SELECT GR05F01 FROM RKGSTR05").Rows.Cast<DataRow>()
+                    .Select(r => Convert.ToString(r[0]).Trim()).OrderBy(c => c));
+            }
+        }
+
         [Fact]
         public void UnknownParty_IsAnError()
         {

@@ -120,7 +120,7 @@ namespace MelriZo.GSP.Syderio
                     objDte = dtExisting.Rows[0][0];
                 }
 
-                ExecuteWithParameters("DELETE FROM RKGSTR05 WHERE GR05F03 = ?", accCode);
+                ExecuteWithParameters("DELETE FROM RKGSTR05 WHERE GR05F03 = ? AND LEN(TRIM(GR05F01)) = 0", accCode);
                 con._params.Add("GR05F03"           , accCode);
             } else {
                 GlobalClass.WriteLog("Check for GR05F01 & Delete Record", GlobalClass.LogType.Info);
