@@ -252,7 +252,7 @@ namespace MelriZo.GUI
         public DataTable GetCompanyTPData()
         {
             string query = @"Select                                 
-                                '" + cmpName + @"' As 'Company Name',
+                                '" + cmpName.Replace("'", "''") + @"' As 'Company Name',
                                 '" + sgstin + @"' As 'GSTIN',
                                 GR05F04 As 'GSTIN Status',
                                 GR05F05 As 'Last Checked',
