@@ -295,7 +295,8 @@ namespace MelriZo.GUI
                 var sel = DtGvTaxpayerDetails.SelectedCells;
                 if (sel.Count > 0)
                 {
-                    Clipboard.SetText(sel[0].Value.ToString());
+                    string text = Convert.ToString(sel[0].Value);
+                    if (text.Length > 0) Clipboard.SetText(text); else Clipboard.Clear();
                 }
             }
             else if (DtGvReturnFillingStatus.Focused)
@@ -303,7 +304,8 @@ namespace MelriZo.GUI
                 var sel = DtGvReturnFillingStatus.SelectedCells;
                 if (sel.Count > 0)
                 {
-                    Clipboard.SetText(sel[0].Value.ToString());
+                    string text = Convert.ToString(sel[0].Value);
+                    if (text.Length > 0) Clipboard.SetText(text); else Clipboard.Clear();
                 }
             }
         }
