@@ -401,7 +401,7 @@ namespace MelriZo
                 secStatus = GSTR1_CheckStatus(_retPeriod, 1, _yearPath);
                 // Statuses RTF and NF continue. FIL, or any other status, stops here with a
                 // message that names it.
-                if (! ("RTF,NF".Contains(secStatus)))
+                if (! (secStatus == "RTF" || secStatus == "NF"))
                 {
                     if (secStatus == "FIL")
                         GlobalClass._lastError = "GSTR1 status is Filed, so can't get GSTR1 summary file.";
@@ -671,7 +671,7 @@ namespace MelriZo
                 objGP.SetCompanyPath(Path.GetDirectoryName(_yearPath.TrimEnd(new char[] { '\\' })));
 
                 secStatus = GSTR1_CheckStatus(_retPeriod, 1, _yearPath);
-                if (!("RTF,NF".Contains(secStatus)))
+                if (!(secStatus == "RTF" || secStatus == "NF"))
                 {
                     if (secStatus == "FIL")
                         GlobalClass._lastError = "GSTR1 status is Filed, so can't submit GSTR1.";
@@ -717,9 +717,10 @@ namespace MelriZo
                     return "";
                 }
 
-                // The whole "Name - PAN" string from the signatory step is passed as the PAN
-                // argument, and it is later reused as sid.
-                evcOTPData = GSTR1_EvcGenerate(signatory_QP, _rtn_typ, _yearPath);
+                // Only the PAN part of the "Name - PAN" string from the signatory step is passed
+                // as the PAN argument, and it is later reused as sid.
+                string signPan = signatory_QP.Substring(signatory_QP.LastIndexOf(" - ") + 3).Trim();
+                evcOTPData = GSTR1_EvcGenerate(signPan, _rtn_typ, _yearPath);
                 if (string.IsNullOrWhiteSpace(evcOTPData))
                 {
                     GlobalClass._lastError = "Some error in get signatory operation during submit GSTR1.";
@@ -748,7 +749,7 @@ namespace MelriZo
 
                 // Null members and default values are left out of the payload.
                 string evcValidatePayLoad = JsonConvert.SerializeObject(new EVCValidate()
-                                                    { fp = _retPeriod, otp = otpData, hash = data_smry.data.hash, rtn_typ = _rtn_typ, data = data_smry.data.data, sid = signatory_QP
+                                                    { fp = _retPeriod, otp = otpData, hash = data_smry.data.hash, rtn_typ = _rtn_typ, data = data_smry.data.data, sid = signPan
                                                     }, Formatting.Indented, new JsonSerializerSettings() { DefaultValueHandling = DefaultValueHandling.Ignore, NullValueHandling = NullValueHandling.Ignore }
                                                     );
 
