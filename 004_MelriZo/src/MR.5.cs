@@ -396,7 +396,6 @@ namespace MelriZo
                 // Any return type other than IIF, compared after upper-casing and trimming, is
                 // filed as R1. For example, " iif " gives IF and "GSTR1" gives R1.
                 GstResponse objResponse = objGP.FileGSTR1(_retPeriod, _gstin, (_rtn_typ.ToUpper().Trim() == "IIF" ? "IF" : "R1"));
-                objResponse = objGP.FileGSTR1(_retPeriod, _gstin, (_rtn_typ.ToUpper().Trim() == "IIF" ? "IF" : "R1"));
                 if (objResponse.success == true)
                 {
                     GlobalClass.WriteLog("File GSTR1 model : " + objResponse.Content, GlobalClass.LogType.Info);
