@@ -166,9 +166,13 @@ namespace MelriZo
             int rtnVal = 0;
             try
             {
-                // Unlike the other EP_ methods, this one does not create objEP or set the company
-                // path. It relies on an earlier call having done both. If objEP is null, the
-                // NullReferenceException lands in the catch and 0 is returned.
+                // Like the other EP_ methods, this one creates objEP when needed and sets the
+                // company path before the call.
+                if (objEP == null)
+                    objEP = new GT95EWB();
+
+                objEP.SetCompanyPath(Path.GetDirectoryName(yrPath.TrimEnd('\\')));
+
                 GstResponse gstResponse = objEP.GETEWB(ewbNo);
                 if (gstResponse.success)
                 {
@@ -378,21 +382,25 @@ namespace MelriZo
 
                         DirectoryInfo directory = new DirectoryInfo(tempPath);
                         FileInfo[] files = directory.GetFiles("*.json");
-                        // GetFiles never returns null, so this branch always runs once extraction
-                        // succeeds. Success is reported even when no JSON file was found.
-                        if (files != null)
+                        // Success is reported only when at least one JSON file was found and
+                        // imported.
+                        if (files.Length > 0)
                         {
                             eInvoiceHandler eInvoiceHandler1 = new eInvoiceHandler(dbPath);
+                            bool anyImported = false;
                             foreach (FileInfo file in files)
                             {
-                                // The result of each import is ignored. One file failing does not
-                                // stop the others or change the return value.
-                                eInvoiceHandler1.ImporteInvoiceResponse(file.FullName);
+                                // One file failing does not stop the others.
+                                if (eInvoiceHandler1.ImporteInvoiceResponse(file.FullName))
+                                    anyImported = true;
                             }
-                            Form fr = new BelneBex.EWAYBILL.FrmEWayBill(gstResponse.TableContent);
-                            fr.Text = "E-Invoice Uploaded Successfully";
-                            fr.ShowDialog();
-                            rtnVal = 1;
+                            if (anyImported)
+                            {
+                                Form fr = new BelneBex.EWAYBILL.FrmEWayBill(gstResponse.TableContent);
+                                fr.Text = "E-Invoice Uploaded Successfully";
+                                fr.ShowDialog();
+                                rtnVal = 1;
+                            }
                         }
                         Directory.Delete(tempPath, true);
                     }
