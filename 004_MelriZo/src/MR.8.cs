@@ -210,7 +210,7 @@ namespace MelriZo
                 if (!string.IsNullOrWhiteSpace(ewbData.TransDocDt))
                 {
                     DateTime outDate;
-                    DateTime.TryParseExact(ewbData.TransDocDt, "dd/MM/yyyy", null, System.Globalization.DateTimeStyles.None, out outDate);
+                    DateTime.TryParseExact(ewbData.TransDocDt, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out outDate);
                     if (outDate < einvService.dVoucherDt)
                     {
                         GlobalClass._lastError = "Transporter document date can not be earlier than the invoice date.";
