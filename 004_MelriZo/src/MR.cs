@@ -275,6 +275,7 @@ namespace MelriZo
 
                 GlobalClass.ddl.ShowDlg();
                 GlobalClass.ddl.ChangeTitle("Preparing for Upload...");
+                WaitForWorker(Bgmain);
             }
             catch (Exception ex)
             {
@@ -292,7 +293,7 @@ namespace MelriZo
             // A constructor never returns null, so this check always passes.
             if (wehandler != null)
             {
-                wehandler.EwayBillProcessUpload();
+                MR.Eway_Export_Result = wehandler.EwayBillProcessUpload();
             }
         }
 

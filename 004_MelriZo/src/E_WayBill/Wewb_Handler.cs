@@ -27,7 +27,8 @@ namespace MelriZo.E_WayBill
             dbh = new DbHandler(objParams.DatabasePath, "");
         }
 
-        public void EwayBillProcessUpload()
+        /// <summary>True when at least one e-way bill was issued.</summary>
+        public bool EwayBillProcessUpload()
         {
             List<EWayBillStatus> eWayBillStatusList = new List<EWayBillStatus>();
             try
@@ -88,6 +89,7 @@ namespace MelriZo.E_WayBill
             {
                 GlobalClass.WriteLog(ex, GlobalClass.LogType.Error);
             }
+            return eWayBillStatusList.Exists(s => s != null && s.uploadStatus == UploadStatus.Success);
         }
 
 
