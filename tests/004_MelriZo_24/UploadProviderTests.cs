@@ -69,6 +69,17 @@ namespace Enterprise.Tests.MelriZo24
                 f => Assert.Equal(1, Grid(f).Rows[0]["ErrorRecordsCount"])));
         }
 
+        // A saved reply whose section holds two details gives a summary row for each.
+        [Fact]
+        public void Gstr1SavedSummary_TwoDetailsOfASection_TwoRows()
+        {
+            string file = Path.Combine(p.Work, "Response.txt");
+            File.WriteAllText(file, "{\"OutputResponse\":{\"Actions\":[{\"ActionType\":\"B2B\",\"Details\":["
+                + "{\"TotalRecordsCount\":2,\"ProcessedRecordscount\":2,\"ErrorRecordsCount\":0},{\"TotalRecordsCount\":3,\"ProcessedRecordscount\":2,\"ErrorRecordsCount\":1}]}]}}");
+            Assert.Equal(new[] { "FrmSummary" }, Windows(() => global::MelriZo.MR.ViewSyderioG1UploadSummary(file),
+                f => Assert.Equal(new object[] { 2, 3 }, Grid(f).Rows.Cast<DataRow>().Select(r => r["TotalRecordsCount"]))));
+        }
+
         [Fact]
         public void Gstr2Upload_SummaryAndErrors()
         {

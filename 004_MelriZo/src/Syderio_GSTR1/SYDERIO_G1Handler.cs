@@ -136,9 +136,9 @@ namespace MelriZo.Syderio_GSTR1
             dtSummary.Columns.Add("ErrorRecordsCount", typeof(int));
             foreach (var item in jsonData.OutputResponse.Actions)
             {
-                // A single row object is reused for every detail in this action. If an action has
-                // two or more details, the second Rows.Add of the same row throws, because a
-                // DataRow can belong to a table only once.
+                // A single row object is reused as a buffer for every detail in this action; its
+                // values are copied into a new table row for each detail, so the buffer itself
+                // never joins the table.
                 var row = dtSummary.NewRow();
                 if (item.ActionType == "B2B")
                 {
@@ -148,7 +148,7 @@ namespace MelriZo.Syderio_GSTR1
                         row["TotalRecordsCount"] = item1.TotalRecordsCount;
                         row["ProcessedRecordscount"] = item1.ProcessedRecordscount;
                         row["ErrorRecordsCount"] = item1.ErrorRecordsCount;
-                        dtSummary.Rows.Add(row);
+                        dtSummary.Rows.Add(row.ItemArray);
                     }
                 }
                 else if (item.ActionType == "B2CL")
@@ -159,7 +159,7 @@ namespace MelriZo.Syderio_GSTR1
                         row["TotalRecordsCount"] = item1.TotalRecordsCount;
                         row["ProcessedRecordscount"] = item1.ProcessedRecordscount;
                         row["ErrorRecordsCount"] = item1.ErrorRecordsCount;
-                        dtSummary.Rows.Add(row);
+                        dtSummary.Rows.Add(row.ItemArray);
                     }
                 }
                 else if (item.ActionType == "B2CS")
@@ -170,7 +170,7 @@ namespace MelriZo.Syderio_GSTR1
                         row["TotalRecordsCount"] = item1.TotalRecordsCount;
                         row["ProcessedRecordscount"] = item1.ProcessedRecordscount;
                         row["ErrorRecordsCount"] = item1.ErrorRecordsCount;
-                        dtSummary.Rows.Add(row);
+                        dtSummary.Rows.Add(row.ItemArray);
                     }
                 }
                 else if (item.ActionType == "CDNR")
@@ -181,7 +181,7 @@ namespace MelriZo.Syderio_GSTR1
                         row["TotalRecordsCount"] = item1.TotalRecordsCount;
                         row["ProcessedRecordscount"] = item1.ProcessedRecordscount;
                         row["ErrorRecordsCount"] = item1.ErrorRecordsCount;
-                        dtSummary.Rows.Add(row);
+                        dtSummary.Rows.Add(row.ItemArray);
                     }
                 }
                 else if (item.ActionType == "CDNUR")
@@ -192,7 +192,7 @@ namespace MelriZo.Syderio_GSTR1
                         row["TotalRecordsCount"] = item1.TotalRecordsCount;
                         row["ProcessedRecordscount"] = item1.ProcessedRecordscount;
                         row["ErrorRecordsCount"] = item1.ErrorRecordsCount;
-                        dtSummary.Rows.Add(row);
+                        dtSummary.Rows.Add(row.ItemArray);
                     }
                 }
                 else if (item.ActionType == "EXP")
@@ -203,7 +203,7 @@ namespace MelriZo.Syderio_GSTR1
                         row["TotalRecordsCount"] = item1.TotalRecordsCount;
                         row["ProcessedRecordscount"] = item1.ProcessedRecordscount;
                         row["ErrorRecordsCount"] = item1.ErrorRecordsCount;
-                        dtSummary.Rows.Add(row);
+                        dtSummary.Rows.Add(row.ItemArray);
                     }
                 }
                 else if (item.ActionType == "NIL")
@@ -214,7 +214,7 @@ namespace MelriZo.Syderio_GSTR1
                         row["TotalRecordsCount"] = item1.TotalRecordsCount;
                         row["ProcessedRecordscount"] = item1.ProcessedRecordscount;
                         row["ErrorRecordsCount"] = item1.ErrorRecordsCount;
-                        dtSummary.Rows.Add(row);
+                        dtSummary.Rows.Add(row.ItemArray);
                     }
                 }
                 else if (item.ActionType == "AT")
@@ -225,7 +225,7 @@ namespace MelriZo.Syderio_GSTR1
                         row["TotalRecordsCount"] = item1.TotalRecordsCount;
                         row["ProcessedRecordscount"] = item1.ProcessedRecordscount;
                         row["ErrorRecordsCount"] = item1.ErrorRecordsCount;
-                        dtSummary.Rows.Add(row);
+                        dtSummary.Rows.Add(row.ItemArray);
                     }
                 }
                 else if (item.ActionType == "DOC_ISSUE")
@@ -237,7 +237,7 @@ namespace MelriZo.Syderio_GSTR1
                         row["TotalRecordsCount"] = item1.TotalRecordsCount;
                         row["ProcessedRecordscount"] = item1.ProcessedRecordscount;
                         row["ErrorRecordsCount"] = item1.ErrorRecordsCount;
-                        dtSummary.Rows.Add(row);
+                        dtSummary.Rows.Add(row.ItemArray);
                     }
                 }
                 else if (item.ActionType == "HSN")
@@ -249,7 +249,7 @@ namespace MelriZo.Syderio_GSTR1
                         row["TotalRecordsCount"] = item1.TotalRecordsCount;
                         row["ProcessedRecordscount"] = item1.ProcessedRecordscount;
                         row["ErrorRecordsCount"] = item1.ErrorRecordsCount;
-                        dtSummary.Rows.Add(row);
+                        dtSummary.Rows.Add(row.ItemArray);
                     }
                 }
             }
