@@ -70,6 +70,7 @@ namespace MelriZo.Syderio_GSTR2
                             this.lblErrorRecordsCount.Text = dtrows.Rows[0]["ErrorRecordsCount"].ToString();                           
                             return;
                         }
+                        ClearLabels();
                     }
                     else
                     {
