@@ -103,8 +103,8 @@ namespace MelriZo.Syderio_GSTR2
             dtSummary.Columns.Add("ErrorRecordsCount", typeof(int));
             foreach (var item in jsonData.OutputResponse.Actions)
             {
-                // The same row is reused for every detail of an action. Adding it a second time
-                // throws, so each action can hold at most one detail.
+                // The same row is reused as a buffer for every detail of an action; a copy of its
+                // values is added to the table for each detail.
                 var row = dtSummary.NewRow();
 
                 if (item.ActionType == "B2B")
@@ -115,7 +115,7 @@ namespace MelriZo.Syderio_GSTR2
                         row["TotalRecordsCount"] = item1.TotalRecordsCount;
                         row["ProcessedRecordscount"] = item1.ProcessedRecordscount;
                         row["ErrorRecordsCount"] = item1.ErrorRecordsCount;
-                        dtSummary.Rows.Add(row);
+                        dtSummary.Rows.Add(row.ItemArray);
                     }
                 }
                 else if (item.ActionType == "B2BUR")
@@ -126,7 +126,7 @@ namespace MelriZo.Syderio_GSTR2
                         row["TotalRecordsCount"] = item1.TotalRecordsCount;
                         row["ProcessedRecordscount"] = item1.ProcessedRecordscount;
                         row["ErrorRecordsCount"] = item1.ErrorRecordsCount;
-                        dtSummary.Rows.Add(row);
+                        dtSummary.Rows.Add(row.ItemArray);
                     }
                 }
                 else if (item.ActionType == "CDN")
@@ -137,7 +137,7 @@ namespace MelriZo.Syderio_GSTR2
                         row["TotalRecordsCount"] = item1.TotalRecordsCount;
                         row["ProcessedRecordscount"] = item1.ProcessedRecordscount;
                         row["ErrorRecordsCount"] = item1.ErrorRecordsCount;
-                        dtSummary.Rows.Add(row);
+                        dtSummary.Rows.Add(row.ItemArray);
                     }
                 }
                 else if (item.ActionType == "CDNUR")
@@ -148,7 +148,7 @@ namespace MelriZo.Syderio_GSTR2
                         row["TotalRecordsCount"] = item1.TotalRecordsCount;
                         row["ProcessedRecordscount"] = item1.ProcessedRecordscount;
                         row["ErrorRecordsCount"] = item1.ErrorRecordsCount;
-                        dtSummary.Rows.Add(row);
+                        dtSummary.Rows.Add(row.ItemArray);
                     }
                 }
                 else if (item.ActionType == "HSNSUM")
@@ -159,7 +159,7 @@ namespace MelriZo.Syderio_GSTR2
                         row["TotalRecordsCount"] = item1.TotalRecordsCount;
                         row["ProcessedRecordscount"] = item1.ProcessedRecordscount;
                         row["ErrorRecordsCount"] = item1.ErrorRecordsCount;
-                        dtSummary.Rows.Add(row);
+                        dtSummary.Rows.Add(row.ItemArray);
                     }
                 }
                 else if (item.ActionType == "IMPG")
@@ -170,7 +170,7 @@ namespace MelriZo.Syderio_GSTR2
                         row["TotalRecordsCount"] = item1.TotalRecordsCount;
                         row["ProcessedRecordscount"] = item1.ProcessedRecordscount;
                         row["ErrorRecordsCount"] = item1.ErrorRecordsCount;
-                        dtSummary.Rows.Add(row);
+                        dtSummary.Rows.Add(row.ItemArray);
                     }
                 }
                 else if (item.ActionType == "IMPS")
@@ -181,7 +181,7 @@ namespace MelriZo.Syderio_GSTR2
                         row["TotalRecordsCount"] = item1.TotalRecordsCount;
                         row["ProcessedRecordscount"] = item1.ProcessedRecordscount;
                         row["ErrorRecordsCount"] = item1.ErrorRecordsCount;
-                        dtSummary.Rows.Add(row);
+                        dtSummary.Rows.Add(row.ItemArray);
                     }
                 }
                 else if (item.ActionType == "NIL")
@@ -192,7 +192,7 @@ namespace MelriZo.Syderio_GSTR2
                         row["TotalRecordsCount"] = item1.TotalRecordsCount;
                         row["ProcessedRecordscount"] = item1.ProcessedRecordscount;
                         row["ErrorRecordsCount"] = item1.ErrorRecordsCount;
-                        dtSummary.Rows.Add(row);
+                        dtSummary.Rows.Add(row.ItemArray);
                     }
                 }
                 else if (item.ActionType == "ITCRVSL")
@@ -203,7 +203,7 @@ namespace MelriZo.Syderio_GSTR2
                         row["TotalRecordsCount"] = item1.TotalRecordsCount;
                         row["ProcessedRecordscount"] = item1.ProcessedRecordscount;
                         row["ErrorRecordsCount"] = item1.ErrorRecordsCount;
-                        dtSummary.Rows.Add(row);
+                        dtSummary.Rows.Add(row.ItemArray);
                     }
                 }
                 else if (item.ActionType == "TXI")
@@ -214,7 +214,7 @@ namespace MelriZo.Syderio_GSTR2
                         row["TotalRecordsCount"] = item1.TotalRecordsCount;
                         row["ProcessedRecordscount"] = item1.ProcessedRecordscount;
                         row["ErrorRecordsCount"] = item1.ErrorRecordsCount;
-                        dtSummary.Rows.Add(row);
+                        dtSummary.Rows.Add(row.ItemArray);
                     }
                 }
                 else if (item.ActionType == "TXPD")
@@ -225,7 +225,7 @@ namespace MelriZo.Syderio_GSTR2
                         row["TotalRecordsCount"] = item1.TotalRecordsCount;
                         row["ProcessedRecordscount"] = item1.ProcessedRecordscount;
                         row["ErrorRecordsCount"] = item1.ErrorRecordsCount;
-                        dtSummary.Rows.Add(row);
+                        dtSummary.Rows.Add(row.ItemArray);
                     }
                 }
             }
