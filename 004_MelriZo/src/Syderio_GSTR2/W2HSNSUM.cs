@@ -36,9 +36,9 @@ namespace MelriZo.Syderio_GSTR2
                                 DataRow dr = dtReport.NewRow();
                                 dr["GSTIN"] = item.gstin;
                                 dr["Return_Period"] = item.fp;
-                                // This value is not converted first, so the double column converts
-                                // it and throws if it is not numeric.
-                                dr["Invoice_Value"] = item.val;
+                                // This value is converted explicitly like the other amounts, so a
+                                // null value is stored as 0.
+                                dr["Invoice_Value"] = Convert.ToDouble(item.val);
                                 // Rate is converted explicitly here, so a null rate is stored as
                                 // 0.
                                 dr["Rate"] = Convert.ToDouble(item.rt);
