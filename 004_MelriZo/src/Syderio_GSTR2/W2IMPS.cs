@@ -36,7 +36,7 @@ namespace MelriZo.Syderio_GSTR2
                                 dr["GSTIN"] = item.gstin;
                                 dr["Return_Period"] = item.fp;
                                 dr["Invoice_Number"] = item.inum;
-                                dr["Invoice_Value"] = item.val;
+                                dr["Invoice_Value"] = Convert.ToDouble(item.val);
                                 // Place_Of_Supply is a string column in this table, so the value
                                 // is stored as text with no numeric conversion.
                                 dr["Place_Of_Supply"] = item.pos;
