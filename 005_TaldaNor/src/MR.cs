@@ -348,8 +348,7 @@ namespace TaldaNor
                     var result = (int)ResultCode.Failure;
 
                     fw.ChangeMessage("Waiting for download to complete...");
-                    while (Files.Where(x => ((x.LastWriteTimeUtc.Minute <= DateTime.UtcNow.Minute)
-                        && (x.LastWriteTimeUtc.Minute >= DateTime.UtcNow.Minute - 1)
+                    while (Files.Where(x => (IsInRecentMinutes(x.LastWriteTimeUtc)
                         && new FileInfo(x.FullName).Extension.Contains("part"))
                     ).Count() > 0)
                     {
@@ -357,9 +356,7 @@ namespace TaldaNor
                         Files = d.GetFiles();
                     }
 
-                    if (Files.Where(x => ((x.LastWriteTimeUtc.Minute <= DateTime.UtcNow.Minute)
-                        && !(x.LastWriteTimeUtc.Minute < DateTime.UtcNow.Minute - 1)
-                    )).Count() <= 0)
+                    if (Files.Where(x => IsInRecentMinutes(x.LastWriteTimeUtc)).Count() <= 0)
                     {
                         MessageBox.Show("Can not find the downloaded file. Try again later.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         status = result;
@@ -451,6 +448,13 @@ namespace TaldaNor
             }
 
             return ddc;
+        }
+
+        private static bool IsInRecentMinutes(DateTime writeTimeUtc)
+        {
+            var now = DateTime.UtcNow;
+            var windowStart = new DateTime(now.Ticks - now.Ticks % TimeSpan.TicksPerMinute, DateTimeKind.Utc).AddMinutes(-1);
+            return writeTimeUtc >= windowStart && writeTimeUtc < windowStart.AddMinutes(2);
         }
 
         internal static void WaitFrm(Action worker, string message = "Processing...")
