@@ -6,9 +6,10 @@ namespace TalraVex
     public class MRWeb
     {
         /// <summary>
-        /// One helper per user ID, shared by all callers; nothing here locks it.
+        /// One helper per user ID, shared by all callers; login, logout and reset change it under _lockTG.
         /// </summary>
         private static Dictionary<string, TelegramHelperWEB> _objTG = new Dictionary<string, TelegramHelperWEB>();
+        private static readonly object _lockTG = new object();
         public MRWeb()
         {
 
@@ -23,12 +24,17 @@ namespace TalraVex
                 }
                 // Only the first login creates a helper; later calls reuse it and ignore a
                 // different mobile number.
-                if (!_objTG.ContainsKey(userID))
+                TelegramHelperWEB helper;
+                lock (_lockTG)
                 {
-                    TelegramHelperWEB objtg = new TelegramHelperWEB(mobileNo, userID);
-                    _objTG.Add(userID, objtg);
+                    if (!_objTG.ContainsKey(userID))
+                    {
+                        TelegramHelperWEB objtg = new TelegramHelperWEB(mobileNo, userID);
+                        _objTG.Add(userID, objtg);
+                    }
+                    helper = _objTG[userID];
                 }
-                return _objTG[userID].LogIn();
+                return helper.LogIn();
             }
             catch (Exception ex)
             {
@@ -96,12 +102,15 @@ namespace TalraVex
         {
             try
             {
-                if (_objTG.ContainsKey(userID))
+                lock (_lockTG)
                 {
-                    _objTG[userID].LogOut();
-                    _objTG[userID] = null;
-                    _objTG.Remove(userID);
-                    return "1";
+                    if (_objTG.ContainsKey(userID))
+                    {
+                        _objTG[userID].LogOut();
+                        _objTG[userID] = null;
+                        _objTG.Remove(userID);
+                        return "1";
+                    }
                 }
                 return "Please first login in telegram.";
             }
@@ -114,6 +123,8 @@ namespace TalraVex
         {
             try
             {
+                lock (_lockTG)
+                {
                 if (_objTG.ContainsKey(userID))
                 {
                     // The path is resolved and checked before logging out, so an invalid user ID
@@ -126,6 +137,7 @@ namespace TalraVex
                     // gone from memory and the error text is returned.
                     System.IO.Directory.Delete(sessionPath, true);
                     return "1";
+                }
                 }
                 return "Please first login in telegram.";
             }
