@@ -113,15 +113,17 @@ namespace RaldeNex
                 try
                 {
                     string _result = "";
-                    // A reply starting with "LOGIN" drops the connection so the next pass restores
-                    // the session again. Any other reply is returned. The loop ends once no
+                    bool retried = false;
+                    // A first reply starting with "LOGIN" drops the connection so the next pass
+                    // restores the session again. Any other reply is returned. The loop ends once no
                     // session can be restored.
                     while (RestoreLoginSession(ref _result))
                     {
                         result = gd.sendWP(msgType, mobileNo, msg);
 
-                        if (result.StartsWith("LOGIN"))
+                        if (result.StartsWith("LOGIN") && !retried)
                         {
+                            retried = true;
                             NativeMethods.DisconnectWP();
                         }
                         else
