@@ -93,8 +93,6 @@ namespace JalneLia.APIHandler
                 {
                     Status = false;
                 }
-
-                Status = false;
             }
 
             return Status;
