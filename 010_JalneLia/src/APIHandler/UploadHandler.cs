@@ -183,7 +183,7 @@ namespace JalneLia.APIHandler
                         if (GlobalClass.GetHasValue(b) != filedata[1].ToString())
                         {
                             // A mismatch clears the server temp so the upload restarts from zero.
-                            DeleteTmpFile(_Filepath);
+                            DeleteTmpFile(FileName);
                             _Buffer = 0;
                         }
                     }
