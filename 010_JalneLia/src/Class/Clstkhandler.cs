@@ -42,9 +42,9 @@ namespace JalneLia.Class
 
         private void OpenEnv(Dictionary<string, ProductData> _prods)
         {
-            // With products present, all item movements for the year are loaded once, so each
-            // product's calculation filters in memory instead of querying again.
-            if (_prods.Count > 0)
+            // Unless exactly one product is given, all item movements for the year are loaded once,
+            // so each product's calculation filters in memory instead of querying again.
+            if (_prods.Count != 1)
             {
                 dbh.conManager.GetData("SELECT FIELD01,FIELD13 FROM ('YR" + sConfig.CurrentYear + "\\RKACCT41')", ref dtMt41);
                 dbh.conManager.GetData("SELECT T42FLD01,T42FLD04,T42FLD05 FROM ('YR" + sConfig.CurrentYear + "\\RKACCT42')", ref dtMt42);
