@@ -190,6 +190,9 @@ namespace JalneLia.Class
                 catch (Exception exB)
                 {
                     GlobalClass.WriteLog(exB, LogType.Error, sConfig.CompanyPath);
+                    if (sConfig.SyncInterval == 0)
+                        break;
+                    thReset.WaitOne(TimeSpan.FromMinutes(sConfig.SyncInterval));
                 }
                 
             }
