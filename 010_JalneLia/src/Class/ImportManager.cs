@@ -136,7 +136,14 @@ namespace JalneLia.Class
                                 }
                                 catch (Exception exI)
                                 {
-                                    imp.UpdatePacketStatus(row["SrNo"].ToString(), "E");
+                                    try
+                                    {
+                                        imp.UpdatePacketStatus(row["SrNo"].ToString(), "E");
+                                    }
+                                    catch (Exception exU)
+                                    {
+                                        GlobalClass.WriteLog(exU, LogType.Error, sConfig.CompanyPath);
+                                    }
 
                                     GlobalClass.WriteLog(exI, LogType.Error, sConfig.CompanyPath);
                                 }
