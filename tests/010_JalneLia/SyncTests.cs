@@ -228,6 +228,26 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal(8m, Convert.ToDecimal(SyncEnv.Query(env.YrDir, "SELECT FIELD03 FROM RKACCT92").Rows[0][0]));
         }
 
+        // Job 2 with SQLite packets: an order the phone sends as JSON keeps its amounts to the paisa.
+        [Fact]
+        public void Import_PhoneJsonOrderKeepsAmounts()
+        {
+            env.Setup("SQLITEY");
+            Company(salesApp: true);
+            VoucherTables();
+            string json = "{\"VERSION\":2,\"Tables\":["
+                + "{\"TableName\":\"RKACCT41\",\"Fields\":[\"FIELD02\",\"FIELD04\",\"FIELD99\",\"FIELD06\",\"FIELD07\",\"FIELD16\",\"OPR\",\"GUID\"],"
+                + "\"Data\":[{\"FIELD02\":\"2024-05-10T00:00:00\",\"FIELD04\":\"A0001\",\"FIELD99\":\"OS\",\"FIELD06\":123456.78,\"FIELD07\":0,\"FIELD16\":\"D\",\"OPR\":\"A\",\"GUID\":\"ORD-GUID-2\"}]},"
+                + "{\"TableName\":\"RKACCT02\",\"Fields\":[\"FIELD09\",\"FIELD03\",\"FIELD06\",\"FIELD07\",\"FIELD08\",\"FIELD21\",\"FIELD22\",\"GUID\",\"OPR\"],"
+                + "\"Data\":[{\"FIELD09\":\"1\",\"FIELD03\":\"P001\",\"FIELD06\":3,\"FIELD07\":41152.26,\"FIELD08\":123456.78,\"FIELD21\":0,\"FIELD22\":0,\"GUID\":\"ORD-GUID-2\",\"OPR\":\"A\"}]}]}";
+            // The service hands a SQLite setup's packet over as its JSON text.
+            env.Srv.AddPacketForDesktop(new SyncPacket { SyncId = cmp.SyncId, YearNo = SyncEnv.Yr, FromNode = "PHONE1", Data = System.Text.Encoding.ASCII.GetBytes(json) });
+            new DownloadManager(sh._sSetup, m).DownloadFile();
+            new ImportManager(sh._sSetup, m).ImportPendingData();
+
+            Assert.Equal(123456.78m, Convert.ToDecimal(SyncEnv.Query(env.YrDir, "SELECT FIELD08 FROM RKACCT02").Rows.Cast<DataRow>().Single()[0]));
+        }
+
         // Job 5: file sync writes <folder>\<CompanyGuid>_<yr>.zip holding the company's packets.
         [Fact]
         public void FileSync_ZipHoldsCompanyPackets()

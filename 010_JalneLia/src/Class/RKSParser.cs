@@ -306,6 +306,10 @@ namespace JalneLia.Class
                             streamWriter.WriteLine(this.GetRowValues(dtDistinct.Rows[v]) + "~W~" + OPR);
                         }
                     }
+                    if (dtDistinct.Rows.Count <= 1)
+                    {
+                        streamWriter.WriteLine();
+                    }
 
                 }
 
@@ -574,7 +578,7 @@ namespace JalneLia.Class
                             case JTokenType.String:
                                 dataColumn.DataType = "".GetType(); break;
                             case JTokenType.Float:
-                                dataColumn.DataType = 5.5f.GetType(); break;
+                                dataColumn.DataType = typeof(double); break;
                             case JTokenType.Date:
                                 dataColumn.DataType = DateTime.Now.GetType(); break;
                             default:
@@ -593,22 +597,22 @@ namespace JalneLia.Class
                 {
                     DataRow dataRow = dataTable.NewRow();
                     string _tmpCode = "";
-                    // The first bad value stops filling the row. The field set to null is the last
-                    // one that succeeded, and the partly filled row is still added. The message is
+                    // The first bad value stops filling the row. The field set to null is the one
+                    // that failed, and the partly filled row is still added. The message is
                     // returned through importError.
                     try
                     {
                         foreach (var items in JAFields)
                         {
                             JValue lbl = (JValue)items;
-                            dataRow[lbl.ToString()] = itemRow[lbl.ToString()];
                             _tmpCode = lbl.ToString();
+                            dataRow[lbl.ToString()] = itemRow[lbl.ToString()];
                         }
                     }
                     catch (Exception ex)
                     {
                         ImportError = ex.Message;
-                        dataRow[_tmpCode] = null;
+                        dataRow[_tmpCode] = DBNull.Value;
                         GlobalClass.WriteLog(ex, LogType.Error, CompanyPath);
                     }
 
