@@ -17,6 +17,18 @@ namespace Enterprise.Tests.JalneLia
 
         public void Dispose() { env.Dispose(); }
 
+        // The web sync's checks pass for a company whose year has no invoice type or expense setup yet.
+        [Fact]
+        public void WebSyncCheck_WithoutInvoiceTypeSetup()
+        {
+            env.SeedSoftware();
+            env.SeedCompany();
+            File.Delete(Path.Combine(env.YrDir, "RKACCM45I.XML"));
+            File.Delete(Path.Combine(env.YrDir, "RKACCM45E.XML"));
+            string err = "";
+            Assert.True(new SyncHandler(env.Cmp, SyncEnv.Yr, SyncEnv.YearList, "24", new msyncMain(env.Exe), "-999999").ISWebSyncValied(ref err), err);
+        }
+
         // A packet the apps left on the service is downloaded into Dwn\, verified, and queued in RKANP01.
         [Fact]
         public void Download_QueuesAppPacket()

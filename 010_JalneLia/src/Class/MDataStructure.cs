@@ -66,9 +66,9 @@ namespace JalneLia.Class
             {
                 DataSet ds = new DataSet();
                 EncrDecrHandler encDecrHandler = new EncrDecrHandler(_sSetup.CompanyPath);
-                encDecrHandler.WFA_DecryptFile(filePath, filePath.Replace(".Xls",".mir"), GlobalClass.EncryKey);
-                ds.ReadXml(filePath.Replace(".Xls", ".mir"));
-                File.Delete(filePath.Replace(".Xls", ".mir"));
+                encDecrHandler.WFA_DecryptFile(filePath, Path.ChangeExtension(filePath, ".mir"), GlobalClass.EncryKey);
+                ds.ReadXml(Path.ChangeExtension(filePath, ".mir"));
+                File.Delete(Path.ChangeExtension(filePath, ".mir"));
                 if (ds.Tables.Contains("RKACCM45E"))
                 {
                     _GstExpense = ds.Tables["RKACCM45E"].Copy();
@@ -88,9 +88,9 @@ namespace JalneLia.Class
             {
                 DataSet ds = new DataSet();
                 EncrDecrHandler encDecrHandler = new EncrDecrHandler(_sSetup.CompanyPath);
-                encDecrHandler.WFA_DecryptFile(filePath, filePath.Replace(".Xls", ".mir"), GlobalClass.EncryKey);
-                ds.ReadXml(filePath.Replace(".Xls", ".mir"));
-                File.Delete(filePath.Replace(".Xls", ".mir"));
+                encDecrHandler.WFA_DecryptFile(filePath, Path.ChangeExtension(filePath, ".mir"), GlobalClass.EncryKey);
+                ds.ReadXml(Path.ChangeExtension(filePath, ".mir"));
+                File.Delete(Path.ChangeExtension(filePath, ".mir"));
                 if (ds.Tables.Contains("RKACCM45I"))
                 {
                     _GstInvoice = ds.Tables["RKACCM45I"].Copy();

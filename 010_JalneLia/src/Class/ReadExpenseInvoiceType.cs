@@ -62,8 +62,12 @@ namespace JalneLia.Class
                         XMLStr = "<ROOT_NODE></ROOT_NODE>";
                     }
                 }
-                // When the file does not exist, XMLStr is still the empty string here and LoadXml
-                // throws, which is not caught inside this method.
+                // When the file does not exist, XMLStr is still the empty string here, so an empty
+                // root is used and an empty table is returned.
+                if (XMLStr.Length == 0)
+                {
+                    XMLStr = "<ROOT_NODE></ROOT_NODE>";
+                }
                 XmlDocument XmlDom = new XmlDocument();
                 XmlDom.LoadXml(XMLStr);
                 // The first element in document order is the root, so its children are the
@@ -307,20 +311,21 @@ namespace JalneLia.Class
 
         /// <summary>
         /// Decrypts the .Xls file to a temporary .mir file next to it, loads that as XML, then
-        /// deletes it; only the ".Xls" extension with that exact casing is replaced.
+        /// deletes it; the file's extension is replaced by ".mir" whatever its casing.
         /// </summary>
         public DataTable ReadSelectedINVExp(string FilePath,MobileDataTable md,string _Companypath)
         {
             EncrDecrHandler _EncDec = new EncrDecrHandler(_Companypath);
             DataSet ds = new DataSet();
+            string TmpPath = Path.ChangeExtension(FilePath, ".mir");
             if (System.IO.File.Exists(FilePath))
             {
                 // If the file is missing or decryption fails, an empty DataTable is returned
                 // instead of throwing.
-                if (_EncDec.WFA_DecryptFile(FilePath, FilePath.Replace(".Xls", ".mir"), GlobalClass.EncryKey))
+                if (_EncDec.WFA_DecryptFile(FilePath, TmpPath, GlobalClass.EncryKey))
                 {
-                    ds.ReadXml(FilePath.Replace(".Xls",".mir"));
-                    System.IO.File.Delete(FilePath.Replace(".Xls", ".mir"));
+                    ds.ReadXml(TmpPath);
+                    System.IO.File.Delete(TmpPath);
 
                     // Every FIELD12 name from md._fields that the file lacks is added as a column
                     // with the default string type, so callers can use all expected columns even

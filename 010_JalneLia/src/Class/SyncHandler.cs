@@ -133,11 +133,10 @@ namespace JalneLia.Class
                 {
                     EncrDecrHandler objEncrDecrHnd = new EncrDecrHandler(_sSetup.CompanyPath);
                     // The user field file is stored encrypted; it is decrypted to a .mir file
-                    // beside it, read and then deleted. The replace matches only an upper-case
-                    // .XML extension.
-                    objEncrDecrHnd.WFA_DecryptFile(UserFildFl, UserFildFl.Replace(".XML", ".mir"), GlobalClass.EncryKey);
-                    ds.ReadXml(UserFildFl.Replace(".XML", ".mir"));
-                    File.Delete(UserFildFl.Replace(".XML", ".mir"));
+                    // beside it, read and then deleted.
+                    objEncrDecrHnd.WFA_DecryptFile(UserFildFl, Path.ChangeExtension(UserFildFl, ".mir"), GlobalClass.EncryKey);
+                    ds.ReadXml(Path.ChangeExtension(UserFildFl, ".mir"));
+                    File.Delete(Path.ChangeExtension(UserFildFl, ".mir"));
                 }
                 // Fill Data ....
                 MDataStructure objStuct = new MDataStructure();
@@ -248,9 +247,9 @@ namespace JalneLia.Class
                 if (File.Exists(UserFildFl))
                 {
                     EncrDecrHandler objEncrDecrHnd = new EncrDecrHandler(_sSetup.CompanyPath);
-                    objEncrDecrHnd.WFA_DecryptFile(UserFildFl, UserFildFl.Replace(".XML", ".mir"), GlobalClass.EncryKey);
-                    ds.ReadXml(UserFildFl.Replace(".XML", ".mir"));
-                    File.Delete(UserFildFl.Replace(".XML", ".mir"));
+                    objEncrDecrHnd.WFA_DecryptFile(UserFildFl, Path.ChangeExtension(UserFildFl, ".mir"), GlobalClass.EncryKey);
+                    ds.ReadXml(Path.ChangeExtension(UserFildFl, ".mir"));
+                    File.Delete(Path.ChangeExtension(UserFildFl, ".mir"));
                 }
                 // Fill Data ....
                 MDataStructure objStuct = new MDataStructure();
@@ -383,9 +382,9 @@ namespace JalneLia.Class
                 if (File.Exists(UserFildFl))
                 {
                     EncrDecrHandler objEncrDecrHnd = new EncrDecrHandler(_sSetup.CompanyPath);
-                    objEncrDecrHnd.WFA_DecryptFile(UserFildFl, UserFildFl.Replace(".XML", ".mir"), GlobalClass.EncryKey);
-                    ds.ReadXml(UserFildFl.Replace(".XML", ".mir"));
-                    File.Delete(UserFildFl.Replace(".XML", ".mir"));
+                    objEncrDecrHnd.WFA_DecryptFile(UserFildFl, Path.ChangeExtension(UserFildFl, ".mir"), GlobalClass.EncryKey);
+                    ds.ReadXml(Path.ChangeExtension(UserFildFl, ".mir"));
+                    File.Delete(Path.ChangeExtension(UserFildFl, ".mir"));
                 }
                 // Fill Data ....
                 MDataStructure objStuct = new MDataStructure();
