@@ -216,7 +216,7 @@ namespace JalneLia.Class
                                                 }
                                             }
                                             MainSync.ProgressPersentage = 100;
-                                            if (VerifyRequest(Convert.ToString(dr["Srno"]), Convert.ToString(dr["AM05F02"]).Trim(), Convert.ToString(dr["AM05F08"]).Trim(), GlobalClass.GetHasValue(filePath), filePath, dr["AM05F09"].ToString()))
+                                            if (sendAllBytes && VerifyRequest(Convert.ToString(dr["Srno"]), Convert.ToString(dr["AM05F02"]).Trim(), Convert.ToString(dr["AM05F08"]).Trim(), GlobalClass.GetHasValue(filePath), filePath, dr["AM05F09"].ToString()))
                                             {
                                                 break;
                                             }
@@ -274,6 +274,11 @@ namespace JalneLia.Class
                 catch (Exception ex)
                 {
                     GlobalClass.WriteLog(ex, LogType.Error, sConfig.CompanyPath);
+                    if (sConfig.SyncInterval == 0)
+                    {
+                        break;
+                    }
+                    thResetUpload.WaitOne(TimeSpan.FromMinutes(sConfig.SyncInterval));
                 }
             }
         }
@@ -439,7 +444,7 @@ namespace JalneLia.Class
 
                                         if (dtChk.Columns.Contains("AM05F18") || dtChk.Columns.Contains("AM05F19") || dtChk.Columns.Contains("AM05F20"))
                                         {
-                                            DataTable reportDetails = null;
+                                            DataTable reportDetails = new DataTable();
                                             DbHandler dbh_R = new DbHandler(Path.Combine(sConfig.CompanyPath, "YR" + sConfig.CurrentYear));
                                             if (dbh_R.isConnected)
                                             {
@@ -551,6 +556,11 @@ namespace JalneLia.Class
                         }
                     }
                     GlobalClass.WriteLog(ex, LogType.Error, sConfig.CompanyPath);
+                    if (sConfig.SyncInterval == 0)
+                    {
+                        break;
+                    }
+                    thReset.WaitOne(TimeSpan.FromMinutes(sConfig.SyncInterval));
                 }
             }
         }
