@@ -237,7 +237,7 @@ namespace JalneLia.Class
                     sbString.Append(Encoding.Unicode.GetString(chrMap[256]));
                     index = index + 1;
                 }
-                else if ((index + 1) < chrList.Count && HalfChar.Contains(chrList[index]) && chrList[index + 1] != 219)
+                else if ((index + 1) < chrList.Count && HalfChar.Contains(chrList[index]) && chrList[index + 1] != 219 && !(chrList[index + 1] == 217 && (index + 2) < chrList.Count && chrList[index + 2] == 219))
                 {
                     sbString.Append(Encoding.Unicode.GetString(chrMap[chrList[index]]));
                     sbString.Append(Encoding.Unicode.GetString(chrMap[256]));
