@@ -143,6 +143,22 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal("D", SyncEnv.Query(env.YrDir, "SELECT R02F08 FROM RKANDR02").Rows[0][0].ToString());
         }
 
+        // Job 1: an account whose code holds an apostrophe is uploaded with the other pending requests.
+        [Fact]
+        public void WebSync_AccountCodeWithApostropheUploaded()
+        {
+            Company();
+            SyncEnv.Sql(env.YrDir,
+                "INSERT INTO RKACCM01 (FIELD01, FIELD02, FIELD05, FIELD07) VALUES ('D''SOUZA', 'D''Souza Stores', 'G01', '24')",
+                "INSERT INTO RKANDR04 (R04F01, R04F02) VALUES ('N1', 'PHONENODE0001')",
+                "INSERT INTO RKANDR02 (R02F02, R02F03, R02F04, R02F05, R02F08, R02F11, R02F12) VALUES ('RKACCM01', 'E', 'D''SOUZA', 'O', 'P', 'N1', 'S')",
+                "INSERT INTO RKANDR02 (R02F02, R02F03, R02F04, R02F05, R02F08, R02F11, R02F12) VALUES ('RKACCM01', 'E', 'A0001', 'O', 'P', 'N1', 'S')");
+            UploadPass();
+
+            Assert.NotEmpty(env.Srv.Uploaded);
+            Assert.Equal(new[] { "D", "D" }, SyncEnv.Query(env.YrDir, "SELECT R02F08 FROM RKANDR02").Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray());
+        }
+
         // Job 1 with SQLite packets: a full request is built as the SQLite database the apps read, and uploaded.
         [Fact]
         public void WebSync_FullRequestAsSQLitePacket()

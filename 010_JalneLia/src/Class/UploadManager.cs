@@ -691,6 +691,7 @@ namespace JalneLia.Class
                                                     // into R02F05, which UploadFile turns into AppName.
                                                     if (di.GetDirectories().Length > 0)
                                                     {
+                                                        bool allFoldersUploaded = true;
                                                         foreach (DirectoryInfo dir in di.GetDirectories())
                                                         {
                                                             if (dir.GetFiles().Length > 0)
@@ -715,6 +716,7 @@ namespace JalneLia.Class
                                                                 {
                                                                     System.IO.File.Delete(fileName);
                                                                 }
+                                                                allFoldersUploaded = allFoldersUploaded && uStatus;
                                                                 // This adds a share of the 80–95 upload band for
                                                                 // each folder, using integer division. For example,
                                                                 // with 4 folders each one adds 15/4 = 3.
@@ -748,6 +750,7 @@ namespace JalneLia.Class
                                                                 System.IO.File.Delete(fileName);
                                                             }
                                                         }
+                                                        uStatus = uStatus && allFoldersUploaded;
                                                     }
                                                     else
                                                     {
@@ -771,9 +774,9 @@ namespace JalneLia.Class
                                                             System.IO.File.Delete(fileName);
                                                         }
                                                     }
-                                                    // uStatus reflects only the last package uploaded,
-                                                    // so an earlier subfolder that failed does not
-                                                    // decide the status. For a Multi packet, every
+                                                    // uStatus is true only when every package uploaded,
+                                                    // so any subfolder that failed marks the request
+                                                    // as an error. For a Multi packet, every
                                                     // grouped row is marked done; otherwise only the
                                                     // first row is.
                                                     if (uStatus)
@@ -866,6 +869,11 @@ namespace JalneLia.Class
                     catch (Exception Ex)
                     {
                         GlobalClass.WriteLog(Ex, LogType.Error, sConfig.CompanyPath);
+                        if (sConfig.SyncInterval == 0)
+                        {
+                            break;
+                        }
+                        thReset.WaitOne(TimeSpan.FromMinutes(sConfig.SyncInterval));
                     }
                 }//While
             }//dbh.isConnected
@@ -1011,13 +1019,15 @@ namespace JalneLia.Class
                         // For 'OS' RKACCT41 requests, the request is copied to every master node
                         // other than the target node, provided that target node is a salesman
                         // user. The copies are inserted into RKANDR02 and added to this batch,
-                        // with new Srno values counting up from the current maximum.
+                        // with new Srno values counting up from the current record count.
                         DataRow[] drnd = dtPending.Select("R02F02 = 'RKACCT41' AND (R02F04 Like 'OS%') And (len(trim(R02F11))>0)");
                         if (drnd.Length > 0)
                         {
-                            // Srno = Max(Srno) throws on an empty table. The catch block that
-                            // follows swallows the error and leaves the copies out.
-                            int counter = Convert.ToInt32(dtPending.Select("Srno = Max(Srno)")[0]["Srno"].ToString());
+                            // Any error here is swallowed by the catch block that follows, and
+                            // the copies are left out.
+                            DataTable dtCount = new DataTable();
+                            dbh.conManager.GetData(string.Format("Select count(*) FROM YR{0}\\RKANDR02", sConfig.CurrentYear), ref dtCount);
+                            int counter = Convert.ToInt32(dtCount.Rows[0][0]);
                             foreach (DataRow dr in drnd)
                             {
                                 foreach (DataRow dm in objMSync.dtMasterUser.AsEnumerable())
@@ -1196,9 +1206,9 @@ namespace JalneLia.Class
                 {
 
                     // This is the duplicate check against rows already kept. It compares the raw,
-                    // untrimmed values, and a value containing a quote breaks the filter
+                    // untrimmed values, with quotes doubled for the filter
                     // expression.
-                    sqlString = string.Format("r02f02='{0}' AND r02f03='{1}' AND r02f04='{2}' AND r02f05='{3}' AND r02f11='{4}'", dr["r02f02"].ToString(), dr["r02f03"].ToString(), dr["r02f04"].ToString(), dr["r02f05"].ToString(), dr["r02f11"].ToString());
+                    sqlString = string.Format("r02f02='{0}' AND r02f03='{1}' AND r02f04='{2}' AND r02f05='{3}' AND r02f11='{4}'", dr["r02f02"].ToString().Replace("'", "''"), dr["r02f03"].ToString().Replace("'", "''"), dr["r02f04"].ToString().Replace("'", "''"), dr["r02f05"].ToString().Replace("'", "''"), dr["r02f11"].ToString().Replace("'", "''"));
 
                     DataRow[] drFind = dtFinal.Select(sqlString);
 
@@ -1229,7 +1239,7 @@ namespace JalneLia.Class
                         if ((System.Convert.ToString(dr["r02f02"]).Trim() == "RKACCM21" && System.Convert.ToString(dr["r02f05"]).Trim() == "PROD" && System.Convert.ToString(dr["r02f11"]).Trim() == "") ||
                             (System.Convert.ToString(dr["r02f02"]).Trim() == "RKACCM01" && System.Convert.ToString(dr["r02f05"]).Trim() == "ACCT" && System.Convert.ToString(dr["r02f11"]).Trim() == ""))
                         {
-                            sqlString = string.Format("r02f02='{0}' AND r02f04='{1}' AND r02f05='{2}' AND r02f08='P' AND r02f11='{3}' ", dr["r02f02"].ToString(), dr["r02f04"].ToString(), dr["r02f05"].ToString(), dr["r02f11"].ToString());
+                            sqlString = string.Format("r02f02='{0}' AND r02f04='{1}' AND r02f05='{2}' AND r02f08='P' AND r02f11='{3}' ", dr["r02f02"].ToString().Replace("'", "''"), dr["r02f04"].ToString().Replace("'", "''"), dr["r02f05"].ToString().Replace("'", "''"), dr["r02f11"].ToString().Replace("'", "''"));
                             DataRow[] drRows = dtFinal.Select(sqlString);
                             foreach (DataRow dR in drRows)
                             {
@@ -1287,7 +1297,7 @@ namespace JalneLia.Class
                         case "SC":
                             if (dr["R02F05"].ToString().Contains("M01OP"))
                             {
-                                if (objMSync.dtConsumarAppUser.Select("FIELD06='" + dr["r02f04"].ToString().Trim() + "'").Length <= 0)
+                                if (objMSync.dtConsumarAppUser.Select("FIELD06='" + dr["r02f04"].ToString().Trim().Replace("'", "''") + "'").Length <= 0)
                                 {
                                     dr["R02F08"] = "S";
                                     GenerateSkipDictionary(ref DSkip, "APP SC Skip", dr["Srno"].ToString());
@@ -1314,7 +1324,7 @@ namespace JalneLia.Class
                             {
                                 if (dr["R02F02"].ToString().Trim() == "RKACCM01" && objMSync.IsSpecificAccountSelection_S && dr["r02f04"].ToString().Trim() != "")
                                 {
-                                    if (objMSync.dtNodeSelectedAccount.Select("AppCode = 'S' AND AccountCode='" + dr["r02f04"].ToString().Trim() + "'").Length <= 0)
+                                    if (objMSync.dtNodeSelectedAccount == null || objMSync.dtNodeSelectedAccount.Select("AppCode = 'S' AND AccountCode='" + dr["r02f04"].ToString().Trim().Replace("'", "''") + "'").Length <= 0)
                                     {
                                         dr["R02F08"] = "S";
                                         GenerateSkipDictionary(ref DSkip, "APP S Skip", dr["Srno"].ToString());
@@ -1324,7 +1334,7 @@ namespace JalneLia.Class
                                 {
                                     if (dr["R02F02"].ToString().Trim() == "RKACCM21" && objMSync.IsSpecificProductSelection_S && dr["r02f04"].ToString().Trim() != "")
                                     {
-                                        if (objMSync.dtNodeSelectedProduct.Select("AppCode = 'S' AND ProductCode='" + dr["r02f04"].ToString().Trim() + "'").Length <= 0)
+                                        if (objMSync.dtNodeSelectedProduct == null || objMSync.dtNodeSelectedProduct.Select("AppCode = 'S' AND ProductCode='" + dr["r02f04"].ToString().Trim().Replace("'", "''") + "'").Length <= 0)
                                         {
                                             dr["R02F08"] = "S";
                                             GenerateSkipDictionary(ref DSkip, "APP S Skip", dr["Srno"].ToString());
@@ -1345,7 +1355,7 @@ namespace JalneLia.Class
                         case "C":
                             if (dr["R02F02"].ToString().Trim() == "RKACCM01")
                             {
-                                if (objMSync.dtConsumarAppUser.Select("FIELD06='" + dr["r02f04"].ToString().Trim() + "'").Length <= 0)
+                                if (objMSync.dtConsumarAppUser.Select("FIELD06='" + dr["r02f04"].ToString().Trim().Replace("'", "''") + "'").Length <= 0)
                                 {
                                     dr["R02F08"] = "S";
                                     GenerateSkipDictionary(ref DSkip, "APP C Skip", dr["Srno"].ToString());
@@ -1362,7 +1372,7 @@ namespace JalneLia.Class
                                     }
                                     else
                                     {
-                                        if (objMSync.IsSpecificProductSelection_C && dr["r02f04"].ToString().Trim() != "" && objMSync.dtNodeSelectedProduct.Select("AppCode = 'C' AND ProductCode='" + dr["r02f04"].ToString().Trim() + "'").Length <= 0)
+                                        if (objMSync.IsSpecificProductSelection_C && dr["r02f04"].ToString().Trim() != "" && (objMSync.dtNodeSelectedProduct == null || objMSync.dtNodeSelectedProduct.Select("AppCode = 'C' AND ProductCode='" + dr["r02f04"].ToString().Trim().Replace("'", "''") + "'").Length <= 0))
                                         {
                                             dr["R02F08"] = "S";
                                             GenerateSkipDictionary(ref DSkip, "APP C Skip", dr["Srno"].ToString());
