@@ -94,6 +94,7 @@ namespace JalneLia.Class
                 {
                     GlobalClass.WriteLog("Wifi Background.", LogType.Info, sConfig.CompanyPath);
                     GlobalClass.WriteLog(ex, LogType.Error, sConfig.CompanyPath);
+                    Thread.Sleep(1000);
                 }
             }
         }
