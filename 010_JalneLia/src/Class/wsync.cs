@@ -64,6 +64,10 @@ namespace JalneLia.Class
                         }
                         ProcessCommand(data);
                     }
+                    else
+                    {
+                        break;
+                    }
                     Thread.Sleep(500);
                 }
                 catch (Exception ex)
