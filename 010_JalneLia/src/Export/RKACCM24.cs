@@ -27,11 +27,11 @@ namespace JalneLia.Export
 
             if (!GlobalClass.IsBlankEmptyNull(_condition) && !GlobalClass.IsBlankEmptyNull(mPacket._table.FIELD04) && !GlobalClass.IsBlankEmptyNull(strCondition))
             {
-                strCondition = String.Format(strCondition + " AND " + mPacket._table.FIELD04, _condition);
+                strCondition = String.Format(strCondition + " AND " + mPacket._table.FIELD04, _condition.Replace("'", "''"));
             }
             else if (!GlobalClass.IsBlankEmptyNull(_condition) && !GlobalClass.IsBlankEmptyNull(mPacket._table.FIELD04))
             {
-                strCondition = String.Format(" WHERE " + mPacket._table.FIELD04, _condition);
+                strCondition = String.Format(" WHERE " + mPacket._table.FIELD04, _condition.Replace("'", "''"));
             }
 
             dbh.conManager.GetData(strSql + strCondition, ref dtPacket);
