@@ -159,6 +159,32 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal(new[] { "D", "D" }, SyncEnv.Query(env.YrDir, "SELECT R02F08 FROM RKANDR02").Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray());
         }
 
+        // Job 1, salesman app: the price list of a destination (RKACCM25) is sent to a salesman with no
+        // account or product restriction.
+        [Fact]
+        public void WebSync_SalesmanPriceListUploaded()
+        {
+            env.Setup("ANDRPLSTY");
+            Company(salesApp: true);
+            SyncEnv.Sql(env.YrDir,
+                "CREATE TABLE RKACCM24 (FIELD01 C(8), FIELD27 C(1))",
+                "CREATE TABLE RKACCM25 (FIELD01 C(24), FIELD02 C(24), FIELD03 N(13,4), FIELD04 N(13,4), FIELD05 N(13,4), FIELD24 C(2), FIELD31 C(8))",
+                "INSERT INTO RKACCM24 (FIELD01, FIELD27) VALUES ('D001', 'S')",
+                "INSERT INTO RKACCM25 (FIELD01, FIELD02, FIELD03, FIELD24, FIELD31) VALUES ('A0001', 'P001', 95, '11', 'D001')",
+                "INSERT INTO RKANDR04 (R04F01, R04F02) VALUES ('N1', 'PHONENODE0001')",
+                "INSERT INTO RKANDR02 (R02F02, R02F03, R02F04, R02F05, R02F08, R02F11, R02F12) VALUES ('RKACCM25', 'E', 'D001', 'S', 'P', 'N1', 'S')");
+            UploadPass();
+
+            SyncPacket p = env.Srv.Uploaded.Single();
+            Assert.Equal("RKACCM25", p.TBL);
+            using (Ionic.Zip.ZipFile z = Ionic.Zip.ZipFile.Read(new MemoryStream(p.Data)))
+            {
+                MemoryStream ms = new MemoryStream();
+                z["RKACCM25.mir"].Extract(ms);
+                Assert.Contains("A0001", Decrypt(ms.ToArray()));
+            }
+        }
+
         // Job 1 with SQLite packets: a full request is built as the SQLite database the apps read, and uploaded.
         [Fact]
         public void WebSync_FullRequestAsSQLitePacket()

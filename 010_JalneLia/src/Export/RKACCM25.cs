@@ -59,12 +59,12 @@ namespace JalneLia.Export
             if ((GlobalClass.IsBlankEmptyNull(_condition) == false && GlobalClass.IsBlankEmptyNull(mPacket._table.FIELD04) == false)
                 && GlobalClass.IsBlankEmptyNull(sWhr) == false)
             {
-                sWhr = string.Format(sWhr + " AND " + mPacket._table.FIELD04, _condition);
+                sWhr = string.Format(sWhr + " AND " + mPacket._table.FIELD04, _condition.Replace("'", "''"));
             }
             else if (GlobalClass.IsBlankEmptyNull(_condition) == false
                 && GlobalClass.IsBlankEmptyNull(mPacket._table.FIELD04) == false)
             {
-                sWhr = string.Format(" WHERE " + mPacket._table.FIELD04, _condition);
+                sWhr = string.Format(" WHERE " + mPacket._table.FIELD04, _condition.Replace("'", "''"));
             }
 
             dbh.conManager.GetData(sSql + sWhr, ref Dt);
@@ -88,7 +88,7 @@ namespace JalneLia.Export
                             Accs += r["field01"] + ",";
                         }
 
-                        Accs = Accs.Substring(0, Accs.Length - 1);
+                        if (Accs.Length > 0) Accs = Accs.Substring(0, Accs.Length - 1);
                     }
                 }
 
@@ -103,7 +103,7 @@ namespace JalneLia.Export
                             Prds += r["field01"] + ",";
                         }
 
-                        Prds = Prds.Substring(0, Prds.Length - 1);
+                        if (Prds.Length > 0) Prds = Prds.Substring(0, Prds.Length - 1);
                     }
                 }
 
@@ -111,12 +111,12 @@ namespace JalneLia.Export
                 Dtc = Dt.Clone();
 
                 DataTable dtBillBy = new DataTable();
-                dbh.conManager.GetData("Select * from yr" + Year + "\\rkaccm24 where field01 = '" + _condition + "'", ref dtBillBy);
-                var drBillBy = dtBillBy.Select("field01 = '" + _condition + "'");
-                string[] accBill_S = drBillBy[0]["field21"].ToString().Split('#');
-                string[] proBill_S = drBillBy[0]["field22"].ToString().Split('#');
+                dbh.conManager.GetData("Select * from yr" + Year + "\\rkaccm24 where field01 = '" + _condition.Replace("'", "''") + "'", ref dtBillBy);
+                var drBillBy = dtBillBy.Select("field01 = '" + _condition.Replace("'", "''") + "'");
+                string[] accBill_S = drBillBy.Length > 0 ? drBillBy[0]["field21"].ToString().Split('#') : new string[0];
+                string[] proBill_S = drBillBy.Length > 0 ? drBillBy[0]["field22"].ToString().Split('#') : new string[0];
 
-                foreach (DataRow r in Dt.AsEnumerable())
+                foreach (DataRow r in Dt.AsEnumerable().Where(x => drBillBy.Length > 0))
                 {
                     char sbm = r["field24"].ToString()[0];
                     var abm = Convert.ToInt16(sbm.ToString());
@@ -203,16 +203,16 @@ namespace JalneLia.Export
                             isPrdSatisfied = false;
                     }
 
-                    if (isAccSatisfied && IsAccountRest)
+                    if (isAccSatisfied || !IsAccountRest)
                     {
-                        if (isPrdSatisfied && IsProductRest)
+                        if (isPrdSatisfied || !IsProductRest)
                         {
                             Dtc.ImportRow(r);
                         }
                     }
                 }
             }
-            else
+            else if (!IsSman)
             {
                 DataTable Dt1 = GlobalClass.ReadUserFile(Path, "ConsumerUser.mir");
                 string Accd = "";
@@ -243,7 +243,7 @@ namespace JalneLia.Export
                             Prds += r["field01"] + ",";
                         }
 
-                        Prds = Prds.Substring(0, Prds.Length - 1);
+                        if (Prds.Length > 0) Prds = Prds.Substring(0, Prds.Length - 1);
                     }
 
                     // CLONING STRUCTURE ONLY
@@ -251,15 +251,15 @@ namespace JalneLia.Export
 
                     DataTable dtBillBy = new DataTable();
 
-                    dbh.conManager.GetData("Select * from yr" + Year + "\\rkaccm24 where field01 = '" + _condition + "'", ref dtBillBy);
+                    dbh.conManager.GetData("Select * from yr" + Year + "\\rkaccm24 where field01 = '" + _condition.Replace("'", "''") + "'", ref dtBillBy);
 
-                    var drBillBy = dtBillBy.Select("field01 = '" + _condition + "'");
+                    var drBillBy = dtBillBy.Select("field01 = '" + _condition.Replace("'", "''") + "'");
 
-                    string[] accBill_S = drBillBy[0]["field21"].ToString().Split('#');
+                    string[] accBill_S = drBillBy.Length > 0 ? drBillBy[0]["field21"].ToString().Split('#') : new string[0];
 
-                    string[] proBill_S = drBillBy[0]["field22"].ToString().Split('#');
+                    string[] proBill_S = drBillBy.Length > 0 ? drBillBy[0]["field22"].ToString().Split('#') : new string[0];
 
-                    foreach (DataRow r in Dt.AsEnumerable())
+                    foreach (DataRow r in Dt.AsEnumerable().Where(x => drBillBy.Length > 0))
                     {
                         char sbm = r["field24"].ToString()[0];
                         var abm = Convert.ToInt16(sbm.ToString());
@@ -353,8 +353,9 @@ namespace JalneLia.Export
                 r1["FIELD31"] = _condition;
                 r1["OPR"] = "D";
                 Dt.Rows.Add(r1);
+                return Dt;
             }
-            if (IsAccountRest || IsConPSelection || IsProductRest)
+            if (Dtc != null)
 
                 return Dtc;
 
