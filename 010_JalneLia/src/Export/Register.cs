@@ -32,7 +32,7 @@ namespace JalneLia.Export
                                 INNER JOIN {0}\\rkacct52 T52 ON T52.T52F01 = T41.FIELD01 AND T52.T52F03 not in ('5','7') 
                                 INNER JOIN {0}\\RKACCM13 M13 ON M13.M13F01 = T52.T52F10 
                             Where (T41.Field75 = '0') And  T41.FIeld98 in ('SS','SR','PP','PR') {1}
-                            ORDER BY T41.field02,  T41.FIeld98 ASC, T41.T41F83 ASC", "YR" + this.sConfig.CurrentYear, _condition == "" ? "" : " AND T41.FIELD01='" + _condition + "'", Operation);
+                            ORDER BY T41.field02,  T41.FIeld98 ASC, T41.T41F83 ASC", "YR" + this.sConfig.CurrentYear, _condition == "" ? "" : " AND T41.FIELD01='" + _condition.Replace("'", "''") + "'", Operation);
             DataTable dt = new DataTable();
             dbh.conManager.GetData(sql, ref dt);
 
@@ -84,6 +84,9 @@ namespace JalneLia.Export
                     if (dt08.Rows.Count > 0)
                     {
                         drPacket["FIELD04"] = Convert.ToString(drPacket["CashParty"]);
+                        drPacket["PartyName"] = dt08.Rows[0]["PartyName"].ToString();
+                        drPacket["CITYName"] = dt08.Rows[0]["CITYName"].ToString();
+                        drPacket["GSTNo"] = dt08.Rows[0]["GSTNo"].ToString();
                     }
                 }
                 else
