@@ -48,7 +48,9 @@ namespace JalneLia.Export
                                         b.Field<int>("FIELD11"),b.Field<string>("FIELD12").ToUpper(),b.Field<int>("FIELD15"),b.Field<string>("FIELD16"),b.Field<string>("FIELD17"),
                                         b.Field<string>("FIELD18"),b.Field<string>("FIELD19"),b.Field<int>("FIELD20"),
                                         b.Field<int>("FIELD21")}, true);
-            dtPkt = query.CopyToDataTable<DataRow>();
+            List<DataRow> rows = query.ToList();
+            if (rows.Count > 0)
+                dtPkt = rows.CopyToDataTable<DataRow>();
             dtPkt.DefaultView.RowFilter = "FIELD15>0 AND FIELD02 <> 'Request'";
             dtPkt = dtPkt.DefaultView.ToTable();
             dtPkt.Columns.Remove("FIELD19");    //Field19 will not be send to mobile packet
