@@ -337,6 +337,28 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal(300m, Convert.ToDecimal(SyncEnv.Query(env.YrDir, "SELECT MB1F97 FROM RKACAMB1 WHERE MB1F01 = 'A0001'").Rows[0][0]));
         }
 
+        // Job 2, receipt deleted on the phone: its ledger lines go, the balances are as before the
+        // receipt, and each zoom row keeps its own key.
+        [Fact]
+        public void Import_PhoneCashReceiptDeleted()
+        {
+            Company(salesApp: true);
+            VoucherTables();
+            SyncEnv.Sql(env.YrDir,
+                "INSERT INTO RKACCM01 (FIELD01, FIELD02, FIELD07) VALUES ('C0001', 'Cash', 'CS')",
+                "INSERT INTO RKACAMB1 (MB1F01, MB1F90, MB1F97, MB1F98, MB1F99) VALUES ('C0001', 1000, 100, 0, 1100)");
+            string receipt = "VERSION=2\nDTYPE=SEMI\n"
+                + "TABLE=RKACCT41\nFIELD=FIELD02~W~FIELD04~W~FIELD05~W~FIELD99~W~FIELD06~W~FIELD12~W~FIELD16~W~OPR~W~GUID\n"
+                + "DATA=2024-05-11~W~A0001~W~C0001~W~CR~W~300~W~~W~~W~{0}~W~RCPT-GUID-1\n";
+            PhonePacket(string.Format(receipt, "A"));
+            PhonePacket(string.Format(receipt, "D"));
+
+            Assert.Empty(SyncEnv.Query(env.YrDir, "SELECT * FROM RKACCT01").Rows.Cast<DataRow>());
+            Assert.Equal(1100m, Convert.ToDecimal(SyncEnv.Query(env.YrDir, "SELECT MB1F99 FROM RKACAMB1 WHERE MB1F01 = 'C0001'").Rows[0][0]));
+            string[] keys = SyncEnv.Query(env.YrDir, "SELECT ZM01F01 FROM RKACCZ01").Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray();
+            Assert.Equal(keys.Length, keys.Distinct().Count());
+        }
+
         // Job 2, requests: a packet request a phone sends is queued in RKANDR02 for the next upload pass.
         [Fact]
         public void Import_PhoneRequestQueued()

@@ -280,7 +280,7 @@ namespace JalneLia.Import
                             drT01["FIELD04"] = vd.RKACCT41["FIELD04"];
                             drT01["FIELD06"] = CrDrAction.C.ToString();
                             drT01["FIELD15"] = vd.RKACCT41["FIELD10"];
-                            drT01["FIELD16"] = vd.RKACCT41["FIELD02"];
+                            drT01["FIELD16"] = vd.RKACCT41["FIELD11"];
                         }
                         else
                         {
@@ -297,7 +297,7 @@ namespace JalneLia.Import
                             drT01["FIELD04"] = vd.RKACCT41["FIELD04"];
                             drT01["FIELD06"] = CrDrAction.D.ToString();
                             drT01["FIELD15"] = vd.RKACCT41["FIELD10"];
-                            drT01["FIELD16"] = vd.RKACCT41["FIELD02"];
+                            drT01["FIELD16"] = vd.RKACCT41["FIELD11"];
                         }
                         else
                         {
@@ -349,7 +349,7 @@ namespace JalneLia.Import
                             {
                                 sql = "UPDATE YR" + objVouBase.YearNo + "\\RKACAMB1 ";
                                 sql += " SET MB1F98 = " + ((closeYearDr - amount)).ToString() + ",";
-                                sql += " MB1F99 = " + ((opYearDR - closeYearDr + amount)).ToString() + " ";
+                                sql += " MB1F99 = " + ((opYearDR + opYearCr - closeYearDr + amount)).ToString() + " ";
                                 sql += "WHERE MB1F01 = '" + dtmb1.Rows[0]["MB1F01"].ConverttoString() + "' ";
                             }
                         }
