@@ -149,6 +149,11 @@ namespace JalneLia.Import
             {
                 dt.AsEnumerable().Where(D => Convert.ToString(D["FIELD01"]).Equals(M01F01, StringComparison.OrdinalIgnoreCase)).
                     ToList().ForEach(D => D.SetField<string>("FIELD04", "Y"));
+                dr = dt.AsEnumerable().FirstOrDefault(D => Convert.ToString(D["FIELD01"]).Equals(M01F01, StringComparison.OrdinalIgnoreCase));
+                if (dr != null)
+                {
+                    return dr["FIELD01"].ToString();
+                }
             }
 
             if (dt.Rows.Count > 0)
