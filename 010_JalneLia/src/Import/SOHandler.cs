@@ -144,7 +144,7 @@ namespace JalneLia.Import
                 string StateCode = "";
                 GSTExpenseSalesAcc objGst = new GSTExpenseSalesAcc(_dbh, _sConfig);
                 DataTable dtAccount = new DataTable();
-                _dbh.conManager.GetData(string.Format("SELECT FIELD02, FIELD11, FIELD12, FIELD77, m21f27 FROM YR{0}\\RKACCM21 WHERE FIELD01='{1}'", _sConfig.CurrentYear, row1["FIELD03"].ConverttoString()), ref dtAccount);
+                _dbh.conManager.GetData(string.Format("SELECT FIELD02, FIELD11, FIELD12, FIELD77, m21f27 FROM YR{0}\\RKACCM21 WHERE FIELD01='{1}'", _sConfig.CurrentYear, row1["FIELD03"].ConverttoString().Replace("'", "''")), ref dtAccount);
                 if (vBase.T41.Rows.Count > 0 && dtAccount.Rows.Count > 0 && _sConfig._mStruct._GstInvoice != null)
                 {
                     StateCode = objGst.GetGSTAccount("SS", vBase.T41.Rows[0]["Field13"].ToString().Trim(), dtAccount.Rows[0]["FIELD77"].ToString().Trim(),
