@@ -55,7 +55,12 @@ namespace JalneLia.Import
             // With no "X" row yet, one is queued with the voucher amount as the opening balance.
             // Otherwise the amount is added directly in the database. For example, 500 + 200
             // becomes 700.
-            if (sBalance == "")
+            DataRow[] queuedX = T05.Select("FIELD04 = 'X' AND FIELD05 = '" + account + "'");
+            if (sBalance == "" && queuedX.Length > 0)
+            {
+                queuedX[0]["FIELD10"] = (double.Parse(queuedX[0]["FIELD10"].ToString()) + double.Parse(drT41["Field06"].ToString())).ToString();
+            }
+            else if (sBalance == "")
             {
                 DataRow drX = T05.NewRow();
                 drX["FIELD04"] = "X";
@@ -95,7 +100,7 @@ namespace JalneLia.Import
         }
 
         /// <summary>
-        /// Undoes Fill_T05. It subtracts the first "O" row's amount from the "X" balance, then
+        /// Undoes Fill_T05. It subtracts each "O" row's amount from its account's "X" balance, then
         /// deletes all "O" rows of the voucher. If the balance cannot be parsed, it is left as is.
         /// </summary>
         public void Delete()
@@ -104,12 +109,15 @@ namespace JalneLia.Import
             dbh.conManager.GetData("SELECT Field05, FIELD10 FROM YR" + vBase.YearNo + "\\RKACCT05 WHERE Field04='O' AND Field01='" + SqlText(Convert.ToString(vBase.VouCode)) + "' ", ref dtVou);
             if (dtVou.Rows.Count > 0)
             {
-                string bal = dbh.conManager.GetValue("SELECT FIELD10 FROM YR" + vBase.YearNo + "\\RKACCT05 WHERE Field04='X' AND Field05='" + dtVou.Rows[0]["Field05"].ToString() + "' ");
-                double v;
-                if (Double.TryParse(bal, out v))
+                foreach (DataRow drVou in dtVou.Rows)
                 {
-                    v = v - double.Parse(dtVou.Rows[0]["Field10"].ToString());
-                    dbh.conManager.ExecuteNonQuery(CommandType.Text, "UPDATE YR" + vBase.YearNo + "\\RKACCT05 SET Field10 = " + v.ToString() + " WHERE Field04 = 'X' AND Field05 = '" + dtVou.Rows[0]["Field05"].ToString() + "'");
+                    string bal = dbh.conManager.GetValue("SELECT FIELD10 FROM YR" + vBase.YearNo + "\\RKACCT05 WHERE Field04='X' AND Field05='" + drVou["Field05"].ToString() + "' ");
+                    double v;
+                    if (Double.TryParse(bal, out v))
+                    {
+                        v = v - double.Parse(drVou["Field10"].ToString());
+                        dbh.conManager.ExecuteNonQuery(CommandType.Text, "UPDATE YR" + vBase.YearNo + "\\RKACCT05 SET Field10 = " + v.ToString() + " WHERE Field04 = 'X' AND Field05 = '" + drVou["Field05"].ToString() + "'");
+                    }
                 }
                 dbh.conManager.ExecuteNonQuery(CommandType.Text, "Delete FROM YR" + vBase.YearNo + "\\RKACCT05 WHERE Field04='O' AND Field01='" + SqlText(Convert.ToString(vBase.VouCode)) + "' ");
             }
