@@ -360,7 +360,7 @@ namespace JalneLia.Import
         private DataTable GetM01(string accCode)
         {
             DataTable dtAcc = new DataTable();
-            dbh.conManager.GetData("SELECT FIELD51,M01F14 FROM YR" + vBase.YearNo + "\\RKACCM01 WHERE FIELD01='" + accCode + "'", ref dtAcc);
+            dbh.conManager.GetData("SELECT FIELD51,M01F14 FROM YR" + vBase.YearNo + "\\RKACCM01 WHERE FIELD01='" + EscapeLiteral(accCode) + "'", ref dtAcc);
             if (dtAcc.Rows.Count <= 0)
             {
                 return null;
@@ -371,7 +371,7 @@ namespace JalneLia.Import
         private DataTable GetM21Record(string prodCode)
         {
             DataTable dtAcc = new DataTable();
-            dbh.conManager.GetData("SELECT M21F27 FROM YR" + vBase.YearNo + "\\RKACCM21 WHERE FIELD01='" + prodCode + "'", ref dtAcc);
+            dbh.conManager.GetData("SELECT M21F27 FROM YR" + vBase.YearNo + "\\RKACCM21 WHERE FIELD01='" + EscapeLiteral(prodCode) + "'", ref dtAcc);
             if (dtAcc.Rows.Count <= 0)
             {
                 return null;
@@ -382,12 +382,16 @@ namespace JalneLia.Import
         private DataTable GetM14Record(string comcode)
         {
             DataTable dtAcc = new DataTable();
-            dbh.conManager.GetData("SELECT * FROM YR" + vBase.YearNo + "\\RKACCM14 WHERE M14F01='" + comcode + "'", ref dtAcc);
+            dbh.conManager.GetData("SELECT * FROM YR" + vBase.YearNo + "\\RKACCM14 WHERE M14F01='" + EscapeLiteral(comcode) + "'", ref dtAcc);
             if (dtAcc.Rows.Count <= 0)
             {
                 return null;
             }
             return dtAcc;
+        }
+        private string EscapeLiteral(string value)
+        {
+            return (value ?? "").Replace("'", "'+CHR(39)+'");
         }
         private string GetRecordTypeFlag(string invtype)
         {
@@ -404,7 +408,7 @@ namespace JalneLia.Import
         private string GetGstSlabID(string comdCode, DateTime vouDate)
         {
             DataTable dtTemp = new DataTable();
-            dbh.conManager.GetData("SELECT M18F02 FROM YR" + vBase.YearNo + "\\RKACCM18 WHERE M18F01='" + comdCode + "' AND M18F03 <= DATE(" + vouDate.Year.ToString() + "," + vouDate.Month.ToString() + "," + vouDate.Day.ToString() + ") ORDER BY M18F03 DESC", ref dtTemp);
+            dbh.conManager.GetData("SELECT M18F02 FROM YR" + vBase.YearNo + "\\RKACCM18 WHERE M18F01='" + EscapeLiteral(comdCode) + "' AND M18F03 <= DATE(" + vouDate.Year.ToString() + "," + vouDate.Month.ToString() + "," + vouDate.Day.ToString() + ") ORDER BY M18F03 DESC", ref dtTemp);
             
             if (dtTemp.Rows.Count <= 0)
             {
