@@ -39,7 +39,7 @@ namespace JalneLia.Import
                         newTable.Rows.RemoveAt(0);
                         foreach (DataRow row in newTable.AsEnumerable())
                         {
-                            int spcode = Dbh.conManager.ExecuteNonQuery(CommandType.Text, "Select count(Field01) from " + col.ColumnName + " where trim(Field01) = trim('" + row[col.ColumnName].ToString().Trim() + "')");
+                            int spcode = Dbh.conManager.ExecuteNonQuery(CommandType.Text, "Select count(Field01) from " + col.ColumnName + " where trim(Field01) = trim('" + row[col.ColumnName].ToString().Trim().Replace("'", "''") + "')");
                             if (opr.Equals("A"))
                             {
                                 string tableName = col.ColumnName;
@@ -61,7 +61,7 @@ namespace JalneLia.Import
                             int result = 0;
                             foreach (string sp in spCodes)
                             {
-                                rid = "('" + sp + "')";
+                                rid = "('" + sp.Replace("'", "''") + "')";
 
                                 if (opr.Equals("A"))
                                 {
@@ -84,6 +84,7 @@ namespace JalneLia.Import
             }
             catch (Exception)
             {
+                flag = false;
             }
             return flag;
         }
