@@ -290,6 +290,28 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal(123456.78m, Convert.ToDecimal(SyncEnv.Query(env.YrDir, "SELECT FIELD08 FROM RKACCT02").Rows.Cast<DataRow>().Single()[0]));
         }
 
+        // Job 2, order deleted on the phone: the order leaves the tables, also in a company whose
+        // year keeps the zoom file RKACCZ01 but not its child RKZC01.
+        [Fact]
+        public void Import_PhoneOrderDeleted()
+        {
+            Company(salesApp: true);
+            VoucherTables();
+            foreach (string f in Directory.GetFiles(env.YrDir).Where(f => Path.GetFileName(f).ToUpper() == "RKZC01.DBF")) File.Delete(f);
+            string order = "VERSION=2\nDTYPE=SEMI\n"
+                + "TABLE=RKACCT41\nFIELD=FIELD02~W~FIELD04~W~FIELD99~W~FIELD06~W~FIELD07~W~FIELD16~W~OPR~W~GUID\n"
+                + "DATA=2024-05-10~W~A0001~W~OS~W~500~W~0~W~D~W~{0}~W~ORD-GUID-1\n"
+                + "TABLE=RKACCT02\nFIELD=FIELD09~W~FIELD03~W~FIELD06~W~FIELD07~W~FIELD08~W~FIELD21~W~FIELD22~W~GUID~W~OPR\n"
+                + "DATA=1~W~P001~W~5~W~100~W~500~W~0~W~0~W~ORD-GUID-1~W~{0}\n";
+            PhonePacket(string.Format(order, "A"));
+            Assert.Single(SyncEnv.Query(env.YrDir, "SELECT * FROM RKACCT41").Rows.Cast<DataRow>());
+            PhonePacket(string.Format(order, "D"));
+
+            Assert.All(SyncEnv.Query(env.YrDir, "SELECT FIELD03 FROM RKANP01").Rows.Cast<DataRow>(), r => Assert.Equal("S", r[0].ToString()));
+            Assert.Empty(SyncEnv.Query(env.YrDir, "SELECT * FROM RKACCT41").Rows.Cast<DataRow>());
+            Assert.Empty(SyncEnv.Query(env.YrDir, "SELECT * FROM RKACCT02").Rows.Cast<DataRow>());
+        }
+
         // Job 5: file sync writes <folder>\<CompanyGuid>_<yr>.zip holding the company's packets.
         [Fact]
         public void FileSync_ZipHoldsCompanyPackets()

@@ -133,7 +133,7 @@ namespace JalneLia.Import
 
         public void VouValid()
         {
-            bool IsVouGuidPresent = dbh.conManager.RecordExist(CommandType.Text, String.Format("SELECT COUNT(*) FROM RKACCGID WHERE FIELD03 = '{0}'", vd.GUID));
+            bool IsVouGuidPresent = dbh.conManager.RecordExist(CommandType.Text, String.Format("SELECT COUNT(*) FROM RKACCGID WHERE FIELD03 = '{0}'", (vd.GUID ?? "").Replace("'", "''")));
             if (vd.OPR == ActionType.A.ToString()) { if (IsVouGuidPresent) { throw new Exception("VOUCHER GUID ALREADY EXISTS....!!!!"); } }
             else if (vd.OPR == ActionType.E.ToString() || vd.OPR == ActionType.D.ToString()) { if (!IsVouGuidPresent) { throw new Exception("VOUCHER GUID NOT EXISTS....!!!!"); } }
 
@@ -182,9 +182,9 @@ namespace JalneLia.Import
             if (vd.OPR == ActionType.A.ToString())
             {
                 if (sConfig._mSetup.ExistsGuidF08)
-                    dbh.conManager.ExecuteNonQuery(CommandType.Text, "INSERT INTO " + "RKACCGID" + " VALUES ('YRT41','" + VouCode + "','" + vd.GUID + "','F','E','01','1')");
+                    dbh.conManager.ExecuteNonQuery(CommandType.Text, "INSERT INTO " + "RKACCGID" + " VALUES ('YRT41','" + VouCode + "','" + (vd.GUID ?? "").Replace("'", "''") + "','F','E','01','1')");
                 else
-                    dbh.conManager.ExecuteNonQuery(CommandType.Text, "INSERT INTO " + "RKACCGID" + " VALUES ('YRT41','" + VouCode + "','" + vd.GUID + "','F','E','01')");
+                    dbh.conManager.ExecuteNonQuery(CommandType.Text, "INSERT INTO " + "RKACCGID" + " VALUES ('YRT41','" + VouCode + "','" + (vd.GUID ?? "").Replace("'", "''") + "','F','E','01')");
             }
             if (objdsync != null)
             {
@@ -204,7 +204,7 @@ namespace JalneLia.Import
                     dbh.conManager.GetData(String.Format("SELECT recno() AS SrNo FROM " + "YR" + YearNo + "\\RKACCT41" + " WHERE FIELD01 = '{0}'", VouCode), ref _dt);
                     Z01.Rows[0]["ZM01F12"] = _dt.Rows.Count > 0 ? Convert.ToInt32(_dt.Rows[0]["SrNo"]) : 0;
                     dbh.FillDBF(Z01, "'YR" + YearNo + "\\RKACCZ01'");
-                    dbh.FillDBF(ZC01, "'YR" + YearNo + "\\RKZC01'");
+                    if (ZC01 != null) { dbh.FillDBF(ZC01, "'YR" + YearNo + "\\RKZC01'"); }
                 }
             }
             dbh.conManager.ExecuteNonQuery(CommandType.Text, "DELETE FROM " + "YR" + YearNo + "\\RKACCT41" + " WHERE FIELD01 = '" + VouCode + "' ");
@@ -234,7 +234,7 @@ namespace JalneLia.Import
             else
             {
                 DataTable dt = new DataTable();
-                dbh.conManager.GetData("SELECT FIELD02 FROM " + "RKACCGID" + " WHERE FIELD01='YRT41' AND FIELD03 = '" + guid + "'", ref dt);
+                dbh.conManager.GetData("SELECT FIELD02 FROM " + "RKACCGID" + " WHERE FIELD01='YRT41' AND FIELD03 = '" + (guid ?? "").Replace("'", "''") + "'", ref dt);
                 if (dt.Rows.Count > 0)
                 {
                     strVouCode = dt.Rows[0][0].ToString();
@@ -344,6 +344,7 @@ namespace JalneLia.Import
             if (T41 != null) { T41.Rows.Clear(); T41.AcceptChanges(); }
             if (T40 != null) { T40.Rows.Clear(); T40.AcceptChanges(); }
             if (T14 != null) { T14.Rows.Clear(); T14.AcceptChanges(); }
+            if (T49 != null) { T49.Rows.Clear(); T49.AcceptChanges(); }
             if (Z01 != null) { Z01.Rows.Clear(); Z01.AcceptChanges(); }
             if (ZC01 != null) { ZC01.Rows.Clear(); ZC01.AcceptChanges(); }
             if (objT01 != null) { objT01.Reset(); }
@@ -452,6 +453,7 @@ namespace JalneLia.Import
         {
             DataRow row = Z01.NewRow();
             var _randomNo = GenRandomNo();
+            while (Z01.Select("ZM01F01 = '" + _randomNo + "'").Length > 0) { _randomNo = (Convert.ToInt64(_randomNo) + 1).ToString().PadLeft(10, '0'); }
             row["ZM01F01"] = _randomNo;
             row["ZM01F02"] = _randomNo;
             row["ZM01F03"] = "YR.RKACCM01";
