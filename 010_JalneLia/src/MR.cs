@@ -1051,10 +1051,9 @@ namespace JalneLia
                 if (CmpMain.shWeb != null)
                 {
                     gui.IsNull_shWeb = false;
-                    if (CmpMain.shWeb.um != null)
+                    if (CmpMain.shWeb.um != null && CmpMain.shWeb.um.LastSync.HasValue)
                     {
-                        // LastSync.Value throws if the nullable has no value. The outer caller
-                        // then receives the exception, because this method has no catch.
+                        // LastSync is read only when the nullable has a value.
                         DateTime tmpDate = CmpMain.shWeb.um.LastSync.Value;
                         gui.UL_LastSync = CmpMain.shWeb.um.LastSync.Value;
                     }
@@ -1065,12 +1064,18 @@ namespace JalneLia
                         if (CmpMain.shWeb.um.dm != null)
                         {
                             gui.DL_IsRunning = CmpMain.shWeb.um.dm.IsRunning;
-                            gui.DL_LastSync = CmpMain.shWeb.um.dm.LastSync.Value;
+                            if (CmpMain.shWeb.um.dm.LastSync.HasValue)
+                            {
+                                gui.DL_LastSync = CmpMain.shWeb.um.dm.LastSync.Value;
+                            }
                         }
                         if (CmpMain.shWeb.um.im != null)
                         {
                             gui.MP_IsRunning = CmpMain.shWeb.um.im.IsRunning;
-                            gui.MP_LastSync = CmpMain.shWeb.um.im.LastSync.Value;
+                            if (CmpMain.shWeb.um.im.LastSync.HasValue)
+                            {
+                                gui.MP_LastSync = CmpMain.shWeb.um.im.LastSync.Value;
+                            }
                         }
                     }
                     gui.IsNull_Sconfig = true;
