@@ -454,9 +454,8 @@ namespace JalneLia
                         {
                             objReg = new JalneLia.Model.RegisterYear();
                             objReg.SyncId = shWeb._sSetup.SyncID; objReg.NodeId = shWeb._sSetup.NodeID;
-                            // int.Parse throws on a non-numeric year number; the catch then skips
-                            // StopWebSync and shWeb stays set, so later starts report "Sync
-                            // already running!".
+                            // int.Parse throws on a non-numeric year number; the catch then calls
+                            // StopWebSync so shWeb is cleared.
                             objReg.Year = int.Parse(yrTmp._yearNo);
                             if (yrTmp._fStartDate != null) objReg.StartDate = yrTmp._fStartDate.Value.ToString("yyyy-MM-dd");
                             if (yrTmp._fEndDate != null) objReg.EndDate = yrTmp._fEndDate.Value.ToString("yyyy-MM-dd");
@@ -470,7 +469,7 @@ namespace JalneLia
                     else { shWeb = null; }
                 }
                 catch (Exception e1)
-                { GlobalClass.WriteLog(e1, LogType.MR, cmpPath); }
+                { GlobalClass.WriteLog(e1, LogType.MR, cmpPath); StopWebSync(); }
             }
             else { GlobalClass.WriteLog("Sync already running!", LogType.MR, cmpPath); }
         }
@@ -792,7 +791,6 @@ namespace JalneLia
         {
             if (GUIRequired && trIcon != null)
             {
-                trIcon.ni.Text = infomsg;
                 trIcon.ni.ShowBalloonTip(mSecTOut, titleText, infomsg, tico);
             }
         }
