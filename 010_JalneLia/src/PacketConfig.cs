@@ -433,9 +433,9 @@ namespace JalneLia
                 dtANV03.Rows.Add(12, "FIELD26", "C", 8, 0, "", "", "", "", 0, "FIELD26", 25, "Y", "", "S", "OSC");
                 dtANV03.Rows.Add(12, "FIELD27", "C", 8, 0, "", "", "", "", 0, "FIELD27", 26, "Y", "", "S", "OSC");
                 dtANV03.Rows.Add(12, "FIELD50", "N", 14, 4, "", "", "", "", 0, "FIELD50", 27, "Y", "", "S", "OSC");
-                dtANV03.Rows.Add(12, "FIELD04", "C", 8, 0, "RKACCT41", "FIELD01", "RKACCT02", "FIELD01", 0, "PARTYCode", 28, "Y", "", "S", "OSC");
-                dtANV03.Rows.Add(12, "FIELD16", "C", 1, 0, "RKACCT41", "FIELD01", "RKACCT02", "FIELD01", 0, "CDType", 0, "Y", "", "S", "OSC");
-                dtANV03.Rows.Add(12, "FIELD31", "C", 8, 0, "RKACCT41", "FIELD01", "RKACCT02", "FIELD01", 0, "CASHPARTY", 29, "Y", "", "S", "OSC");
+                dtANV03.Rows.Add(12, "FIELD04", "C", 8, 0, "RKACCT41", "FIELD01", "RKACCT02O", "FIELD01", 0, "PARTYCode", 28, "Y", "", "S", "OSC");
+                dtANV03.Rows.Add(12, "FIELD16", "C", 1, 0, "RKACCT41", "FIELD01", "RKACCT02O", "FIELD01", 0, "CDType", 0, "Y", "", "S", "OSC");
+                dtANV03.Rows.Add(12, "FIELD31", "C", 8, 0, "RKACCT41", "FIELD01", "RKACCT02O", "FIELD01", 0, "CASHPARTY", 29, "Y", "", "S", "OSC");
                 dtANV03.Rows.Add(12, "FIELD02", "C", 60, 0, "RKACCM01", "FIELD01", "RKACCT41", "FIELD04", 0, "ACCNM", 30, "Y", "", "S", "OSC");
                 // RPT02F01 goes to app S only in this packet, against "SC" for the same field in
                 // packet 5.
