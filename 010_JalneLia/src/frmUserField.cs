@@ -86,9 +86,9 @@ namespace JalneLia
                 // The file is decrypted into a temporary .mir file beside it, read into the
                 // DataSet and deleted. If the file is missing, the DataSet stays empty and no box
                 // starts ticked.
-                enc.WFA_DecryptFile(FileName, FileName.Replace(".XML", ".mir"), GlobalClass.EncryKey);
-                ds.ReadXml(FileName.Replace(".XML", ".mir"));
-                File.Delete(FileName.Replace(".XML", ".mir"));
+                enc.WFA_DecryptFile(FileName, Path.ChangeExtension(FileName, ".mir"), GlobalClass.EncryKey);
+                ds.ReadXml(Path.ChangeExtension(FileName, ".mir"));
+                File.Delete(Path.ChangeExtension(FileName, ".mir"));
             }
             int tbi=0;
             foreach (DataRow dr in dtGroup.Rows)
@@ -172,7 +172,7 @@ namespace JalneLia
                     DataTable dtData = dtSource.Copy();
                     // Only FIELD04 values C, N, D and M are listed. A pair whose rows are all
                     // other kinds gets no grid or label.
-                    dtData.DefaultView.RowFilter = "FIELD32='" + UserFieldType + "' AND FIELD07 ='" + dr["FIELD07"].ToString() + "' AND FIELD04 in ('C','N','D','M')";
+                    dtData.DefaultView.RowFilter = "FIELD32='" + UserFieldType + "' AND FIELD07 ='" + dr["FIELD07"].ToString() + "' AND FIELD31 ='" + dr["FIELD31"].ToString() + "' AND FIELD04 in ('C','N','D','M')";
                     dtData = dtData.DefaultView.ToTable(false, new string[] { "FIELD01", "FIELD02", "FIELD03", "FIELD04", "FIELD05", "FIELD06", "FIELD07", "FIELD10", "FIELD11", "FIELD30","FIELD31"});
                     dtData.Columns.Add("IsActive", typeof(int));
                     // The new IsActive column starts as null. Accepting changes here means a later
@@ -448,8 +448,8 @@ namespace JalneLia
 
                 // The plain XML goes to the .mir path first, then is encrypted into FileName.
                 // FillControl reverses these steps when loading.
-                dsWrite.WriteXml(FileName.Replace(".XML", ".mir"));
-                enc.WFA_EncryptFile(FileName.Replace(".XML", ".mir"), FileName, GlobalClass.EncryKey);
+                dsWrite.WriteXml(Path.ChangeExtension(FileName, ".mir"));
+                enc.WFA_EncryptFile(Path.ChangeExtension(FileName, ".mir"), FileName, GlobalClass.EncryKey);
                 MessageBox.Show("UserField Saved For Mobile Sync.", "Miracle", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
             // The dialog returns OK even when nothing changed and nothing was written.
@@ -467,6 +467,7 @@ namespace JalneLia
                 this.DialogResult = DialogResult.Abort;
                 MessageBox.Show("VFPoledb is not installed!", "Miracle", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 this.Close();
+                return;
             }
             UserFieldDetail UFD = new UserFieldDetail();
             DataTable dtUserFiledDetail = UFD.GenerateUserFieldDetail(CS, dbh, CurrentYear, config);
