@@ -202,6 +202,10 @@ namespace JalneLia
         private bool SaveData()
         {
             CheckSyncID();
+            if (GlobalClass.IsBlankEmptyNull(GlobalClass.SYNC_URL))
+            {
+                return false;
+            }
             SetRights sr = null;
             List<SetRights> U_righ = new List<SetRights>();
             bool IsStartSync = false;
@@ -300,7 +304,7 @@ namespace JalneLia
                             {
                                 // The device is inserted only if no row already has this FIELD05
                                 // value, and only if the table has the AM03F04 column.
-                                string query = string.Format("SELECT * FROM YR{0}\\RKANDM03 Where AM03F01='{1}'", sc.CurrentYear, drOrg[0]["Field05"].ToString().Replace("'", "''"));
+                                string query = string.Format("SELECT * FROM YR{0}\\RKANDM03 Where AM03F04='{1}'", sc.CurrentYear, drOrg[0]["Field05"].ToString().Replace("'", "''"));
                                 DataTable dtDevice = new DataTable();
                                 dbh.conManager.GetData(query, ref dtDevice);
                                 if (dtDevice.Rows.Count == 0 && dtDevice.Columns.Contains("AM03F04"))
