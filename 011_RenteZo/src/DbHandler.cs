@@ -690,6 +690,12 @@ namespace RenteZo
                             {
                                 property.SetValue(item, Convert.ToDateTime(_dt.Rows[i][property.Name]).FormatDateString("dd/MM/yyyy"), null);
                             }
+                            else if (inpType.IsEnum)
+                            {
+                                var val = Convert.ToString(_dt.Rows[i][property.Name]).Trim();
+                                if (!string.IsNullOrEmpty(val))
+                                    property.SetValue(item, Enum.Parse(inpType, val), null);
+                            }
                             else if (_dt.Columns[property.Name].DataType==typeof(string))
                             {
                                 property.SetValue(item, Convert.ToString(_dt.Rows[i][property.Name]).Trim(), null);
@@ -701,6 +707,7 @@ namespace RenteZo
                         }
                         catch(Exception ex)
                         {
+                            throw;
                         }
                     }
                     listOfObjects.Add(item);
