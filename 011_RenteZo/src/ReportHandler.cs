@@ -485,6 +485,7 @@ namespace RenteZo
                             dtLog.Rows[iCount++][logDet.Key.ToString()] = iexpd.expAmt;
                             dtLog.Rows[iCount++][logDet.Key.ToString()] = iexpd.forexExpAmt;
                         }
+                        iCount = iCount + ((dictMaxItemExpdCount[iItemCount] - expd.iexpd.Count) * 5);
                     }
                 }
             }
