@@ -175,7 +175,7 @@ namespace BelneBex.GSTR1
                                 dr["Original_Place_Of_Supply"] = Utilities.GetStateNameWithCode(b2cla.pos);
                                 dr["Revised_Invoice_Number"] = b2clainv.inum;
                                 dr["Revised_Invoice_Date"] = b2clainv.idt;
-                                dr["Invoice_Value"] = b2clainv.val;
+                                dr["Invoice_Value"] = (object)b2clainv.val ?? DBNull.Value;
                                 dr["ECommerceGSTN"] = b2clainv.etin;
                                 dr["Rate"] = b2claitm.itm_det.rt;
                                 dr["Taxable_Value"] = b2claitm.itm_det.txval;
