@@ -178,7 +178,7 @@ namespace BelneBex.GSTR1
                             drnew["Revised_Note_Number"] = item.nt_num;
                             drnew["Revised_Note_Date"] = item.nt_dt;
                             drnew["Note_Type"] = item.ntty;
-                            drnew["Note_Value"] = item.val;
+                            drnew["Note_Value"] = (object)item.val ?? DBNull.Value;
                             drnew["Rate"] = b2bItem.itm_det.rt;
                             drnew["Taxable_Value"] = b2bItem.itm_det.txval;
                             drnew["Cess_Amount"] = b2bItem.itm_det.csamt;
