@@ -79,8 +79,8 @@ namespace BelneBex.GSTR1
 
         public object FillterData(DataTable dtAll)
         {
-            // Rows are grouped by invoice number and rate. Only T52F13 is summed; every other
-            // field comes from the group's first row. For example, two rows for one invoice at
+            // Rows are grouped by invoice number and rate. T52F13 and the tax amounts are summed;
+            // every other field comes from the group's first row. For example, two rows for one invoice at
             // rate 18 with taxable values 100 and 50 become one row with 150.
             var res = (from m in dtAll.AsEnumerable()
                        group m by new { TAFIELD12 = m.Field<string>("TAFIELD12"), T52F18 = m.Field<decimal>("T52F18") } into g
@@ -95,10 +95,10 @@ namespace BelneBex.GSTR1
                            PQT53F08 = g.First()["PQT53F08"],
                            T52F13 = g.Sum(y => y.Field<decimal>("T52F13")),
                            T52F14 = g.First()["T52F14"],
-                           T52F15 = g.First()["T52F15"],
+                           T52F15 = g.Sum(y => y.Field<decimal>("T52F15")),
                            T52F16 = g.First()["T52F16"],
-                           T52F17 = g.First()["T52F17"],
-                           T52F19 = g.First()["T52F19"],
+                           T52F17 = g.Sum(y => y.Field<decimal>("T52F17")),
+                           T52F19 = g.Sum(y => y.Field<decimal>("T52F19")),
                            TAFIELD06 = g.First()["TAFIELD06"],
                            T52F18 = g.First()["T52F18"]
                        }).ToList();
@@ -250,7 +250,7 @@ namespace BelneBex.GSTR1
                                 d["Export_Type"] = exp.exp_typ;
                                 d["Invoice_Number"] = _inv.inum;
                                 d["Invoice_Date"] = _inv.idt;
-                                d["Invoice_Value"] = _inv.val;
+                                d["Invoice_Value"] = (object)_inv.val ?? DBNull.Value;
                                 d["Port_Code"] = _inv.sbpcode;
                                 d["Shipping_Bill_Number"] = _inv.sbnum;
                                 d["Shipping_Bill_Date"] = _inv.sbdt;
