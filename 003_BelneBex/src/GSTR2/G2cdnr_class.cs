@@ -107,9 +107,9 @@ namespace BelneBex.GSTR2
             return structDt;
         }
         /// <summary>
-        /// Builds the filing model grouped by supplier, then by invoice number, one item per row;
-        /// expects the columns written by GetJsonData, including flag, cflag, Checksum and
-        /// UploadBy.
+        /// Builds the filing model grouped by supplier, then by invoice and note number, one item
+        /// per row; expects the columns written by GetJsonData, including flag, cflag, Checksum
+        /// and UploadBy.
         /// </summary>
         public List<CDN> GetModel(DataTable dt)
         {
@@ -127,13 +127,14 @@ namespace BelneBex.GSTR2
                 foreach (var ctinNumber in CTINLIST)
                 {
                     List<CDNInvoice> invoiceList = new List<CDNInvoice>();
-                    List<string> INVOICELIST = dt.AsEnumerable().Where(r=> r.Field<string>("GSTIN_of_Supplier") == ctinNumber).Select(s => s.Field<string>("Invoice_Number")).Distinct().ToList();
+                    var INVOICELIST = dt.AsEnumerable().Where(r=> r.Field<string>("GSTIN_of_Supplier") == ctinNumber).Select(s => new { Inv = s.Field<string>("Invoice_Number"), Note = s.Field<string>("Note_Refund_Voucher_No") }).Distinct().ToList();
 
-                    foreach (var invoiceNumber in INVOICELIST)
+                    foreach (var noteKey in INVOICELIST)
                     {
-                        // Rows are matched on supplier and invoice number together, so the same
-                        // invoice number from two suppliers stays separate.
-                        var drList = dt.AsEnumerable().Where(r => r.Field<string>("GSTIN_of_Supplier") == ctinNumber).Where(r => r.Field<string>("Invoice_Number") == invoiceNumber);
+                        // Rows are matched on supplier, invoice number and note number together, so
+                        // the same invoice number from two suppliers, or under two notes, stays
+                        // separate.
+                        var drList = dt.AsEnumerable().Where(r => r.Field<string>("GSTIN_of_Supplier") == ctinNumber).Where(r => r.Field<string>("Invoice_Number") == noteKey.Inv && r.Field<string>("Note_Refund_Voucher_No") == noteKey.Note);
                         // CopyToDataTable throws on an empty sequence, hence the Any check first.
                         DataTable dtOneInvoice = drList.Any() ? drList.CopyToDataTable() : null;
 
@@ -141,8 +142,7 @@ namespace BelneBex.GSTR2
                         if (dtOneInvoice != null && dtOneInvoice.Rows.Count > 0)
                         {
                             // Header fields come from the first row only; later rows of the same
-                            // supplier and invoice number contribute just their item amounts, so a
-                            // differing note number or date on them is dropped.
+                            // note contribute just their item amounts.
                             jModelInvoice.inum = Convert.ToString(dtOneInvoice.Rows[0]["Invoice_Number"]);
                             jModelInvoice.idt = Convert.ToString(dtOneInvoice.Rows[0]["Invoice_Date"]);
                             jModelInvoice.ntty = Convert.ToString(dtOneInvoice.Rows[0]["Document_Type"]); //dri:document type
