@@ -958,10 +958,9 @@ namespace MelriZo
 
                 _res = GSTR1_CheckStatus(_retPeriod, 1, _yearPath);
 
-                // The status is matched as a substring of "RTF,NF", so an empty status from a
-                // failed check also passes, as would "NF" or "F". Upload goes ahead on any of
-                // these; "FIL" and every other status stop here.
-                if (!"RTF,NF".Contains(_res))
+                // Only the statuses RTF and NF go ahead; "FIL", an empty status from a failed
+                // check and every other status stop here.
+                if (!(_res == "RTF" || _res == "NF"))
                 {
                     if (_res == "FIL")
                         GlobalClass._lastError = "GSTR1 status is Filed, so can't Reset.";
@@ -1041,10 +1040,9 @@ namespace MelriZo
 
                 _res = GSTR1_CheckStatus(_retPeriod, 1, _yearPath);
 
-                // The status is matched as a substring of "RTF,NF", so an empty status from a
-                // failed check also passes this gate. Only a status outside that text stops the
-                // upload, with "FIL" given its own message.
-                if (!"RTF,NF".Contains(_res))
+                // Only the statuses RTF and NF let the upload go ahead; an empty status from a
+                // failed check stops it too, and "FIL" is given its own message.
+                if (!(_res == "RTF" || _res == "NF"))
                 {
                     if (_res == "FIL")
                         GlobalClass._lastError = "GSTR1 status is Filed, so can't Upload.";
