@@ -40,7 +40,7 @@ namespace MelriZo.Syderio_GSTR2
                                 dr["GSTIN_Of_Receipient"] = item.ctin;
                                 dr["Invoice_Number"] = item.inum;
                                 dr["Invoice_Date"] = item.idt;
-                                dr["Invoice_Value"] = item.val;
+                                dr["Invoice_Value"] = Convert.ToDouble(item.val);
                                 // The Place_Of_Supply column is typed double, so this value must
                                 // convert to a number or the assignment throws and the whole table
                                 // is discarded.
