@@ -41,9 +41,8 @@ namespace MelriZo.Syderio_GSTR2
                                 dr["GSTIN_Of_Receipient"] = item.ctin;
                                 dr["Invoice_Number"] = item.inum;
                                 dr["Invoice_Date"] = item.idt;
-                                // Invoice_Value is a double column, so non-numeric text throws
-                                // here and the whole table is lost.
-                                dr["Invoice_Value"] = item.val;
+                                // A null value is stored as 0, like the other amounts.
+                                dr["Invoice_Value"] = Convert.ToDouble(item.val);
                                 dr["Rate"] = item.rt;
                                 // A null amount is stored as 0, so a missing value looks the same
                                 // as a real zero in the report.
