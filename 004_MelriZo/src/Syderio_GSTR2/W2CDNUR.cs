@@ -40,9 +40,8 @@ namespace MelriZo.Syderio_GSTR2
                                 // column exists in this table and assigning one would throw.
                                 dr["Invoice_Number"] = item.inum;
                                 dr["Invoice_Date"] = item.idt;
-                                // Non-numeric text in this double column throws and ends in the
-                                // catch.
-                                dr["Invoice_Value"] = item.val;
+                                // A null value is stored as 0, like the other amounts.
+                                dr["Invoice_Value"] = Convert.ToDouble(item.val);
                                 dr["Rate"] = item.rt;
                                 dr["Taxable_Value"] = Convert.ToDouble(item.txval);
                                 dr["IGST_Amount"] = Convert.ToDouble(item.iamt);
