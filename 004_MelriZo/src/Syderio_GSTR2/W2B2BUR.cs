@@ -39,7 +39,7 @@ namespace MelriZo.Syderio_GSTR2
                                 dr["GSTIN_Of_Receipient"] = item.ctin;
                                 dr["Invoice_Number"] = item.inum;
                                 dr["Invoice_Date"] = item.idt;
-                                dr["Invoice_Value"] = item.val;
+                                dr["Invoice_Value"] = Convert.ToDouble(item.val);
                                 // This goes into a double column, so text that cannot convert
                                 // throws and the table is discarded.
                                 dr["Place_Of_Supply"] = item.pos;
