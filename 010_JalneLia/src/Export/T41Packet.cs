@@ -49,12 +49,12 @@ namespace JalneLia.Export
             if ((GlobalClass.IsBlankEmptyNull(_condition) == false && GlobalClass.IsBlankEmptyNull(mPacket._table.FIELD04) == false)
                 && GlobalClass.IsBlankEmptyNull(sWhr) == false)
             {
-                sWhr = string.Format(sWhr + " AND " + mPacket._table.FIELD04, _condition);
+                sWhr = string.Format(sWhr + " AND " + mPacket._table.FIELD04, _condition.Replace("'", "''"));
             }
             else if (GlobalClass.IsBlankEmptyNull(_condition) == false
                 && GlobalClass.IsBlankEmptyNull(mPacket._table.FIELD04) == false)
             {
-                sWhr = string.Format(" WHERE " + mPacket._table.FIELD04, _condition);
+                sWhr = string.Format(" WHERE " + mPacket._table.FIELD04, _condition.Replace("'", "''"));
             }
 
             dbh.conManager.GetData(sSql + sWhr, ref Dt);
