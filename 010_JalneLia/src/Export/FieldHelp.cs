@@ -24,9 +24,9 @@ namespace JalneLia.Export
 			if (File.Exists(text))
 			{
 				EncrDecrHandler encrDecrHandler = new EncrDecrHandler(sConfig.CompanyPath);
-				encrDecrHandler.WFA_DecryptFile(text, text.Replace(".XML", ".mir"), GlobalClass.EncryKey);
-				dataSet.ReadXml(text.Replace(".XML", ".mir"));
-				File.Delete(text.Replace(".XML", ".mir"));
+				encrDecrHandler.WFA_DecryptFile(text, Path.ChangeExtension(text, ".mir"), GlobalClass.EncryKey);
+				dataSet.ReadXml(Path.ChangeExtension(text, ".mir"));
+				File.Delete(Path.ChangeExtension(text, ".mir"));
 				string[] array = new string[2] { "OS_M_RKACCT02", "OS_H_RKACCT41" };
 				List<string> list = new List<string>();
 				string[] array2 = array;
