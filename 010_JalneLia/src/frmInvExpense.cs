@@ -59,9 +59,9 @@ namespace JalneLia
             {
                 DataSet ds = new DataSet();
                 EncrDecrHandler ed = new EncrDecrHandler(sConfig.CompanyPath);
-                ed.WFA_DecryptFile(path, path.Replace(".Xls", ".mir"), GlobalClass.EncryKey);
-                ds.ReadXml(path.Replace(".Xls", ".mir"));
-                File.Delete(path.Replace(".Xls", ".mir"));
+                ed.WFA_DecryptFile(path, Path.ChangeExtension(path, ".mir"), GlobalClass.EncryKey);
+                ds.ReadXml(Path.ChangeExtension(path, ".mir"));
+                File.Delete(Path.ChangeExtension(path, ".mir"));
                 if (ds.Tables.Contains(tableName))
                 {
                     foreach (DataRow dr in dt.Rows)
@@ -94,7 +94,7 @@ namespace JalneLia
             string path = StorePath(f);
             if (File.Exists(path)) { File.Delete(path); }
             if (chosen.Rows.Count == 0) { return; }
-            string tmp = path.Replace(".Xls", ".mir");
+            string tmp = Path.ChangeExtension(path, ".mir");
             chosen.WriteXml(tmp, XmlWriteMode.WriteSchema);
             new EncrDecrHandler(sConfig.CompanyPath).WFA_EncryptFile(tmp, path, GlobalClass.EncryKey);
             File.Delete(tmp);
