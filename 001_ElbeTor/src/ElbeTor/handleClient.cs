@@ -21,14 +21,14 @@ namespace ElbeTor
                 try
                 {
                     String data = sr.ReadLine();
+                    // ReadLine returns null at end of stream.
                     if (data == null)
                     {
                         tcl.Close();
                         break;
                     }
-                    // ReadLine returns null at end of stream. With no handler attached, lines are
-                    // dropped and "EXIT" is not acted on.
-                    if (data != null && eh != null)
+                    // With no handler attached, lines are dropped and "EXIT" is not acted on.
+                    if (eh != null)
                     {
                         eh(this, new ReadEventArgs(data));
                         if (data == "EXIT")

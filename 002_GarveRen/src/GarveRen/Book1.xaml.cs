@@ -126,9 +126,11 @@ namespace GarveRen
                                 objGlobal.dbHandler_Year._params.Add("FIELD15", (objGlobal.objGlobalSetupData.openFlag == "O" ? 0 : dt_Exists.Rows[0]["FIELD15"].ConvertToDecimal()) + temp[0]["FIELD15"].ConvertToDecimal());
                                 // FIELD04 grows by the incoming FIELD15 except when openFlag is
                                 // "O". FIELD26 and FIELD27 below follow the same pattern.
-                                objGlobal.dbHandler_Year._params.Add("FIELD04", dt_Exists.Rows[0]["FIELD04"].ConvertToDecimal() + (objGlobal.objGlobalSetupData.openFlag == "O" ? 0 : temp[0]["FIELD15"].ConvertToDecimal()));
+                                decimal field04 = dt_Exists.Rows[0]["FIELD04"].ConvertToDecimal() + (objGlobal.objGlobalSetupData.openFlag == "O" ? 0 : temp[0]["FIELD15"].ConvertToDecimal());
+                                objGlobal.dbHandler_Year._params.Add("FIELD04", field04);
                                 objGlobal.dbHandler_Year._params.Add("FIELD26", (objGlobal.objGlobalSetupData.openFlag == "O" ? 0 : dt_Exists.Rows[0]["FIELD26"].ConvertToDecimal()) + temp[0]["FIELD26"].ConvertToDecimal());
-                                objGlobal.dbHandler_Year._params.Add("FIELD27", dt_Exists.Rows[0]["FIELD27"].ConvertToDecimal() + (objGlobal.objGlobalSetupData.openFlag == "O" ? 0 : temp[0]["FIELD26"].ConvertToDecimal()));
+                                decimal field27 = dt_Exists.Rows[0]["FIELD27"].ConvertToDecimal() + (objGlobal.objGlobalSetupData.openFlag == "O" ? 0 : temp[0]["FIELD26"].ConvertToDecimal());
+                                objGlobal.dbHandler_Year._params.Add("FIELD27", field27);
 
                                 objGlobal.dbHandler_Year._whereParams.Add("FIELD13", _rkAcCode);
                                 objGlobal.dbHandler_Year._whereParams.Add("FIELD08", _dealerCode);
@@ -144,11 +146,11 @@ namespace GarveRen
                                     // The transaction totals are added to the values read from
                                     // dt_Exists before the first update. FIELD04 and FIELD27 also
                                     // include the opening amount written above, so it is kept.
-                                    objGlobal.dbHandler_Year._params.Add("FIELD04", dt_Exists.Rows[0]["FIELD04"].ConvertToDecimal() + (objGlobal.objGlobalSetupData.openFlag == "O" ? 0 : temp[0]["FIELD15"].ConvertToDecimal()) + _T02CrAmount);
+                                    objGlobal.dbHandler_Year._params.Add("FIELD04", field04 + _T02CrAmount);
                                     objGlobal.dbHandler_Year._params.Add("FIELD05", dt_Exists.Rows[0]["FIELD05"].ConvertToDecimal() + _T02DrAmount);
                                     objGlobal.dbHandler_Year._params.Add("FIELD09", dt_Exists.Rows[0]["FIELD09"].ConvertToDecimal() + _T02DrAmount);
                                     objGlobal.dbHandler_Year._params.Add("FIELD18", dt_Exists.Rows[0]["FIELD18"].ConvertToDecimal() + _T28CrAmount);
-                                    objGlobal.dbHandler_Year._params.Add("FIELD27", dt_Exists.Rows[0]["FIELD27"].ConvertToDecimal() + (objGlobal.objGlobalSetupData.openFlag == "O" ? 0 : temp[0]["FIELD26"].ConvertToDecimal()) + _T28CrAmount);
+                                    objGlobal.dbHandler_Year._params.Add("FIELD27", field27 + _T28CrAmount);
                                     objGlobal.dbHandler_Year._params.Add("FIELD28", dt_Exists.Rows[0]["FIELD28"].ConvertToDecimal() + _T28DrAmount);
                                     objGlobal.dbHandler_Year._params.Add("FIELD29", dt_Exists.Rows[0]["FIELD29"].ConvertToDecimal() + _T28CrAmount);
 

@@ -526,7 +526,7 @@ namespace GarveRen
         /// <summary>
         /// Doubles single quotes for use inside a quoted SQL literal. Null is returned as null.
         /// </summary>
-        private static string QuoteText(string value)
+        internal static string QuoteText(string value)
         {
             return value == null ? value : value.Replace("'", "''");
         }

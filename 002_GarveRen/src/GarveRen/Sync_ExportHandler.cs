@@ -583,13 +583,11 @@ namespace GarveRen
                 DBF.RKACCE03.ToString(), DBF.RKACCE05.ToString(), DBF.RKACCE06.ToString(), DBF.RKACCE07.ToString(), DBF.RKACCT09.ToString(), DBF.RKACCTDS.ToString()
             };
 
-            string toGuidColmunName = string.Empty, toDbfName = string.Empty, customCondition = string.Empty;
-
             foreach (string dbfName in objCommonHandler.listOfProcessedDBFToExport)
             {
                 if (!listOfExceptions.Contains(dbfName))
                 {
-                    toGuidColmunName = string.Empty; toDbfName = string.Empty; customCondition = string.Empty;
+                    string toGuidColmunName = string.Empty, toDbfName = string.Empty, customCondition = string.Empty;
                     SOLMEZA02 item = objGlobal.listOfDSYNC02.Where(i => i.SY2F03 == dbfName).SingleOrDefault();
                     if (item != null)
                     {
@@ -1269,16 +1267,13 @@ namespace GarveRen
                 listOfDBFToProcess_DeskSync.Add("RKACCT43");
                 AddExtraColumns("RKACCT43");
 
-                List<string> listOfGID = new List<string>();
-                List<string> listOfGIDWithCV = new List<string>();
-
                 foreach (DataRow dr in dsDataToExport.Tables["RKACCT43"].Rows)
                 {
                     string fld06 = dr["FIELD06"].ConvertToString();
                     if (fld06 == "C" || fld06 == "S" || fld06 == "L")
                     {
-                        listOfGID = new List<string>();
-                        listOfGIDWithCV = new List<string>();
+                        List<string> listOfGID = new List<string>();
+                        List<string> listOfGIDWithCV = new List<string>();
                         //code with challan no
                         string item = dr["FIELD04"].ConvertToString();
                         item = !string.IsNullOrEmpty(item) && item.Length >= 12 ? item.Substring(0, 12) : "";
@@ -1334,15 +1329,12 @@ namespace GarveRen
                     }
                 }
 
-                List<string> listOfGIDOnly = new List<string>();
-                listOfGID = new List<string>();
-                listOfGIDWithCV = new List<string>();
                 //handling T type
                 //66T,66R,66Y:Source
                 foreach (DataRow dr in dsDataToExport.Tables["RKACCT43"].Rows)
                 {
-                    listOfGIDWithCV = new List<string>();
-                    listOfGIDOnly = new List<string>();
+                    List<string> listOfGIDWithCV = new List<string>();
+                    List<string> listOfGIDOnly = new List<string>();
                     string fld06 = dr["FIELD06"].ConvertToString();
                     if (fld06 == "T" || fld06 == "R" || fld06 == "Y")
                     {

@@ -42,27 +42,26 @@ namespace GarveRen
                 {
                     listOfCodeReplacementS17 = eleListOfFields.OrderBy(i => i.S17F02).ToList();
 
-                    //Check DSYNC-02
-                    SOLMEZA02 objDSYNC02 = null;
                     if (dbfName == GlobalDataHolder.MasterNames.RKACCM45.ToString())
                     {
                         t17F01 = objCommonHandler.RKACCM45DBFFlag == "T" ? "FIELD01" : "FIELD22 + FIELD54";
                     }
                     else
                     {
-                        objDSYNC02 = objGlobal.listOfDSYNC02.Where(i => i.SY2F03 == dbfName).SingleOrDefault();
-                    }
+                        //Check DSYNC-02
+                        SOLMEZA02 objDSYNC02 = objGlobal.listOfDSYNC02.Where(i => i.SY2F03 == dbfName).SingleOrDefault();
 
-                    if (objDSYNC02 != null)//Fields Setup Exists in DSYNC-02
-                    {
-                        t17F01 = objDSYNC02.SY2F04;
-                    }
-                    else if (dbfName != GlobalDataHolder.MasterNames.RKACCM45.ToString())//Check SYS-14
-                    {
-                        var checkSYS14 = objGlobal.listOfSYS14.Where(i => i.FIELD01 == dbfName).SingleOrDefault();
-                        if (checkSYS14 != null)
+                        if (objDSYNC02 != null)//Fields Setup Exists in DSYNC-02
                         {
-                            t17F01 = checkSYS14.FIELD07;
+                            t17F01 = objDSYNC02.SY2F04;
+                        }
+                        else//Check SYS-14
+                        {
+                            var checkSYS14 = objGlobal.listOfSYS14.Where(i => i.FIELD01 == dbfName).SingleOrDefault();
+                            if (checkSYS14 != null)
+                            {
+                                t17F01 = checkSYS14.FIELD07;
+                            }
                         }
                     }
 

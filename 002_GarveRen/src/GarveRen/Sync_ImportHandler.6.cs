@@ -419,7 +419,6 @@ namespace GarveRen
                 string addedType = dr["FIELD15"].ConvertToString();
                 string refGuidNumber = "";
                 string forLoopCodeGuid = "";
-                bool isAccomplished = false;
                 string loopingTransNo = "";
 
                 #region Opbl Process
@@ -460,7 +459,7 @@ namespace GarveRen
                                     DataTable dtOpbl = objGlobal.GetData("RKACCT05", string.Format("SELECT *, RECNO() AS RNO FROM RKACCT05 WHERE FIELD01 = '{0}' ", opblGuid));
                                     foreach (DataRow drOpbl in dtOpbl.Rows)
                                     {
-                                        isAccomplished = false;
+                                        bool isAccomplished = false;
                                         string opblType = drOpbl["FIELD04"].ConvertToString();
                                         string opblAdded = drOpbl["FIELD15"].ConvertToString();
                                         decimal dBalance = drOpbl["FIELD10"].ConvertToString() != "" ? System.Convert.ToDecimal(drOpbl["FIELD10"]) : 0;

@@ -126,8 +126,10 @@ namespace GarveRen
                     // the third check below reads it.
                     int identify_field10 = Convert.ToInt32(Row["FIELD10"]);
 
-                    // The three checks below are independent ifs rather than else-ifs, so one row
-                    // can satisfy more than one. Any row whose FIELD35 contains "IE" is excluded
+                    // The three checks below are independent ifs rather than else-ifs, but one row
+                    // satisfies at most one: the first needs the bill-to-bill flag off, the other
+                    // two need it on, and the third cannot match after the second (see there).
+                    // Any row whose FIELD35 contains "IE" is excluded
                     // from all three. This first case covers rows without the bill-to-bill flag.
                     // Its key is FIELD31 as the table and FIELD01 as the code, compared ignoring
                     // case.

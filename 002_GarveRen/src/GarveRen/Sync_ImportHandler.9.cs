@@ -318,14 +318,14 @@ namespace GarveRen
                     {
                         string oldAccountCodeImport = row["FIELD04"].ConvertToString();
                         string prevOldAccountCodeImport = "";
-                        string invoiceTypeImport = EscapeSqlText(row["FIELD98"].ConvertToString());
-                        string invoiceNoImport = EscapeSqlText(row["FIELD99"].ConvertToString());
+                        string invoiceTypeImport = Sync_CommonHandler.QuoteText(row["FIELD98"].ConvertToString());
+                        string invoiceNoImport = Sync_CommonHandler.QuoteText(row["FIELD99"].ConvertToString());
                         string invoiceDateImport = Convert.ToDateTime(row["FIELD02"]).ToString("yyyyMMdd");
-                        string invoiceSerialImport = EscapeSqlText(row["FIELD10"].ConvertToString());
-                        string departmentImport = EscapeSqlText(row["FIELD12"].ConvertToString());
+                        string invoiceSerialImport = Sync_CommonHandler.QuoteText(row["FIELD10"].ConvertToString());
+                        string departmentImport = Sync_CommonHandler.QuoteText(row["FIELD12"].ConvertToString());
                         string invoiceValueImport = string.Format("{0:0.00}", Convert.ToDecimal(row["FIELD06"]));
 
-                        var matchedAccount = dsDataToImport.Tables["RKACCM01"].Select(string.Format(" FIELD01 = '{0}' ", EscapeSqlText(oldAccountCodeImport)));
+                        var matchedAccount = dsDataToImport.Tables["RKACCM01"].Select(string.Format(" FIELD01 = '{0}' ", Sync_CommonHandler.QuoteText(oldAccountCodeImport)));
 
                         if (matchedAccount.Count() > 0)
                         {
@@ -341,7 +341,7 @@ namespace GarveRen
                         }
                         else
                         {
-                            DataTable dtAccount = objGlobal.GetData(CONSTANT.UpperRKACCM01DBFName, string.Format("SELECT  * FROM RKACCM01 WHERE UPPER(FIELD02) = '{0}'", EscapeSqlText(prevOldAccountCodeImport)));
+                            DataTable dtAccount = objGlobal.GetData(CONSTANT.UpperRKACCM01DBFName, string.Format("SELECT  * FROM RKACCM01 WHERE UPPER(FIELD02) = '{0}'", Sync_CommonHandler.QuoteText(prevOldAccountCodeImport)));
 
                             if (dtAccount != null && dtAccount.Rows.Count > 0)
                             {
@@ -363,7 +363,7 @@ namespace GarveRen
                                                         invoiceSerialImport,
                                                         departmentImport,
                                                         invoiceValueImport,
-                                                        EscapeSqlText(newAccountCode)
+                                                        Sync_CommonHandler.QuoteText(newAccountCode)
                                                       ));
 
                         if (t41Data != null && t41Data.Rows.Count > 0)
@@ -444,11 +444,6 @@ namespace GarveRen
         }
 
         #region HelperFunctions
-
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         public string GenerateRandomString(int length)
         {
