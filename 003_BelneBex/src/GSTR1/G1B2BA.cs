@@ -132,7 +132,8 @@ namespace BelneBex.GSTR1
                 {
                     // Rows are selected by both recipient and invoice number, so one number
                     // used under two recipients stays separate for each recipient.
-                    DataTable dt_Ctin_Inum = (dt.AsEnumerable().Where(r => r.Field<string>("GSTIN_of_Recipient") == ctinNumber && r.Field<string>("Revised_Invoice_Number") == invoiceNumber).Any()) ? dt.AsEnumerable().Where(r => r.Field<string>("GSTIN_of_Recipient") == ctinNumber && r.Field<string>("Revised_Invoice_Number") == invoiceNumber).CopyToDataTable() : null;
+                    IEnumerable<DataRow> ctinInumRows = dt.AsEnumerable().Where(r => r.Field<string>("GSTIN_of_Recipient") == ctinNumber && r.Field<string>("Revised_Invoice_Number") == invoiceNumber);
+                    DataTable dt_Ctin_Inum = ctinInumRows.Any() ? ctinInumRows.CopyToDataTable() : null;
                     B2BAInvoice _objInvB2BA_Gos = new B2BAInvoice();
                     if (dt_Ctin_Inum != null && dt_Ctin_Inum.Rows.Count > 0)
                     {

@@ -260,7 +260,7 @@ namespace BelneBex.GSTR1
             if (string.IsNullOrEmpty(numericValue.Trim()))
                 series = inv_no;
             else
-                series = inv_no.EndsWith(numericValue) ? inv_no.Substring(0, inv_no.Length - numericValue.Length) : inv_no.Replace(numericValue, "");
+                series = inv_no.Substring(0, inv_no.Length - numericValue.Length);
 
             string widthKey = inv_type + "|" + series;
             if (numericValue.Length > 1 && numericValue.StartsWith("0") && (!seriesWidth.ContainsKey(widthKey) || seriesWidth[widthKey] < numericValue.Length))

@@ -94,10 +94,10 @@ namespace BelneBex.GSTR4
                         {
                             ImpItm impItm = new ImpItm();
                             // Empty taxable value, IGST and cess cells become 0.
-                            impItm.txval = filteredTable.Rows[i]["Taxable_Value"] is DBNull ? 0m : Convert.ToDecimal(filteredTable.Rows[i]["Taxable_Value"]);
+                            impItm.txval = filteredTable.Rows[i]["Taxable_Value"].ConvertToDecimal();
                             impItm.rt = Convert.ToDecimal(filteredTable.Rows[i]["Rate"]);
-                            impItm.iamt = filteredTable.Rows[i]["IGST_Amount"] is DBNull ? 0m : Convert.ToDecimal(filteredTable.Rows[i]["IGST_Amount"]);
-                            impItm.csamt = filteredTable.Rows[i]["Cess_Amount"] is DBNull ? 0m : Convert.ToDecimal(filteredTable.Rows[i]["Cess_Amount"]);
+                            impItm.iamt = filteredTable.Rows[i]["IGST_Amount"].ConvertToDecimal();
+                            impItm.csamt = filteredTable.Rows[i]["Cess_Amount"].ConvertToDecimal();
                             imps.itms.Add(impItm);
                         }
                         // Each invoice is added straight to the list with no wrapper. An empty

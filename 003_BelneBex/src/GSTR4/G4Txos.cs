@@ -48,10 +48,10 @@ namespace BelneBex.GSTR4
                 {
                     Txo txo = new Txo();
                     // Null and DBNull cells become 0.
-                    txo.rt = Convert.IsDBNull(dt.Rows[i]["Rate"]) ? 0m : Convert.ToDecimal(dt.Rows[i]["Rate"]);
-                    txo.trnovr = Convert.IsDBNull(dt.Rows[i]["Turnover"]) ? 0m : Convert.ToDecimal(dt.Rows[i]["Turnover"]);
-                    txo.camt = Convert.IsDBNull(dt.Rows[i]["CGST_Amount"]) ? 0m : Convert.ToDecimal(dt.Rows[i]["CGST_Amount"]);
-                    txo.samt = Convert.IsDBNull(dt.Rows[i]["SGST_Amount"]) ? 0m : Convert.ToDecimal(dt.Rows[i]["SGST_Amount"]);
+                    txo.rt = dt.Rows[i]["Rate"].ConvertToDecimal();
+                    txo.trnovr = dt.Rows[i]["Turnover"].ConvertToDecimal();
+                    txo.camt = dt.Rows[i]["CGST_Amount"].ConvertToDecimal();
+                    txo.samt = dt.Rows[i]["SGST_Amount"].ConvertToDecimal();
                     txos.Add(txo);
                 }
             }

@@ -90,7 +90,8 @@ namespace BelneBex.ITC04
                     objNew["UQC"] = _uqc.ContainsKey(objRow["JWTOMFGO09"].ConvertToString()) ? _uqc[objRow["JWTOMFGO09"].ConvertToString()] : "";
                     // The target column is decimal, so non-numeric quantity text throws and no
                     // table is returned.
-                    objNew["Total_Quantity"] = string.IsNullOrWhiteSpace(objRow["JWTOMFGO10"].ConvertToString()) ? (object)DBNull.Value : objRow["JWTOMFGO10"].ConvertToString();
+                    string totalQuantity = objRow["JWTOMFGO10"].ConvertToString();
+                    objNew["Total_Quantity"] = string.IsNullOrWhiteSpace(totalQuantity) ? (object)DBNull.Value : totalQuantity;
                     // "jwtomfgo11" resolves to the same column as JWTOMFGO11, through the DataRow
                     // case-insensitive name lookup.
                     objNew["Loss_UQC"] = _uqc.ContainsKey(objRow["JWTOMFGO11"].ConvertToString()) ? _uqc[objRow["jwtomfgo11"].ConvertToString()] : "";
