@@ -27,12 +27,11 @@ namespace TalraVex
                 TelegramHelperWEB helper;
                 lock (_lockTG)
                 {
-                    if (!_objTG.ContainsKey(userID))
+                    if (!_objTG.TryGetValue(userID, out helper))
                     {
-                        TelegramHelperWEB objtg = new TelegramHelperWEB(mobileNo, userID);
-                        _objTG.Add(userID, objtg);
+                        helper = new TelegramHelperWEB(mobileNo, userID);
+                        _objTG.Add(userID, helper);
                     }
-                    helper = _objTG[userID];
                 }
                 return helper.LogIn();
             }

@@ -115,8 +115,8 @@ namespace RaldeNex
                     string _result = "";
                     bool retried = false;
                     // A first reply starting with "LOGIN" drops the connection so the next pass
-                    // restores the session again. Any other reply is returned. The loop ends once no
-                    // session can be restored.
+                    // restores the session again. Any other reply, a second "LOGIN" reply included, is
+                    // returned. The loop ends once no session can be restored.
                     while (RestoreLoginSession(ref _result))
                     {
                         result = gd.sendWP(msgType, mobileNo, msg);

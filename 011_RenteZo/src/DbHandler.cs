@@ -676,38 +676,31 @@ namespace RenteZo
                     T item = Activator.CreateInstance<T>();
                     foreach (PropertyInfo property in typeof(T).GetProperties())
                     {
-                        try
+                        if (!_dt.Columns.Contains(property.Name))
+                            continue;
+
+                        if (_dt.Rows[i][property.Name] == System.DBNull.Value)
+                            continue;
+
+                        Type inpType = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
+
+                        if (inpType == typeof(string) && _dt.Columns[property.Name].DataType == typeof(DateTime))
                         {
-                            if (!_dt.Columns.Contains(property.Name))
-                                continue;
-
-                            if (_dt.Rows[i][property.Name] == System.DBNull.Value)
-                                continue;
-
-                            Type inpType = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
-
-                            if (inpType == typeof(string) && _dt.Columns[property.Name].DataType == typeof(DateTime))
-                            {
-                                property.SetValue(item, Convert.ToDateTime(_dt.Rows[i][property.Name]).FormatDateString("dd/MM/yyyy"), null);
-                            }
-                            else if (inpType.IsEnum)
-                            {
-                                var val = Convert.ToString(_dt.Rows[i][property.Name]).Trim();
-                                if (!string.IsNullOrEmpty(val))
-                                    property.SetValue(item, Enum.Parse(inpType, val), null);
-                            }
-                            else if (_dt.Columns[property.Name].DataType==typeof(string))
-                            {
-                                property.SetValue(item, Convert.ToString(_dt.Rows[i][property.Name]).Trim(), null);
-                            }
-                            else
-                            {
-                                property.SetValue(item, Convert.ChangeType(_dt.Rows[i][property.Name], inpType), null);
-                            }
+                            property.SetValue(item, Convert.ToDateTime(_dt.Rows[i][property.Name]).FormatDateString("dd/MM/yyyy"), null);
                         }
-                        catch(Exception ex)
+                        else if (inpType.IsEnum)
                         {
-                            throw;
+                            var val = Convert.ToString(_dt.Rows[i][property.Name]).Trim();
+                            if (!string.IsNullOrEmpty(val))
+                                property.SetValue(item, Enum.Parse(inpType, val), null);
+                        }
+                        else if (_dt.Columns[property.Name].DataType==typeof(string))
+                        {
+                            property.SetValue(item, Convert.ToString(_dt.Rows[i][property.Name]).Trim(), null);
+                        }
+                        else
+                        {
+                            property.SetValue(item, Convert.ChangeType(_dt.Rows[i][property.Name], inpType), null);
                         }
                     }
                     listOfObjects.Add(item);

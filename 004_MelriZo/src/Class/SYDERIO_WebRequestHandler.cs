@@ -55,7 +55,7 @@ namespace MelriZo.Class
 
                 // Success needs a 2xx HTTP status as well as a body that RestSharp could
                 // deserialize.
-                if (response.Data != null && (int)response.StatusCode >= 200 && (int)response.StatusCode < 300)
+                if (response.Data != null && response.IsSuccessful)
                 {
                     isSuccess = true;
                     // The response is written to a relative path, so the file lands in the current
@@ -105,7 +105,7 @@ namespace MelriZo.Class
                 // return.
                 var response = restClient.Execute<MelriZo.Syderio_GSTR2.GSTR2Response>(restRequest);
 
-                if (response.Data != null && (int)response.StatusCode >= 200 && (int)response.StatusCode < 300)
+                if (response.Data != null && response.IsSuccessful)
                 {
                     isSuccess = true;
                     // This shares its response file with the GSTR-1 upload, so whichever call runs

@@ -58,17 +58,18 @@ namespace MelriZo.Class
                 string[] existing_time = existing_datetime[1].Split(':');
                 // Any "PM" in the string moves hours below 12 up by 12, so "05/03/2024 02:15:30
                 // PM" gives "2024, 03, 05, 14, 15, 30". "12:xx AM" gives hour 0.
-                if (strDate.Contains("PM") && Convert.ToInt32(existing_time[0]) < 12)
+                int hour = Convert.ToInt32(existing_time[0]);
+                if (strDate.Contains("PM") && hour < 12)
                 {
-                    new_hour = Convert.ToInt32(existing_time[0]) + 12;
+                    new_hour = hour + 12;
                 }
-                else if (strDate.Contains("AM") && Convert.ToInt32(existing_time[0]) == 12)
+                else if (strDate.Contains("AM") && hour == 12)
                 {
                     new_hour = 0;
                 }
                 else
                 {
-                    new_hour = Convert.ToInt32(existing_time[0]);
+                    new_hour = hour;
                 }
                 if (isPortal)
                 {

@@ -290,18 +290,11 @@ namespace MelriZo.GUI
         {
             // Both grids share one context menu, so the focused grid decides what is copied.
             // MultiSelect is off, so at most one cell is selected.
-            if (DtGvTaxpayerDetails.Focused)
+            DataGridView grid = DtGvTaxpayerDetails.Focused ? DtGvTaxpayerDetails
+                : DtGvReturnFillingStatus.Focused ? DtGvReturnFillingStatus : null;
+            if (grid != null)
             {
-                var sel = DtGvTaxpayerDetails.SelectedCells;
-                if (sel.Count > 0)
-                {
-                    string text = Convert.ToString(sel[0].Value);
-                    if (text.Length > 0) Clipboard.SetText(text); else Clipboard.Clear();
-                }
-            }
-            else if (DtGvReturnFillingStatus.Focused)
-            {
-                var sel = DtGvReturnFillingStatus.SelectedCells;
+                var sel = grid.SelectedCells;
                 if (sel.Count > 0)
                 {
                     string text = Convert.ToString(sel[0].Value);

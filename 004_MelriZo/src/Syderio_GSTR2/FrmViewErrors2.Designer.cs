@@ -70,19 +70,9 @@ namespace MelriZo.Syderio_GSTR2
                             this.lblErrorRecordsCount.Text = dtrows.Rows[0]["ErrorRecordsCount"].ToString();                           
                             return;
                         }
-                        ClearLabels();
-                    }
-                    else
-                    {
-                        ClearLabels();
-                        return;
                     }
                 }
-                else
-                {
-                    ClearLabels();
-                    return;
-                }
+                ClearLabels();
             }
         }
 
