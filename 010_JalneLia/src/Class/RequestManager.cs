@@ -448,7 +448,6 @@ namespace JalneLia.Class
                                             DbHandler dbh_R = new DbHandler(Path.Combine(sConfig.CompanyPath, "YR" + sConfig.CurrentYear));
                                             if (dbh_R.isConnected)
                                             {
-                                                reportDetails = new DataTable();
                                                 string sql_R = string.Format("Select * from RKANDR06 where AM06F03='{0}' and AM06F02='{1}'", userReportName, dr["AM05F06"]);
                                                dbh_R.conManager.GetData(sql_R, ref reportDetails);
                                             }

@@ -237,16 +237,6 @@ namespace JalneLia.Class
                     sbString.Append(Encoding.Unicode.GetString(chrMap[256]));
                     index = index + 1;
                 }
-                else if ((index + 1) < chrList.Count && HalfChar.Contains(chrList[index]) && chrList[index + 1] != 219 && !(chrList[index + 1] == 217 && (index + 2) < chrList.Count && chrList[index + 2] == 219))
-                {
-                    sbString.Append(Encoding.Unicode.GetString(chrMap[chrList[index]]));
-                    sbString.Append(Encoding.Unicode.GetString(chrMap[256]));
-                    if (chrList[index + 1] == 243)
-                    {
-                        sbString.Append(Encoding.Unicode.GetString(chrMap[193]));
-                        index = index + 1;
-                    }
-                }
                 else if ((index + 2) < chrList.Count && HalfChar.Contains(chrList[index]) && chrList[index + 1] == 217 && chrList[index + 2] == 219)
                 {
                     sbString.Append(Encoding.Unicode.GetString(chrMap[227]));
@@ -259,6 +249,16 @@ namespace JalneLia.Class
                         temp_char_save_for_previous = 0;
                     }
                     index = index + 2;
+                }
+                else if ((index + 1) < chrList.Count && HalfChar.Contains(chrList[index]) && chrList[index + 1] != 219)
+                {
+                    sbString.Append(Encoding.Unicode.GetString(chrMap[chrList[index]]));
+                    sbString.Append(Encoding.Unicode.GetString(chrMap[256]));
+                    if (chrList[index + 1] == 243)
+                    {
+                        sbString.Append(Encoding.Unicode.GetString(chrMap[193]));
+                        index = index + 1;
+                    }
                 }
                 else if ((index + 1) < chrList.Count && HalfChar.Contains(chrList[index]) && chrList[index + 1] == 219)
                 {

@@ -147,8 +147,6 @@ namespace JalneLia.Import
 
             if (dt.Rows.Count > 0 && !string.IsNullOrEmpty(M01F01))
             {
-                dt.AsEnumerable().Where(D => Convert.ToString(D["FIELD01"]).Equals(M01F01, StringComparison.OrdinalIgnoreCase)).
-                    ToList().ForEach(D => D.SetField<string>("FIELD04", "Y"));
                 dr = dt.AsEnumerable().FirstOrDefault(D => Convert.ToString(D["FIELD01"]).Equals(M01F01, StringComparison.OrdinalIgnoreCase));
                 if (dr != null)
                 {

@@ -52,9 +52,10 @@ namespace JalneLia.Import
             }
 
             string sBalance = dbh.conManager.GetValue("SELECT FIELD10 FROM YR" + vBase.YearNo + "\\RKACCT05 WHERE Field04='X' AND Field05='" + account + "'");
-            // With no "X" row yet, one is queued with the voucher amount as the opening balance.
-            // Otherwise the amount is added directly in the database. For example, 500 + 200
-            // becomes 700.
+            // With no "X" row in the database yet, the amount is added to the "X" row an earlier
+            // call queued for the account, or, if there is none, one is queued with the voucher
+            // amount as the opening balance. Otherwise the amount is added directly in the
+            // database. For example, 500 + 200 becomes 700.
             DataRow[] queuedX = T05.Select("FIELD04 = 'X' AND FIELD05 = '" + account + "'");
             if (sBalance == "" && queuedX.Length > 0)
             {

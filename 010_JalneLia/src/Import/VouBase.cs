@@ -254,6 +254,8 @@ namespace JalneLia.Import
             int _maxId = 0;
             int.TryParse(dbh.conManager.GetValue("SELECT MAX(RECNO()) AS RNO FROM " + "YR" + YearNo + "\\RKACCZ01"), out _maxId);
             _maxId++;
+            // Numbers already used by Z01 rows that are not saved yet are skipped.
+            while (Z01.Select("ZM01F01 = '" + _maxId.ToString().PadLeft(10, '0') + "'").Length > 0) { _maxId++; }
             return _maxId.ToString().PadLeft(10, '0');
         }
 
@@ -453,7 +455,6 @@ namespace JalneLia.Import
         {
             DataRow row = Z01.NewRow();
             var _randomNo = GenRandomNo();
-            while (Z01.Select("ZM01F01 = '" + _randomNo + "'").Length > 0) { _randomNo = (Convert.ToInt64(_randomNo) + 1).ToString().PadLeft(10, '0'); }
             row["ZM01F01"] = _randomNo;
             row["ZM01F02"] = _randomNo;
             row["ZM01F03"] = "YR.RKACCM01";
