@@ -88,8 +88,8 @@ namespace BelneBex.ITC04
                     objNew["Nature_of_Transaction"] = objRow["JWTOMFGO07"].ConvertToString();
                     objNew["Description_of_Good"] = objRow["JWTOMFGO08"].ConvertToString();
                     objNew["UQC"] = _uqc.ContainsKey(objRow["JWTOMFGO09"].ConvertToString()) ? _uqc[objRow["JWTOMFGO09"].ConvertToString()] : "";
-                    // The target column is decimal, so non-numeric quantity text throws and no
-                    // table is returned.
+                    // The target column is decimal. Blank text is stored as null; other non-numeric
+                    // quantity text throws and no table is returned.
                     string totalQuantity = objRow["JWTOMFGO10"].ConvertToString();
                     objNew["Total_Quantity"] = string.IsNullOrWhiteSpace(totalQuantity) ? (object)DBNull.Value : totalQuantity;
                     // "jwtomfgo11" resolves to the same column as JWTOMFGO11, through the DataRow
