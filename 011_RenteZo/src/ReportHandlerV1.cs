@@ -119,9 +119,9 @@ namespace RenteZo
             // before any rows are written from them.
             if (minVersion != 0 && maxVersion != 0)
             {
-                if (objDict[maxVersion].voucherdet.expd != null)
+                if (objDict[maxVersion].voucherdet.expd != null && objDict[minVersion].voucherdet.expd != null)
                     ProcessVouExpensesOrder(objDict);
-                if (objDict[maxVersion].voucherdet.items != null)
+                if (objDict[maxVersion].voucherdet.items != null && objDict[minVersion].voucherdet.items != null)
                     ProcessItemExpensesOrder(objDict);
             }
             // Each entry type writes its voucher header block first. Those methods address rows
@@ -279,6 +279,7 @@ namespace RenteZo
             int maxDebitRow = 0;
             foreach (var item in objDict)
             {
+                if (item.Value.voucherdet.vouaccdet == null) continue;
                 int creditRowCount = item.Value.voucherdet.vouaccdet.Where(x => x.crdr == "Cr").Count();
                 int debitRowCount = item.Value.voucherdet.vouaccdet.Where(x => x.crdr == "Db").Count();
                 if (creditRowCount > maxCreditRow)
@@ -358,8 +359,8 @@ namespace RenteZo
                 dtLog.Rows.Add("", "Cash/Debit");
             }
             // The party rows are added if any version has party details. A version without them
-            // leaves those rows blank, but the rows below it then start at a different index for
-            // that version.
+            // leaves those rows blank, and the rows below it keep the same index for every
+            // version.
             Boolean accdet = false;
             foreach (var item in objDict)
             {
@@ -406,6 +407,8 @@ namespace RenteZo
                     dtLog.Rows[rowId++][item.Key.ToString()] = item.Value.voucherdet.acctd.gstin;
                     dtLog.Rows[rowId++][item.Key.ToString()] = item.Value.voucherdet.acctd.pan;
                 }
+                else if (accdet)
+                    rowId += 4;
                 dtLog.Rows[rowId++][item.Key.ToString()] = item.Value.voucherdet.invTypeNm;
                 if (objParameters.SubVoucherType == "N6" || objParameters.SubVoucherType == "N7")
                 {
@@ -505,7 +508,7 @@ namespace RenteZo
             Boolean expDr = false;
             foreach (var item in objDict)
             {
-                if (item.Value.voucherdet.expd.Where(x => x.expType == "R").Count() > 0)
+                if (item.Value.voucherdet.expd != null && item.Value.voucherdet.expd.Where(x => x.expType == "R").Count() > 0)
                 {
                     expDr = true;
                     break;
@@ -519,7 +522,7 @@ namespace RenteZo
                 foreach (var item in objDict)
                 {
                     rowId = startRow;
-                    var dr = item.Value.voucherdet.expd.Where(x => x.expType == "R").FirstOrDefault();
+                    var dr = item.Value.voucherdet.expd == null ? null : item.Value.voucherdet.expd.Where(x => x.expType == "R").FirstOrDefault();
                     if (dr != null)
                     {
                         dtLog.Rows[rowId++][item.Key.ToString()] = dr.expAcc;
@@ -542,6 +545,7 @@ namespace RenteZo
             int maxDebitRow = 0;
             foreach (var item in objDict)
             {
+                if (item.Value.voucherdet.vouaccdet == null) continue;
                 int creditRowCount = item.Value.voucherdet.vouaccdet.Where(x => x.crdr == "Cr").Count();
                 int debitRowCount = item.Value.voucherdet.vouaccdet.Where(x => x.crdr == "Db").Count();
                 if (creditRowCount > maxCreditRow)
@@ -678,7 +682,8 @@ namespace RenteZo
                         }
                     }
                 }
-                var cgst = item.Value.voucherdet.expd.Where(x => x.expId == "GAS00001").FirstOrDefault();
+                rowCreditId = rowDebitId + 2;
+                var cgst = (item.Value.voucherdet.expd ?? new List<ModelClass.ExpenseDetails>()).Where(x => x.expId == "GAS00001").FirstOrDefault();
                 if (cgst != null)
                 {
                     dtLog.Rows[rowCreditId++][item.Key.ToString()] = cgst.expAcc;
@@ -691,7 +696,7 @@ namespace RenteZo
                     // aligned with their labels.
                     rowCreditId += 3;
                 }
-                var sgst = item.Value.voucherdet.expd.Where(x => x.expId == "GAS00002").FirstOrDefault();
+                var sgst = (item.Value.voucherdet.expd ?? new List<ModelClass.ExpenseDetails>()).Where(x => x.expId == "GAS00002").FirstOrDefault();
                 if (sgst != null)
                 {
                     dtLog.Rows[rowCreditId++][item.Key.ToString()] = sgst.expAcc;
@@ -702,7 +707,7 @@ namespace RenteZo
                 {
                     rowCreditId += 3;
                 }
-                var igst = item.Value.voucherdet.expd.Where(x => x.expId == "GAS00003").FirstOrDefault();
+                var igst = (item.Value.voucherdet.expd ?? new List<ModelClass.ExpenseDetails>()).Where(x => x.expId == "GAS00003").FirstOrDefault();
                 if (igst != null)
                 {
                     dtLog.Rows[rowCreditId++][item.Key.ToString()] = igst.expAcc;
@@ -720,6 +725,7 @@ namespace RenteZo
             int maxDebitRow = 0;
             foreach (var item in objDict)
             {
+                if (item.Value.voucherdet.vouaccdet == null) continue;
                 int debitRowCount = item.Value.voucherdet.vouaccdet.Where(x => x.crdr == "Db").Count();
                 if (debitRowCount > maxDebitRow)
                     maxDebitRow = debitRowCount;
@@ -923,7 +929,7 @@ namespace RenteZo
                 int maxExpCols = 0;
                 foreach (var item in objDict)
                 {
-                    if (item.Value.voucherdet.items.Count >= i)
+                    if (item.Value.voucherdet.items != null && item.Value.voucherdet.items.Count >= i)
                     {
 
                         if (item.Value.voucherdet.items[i - 1].iexpd != null)
@@ -1044,7 +1050,7 @@ namespace RenteZo
             {
                 // Voucher-level expenses are shown only when they have an account and a non-zero
                 // amount. Each gets two rows, and the labels go into the p columns per version.
-                int eMaxRow = item.Value.voucherdet.expd.Where(x => x.expAcc != null && x.expAmt != 0).Count();
+                int eMaxRow = item.Value.voucherdet.expd == null ? 0 : item.Value.voucherdet.expd.Where(x => x.expAcc != null && x.expAmt != 0).Count();
                 if (eMaxRow > maxExpRow)
                     maxExpRow = eMaxRow;
             }
@@ -1057,7 +1063,7 @@ namespace RenteZo
             foreach (var item in objDict)
             {
                 rowIdEx = rowId;
-                foreach (var dr in item.Value.voucherdet.expd)
+                foreach (var dr in item.Value.voucherdet.expd ?? new List<ModelClass.ExpenseDetails>())
                 {
                     if (dr.expAcc != null && dr.expAmt != 0)
                     {
@@ -1182,6 +1188,8 @@ namespace RenteZo
                     dtLog.Rows[rowId++][item.Key.ToString()] = item.Value.voucherdet.acctd.gstin;
                     dtLog.Rows[rowId++][item.Key.ToString()] = item.Value.voucherdet.acctd.pan;
                 }
+                else if (isPartyAdd)
+                    rowId += 5;
                 if (isShipToPartyAdd && item.Value.voucherdet.shipto != null)
                 {
                     rowId++;
@@ -1190,6 +1198,8 @@ namespace RenteZo
                     dtLog.Rows[rowId++][item.Key.ToString()] = item.Value.voucherdet.shipto.gstin;
                     dtLog.Rows[rowId++][item.Key.ToString()] = item.Value.voucherdet.shipto.pan;
                 }
+                else if (isShipToPartyAdd)
+                    rowId += 5;
                 if (isEcomPartyAdd && item.Value.voucherdet.ecomm != null)
                 {
                     rowId++;
@@ -1198,6 +1208,8 @@ namespace RenteZo
                     dtLog.Rows[rowId++][item.Key.ToString()] = item.Value.voucherdet.ecomm.gstin;
                     dtLog.Rows[rowId++][item.Key.ToString()] = item.Value.voucherdet.ecomm.pan;
                 }
+                else if (isEcomPartyAdd)
+                    rowId += 5;
                 if (objParameters.IsMultiCurrency)
                 {
                     dtLog.Rows[rowId++][item.Key.ToString()] = item.Value.voucherdet.forexCurrency;
@@ -1377,7 +1389,7 @@ namespace RenteZo
                 int maxExpCols = 0;
                 foreach (var item in objDict)
                 {
-                    if (item.Value.voucherdet.items.Count >= i)
+                    if (item.Value.voucherdet.items != null && item.Value.voucherdet.items.Count >= i)
                     {
 
                         if (item.Value.voucherdet.items[i - 1].iexpd != null)
@@ -1614,9 +1626,9 @@ namespace RenteZo
 
                 int minId = 0;
                 int maxId = 0;
-                if (objDict[minVersion].voucherdet.expd != null)
+                if (objDict[minVersion].voucherdet.items[i].iexpd != null)
                     minExpCols = objDict[minVersion].voucherdet.items[i].iexpd.Count;
-                if (objDict[maxVersion].voucherdet.expd != null)
+                if (objDict[maxVersion].voucherdet.items[i].iexpd != null)
                     maxExpCols = objDict[maxVersion].voucherdet.items[i].iexpd.Count;
                 if (minExpCols >= maxExpCols)
                 {
@@ -1628,7 +1640,8 @@ namespace RenteZo
                     minId = maxVersion;
                     maxId = minVersion;
                 }
-                ProcessExpensesOrderA(objDict[maxId].voucherdet.items[i].iexpd, objDict[minId].voucherdet.items[i].iexpd);
+                if (objDict[maxId].voucherdet.items[i].iexpd != null && objDict[minId].voucherdet.items[i].iexpd != null)
+                    ProcessExpensesOrderA(objDict[maxId].voucherdet.items[i].iexpd, objDict[minId].voucherdet.items[i].iexpd);
             }
         }
 

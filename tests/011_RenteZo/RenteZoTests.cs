@@ -88,6 +88,15 @@ namespace Enterprise.Tests.RenteZo
             return dt.Rows.Cast<DataRow>().First(r => Convert.ToString(r["p2"]) == label);
         }
 
+        // Rewrites the stored snapshot of one version, as an older release or the host saved it.
+        static void StoreVersion(string company, int version, Action<global::RenteZo.ModelClass.VoucherDetails> edit)
+        {
+            string year = Path.Combine(company, "YR1");
+            var model = JsonConvert.DeserializeObject<global::RenteZo.ModelClass.VoucherModel>(Convert.ToString(Query(year, "SELECT T64F05 FROM RKACCT64 WHERE T64F03 = " + version).Rows[0][0]));
+            edit(model.voucherdet);
+            Exec(year, "UPDATE RKACCT64 SET T64F05 = '" + JsonConvert.SerializeObject(model) + "' WHERE T64F03 = " + version);
+        }
+
         [Fact]
         public void AddVoucherLog_TwoCallsSaveVersionsOneAndTwo()
         {
@@ -172,6 +181,42 @@ namespace Enterprise.Tests.RenteZo
             string company = AddAndEdit();
             DataTable dt = new global::RenteZo.ReportHandlerV1(ReportParams(company, entType)).GenerateLogComparisionData();
             Assert.NotNull(Row(dt, label));
+        }
+
+        [Theory]
+        [InlineData("A", "vouaccdet")]
+        [InlineData("J", "vouaccdet")]
+        [InlineData("R", "vouaccdet")]
+        [InlineData("R", "expd")]
+        [InlineData("C", "expd")]
+        [InlineData("P", "expd")]
+        [InlineData("P", "items")]
+        [InlineData("P", "iexpd")]
+        [InlineData("", "items")]
+        public void Comparison_OlderVersionSavedWithoutAListStillCompares(string entType, string list)
+        {
+            string company = AddAndEdit();
+            StoreVersion(company, 1, v =>
+            {
+                if (list == "iexpd")
+                    v.items[0].iexpd = null;
+                else
+                    typeof(global::RenteZo.ModelClass.VoucherDetails).GetProperty(list).SetValue(v, null);
+            });
+            DataTable dt = new global::RenteZo.ReportHandlerV1(ReportParams(company, entType)).GenerateLogComparisionData();
+            Assert.Equal(500m, Convert.ToDecimal(Row(dt, "Voucher Amount")["2"]));
+        }
+
+        // Version 1 was saved without party details: its later rows stay beside their own labels.
+        [Fact]
+        public void Comparison_VersionWithoutPartyKeepsItsRowsInPlace()
+        {
+            string company = AddAndEdit();
+            StoreVersion(company, 1, v => v.acctd = null);
+            DataTable dt = new global::RenteZo.ReportHandlerV1(ReportParams(company, "C")).GenerateLogComparisionData();
+            Assert.Equal("", Convert.ToString(Row(dt, "Party Name")["1"]));
+            Assert.Equal("B2B", Row(dt, "Invoice Type")["1"]);
+            Assert.Equal("B2B", Row(dt, "Invoice Type")["2"]);
         }
 
         [Fact]
