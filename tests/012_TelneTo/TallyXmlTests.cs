@@ -3,11 +3,14 @@ using System.Data.OleDb;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Xml;
 using System.Xml.Linq;
 using TelneTo;
+using TelneTo.Class;
 using TelneTo.Tally_XML;
 using Xunit;
+using Ui = Enterprise.Tests.LorbeDor.Ui;
 
 namespace Enterprise.Tests.TelneTo
 {
@@ -160,6 +163,22 @@ namespace Enterprise.Tests.TelneTo
             Assert.Equal(0m, entries.Sum(Amt));
             var bank = entries.Single(e => (string)e.Element("LEDGERNAME") == "City Bank");
             Assert.Equal("445566", (string)bank.Element("BANKALLOCATIONS.LIST").Element("INSTRUMENTNUMBER"));
+        }
+
+        // The export's worker may end before its progress dialog is up (a missing folder fails at
+        // once); the dialog then closes as it shows, at each export.
+        [Fact]
+        public void ProgressDialog_ClosedBeforeItShows_ClosesAtEachExport()
+        {
+            var dlg = new DDialog("");
+            for (int i = 0; i < 2; i++)
+                Ui.Drive(() =>
+                {
+                    var worker = new Thread(() => dlg.CloseDlg());
+                    worker.Start();
+                    worker.Join();
+                    dlg.ShowDlg();
+                });
         }
 
         [Fact]

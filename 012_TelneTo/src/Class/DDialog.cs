@@ -7,6 +7,8 @@ namespace TelneTo.Class
     {
         FrmProgress fpg;
         string _title = "";
+        readonly object _sync = new object();
+        bool _closeRequested;
 
         public DDialog(string title)
         {
@@ -18,13 +20,30 @@ namespace TelneTo.Class
             if (fpg == null || fpg.IsDisposed)
             {
                 fpg = new FrmProgress();
+                fpg.Shown += (s, e) =>
+                {
+                    lock (_sync)
+                    {
+                        if (!_closeRequested)
+                            return;
+                        _closeRequested = false;
+                    }
+                    // Posted, as Mono raises no Shown on the next show of a form closed inside it.
+                    ((Form)s).BeginInvoke(new MethodInvoker(((Form)s).Close));
+                };
             }
             fpg.ShowDialog();
         }
         public void CloseDlg()
         {
-            if (fpg == null)
-                return;
+            lock (_sync)
+            {
+                if (fpg == null || !fpg.IsHandleCreated)
+                {
+                    _closeRequested = true;
+                    return;
+                }
+            }
 
             if (fpg.InvokeRequired)
             {
