@@ -99,6 +99,7 @@ namespace TelneTo
                 var bw = new System.ComponentModel.BackgroundWorker();
                 bw.DoWork += new System.ComponentModel.DoWorkEventHandler(BwXML_DoWork);
                 bw.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(BwXML_RunWorkerCompleted);
+                isGenerate = false;
                 bw.RunWorkerAsync(new object[] { dbPath, exportFilePath, exportType });
                 GlobalClass.ddl.ShowDlg();
                 GlobalClass.ddl.ChangeTitle("Exporting XML File");
@@ -108,7 +109,7 @@ namespace TelneTo
                 GlobalClass.WriteLog(ex, GlobalClass.LogType.Error);
             }
 
-            return Convert.ToInt32(result);
+            return Convert.ToInt32(result && isGenerate);
         }
 
         private static void BwXML_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
