@@ -112,6 +112,17 @@ namespace Enterprise.Tests.TelneTo
             Assert.Equal("Grains", (string)doc.Descendants("STOCKGROUP").Single().Attribute("NAME"));
         }
 
+        // A code shorter than its char column comes back padded, as FoxPro keeps it.
+        [Fact]
+        public void MasterExport_ShortItemCode_ItemKeepsItsDetails()
+        {
+            string f = Company();
+            Sql(f, "UPDATE rkaccm21 SET FIELD01 = 'I01'", "UPDATE rkacpmb2 SET MB2F01 = 'I01'");
+            var item = Export(f, "M").Descendants("STOCKITEM").Single();
+            Assert.Equal("Basmati Rice", (string)item.Attribute("NAME"));
+            Assert.Equal("Grains", (string)item.Element("PARENT"));
+        }
+
         [Fact]
         public void VoucherExport_SalesAndReceiptBalanceAndUnhandledTypesStayOut()
         {

@@ -663,8 +663,8 @@ namespace TelneTo.Tally_XML.Master
                     {
                         TALLYMESSAGE item = new TALLYMESSAGE();
 
-                        // Rows are matched to the distinct code list by exact ItemCode.
-                        var filterItems = dtitem.AsEnumerable().Where(r => r.Field<string>("ItemCode") == itemCode);
+                        // Rows are matched to the distinct code list by trimmed ItemCode.
+                        var filterItems = dtitem.AsEnumerable().Where(r => r.Field<string>("ItemCode")?.Trim() == itemCode);
 
                         // Same empty-sequence guard as for bills. Cloning an empty table keeps
                         // Rows.Count at 0, so the item body is skipped.
@@ -832,7 +832,7 @@ namespace TelneTo.Tally_XML.Master
                             if (dtbatch_loc != null)
                             {
                          
-                                var filterBatchLoc = dtbatch_loc.AsEnumerable().Where(r => r.Field<string>("ItemCode") == itemCode);
+                                var filterBatchLoc = dtbatch_loc.AsEnumerable().Where(r => r.Field<string>("ItemCode")?.Trim() == itemCode);
 
                                 // Same guard for batches. An item with no batch rows still gets an
                                 // empty BATCHALLOCATIONSLIST, because dtbatch_loc is not null.
