@@ -176,6 +176,38 @@ namespace Enterprise.Tests.TelneTo
             Assert.Equal("445566", (string)bank.Element("BANKALLOCATIONS.LIST").Element("INSTRUMENTNUMBER"));
         }
 
+        // The invoice's own party row (RKACCT08) gives the GSTIN; a discount, the smallest ledger row,
+        // is debited, and the batch keeps the sign of its credited item.
+        [Fact]
+        public void VoucherExport_PartyGstinFromInvoiceAndBatchSignOfItem()
+        {
+            string f = Company();
+            Sql(f,
+                "INSERT INTO rkaccm01 (FIELD01, FIELD02, FIELD05, FIELD07, FIELD08, Ei_guid) VALUES ('A0000005', 'Discount Allowed', 'G0000001', 'EX', '1', '" + G2 + "')",
+                "CREATE TABLE rkacct41 (FIELD01 C(10), FIELD02 D, FIELD06 N(14,2), FIELD10 C(16), FIELD11 D, FIELD12 C(16), FIELD14 C(1), FIELD80 C(2), FIELD98 C(2), FIELD99 C(2), Ei_guid C(32))",
+                "INSERT INTO rkacct41 (FIELD01, FIELD02, FIELD06, FIELD12, FIELD14, FIELD98, FIELD99, Ei_guid) VALUES ('SS00000001', {^2024-05-10}, 108, 'INV/1', 'Y', 'S1', 'SS', '" + G1 + "')",
+                "CREATE TABLE rkacct52 (T52F01 C(10), T52F03 C(1), T52F06 C(1), T52F11 C(2))",
+                "INSERT INTO rkacct52 (T52F01, T52F03, T52F06, T52F11) VALUES ('SS00000001', '1', '1', '27')",
+                "CREATE TABLE rkacct53 (T53F01 C(10), T53F11 C(4))",
+                "CREATE TABLE rkacct01 (FIELD01 C(10), FIELD02 D, FIELD03 C(8), FIELD05 N(14,2), FIELD06 C(1), FIELD09 C(4), FIELD15 C(10), FIELD21 C(2))",
+                "INSERT INTO rkacct01 (FIELD01, FIELD02, FIELD03, FIELD05, FIELD06, FIELD09, FIELD21) VALUES ('SS00000001', {^2024-05-10}, 'A0000001', 108, 'D', '0001', 'PR')",
+                "INSERT INTO rkacct01 (FIELD01, FIELD02, FIELD03, FIELD05, FIELD06, FIELD09, FIELD21) VALUES ('SS00000001', {^2024-05-10}, 'A0000002', 100, 'C', '0002', 'TS')",
+                "INSERT INTO rkacct01 (FIELD01, FIELD02, FIELD03, FIELD05, FIELD06, FIELD09, FIELD21) VALUES ('SS00000001', {^2024-05-10}, 'A0000003', 18, 'C', '0003', 'TX')",
+                "INSERT INTO rkacct01 (FIELD01, FIELD02, FIELD03, FIELD05, FIELD06, FIELD09, FIELD21) VALUES ('SS00000001', {^2024-05-10}, 'A0000005', 10, 'D', '0004', 'EX')",
+                "CREATE TABLE rkacct02 (FIELD01 C(10), FIELD03 C(8), FIELD05 C(1), FIELD06 N(12,3), FIELD07 N(12,2), FIELD08 N(14,2), FIELD09 C(4), FIELD11 C(10), FIELD16 C(8), FIELD19 C(1), FIELD20 C(8), T02F46 N(14,2))",
+                "INSERT INTO rkacct02 (FIELD01, FIELD03, FIELD05, FIELD06, FIELD07, FIELD08, FIELD09, FIELD11, FIELD16, FIELD20) VALUES ('SS00000001', 'I0000001', 'C', 2, 50, 100, '0001', 'B0000001', 'A0000002', 'L0000001')",
+                "INSERT INTO rkacct11 (FIELD01, FIELD02, FIELD03, FIELD04, FIELD08, FIELD12, FIELD13) VALUES ('B0000001', 'LOT-7', 45, 10, 'I0000001', {^2024-01-15}, 'L0000001')",
+                "CREATE TABLE rkacct65 (FIELD01 C(10), FIELD06 N(12,3), FIELD07 N(12,2), FIELD08 N(14,2), FIELD09 C(4))",
+                "CREATE TABLE rkacct08 (FIELD01 C(10), FIELD02 C(40), FIELD03 C(20), FIELD04 C(20), FIELD05 C(20), FIELD06 C(40), FIELD07 C(40), FIELD08 C(40), FIELD10 C(6), FIELD11 C(15), T08F12 C(10), T08F13 C(15), T08F14 C(2), T08F15 C(30), T08F16 C(12), T08F17 C(1), T08F18 C(15), T08F20 C(21))",
+                "INSERT INTO rkacct08 (FIELD01, FIELD02, T08F13, T08F14, T08F15, T08F17) VALUES ('SS00000001', 'Ravi Stores', '27BBBPB5678B1Z3', '27', 'Maharashtra', 'R')");
+            var sale = Export(f, "T").Descendants("VOUCHER").Single();
+
+            Assert.Equal("27BBBPB5678B1Z3", (string)sale.Element("PARTYGSTIN"));
+            var line = sale.Elements("INVENTORYENTRIES.LIST").Single();
+            Assert.Equal(100m, Amt(line));
+            Assert.Equal(100m, Amt(line.Element("BATCHALLOCATIONS.LIST")));
+        }
+
         // The export's worker may end before its progress dialog is up (a missing folder fails at
         // once); the dialog then closes as it shows, at each export.
         [Fact]

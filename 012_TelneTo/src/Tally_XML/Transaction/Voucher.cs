@@ -676,7 +676,7 @@ namespace TelneTo.Tally_XML.Transaction
                                             objMsg.VOUCHER.PARTYNAME = dr1["LedgerName"].ConvertToString();
                                             objMsg.VOUCHER.PARTYLEDGERNAME = dr1["LedgerName"].ConvertToString();
                                             objMsg.VOUCHER.BASICBASEPARTYNAME = dr1["LedgerName"].ConvertToString();
-                                            objMsg.VOUCHER.PARTYGSTIN = dr1["GSTIN"].ConvertToString();
+                                            if (T08 == null || T08.Rows.Count == 0 || !T08.AsEnumerable().Any(r => r.Field<string>("Vno") == vcode)) objMsg.VOUCHER.PARTYGSTIN = dr1["GSTIN"].ConvertToString();
                                             if (T08 == null || T08.Rows.Count == 0)
                                             {
                                                 objMsg.VOUCHER.GSTREGISTRATIONTYPE = (dr1["PartyRegType"].ConvertToString() == "R" ? "Regular" : (dr1["PartyRegType"].ConvertToString() == "C" ? "Composition" : (dr1["PartyRegType"].ConvertToString() == "S" ? "Consumer" : "Unregistered")));
@@ -1057,9 +1057,8 @@ namespace TelneTo.Tally_XML.Transaction
                                         if (dtBatchRow.Rows.Count > 0)
                                         {
                                             List<BATCHALLOCATIONSLIST> lstbatchalloc = new List<BATCHALLOCATIONSLIST>();
-                                            // Passes the CrDr left from the last ledger row of the
-                                            // voucher, not the item's own CrDr.
-                                            lstbatchalloc = this.GetBatchAllocationDetails(dtBatchRow, crdrT02);
+                                            // Passes the item's own CrDr.
+                                            lstbatchalloc = this.GetBatchAllocationDetails(dtBatchRow, t02crdr);
                                             objAdqInvValOut.BATCHALLOCATIONSLIST = lstbatchalloc;
                                         }
                                     }
