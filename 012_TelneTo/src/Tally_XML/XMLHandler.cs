@@ -97,7 +97,7 @@ namespace TelneTo.Tally_XML
             catch (Exception ex)
             {
                 GlobalClass.WriteLog(ex, GlobalClass.LogType.Error);
-                return model;
+                throw;
             }
         }
 
@@ -132,7 +132,7 @@ namespace TelneTo.Tally_XML
             catch (Exception ex)
             {
                 GlobalClass.WriteLog(ex, GlobalClass.LogType.Error);
-                return model;
+                throw;
             }
         }
     }
