@@ -109,7 +109,8 @@ namespace LorbeDor.APIHandler
                     GlobalClass.WriteLog(Ex, LogType.Error, CmpPath);
                 }
             }
-            // The result is always true; failures show only in returnMsg and the log.
+            // The result is false when every attempt fails; details show in returnMsg and the log.
+            bRes = trycnt < 15;
             return bRes;
         }
 
@@ -170,7 +171,7 @@ namespace LorbeDor.APIHandler
                         fs.Read(bty, 0, Convert.ToInt32(bytecnt));
                         if (GlobalClass.GetHasValue(bty) != arrchkinfo[1].ToString())
                         {
-                            DeleteTmpFile(_Filepath);
+                            DeleteTmpFile(FileName);
                             bytecnt = 0;
                         }
                     }
