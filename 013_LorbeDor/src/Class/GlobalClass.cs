@@ -145,8 +145,11 @@ namespace LorbeDor.Class
                     {
                         if (File.Exists(Path.Combine(ImageFolderPath, item[ImageColumnName]?.ToString())))
                         {
-                            var img = Image.FromFile(Path.Combine(ImageFolderPath, item[ImageColumnName]?.ToString())).GetThumbnailImage(100, 100, () => false, IntPtr.Zero);
-                            wsSheet1.Drawings.AddPicture(noOfRow + "_" +  item[ImageColumnName]?.ToString(), img).SetPosition(noOfRow, 0, ImgColName, 0);
+                            using (var fullImg = Image.FromFile(Path.Combine(ImageFolderPath, item[ImageColumnName]?.ToString())))
+                            using (var img = fullImg.GetThumbnailImage(100, 100, () => false, IntPtr.Zero))
+                            {
+                                wsSheet1.Drawings.AddPicture(noOfRow + "_" +  item[ImageColumnName]?.ToString(), img).SetPosition(noOfRow, 0, ImgColName, 0);
+                            }
                         }
 
                         noOfRow++;
