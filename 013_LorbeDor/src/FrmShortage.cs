@@ -143,6 +143,7 @@ namespace LorbeDor
                         lblOrderDate.Text = "";
                         lblPartyName.Text = "";
                         MessageBox.Show("Order Not found.", "Raw Material Shortage", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        btnApprove.Enabled = false;
                         return;
                     }
 
@@ -234,7 +235,7 @@ namespace LorbeDor
 
         private void frmShortage_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Control && e.KeyCode == Keys.Enter)
+            if (e.Control && e.KeyCode == Keys.Enter && btnApprove.Enabled)
             {
                 btnApprove.Focus();
                 btnApprove_Click(btnApprove, new EventArgs());

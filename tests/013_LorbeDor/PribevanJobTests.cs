@@ -96,6 +96,16 @@ namespace Enterprise.Tests.LorbeDor
         }
 
         [Fact]
+        public void ApprovedOrder_CtrlEnterWritesNoLog()
+        {
+            cmp.Exec(@"UPDATE YR\RKACCT41 SET FIELD75 = '0'");
+            Ui.Drive(() => LMS.RawMaterialSortage(cmp.Path, "24", "ORD000000001", true, "USR1"),
+                Ui.Answer("OK"),
+                Ui.On<frmShortage>(f => { Ui.Call(f, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.Enter)); f.Close(); }));
+            Assert.Equal(0, cmp.Query(@"SELECT ZM01F01 FROM YR\RKACCZ01").Rows.Count);
+        }
+
+        [Fact]
         public void StockReport_ExportsProducibleQuantityToSheet()
         {
             cmp.Exec(@"UPDATE YR\RKACPMB2 SET MB2F98 = 300 WHERE MB2F01 = 'R0000001'", @"UPDATE YR\RKACCT41 SET FIELD75 = '0'");
