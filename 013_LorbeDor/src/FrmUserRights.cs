@@ -113,7 +113,7 @@ namespace LorbeDor
                     }
                     if (mFileData.Contains(",sqlite,"))
                     {
-                        SQLite = false;
+                        SQLite = true;
                     }
                     break;
                 }
@@ -281,7 +281,7 @@ namespace LorbeDor
                         // items must still be the list that FillGrid loaded.
                         if (ANDRPLST && GE000132 && PricelistID.ContainsKey(item.Trim()))
                         {
-                            dbh.InsertANDR02Request("RKACCM24", "A", "S", CurrentYear, item, colPLSID.Items[PricelistID[item]].ToString(), "", AppName);
+                            dbh.InsertANDR02Request("RKACCM24", "A", "S", CurrentYear, item, colPLSID.Items[PricelistID[item.Trim()]].ToString(), "", AppName);
                         }
                         k++;
                     }
