@@ -366,6 +366,10 @@ namespace LorbeDor
                                                                 for (int m = 1; m <= dtcost.Rows.Count; m++)
                                                                 {
                                                                     excelRowNo = m + 2;
+                                                                    if (worksheet.Cells[excelRowNo, 3].Value == null)
+                                                                    {
+                                                                        continue;
+                                                                    }
                                                                     DataRow[] dtr = dtcost.Select("FIELD01 = '" + worksheet.Cells[excelRowNo, 3].Value.ToString() + "'");
                                                                     if (dtr.Length == 1)
                                                                     {
