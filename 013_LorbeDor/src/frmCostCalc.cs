@@ -482,6 +482,10 @@ namespace LorbeDor
                             for (int x = 1, xlsx = x + 2; x <= this.dtcost.Rows.Count && xlsx <= worksheet.Dimension.Rows; x++, xlsx = x + 2)
                             {
                                 DataRow[] dtSelectedRow = new DataRow[] { };
+                                if (worksheet.Cells[xlsx, 3].Value == null)
+                                {
+                                    continue;
+                                }
                                 // Sheet rows are matched to cost rows by item code in column C,
                                 // not by position, so sorting rows in the workbook is harmless. A
                                 // row is updated only when exactly one cost row has that code.
