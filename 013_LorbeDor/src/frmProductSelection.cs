@@ -127,6 +127,7 @@ namespace LorbeDor
             }
             // Keeps only the shown columns. M26f02 and M27f02 are present only when their panel is
             // enabled, and the set-up below checks for them.
+            dtProducts.DefaultView.RowFilter = "";
             dtProducts = dtProducts.DefaultView.ToTable(false, VisibleColumns.ToArray());
             bs.DataSource = dtProducts;
             dgvProducts.DataSource = bs;

@@ -104,6 +104,31 @@ namespace Enterprise.Tests.LorbeDor
         }
 
         [Fact]
+        public void ProductSelection_WithGroupsKeepsUngroupedTicks()
+        {
+            cmp.Exec(@"CREATE TABLE YR\RKACCM21 (FIELD01 C(8), FIELD02 C(40), FIELD11 C(8), FIELD12 C(8), FIELD40 C(20))",
+                     @"CREATE TABLE YR\RKACCM26 (M26F01 C(8), M26F02 C(30))",
+                     @"CREATE TABLE YR\RKACCM27 (M27F01 C(8), M27F02 C(30))",
+                     @"INSERT INTO YR\RKACCM26 (M26F01, M26F02) VALUES ('G0000001', 'Beverages')",
+                     @"INSERT INTO YR\RKACCM21 (FIELD01, FIELD02, FIELD11, FIELD12, FIELD40) VALUES ('P0000001', 'Tea 1kg', 'G0000001', '', 'TEA')",
+                     @"INSERT INTO YR\RKACCM21 (FIELD01, FIELD02, FIELD11, FIELD12, FIELD40) VALUES ('P0000002', 'Sugar 1kg', '', '', 'SUG')");
+            DataSet ds = new DataSet();
+            DataTable sel = new DataTable("SP_USR001");
+            sel.Columns.Add("Field01");
+            sel.Rows.Add("P0000002");
+            ds.Tables.Add(sel);
+            GlobalClass.EncryptSourceFile(cmp.Path, "AndrProd.Mir", ds);
+            Ui.Drive(() => LMS.SetUserRights("CUST1", cmp.Path, "CMP1", "SYNC1", "24", true, false, "S", true, false, true, true, false, false, false, false, false),
+                Ui.On<FrmUserRights>(f => Ui.Call(f, "OpenProductSelectionForm")),
+                Ui.On<frmProductSelection>(p => Ui.Click(p, "btnSave")),
+                Ui.Answer("Yes"),
+                Ui.Answer("OK"),
+                Ui.On<FrmUserRights>(f => f.Close()));
+            DataSet after = GlobalClass.DecryptSourceFile(cmp.Path, "AndrProd.Mir");
+            Assert.Equal(new[] { "P0000002" }, after.Tables["SP_USR001"].Rows.Cast<DataRow>().Select(r => r[0].ToString()));
+        }
+
+        [Fact]
         public void CopySelection_ToTickedUsersWithRequests()
         {
             DataSet ds = new DataSet();
