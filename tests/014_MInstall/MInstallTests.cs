@@ -195,6 +195,20 @@ namespace Enterprise.Tests.MInstall
             Assert.Equal(demo, File.Exists(Path.Combine(target, "CMP9999", "company.txt")));
         }
 
+        // a reinstall over the old program puts the archive's new files in place of the old ones
+        [Fact]
+        public void Install_OverAnOldInstall_ReplacesItsFiles()
+        {
+            frminstall frm = Wizard();
+            MInstallDataHolder.Rinstall = true;
+            Directory.CreateDirectory(Path.Combine(target, "help"));
+            File.WriteAllText(Path.Combine(target, "help", "index.txt"), "old");
+
+            Install(frm);
+
+            Assert.NotEqual("old", File.ReadAllText(Path.Combine(target, "help", "index.txt")));
+        }
+
         // INSTINFO.MIR holds what the next setup reads back; the shortcuts can't be made here (no
         // WScript.Shell), which AfterInstall passes over
         [Theory]

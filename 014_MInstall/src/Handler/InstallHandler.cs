@@ -496,7 +496,7 @@ namespace MInstall.Handler
                     {
                         using (ZipFile zip = new ZipFile(MInstallDataHolder.tmp_path + "\\" + MInstallDataHolder.zip[i].Split(',')[0]))
                         {
-                            ExtractIntoFolder(zip, objfrmInstall.wzS31.txtfolder.Text, zip.ExtractExistingFile);
+                            ExtractIntoFolder(zip, objfrmInstall.wzS31.txtfolder.Text, ExtractExistingFileAction.OverwriteSilently);
                         }
                     }
                 }
