@@ -624,7 +624,7 @@ namespace RalleRel
                         yb[j] = val;
                     }
 
-                    mchartcontrol.GraphPane.AddBar(legs[i], null, yb, mclrs[i]);
+                    mchartcontrol.GraphPane.AddBar(i < legs.Length ? legs[i] : "", null, yb, mclrs[i % mclrs.Length]);
                 }
 
                 mchartcontrol.GraphPane.XAxis.MajorTic.IsBetweenLabels = true;
@@ -688,7 +688,7 @@ namespace RalleRel
             for (int i = 0; i < _ylb.Length; i++)
             {
                 double val = 0; double.TryParse(_ylb[i], out val);
-                myPane.AddPieSlice(val, mclrs[i], Color.White, 45f, 0, _xlb[i]);
+                myPane.AddPieSlice(val, mclrs[i % mclrs.Length], Color.White, 45f, 0, i < _xlb.Length ? _xlb[i] : "");
             }
 
             mchartcontrol.MasterPane.Add(myPane);
@@ -747,16 +747,16 @@ namespace RalleRel
 
                 myPane.Title.FontSpec = new FontSpec(LegendFontName, LegendFontSize, Color.Black, LegendFontBold, LegendFontItalic, false);
                 myPane.Title.FontSpec.Border.IsVisible = false;
-                myPane.Title.Text = _ttl[i];
+                myPane.Title.Text = i < _ttl.Length ? _ttl[i] : "";
                 myPane.Title.FontSpec.Fill = new Fill(GlobalClass.BColor);
 
-                string[] _xl = _xlb[i].Split(new[] { "~C~" }, StringSplitOptions.None);
+                string[] _xl = (i < _xlb.Length ? _xlb[i] : "").Split(new[] { "~C~" }, StringSplitOptions.None);
                 string[] _yl = _ylb[i].Split(new[] { "~C~" }, StringSplitOptions.None);
 
                 for (int j = 0; j < _yl.Length; j++)
                 {
                     double val = 0; double.TryParse(_yl[j], out val);
-                    myPane.AddPieSlice(val, mclrs[k], Color.White, 45f, 0, _xl[j]); k++;
+                    myPane.AddPieSlice(val, mclrs[k % mclrs.Length], Color.White, 45f, 0, j < _xl.Length ? _xl[j] : ""); k++;
                 }
 
                 mchartcontrol.MasterPane.Add(myPane);
@@ -854,7 +854,7 @@ namespace RalleRel
                     yb[j] = val;
                 }
 
-                LineItem crv = mchartcontrol.GraphPane.AddCurve(legs[i], null, yb, mclrs[i]);
+                LineItem crv = mchartcontrol.GraphPane.AddCurve(i < legs.Length ? legs[i] : "", null, yb, mclrs[i % mclrs.Length]);
                 crv.Symbol.Fill = new Fill(Color.White);
              }
 

@@ -275,6 +275,26 @@ namespace Enterprise.Tests.RalleRel
             }
         }
 
+        // more values than labels, legends or palette colours: every value is still drawn
+        [Theory]
+        [InlineData(2)]
+        [InlineData(3)]
+        [InlineData(4)]
+        [InlineData(6)]
+        public void Chart_DrawsMoreValuesThanItHasLabelsOrColours(int gid)
+        {
+            string values = string.Join("~C~", Enumerable.Range(1, 15));
+            var chart = new MCHART { SingleXLabels = "A~C~B", SingleYValues = values, MultiXLabels = "A~C~B", MultiYValues = values + "~R~" + values, MultiLegend = "North" };
+            using (Show(chart))
+            {
+                chart.DrawChart(gid);
+                MasterPane master = Field<ZedGraphControl>(chart, "mchartcontrol").MasterPane;
+                IEnumerable<double> drawn = master.PaneList.SelectMany(p => p.CurveList).SelectMany(c =>
+                    c is PieItem ? new[] { ((PieItem)c).Value } : Enumerable.Range(0, c.Points.Count).Select(i => c.Points[i].Y));
+                Assert.Equal(Enumerable.Range(1, 15).Concat(Enumerable.Range(1, gid == 3 ? 0 : 15)).Select(v => (double)v), drawn);
+            }
+        }
+
         [Fact]
         public void WrongHandshakeAnswer_LeavesGatedMembersRefused()
         {
