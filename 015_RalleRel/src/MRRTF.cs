@@ -208,7 +208,7 @@ namespace RalleRel
                         richtextbox.SelectionFont = new Font(richtextbox.SelectionFont, richtextbox.SelectionFont.Style ^ FontStyle.Strikeout);
                     break;
                 case "SUPER":
-                    if (richtextbox.IsSuperScript())
+                    if (!richtextbox.IsSuperScript())
                     {
                         richtextbox.SetSuperScript(true);
                         richtextbox.SetSubScript(false);
@@ -219,7 +219,7 @@ namespace RalleRel
                     }
                     break;
                 case "SUB":
-                    if (richtextbox.IsSubScript())
+                    if (!richtextbox.IsSubScript())
                     {
                         richtextbox.SetSubScript(true);
                         richtextbox.SetSuperScript(false);
