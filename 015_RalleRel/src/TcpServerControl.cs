@@ -88,24 +88,31 @@ namespace RalleRel
         {
             // The client id is the current clientno. Ids start at 1 and increase after each
             // registration. No receive folder is given here.
-            ProcessClient pc=new ProcessClient( (TcpClient)tcl,clientno,pkt_size,"");
+            int id;
+            lock (clientList)
+            {
+                id = clientno++;
+            }
+            ProcessClient pc=new ProcessClient( (TcpClient)tcl,id,pkt_size,"");
             pc.OnDataRead += new ProcessClient.OnDataGet(pc_OnDataRead);
             pc.OnDisconnected += new ProcessClient.OnDisconnect(pc_OnDisconnected);
             pc.OnError += new ProcessClient.OnErrorA(pc_OnError);
             ClientInfo cid;
             // ClientInfo is a struct, but the copy stored in the list holds the same ProcessClient
             // reference, so later lookups reach the live connection.
-            cid.clientid = clientno.ToString();
+            cid.clientid = id.ToString();
             cid.Connection = pc;
-            clientList.Add(cid);
+            lock (clientList)
+            {
+                clientList.Add(cid);
+            }
             // This is raised before Start, so the host learns the new id before any data or
             // disconnect event for that client.
             if (NewClientConnected != null)
             {
-                NewClientConnected(clientno.ToString());
+                NewClientConnected(id.ToString());
             }
            
-            clientno++;
             pc.Start();
 
         }
@@ -138,13 +145,14 @@ namespace RalleRel
         {
             try
             {
-                // running is reset so that Listen after Close restarts the accept loop.
-                running = true;
                 IPEndPoint iep = new IPEndPoint(IPAddress.Any, port);
 
-                tl = new TcpListener(iep);
+                TcpListener ntl = new TcpListener(iep);
 
-                tl.Start();
+                ntl.Start();
+                tl = ntl;
+                // running is reset so that Listen after Close restarts the accept loop.
+                running = true;
                 // RunWorkerAsync throws if the worker is still busy. That failure is caught below
                 // and reported as false.
                 bLis.RunWorkerAsync();
@@ -169,6 +177,7 @@ namespace RalleRel
             bool retv = false;
             try
             {
+                lock (clientList)
                 foreach (ClientInfo item in clientList)
                 {
                     if (item.clientid == clid)
@@ -207,6 +216,7 @@ namespace RalleRel
           
             try
             {
+                lock (clientList)
                 foreach (ClientInfo item in clientList)
                 {
                     if (item.clientid == clid)
@@ -234,6 +244,7 @@ namespace RalleRel
             string retv = "";
             try
             {
+                lock (clientList)
                 foreach (ClientInfo item in clientList)
                 {
                     if (item.clientid == clid)
@@ -272,6 +283,7 @@ namespace RalleRel
             bool retv = false;
             try
             {
+                lock (clientList)
                 foreach (ClientInfo item in clientList)
                 {
                     if (item.clientid == clid)
@@ -306,6 +318,7 @@ namespace RalleRel
                 running = false;
                 tl.Stop();
                 tl = null;
+                lock (clientList)
                 foreach (ClientInfo item in clientList) 
                 {
                     item.Connection.Stop();
@@ -317,6 +330,7 @@ namespace RalleRel
                 }
                 // clientno is not reset, so ids keep increasing across Close and Listen and are
                 // never reused.
+                lock (clientList)
                 clientList.Clear();
                 return true;
             }

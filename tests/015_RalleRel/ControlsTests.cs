@@ -207,6 +207,33 @@ namespace Enterprise.Tests.RalleRel
             }
         }
 
+        // a second Listen on the port in use fails and the server goes on taking clients
+        [Fact]
+        public void NewTcp_ListenAgainOnTheSamePort_FailsAndKeepsAccepting()
+        {
+            int port = FreePort();
+            var svr = new TcpServerControl();
+            var events = new ConcurrentQueue<string>();
+            svr.NewClientConnected += id => events.Enqueue("new " + id);
+            Assert.True(svr.Listen(port));
+            try
+            {
+                Assert.False(svr.Listen(port));
+                var first = new TcpClientControl();
+                var second = new TcpClientControl();
+                Assert.True(first.Connect("127.0.0.1", port));
+                Assert.True(Until(() => events.Contains("new 1")));
+                Assert.True(second.Connect("127.0.0.1", port));
+                Assert.True(Until(() => events.Contains("new 2")));
+                first.Disconnect();
+                second.Disconnect();
+            }
+            finally
+            {
+                svr.Close();
+            }
+        }
+
         [Fact]
         public void RichText_GivesTheTypedTextOutAsHtml()
         {
