@@ -121,17 +121,17 @@ namespace RalleRel {
 				Socket clientsocket = serverSocket.EndAccept(ar);
 				// Start listening for more client connections
 				ClientInfo ci;
-				ci.clientid = clientno.ToString();
+				ci.clientid = (clientno++).ToString();
 				ci.socket = clientsocket;
+				lock(clientList)
 				clientList.Add(ci);
 				serverSocket.BeginAccept(new AsyncCallback(OnAccept), null);
 				// Get the rest of the data
 				clientsocket.BeginReceive(byteData, 0, byteData.Length, 
 					SocketFlags.None, new AsyncCallback(OnReceive), clientsocket);
 				if(NewClientConnected != null) {
-					NewClientConnected(clientno.ToString());
+					NewClientConnected(ci.clientid);
 				}
-				clientno++;
 			}
 			catch(Exception se) {
 				if(lLog) {
@@ -146,6 +146,7 @@ namespace RalleRel {
 					return;
 				}
 				object[] oObj = Globalclass.ToData(byteData);
+				lock(clientList)
 				foreach(ClientInfo ci in clientList) {
 					if(ci.socket == sClient) {
 						if(DataReceived != null) {
@@ -173,6 +174,7 @@ namespace RalleRel {
 		public bool Send(string clid, string data) {
 			bool bRet = false;
 			try {
+				lock(clientList)
 				foreach(ClientInfo ci in clientList) {
 					if(ci.clientid == clid) {
 						byte[] byteData = Globalclass.ToByte(data, 0, 0);
@@ -198,6 +200,7 @@ namespace RalleRel {
 		public bool SendByte(string clid, byte[] msg) {
 			bool bRet = false;
 			try {
+				lock(clientList)
 				foreach(ClientInfo ci in clientList) {
 					if(ci.clientid == clid) {
 						if(ci.socket.Connected) {
@@ -279,6 +282,7 @@ namespace RalleRel {
 				if(serverSocket != null) {
 					serverSocket.Close();
 					serverSocket = null;
+					lock(clientList)
 					clientList.Clear();
 					clientno = 1;
 				}
