@@ -220,6 +220,22 @@ namespace Enterprise.Tests.BelneBex
             Assert.False(File.Exists(Path.Combine(co, "iff.json")));
         }
 
+        // The worker may end before the progress dialog is up; the dialog, kept for the next
+        // export, then closes as it shows, at each export.
+        [Fact]
+        public void ProgressDialog_ClosedBeforeItShows_ClosesAtEachExport()
+        {
+            var dlg = new global::BelneBex.Class.DDialog("");
+            for (int i = 0; i < 2; i++)
+                Ui.Drive(() =>
+                {
+                    var worker = new System.Threading.Thread(() => dlg.CloseDlg());
+                    worker.Start();
+                    worker.Join();
+                    dlg.ShowDlg();
+                });
+        }
+
         // A row without a mandatory field is listed for MR.DisplayError; IFF carries its four sections only.
         [Fact]
         public void Gstr1_MissingFieldListed_AndIffSections()

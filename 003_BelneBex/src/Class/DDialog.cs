@@ -28,7 +28,8 @@ namespace BelneBex.Class
             if (fpg == null || fpg.IsDisposed)
             {
                 fpg = new FrmProgress();
-                fpg.Shown += delegate { lock (this) { if (closeAsked) fpg.Close(); } };
+                // Posted, as Mono raises no Shown on the next show of a form closed inside it.
+                fpg.Shown += delegate { lock (this) { if (closeAsked) fpg.BeginInvoke(new MethodInvoker(fpg.Close)); } };
             }
 
             fpg.ShowDialog();
