@@ -683,7 +683,8 @@ namespace RenteZo
                     }
                 }
                 rowCreditId = rowDebitId + 2;
-                var cgst = (item.Value.voucherdet.expd ?? new List<ModelClass.ExpenseDetails>()).Where(x => x.expId == "GAS00001").FirstOrDefault();
+                var expd = item.Value.voucherdet.expd ?? new List<ModelClass.ExpenseDetails>();
+                var cgst = expd.Where(x => x.expId == "GAS00001").FirstOrDefault();
                 if (cgst != null)
                 {
                     dtLog.Rows[rowCreditId++][item.Key.ToString()] = cgst.expAcc;
@@ -696,7 +697,7 @@ namespace RenteZo
                     // aligned with their labels.
                     rowCreditId += 3;
                 }
-                var sgst = (item.Value.voucherdet.expd ?? new List<ModelClass.ExpenseDetails>()).Where(x => x.expId == "GAS00002").FirstOrDefault();
+                var sgst = expd.Where(x => x.expId == "GAS00002").FirstOrDefault();
                 if (sgst != null)
                 {
                     dtLog.Rows[rowCreditId++][item.Key.ToString()] = sgst.expAcc;
@@ -707,7 +708,7 @@ namespace RenteZo
                 {
                     rowCreditId += 3;
                 }
-                var igst = (item.Value.voucherdet.expd ?? new List<ModelClass.ExpenseDetails>()).Where(x => x.expId == "GAS00003").FirstOrDefault();
+                var igst = expd.Where(x => x.expId == "GAS00003").FirstOrDefault();
                 if (igst != null)
                 {
                     dtLog.Rows[rowCreditId++][item.Key.ToString()] = igst.expAcc;

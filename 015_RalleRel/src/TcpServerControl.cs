@@ -86,8 +86,9 @@ namespace RalleRel
         }
         void ProcessClients(object tcl)
         {
-            // The client id is the current clientno. Ids start at 1 and increase after each
-            // registration. No receive folder is given here.
+            // The client id is the current clientno, taken and counted up under the list's lock, so
+            // two clients that connect at once get different ids. Ids start at 1. No receive folder
+            // is given here.
             int id;
             lock (clientList)
             {
