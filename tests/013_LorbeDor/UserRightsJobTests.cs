@@ -43,6 +43,17 @@ namespace Enterprise.Tests.LorbeDor
             return result;
         }
 
+        // Writes a user's saved product selection, as the product selection screen saves it.
+        void SaveSelection(string node, string product)
+        {
+            DataSet ds = new DataSet();
+            DataTable sel = new DataTable("SP_" + node);
+            sel.Columns.Add("Field01");
+            sel.Rows.Add(product);
+            ds.Tables.Add(sel);
+            GlobalClass.EncryptSourceFile(cmp.Path, "AndrProd.Mir", ds);
+        }
+
         [Fact]
         public void FullRequest_QueuedForApprovedUsersAndUserFileWritten()
         {
@@ -112,12 +123,7 @@ namespace Enterprise.Tests.LorbeDor
                      @"INSERT INTO YR\RKACCM26 (M26F01, M26F02) VALUES ('G0000001', 'Beverages')",
                      @"INSERT INTO YR\RKACCM21 (FIELD01, FIELD02, FIELD11, FIELD12, FIELD40) VALUES ('P0000001', 'Tea 1kg', 'G0000001', '', 'TEA')",
                      @"INSERT INTO YR\RKACCM21 (FIELD01, FIELD02, FIELD11, FIELD12, FIELD40) VALUES ('P0000002', 'Sugar 1kg', '', '', 'SUG')");
-            DataSet ds = new DataSet();
-            DataTable sel = new DataTable("SP_USR001");
-            sel.Columns.Add("Field01");
-            sel.Rows.Add("P0000002");
-            ds.Tables.Add(sel);
-            GlobalClass.EncryptSourceFile(cmp.Path, "AndrProd.Mir", ds);
+            SaveSelection("USR001", "P0000002");
             Ui.Drive(() => LMS.SetUserRights("CUST1", cmp.Path, "CMP1", "SYNC1", "24", true, false, "S", true, false, true, true, false, false, false, false, false),
                 Ui.On<FrmUserRights>(f => Ui.Call(f, "OpenProductSelectionForm")),
                 Ui.On<frmProductSelection>(p => Ui.Click(p, "btnSave")),
@@ -131,12 +137,7 @@ namespace Enterprise.Tests.LorbeDor
         [Fact]
         public void CopySelection_ToTickedUsersWithRequests()
         {
-            DataSet ds = new DataSet();
-            DataTable sel = new DataTable("SP_USR001");
-            sel.Columns.Add("Field01");
-            sel.Rows.Add("P0000002");
-            ds.Tables.Add(sel);
-            GlobalClass.EncryptSourceFile(cmp.Path, "AndrProd.Mir", ds);
+            SaveSelection("USR001", "P0000002");
             DataTable users = new DataTable();
             foreach (string c in new[] { "FIELD03", "FIELD04", "FIELD09", "Status" }) users.Columns.Add(c);
             users.Rows.Add("1", "Ravi", "USR001", "A");
