@@ -10,7 +10,6 @@ namespace BelneBex.GSTR1
     class G1Docs
     {
         public string errString = "";
-        private Dictionary<string, int> seriesWidth = new Dictionary<string, int>();
         public G1Docs()
         {
         }
@@ -24,13 +23,13 @@ namespace BelneBex.GSTR1
         {
             Dictionary<string, Dictionary<String, List<Int64>>> inv_range = new Dictionary<string, Dictionary<String, List<Int64>>>();
             DataTable dtExceldocs = GetDocsDataTableStructure();
-            seriesWidth.Clear();
+            Dictionary<string, int> seriesWidth = new Dictionary<string, int>();
 
             foreach (DataRow row in dtAll.Rows)
             {
                 // Unknown voucher codes map to the "" type, so they are grouped under an empty
                 // key.
-                AddInvoiceDetails(row["TAFIELD12"].ToString().Trim(), GetInvType(row["T52F98"].ToString()), inv_range);
+                AddInvoiceDetails(row["TAFIELD12"].ToString().Trim(), GetInvType(row["T52F98"].ToString()), inv_range, seriesWidth);
             }
 
             foreach (string docType in inv_range.Keys)
@@ -238,7 +237,7 @@ namespace BelneBex.GSTR1
             return mdata;
         }
 
-        private void AddInvoiceDetails(string inv_no, string inv_type, Dictionary<string, Dictionary<String, List<Int64>>> inv_range)
+        private void AddInvoiceDetails(string inv_no, string inv_type, Dictionary<string, Dictionary<String, List<Int64>>> inv_range, Dictionary<string, int> seriesWidth)
         {
             // Blank document numbers are skipped and never form a series.
             if (string.IsNullOrEmpty(inv_no.Trim()))

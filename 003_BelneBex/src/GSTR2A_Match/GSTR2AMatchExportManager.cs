@@ -440,13 +440,11 @@ namespace BelneBex.GSTR2A_Match
                 worksheet.Cells[row, 1].Value = drGSTR1B2B["Sr_No"].ConvertToString() == "0" ? "" : drGSTR1B2B["Sr_No"].ConvertToString();
                 worksheet.Cells[row, 2].Value = drGSTR1B2B["Invoice_Number"].ConvertToString();
                 worksheet.Cells[row, 3].Value = drGSTR1B2B["Source"].ConvertToString();
-                // A blank Invoice_Date is written as an empty cell. Unparsable text still throws
-                // and the whole export fails.
-                worksheet.Cells[row, 4].Value = string.IsNullOrWhiteSpace(drGSTR1B2B["Invoice_Date"].ToString()) ? "" : Convert.ToDateTime(drGSTR1B2B["Invoice_Date"]).ToString("dd/MM/yyyy");
+                worksheet.Cells[row, 4].Value = DateCell(drGSTR1B2B["Invoice_Date"]);
                 worksheet.Cells[row, 5].Value = drGSTR1B2B["Note_No"].ConvertToString();
                 // Dates are written as dd/MM/yyyy strings, not DateTime values, so the column's
                 // "d-mmm-yy" format does not apply to them.
-                worksheet.Cells[row, 6].Value = string.IsNullOrWhiteSpace(drGSTR1B2B["Note_Date"].ToString()) ? "" : Convert.ToDateTime(drGSTR1B2B["Note_Date"]).ToString("dd/MM/yyyy");
+                worksheet.Cells[row, 6].Value = DateCell(drGSTR1B2B["Note_Date"]);
                 worksheet.Cells[row, 7].Value = drGSTR1B2B["Section"].ConvertToString();
                 worksheet.Cells[row, 8].Value = drGSTR1B2B["Supplier_Name"].ConvertToString();
                 worksheet.Cells[row, 9].Value = drGSTR1B2B["GSTIN_of_Supplier"].ConvertToString();
@@ -504,11 +502,9 @@ namespace BelneBex.GSTR2A_Match
                 worksheet.Cells[row, 1].Value = drGSTR1B2B["Sr_No"].ToString() == "0" ? "" : drGSTR1B2B["Sr_No"].ConvertToString();
                 worksheet.Cells[row, 2].Value = drGSTR1B2B["Invoice_Number"].ConvertToString();
                 worksheet.Cells[row, 3].Value = drGSTR1B2B["Source"].ConvertToString();
-                // A blank Invoice_Date gives an empty cell. Unparsable text throws here and aborts
-                // the whole export.
-                worksheet.Cells[row, 4].Value = string.IsNullOrWhiteSpace(drGSTR1B2B["Invoice_Date"].ToString()) ? "" : Convert.ToDateTime(drGSTR1B2B["Invoice_Date"]).ToString("dd/MM/yyyy");
+                worksheet.Cells[row, 4].Value = DateCell(drGSTR1B2B["Invoice_Date"]);
                 worksheet.Cells[row, 5].Value = drGSTR1B2B["Note_No"].ConvertToString();
-                worksheet.Cells[row, 6].Value = string.IsNullOrWhiteSpace(drGSTR1B2B["Note_Date"].ToString()) ? "" : Convert.ToDateTime(drGSTR1B2B["Note_Date"]).ToString("dd/MM/yyyy");
+                worksheet.Cells[row, 6].Value = DateCell(drGSTR1B2B["Note_Date"]);
                 worksheet.Cells[row, 7].Value = drGSTR1B2B["Section"].ConvertToString();
                 worksheet.Cells[row, 8].Value = drGSTR1B2B["Supplier_Name"].ConvertToString();
                 worksheet.Cells[row, 9].Value = drGSTR1B2B["GSTIN_of_Supplier"].ConvertToString();
@@ -566,9 +562,9 @@ namespace BelneBex.GSTR2A_Match
                 worksheet.Cells[row, 1].Value = drGSTR1B2B["Sr_No"].ConvertToString() == "0" ? "" : drGSTR1B2B["Sr_No"].ConvertToString();
                 worksheet.Cells[row, 2].Value = drGSTR1B2B["Invoice_Number"].ConvertToString();
                 worksheet.Cells[row, 3].Value = drGSTR1B2B["Source"].ConvertToString();
-                worksheet.Cells[row, 4].Value = string.IsNullOrWhiteSpace(drGSTR1B2B["Invoice_Date"].ToString()) ? "" : Convert.ToDateTime(drGSTR1B2B["Invoice_Date"]).ToString("dd/MM/yyyy");
+                worksheet.Cells[row, 4].Value = DateCell(drGSTR1B2B["Invoice_Date"]);
                 worksheet.Cells[row, 5].Value = drGSTR1B2B["Note_No"].ConvertToString();
-                worksheet.Cells[row, 6].Value = string.IsNullOrWhiteSpace(drGSTR1B2B["Note_Date"].ToString()) ? "" : Convert.ToDateTime(drGSTR1B2B["Note_Date"]).ToString("dd/MM/yyyy");
+                worksheet.Cells[row, 6].Value = DateCell(drGSTR1B2B["Note_Date"]);
                 worksheet.Cells[row, 7].Value = drGSTR1B2B["Section"].ConvertToString();
                 worksheet.Cells[row, 8].Value = drGSTR1B2B["Supplier_Name"].ConvertToString();
                 worksheet.Cells[row, 9].Value = drGSTR1B2B["GSTIN_of_Supplier"].ConvertToString();
@@ -621,9 +617,9 @@ namespace BelneBex.GSTR2A_Match
                 worksheet.Cells[row, 1].Value = drGSTR1B2B["Sr_No"].ConvertToString() == "0" ? "" : drGSTR1B2B["Sr_No"].ConvertToString();
                 worksheet.Cells[row, 2].Value = drGSTR1B2B["Invoice_Number"].ConvertToString();
                 worksheet.Cells[row, 3].Value = drGSTR1B2B["Source"].ConvertToString();
-                worksheet.Cells[row, 4].Value = string.IsNullOrWhiteSpace(drGSTR1B2B["Invoice_Date"].ToString()) ? "" : Convert.ToDateTime(drGSTR1B2B["Invoice_Date"]).ToString("dd/MM/yyyy");
+                worksheet.Cells[row, 4].Value = DateCell(drGSTR1B2B["Invoice_Date"]);
                 worksheet.Cells[row, 5].Value = drGSTR1B2B["Note_No"].ConvertToString();
-                worksheet.Cells[row, 6].Value = string.IsNullOrWhiteSpace(drGSTR1B2B["Note_Date"].ToString()) ? "" : Convert.ToDateTime(drGSTR1B2B["Note_Date"]).ToString("dd/MM/yyyy");
+                worksheet.Cells[row, 6].Value = DateCell(drGSTR1B2B["Note_Date"]);
                 worksheet.Cells[row, 7].Value = drGSTR1B2B["Section"].ConvertToString();
                 worksheet.Cells[row, 8].Value = drGSTR1B2B["Supplier_Name"].ConvertToString();
                 worksheet.Cells[row, 9].Value = drGSTR1B2B["GSTIN_of_Supplier"].ConvertToString();
@@ -683,9 +679,9 @@ namespace BelneBex.GSTR2A_Match
                 // The Books-only layout has no Source column, so every value sits one column left
                 // of the 23-column sheets. No colouring is applied, so the SetCellColor numbers do
                 // not matter here.
-                worksheet.Cells[row, 3].Value = string.IsNullOrWhiteSpace(drGSTR1B2B["Invoice_Date"].ToString()) ? "" : Convert.ToDateTime(drGSTR1B2B["Invoice_Date"]).ToString("dd/MM/yyyy");
+                worksheet.Cells[row, 3].Value = DateCell(drGSTR1B2B["Invoice_Date"]);
                 worksheet.Cells[row, 4].Value = drGSTR1B2B["Note_No"].ConvertToString();
-                worksheet.Cells[row, 5].Value = string.IsNullOrWhiteSpace(drGSTR1B2B["Note_Date"].ToString()) ? "" : Convert.ToDateTime(drGSTR1B2B["Note_Date"]).ToString("dd/MM/yyyy");
+                worksheet.Cells[row, 5].Value = DateCell(drGSTR1B2B["Note_Date"]);
                 worksheet.Cells[row, 6].Value = drGSTR1B2B["Section"].ConvertToString();
                 worksheet.Cells[row, 7].Value = drGSTR1B2B["Supplier_Name"].ConvertToString();
                 worksheet.Cells[row, 8].Value = drGSTR1B2B["GSTIN_of_Supplier"].ConvertToString();
@@ -720,9 +716,9 @@ namespace BelneBex.GSTR2A_Match
 
                 worksheet.Cells[row, 1].Value = drGSTR1B2B["Sr_No"].ConvertToString() == "0" ? "" : drGSTR1B2B["Sr_No"].ConvertToString();
                 worksheet.Cells[row, 2].Value = drGSTR1B2B["Invoice_Number"].ConvertToString();
-                worksheet.Cells[row, 3].Value = string.IsNullOrWhiteSpace(drGSTR1B2B["Invoice_Date"].ToString()) ? "" : Convert.ToDateTime(drGSTR1B2B["Invoice_Date"]).ToString("dd/MM/yyyy");
+                worksheet.Cells[row, 3].Value = DateCell(drGSTR1B2B["Invoice_Date"]);
                 worksheet.Cells[row, 4].Value = drGSTR1B2B["Note_No"].ConvertToString();
-                worksheet.Cells[row, 5].Value = string.IsNullOrWhiteSpace(drGSTR1B2B["Note_Date"].ToString()) ? "" : Convert.ToDateTime(drGSTR1B2B["Note_Date"]).ToString("dd/MM/yyyy");
+                worksheet.Cells[row, 5].Value = DateCell(drGSTR1B2B["Note_Date"]);
                 worksheet.Cells[row, 6].Value = drGSTR1B2B["Section"].ConvertToString();
                 worksheet.Cells[row, 7].Value = drGSTR1B2B["Supplier_Name"].ConvertToString();
                 worksheet.Cells[row, 8].Value = drGSTR1B2B["GSTIN_of_Supplier"].ConvertToString();
@@ -752,6 +748,12 @@ namespace BelneBex.GSTR2A_Match
         /// <param name="GR03F26"></param>
         /// <param name="FLDFLAG"></param>
         /// <param name="worksheet"></param>
+        // A blank date is written as an empty cell; unparsable text throws and the whole export fails.
+        private static string DateCell(object value)
+        {
+            return string.IsNullOrWhiteSpace(value.ToString()) ? "" : Convert.ToDateTime(value).ToString("dd/MM/yyyy");
+        }
+
         private void SetCellColor(int row, String GR03F26, String FLDFLAG, ExcelWorksheet worksheet)
         {
 
