@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Enterprise.Tests.JalneLia
 {
-    /// <summary>The web sync's steps after its checks (issue 17's part that stands without the packet builder).</summary>
+    /// <summary>The web sync's check for a year without invoice type setup, and the download of an app's packet into the pending queue.</summary>
     [Collection("JalneLia")]
     public class SyncJobTests : IDisposable
     {
