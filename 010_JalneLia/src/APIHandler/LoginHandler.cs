@@ -25,9 +25,7 @@ namespace JalneLia.APIHandler
 
             IRestResponse response = Execute(request);
 
-            bool Status = response.StatusCode == System.Net.HttpStatusCode.OK;
-         
-            return Status;
+            return response.StatusCode == System.Net.HttpStatusCode.OK;
         }
 
         /// <summary>
@@ -44,9 +42,7 @@ namespace JalneLia.APIHandler
             IRestResponse response = Execute(request);
 
 
-            bool Status = response.StatusCode == System.Net.HttpStatusCode.OK;
-
-            return Status;
+            return response.StatusCode == System.Net.HttpStatusCode.OK;
         }
     }
 }
