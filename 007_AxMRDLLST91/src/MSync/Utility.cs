@@ -133,10 +133,9 @@ namespace AxMRDLLST91.MSync
                             rm.Key = keyBytes;
                             rm.IV = keyBytes;
 
-                            var rmCrypto = rm;
                             using (FileStream fsOutput = new FileStream(destFile, FileMode.Create))
                             using (CryptoStream csBase64Enc = new CryptoStream(fsOutput, new ToBase64Transform(), CryptoStreamMode.Write))
-                            using (var encryptor = rmCrypto.CreateEncryptor())
+                            using (var encryptor = rm.CreateEncryptor())
                             using (CryptoStream cs = new CryptoStream(csBase64Enc, encryptor, CryptoStreamMode.Write))
                             using (FileStream fsInput = new FileStream(srcFile, FileMode.Open))
                             {
