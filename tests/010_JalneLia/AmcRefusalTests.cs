@@ -8,7 +8,7 @@ using Ui = Enterprise.Tests.LorbeDor.Ui;
 namespace Enterprise.Tests.JalneLia
 {
     /// <summary>
-    /// Job 3, registering: choosing "Yes" asks 007's subscription check first, which its server
+    /// Registering: choosing "Yes" asks 007's subscription check first, which its server
     /// stand-in refuses, so the company is not registered.
     /// </summary>
     [Collection("AxMRDLLST91")]

@@ -26,7 +26,7 @@ namespace Enterprise.Tests.JalneLia
             return sc;
         }
 
-        // Job 6: salesman rights open 013's rights dialog, whose user file is read back; the consumer
+        // Salesman rights open 013's rights dialog, whose user file is read back; the consumer
         // app needs the order setup.
         [Fact]
         public void AppRights_SalesmanThroughMS_ConsumerNeedsOrders()
@@ -46,7 +46,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal("PHONE3", m.dtSalesUser.Rows.Cast<DataRow>().Single()["Field09"].ToString());
         }
 
-        // Job 8: the sales order user fields chosen are kept in MsyncUf.XML and a version request queued.
+        // The sales order user fields chosen are kept in MsyncUf.XML and a version request queued.
         [Fact]
         public void UserFieldSetup_WritesStoreAndRequest()
         {
@@ -75,7 +75,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal("VER", SyncEnv.Query(env.YrDir, "SELECT R02F02 FROM RKANDR02").Rows[0][0].ToString().Trim());
         }
 
-        // Job 9: the invoice types chosen are kept in the year's store, where the sync reads them back.
+        // The invoice types chosen are kept in the year's store, where the sync reads them back.
         [Fact]
         public void SetInvExpense_StoresChosenInvoiceTypes()
         {

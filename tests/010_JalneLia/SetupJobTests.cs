@@ -28,7 +28,7 @@ namespace Enterprise.Tests.JalneLia
             return sc;
         }
 
-        // Job 1: RegisterNode / RegisterNodeForFree open the software setup, which writes sdata\Msync.config.
+        // RegisterNode / RegisterNodeForFree open the software setup, which writes sdata\Msync.config.
         [Theory]
         [InlineData(false, true)]
         [InlineData(true, false)]
@@ -46,7 +46,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal(node, Config("").NodeID);
         }
 
-        // Job 2: the setup seeded and read without UI; the year list and the company setup flags.
+        // The setup seeded and read without UI; the year list and the company setup flags.
         [Fact]
         public void SeedAndReadSetup()
         {
@@ -67,7 +67,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal("Y", cs._RG000080);
         }
 
-        // Job 3: the company handler registers, verifies and registers years on the sync service.
+        // The company handler registers, verifies and registers years on the sync service.
         [Fact]
         public void RegisterCompany_Handlers()
         {
@@ -90,7 +90,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Empty(env.Srv.Companies.Single().Years);
         }
 
-        // Job 3: OK on the advance setup writes Msync.config, adds the MOB/ order series to RKACCT92 and sets the apps.
+        // OK on the advance setup writes Msync.config, adds the MOB/ order series to RKACCT92 and sets the apps.
         [Fact]
         public void RegisterCompany_AdvanceSetupSaves()
         {
@@ -112,7 +112,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal("MOB/", t92.Rows[0]["FIELD02"].ToString().Trim());
         }
 
-        // Job 4: a new company name goes to Msync.config and to the service; years are registered again.
+        // A new company name goes to Msync.config and to the service; years are registered again.
         [Fact]
         public void ChangeCompanyName_AndRegisterYear()
         {
@@ -129,7 +129,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal("2024-04-01", c.Years[24].Item1);
         }
 
-        // Job 5: the owner app rights are sent, the approved users kept in OwnerUser.mir and a full request queued.
+        // The owner app rights are sent, the approved users kept in OwnerUser.mir and a full request queued.
         [Fact]
         public void WebRights_SavesRightsAndQueuesFullRequest()
         {
@@ -154,7 +154,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal("PHONE1", r04["R04F02"].ToString().Trim());
         }
 
-        // Job 10: the status window and the QR code of the display id.
+        // The status window and the QR code of the display id.
         [Fact]
         public void StatusAndQrCode()
         {
@@ -170,7 +170,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal(System.Drawing.Color.Black.ToArgb(), b.GetPixel(45, 45).ToArgb());
         }
 
-        // Job 11: an active app user of the company, and the last error.
+        // An active app user of the company, and the last error.
         [Theory]
         [InlineData("A", true)]
         [InlineData("P", false)]

@@ -118,7 +118,7 @@ namespace Enterprise.Tests.JalneLia
             return s;
         }
 
-        // Job 1: a pending account request becomes a packet, is uploaded in chunks, and the request is set done.
+        // A pending account request becomes a packet, is uploaded in chunks, and the request is set done.
         [Fact]
         public void WebSync_PendingRequestUploadedAndDone()
         {
@@ -143,7 +143,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal("D", SyncEnv.Query(env.YrDir, "SELECT R02F08 FROM RKANDR02").Rows[0][0].ToString());
         }
 
-        // Job 1: an account whose code holds an apostrophe is uploaded with the other pending requests.
+        // An account whose code holds an apostrophe is uploaded with the other pending requests.
         [Fact]
         public void WebSync_AccountCodeWithApostropheUploaded()
         {
@@ -159,7 +159,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal(new[] { "D", "D" }, SyncEnv.Query(env.YrDir, "SELECT R02F08 FROM RKANDR02").Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray());
         }
 
-        // Job 1, salesman app: the price list of a destination (RKACCM25) is sent to a salesman with no
+        // Salesman app: the price list of a destination (RKACCM25) is sent to a salesman with no
         // account or product restriction.
         [Fact]
         public void WebSync_SalesmanPriceListUploaded()
@@ -185,7 +185,7 @@ namespace Enterprise.Tests.JalneLia
             }
         }
 
-        // Job 1 with SQLite packets: a full request is built as the SQLite database the apps read, and uploaded.
+        // With SQLite packets: a full request is built as the SQLite database the apps read, and uploaded.
         [Fact]
         public void WebSync_FullRequestAsSQLitePacket()
         {
@@ -208,7 +208,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal("D", SyncEnv.Query(env.YrDir, "SELECT R02F08 FROM RKANDR02").Rows[0][0].ToString());
         }
 
-        // Job 1, start and stop: the web sync starts, its loop is refused by the subscription check
+        // Start and stop: the web sync starts, its loop is refused by the subscription check
         // (007's refusing stand-in) so nothing is uploaded, and it stops.
         [Fact]
         public void WebSync_StartRefusedBySubscriptionThenStop()
@@ -228,7 +228,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal("P", SyncEnv.Query(env.YrDir, "SELECT R02F08 FROM RKANDR02").Rows[0][0].ToString());
         }
 
-        // Job 3: force sync says it started and runs the upload pass at once.
+        // Force sync says it started and runs the upload pass at once.
         [Fact]
         public void ForceSync_RunsPassNow()
         {
@@ -246,7 +246,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal("D", SyncEnv.Query(env.YrDir, "SELECT R02F08 FROM RKANDR02").Rows[0][0].ToString());
         }
 
-        // Job 2: an order a phone left on the service is downloaded, imported into the order tables, and its GUID kept.
+        // An order a phone left on the service is downloaded, imported into the order tables, and its GUID kept.
         [Fact]
         public void Import_PhoneOrderSavedAsVoucher()
         {
@@ -270,7 +270,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal(8m, Convert.ToDecimal(SyncEnv.Query(env.YrDir, "SELECT FIELD03 FROM RKACCT92").Rows[0][0]));
         }
 
-        // Job 2 with SQLite packets: an order the phone sends as JSON keeps its amounts to the paisa.
+        // With SQLite packets: an order the phone sends as JSON keeps its amounts to the paisa.
         [Fact]
         public void Import_PhoneJsonOrderKeepsAmounts()
         {
@@ -290,7 +290,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal(123456.78m, Convert.ToDecimal(SyncEnv.Query(env.YrDir, "SELECT FIELD08 FROM RKACCT02").Rows.Cast<DataRow>().Single()[0]));
         }
 
-        // Job 2, order deleted on the phone: the order leaves the tables, also in a company whose
+        // Order deleted on the phone: the order leaves the tables, also in a company whose
         // year keeps the zoom file RKACCZ01 but not its child RKZC01.
         [Fact]
         public void Import_PhoneOrderDeleted()
@@ -312,7 +312,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Empty(SyncEnv.Query(env.YrDir, "SELECT * FROM RKACCT02").Rows.Cast<DataRow>());
         }
 
-        // Job 5: file sync writes <folder>\<CompanyGuid>_<yr>.zip holding the company's packets.
+        // File sync writes <folder>\<CompanyGuid>_<yr>.zip holding the company's packets.
         [Fact]
         public void FileSync_ZipHoldsCompanyPackets()
         {
@@ -337,7 +337,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal("Company year path not found (" + Path.Combine(env.Cmp, "YR23") + ")!", MR.GetLastError());
         }
 
-        // Job 2, receipts: a cash receipt from the phone becomes a voucher with its two ledger lines
+        // Receipts: a cash receipt from the phone becomes a voucher with its two ledger lines
         // (RKACCT01), and the party's balance takes the credit.
         [Fact]
         public void Import_PhoneCashReceiptPostsLedgerLines()
@@ -359,7 +359,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal(300m, Convert.ToDecimal(SyncEnv.Query(env.YrDir, "SELECT MB1F97 FROM RKACAMB1 WHERE MB1F01 = 'A0001'").Rows[0][0]));
         }
 
-        // Job 2, receipt deleted on the phone: its ledger lines go, the balances are as before the
+        // Receipt deleted on the phone: its ledger lines go, the balances are as before the
         // receipt, and each zoom row keeps its own key.
         [Fact]
         public void Import_PhoneCashReceiptDeleted()
@@ -381,7 +381,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal(keys.Length, keys.Distinct().Count());
         }
 
-        // Job 2, requests: a packet request a phone sends is queued in RKANDR02 for the next upload pass.
+        // Requests: a packet request a phone sends is queued in RKANDR02 for the next upload pass.
         [Fact]
         public void Import_PhoneRequestQueued()
         {
@@ -398,7 +398,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal("PHONENODE0001", SyncEnv.Query(env.YrDir, "SELECT R04F02 FROM RKANDR04 WHERE R04F01 = '" + r["R02F11"].ToString().Trim() + "'").Rows[0][0].ToString().Trim());
         }
 
-        // Job 4: a phone on the Wi-Fi line protocol, from INFO to EXIT, receives the company's packets.
+        // A phone on the Wi-Fi line protocol, from INFO to EXIT, receives the company's packets.
         [Fact]
         public void Wifi_SessionSendsPackets()
         {
@@ -434,7 +434,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal("98201", new global::ElbeTor.WifiSetup(sh._sSetup).GetSyncMobile("IMEI1"));
         }
 
-        // Job 6: a report asked for in the owner app is fetched into RKANDR05, and a report the host has
+        // A report asked for in the owner app is fetched into RKANDR05, and a report the host has
         // rendered into YRnn\APS is uploaded and its request set uploaded.
         [Fact]
         public void ReportRequests_FetchedAndRenderedFileUploaded()
@@ -485,7 +485,7 @@ namespace Enterprise.Tests.JalneLia
             return sdata;
         }
 
-        // Job 3 with the report app: on a company whose tables are named as the program keeps them, force
+        // With the report app: on a company whose tables are named as the program keeps them, force
         // sync wakes the request worker the web sync started, which fetches the app's report request.
         [Fact]
         public void ForceSync_StartsRequestWorker()
@@ -511,7 +511,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal("P", r05.Rows[0]["AM05F08"].ToString());
         }
 
-        // Job 7: the company catalog chosen is uploaded to the service as the company's catalog.
+        // The company catalog chosen is uploaded to the service as the company's catalog.
         [Fact]
         public void CatalogUpload_SendsChosenPdf()
         {
@@ -530,7 +530,7 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal(File.ReadAllBytes(pdf), p.Data);
         }
 
-        // Job 4, approval popups: a new phone is registered once allowed, and a phone not set to
+        // Approval popups: a new phone is registered once allowed, and a phone not set to
         // sync without asking gets its data only once its sync is allowed.
         [Theory]
         [InlineData("Allow", "AUTH~R~avail")]
