@@ -1033,7 +1033,7 @@ namespace JalneLia.Class
                                 foreach (DataRow dm in objMSync.dtMasterUser.AsEnumerable())
                                 {
                                     string TnodeValue = dbh.conManager.FetchTnodeDetail(sConfig.CurrentYear, dr["R02F11"].ToString()).Trim();
-                                    if (objMSync.dtSalesUser.Select("Trim(Field09) = '" + TnodeValue.Trim().ToString() + "'").Length > 0 && !TnodeValue.Equals(dm["Field09"].ToString().Trim()))
+                                    if (objMSync.dtSalesUser.Select("Trim(Field09) = '" + TnodeValue.Trim() + "'").Length > 0 && !TnodeValue.Equals(dm["Field09"].ToString().Trim()))
                                     {
                                         DataRow drAppend = dtPending.NewRow();
                                         foreach (DataColumn dc in dtPending.Columns)
