@@ -12,7 +12,7 @@ using Newtonsoft.Json.Linq;
 namespace BelneBex.eInvoice
 {
     /// <summary>
-    /// e-Invoice of the company's vouchers (dbPath, see DbHandler.Issue22 for the tables): the IRP
+    /// e-Invoice of the company's vouchers (dbPath, see DbHandler.eInvoice.cs for the tables): the IRP
     /// JSON of one voucher or of every voucher the host listed in TempDbfPath (its t02_&lt;voucher&gt;
     /// tables, T02F01), and the IRP's response written back to the voucher's RKACCT61 row.
     /// </summary>
