@@ -16,18 +16,18 @@ using Newtonsoft.Json.Linq;
 using OfficeOpenXml;
 using Xunit;
 
-namespace Enterprise.Tests.BelneBex22
+namespace Enterprise.Tests.BelneBexEWayBillGstr4eInvoice
 {
     // E-way bill, GSTR-4/4A, e-invoice, GSTIN search and MR_BrivoNia, behind the terms and export
     // dialogs at the handlers MR runs; the template stand-in of the BelneBex collection serves the
     // e-way bill and GSTR-4/4A templates.
     [Collection("BelneBex")]
-    public class BelneBex22Tests
+    public class EWayBillGstr4eInvoiceTests
     {
         const string Seller = "24AAACB1234C1ZL", Buyer = "24AAACS5678D1ZE", Other = "27AAACT4321E1ZR";
         readonly string co;
 
-        public BelneBex22Tests(Enterprise.Tests.BelneBex.TemplateFixture fx)
+        public EWayBillGstr4eInvoiceTests(Enterprise.Tests.BelneBex.TemplateFixture fx)
         {
             co = Directory.CreateDirectory(Path.Combine(fx.Work, Guid.NewGuid().ToString("N"))).FullName;
             MR.errorValidation = null;
