@@ -62,8 +62,7 @@ namespace BelneBex.ITC04
         {
             var invalidChars = System.IO.Path.GetInvalidFileNameChars();
             // Split on the invalid characters and rejoin with nothing, e.g. "A/B:C" becomes "ABC".
-            var newName = String.Join("", path.Split(invalidChars));
-            return newName;
+            return String.Join("", path.Split(invalidChars));
         }
         private void FrmG1ExpDlg_KeyDown(object sender, KeyEventArgs e)
         {
