@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Enterprise.Tests.MelriZo24;
+using Enterprise.Tests.MelriZoUploadProvider;
 using BelneBex.eInvoice;
 using MelriZo.GSP;
 using MelriZo.GSP.Models;

@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
-using Enterprise.Tests.MelriZo24;
+using Enterprise.Tests.MelriZoUploadProvider;
 using Newtonsoft.Json.Linq;
 using Xunit;
 

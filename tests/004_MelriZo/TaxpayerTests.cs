@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.OleDb;
 using System.IO;
-using Enterprise.Tests.MelriZo24;
+using Enterprise.Tests.MelriZoUploadProvider;
 using MelriZo.GSP;
 using MelriZo.GSP.Models;
 using Xunit;

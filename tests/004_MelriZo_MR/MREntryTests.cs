@@ -5,7 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Windows.Forms;
 using Enterprise.Tests.AxMRDLLST91;
-using Enterprise.Tests.MelriZo24;
+using Enterprise.Tests.MelriZoUploadProvider;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using MR = global::MelriZo.MR;

@@ -2,10 +2,10 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
-using Enterprise.Tests.MelriZo24;
+using Enterprise.Tests.MelriZoUploadProvider;
 using Xunit;
 
-namespace Enterprise.Tests.MelriZo25
+namespace Enterprise.Tests.MelriZoGstPortal
 {
     // E-invoices through the portal DLL: EP_GENEINV registers a voucher of the company's tables with
     // its e-way bill and writes the IRN and the bill to RKACCT61; a credit note's JSON is registered

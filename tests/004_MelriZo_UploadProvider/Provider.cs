@@ -8,7 +8,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using UploadProvider;
 
-namespace Enterprise.Tests.MelriZo24
+namespace Enterprise.Tests.MelriZoUploadProvider
 {
     // The upload provider stand-in on a free loopback port, and the working directory moved to a
     // folder holding SYDERIOTEST.TXT and GSTN_PUBLICKEY.TXT (the settings the clients read), with a

@@ -13,9 +13,9 @@ using MelriZo.Models;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
-using static Enterprise.Tests.MelriZo24.Provider;
+using static Enterprise.Tests.MelriZoUploadProvider.Provider;
 
-namespace Enterprise.Tests.MelriZo24
+namespace Enterprise.Tests.MelriZoUploadProvider
 {
     // The entries (SYDERIO_GSTR1, SYDERIO_GSTR2, SYDERIO_EWAY ..., SYDERIO_GSP_GSTR1Save ...) start
     // behind the licence check, at the handler each one runs in its worker, with the parameters it

@@ -1,10 +1,10 @@
 using System.Data;
 using System.IO;
 using System.Linq;
-using Enterprise.Tests.MelriZo24;
+using Enterprise.Tests.MelriZoUploadProvider;
 using Xunit;
 
-namespace Enterprise.Tests.MelriZo25
+namespace Enterprise.Tests.MelriZoGstPortal
 {
     // IMS through the portal DLL: the supplier's GSTR-1 reaches the recipient's IMS, where the
     // recipient's actions are saved from IMS_B2B.dbf and their status read back.

@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 
-namespace Enterprise.Tests.MelriZo25
+namespace Enterprise.Tests.MelriZoGstPortal
 {
     // The GST portal stand-in keeps its data under GT95PORTAL in the working directory: each test
     // runs in a folder of its own, with GETURLTEST.txt naming this machine for the internet check.

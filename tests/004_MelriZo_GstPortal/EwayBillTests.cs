@@ -1,10 +1,10 @@
 using System;
 using System.Data;
 using System.Linq;
-using Enterprise.Tests.MelriZo24;
+using Enterprise.Tests.MelriZoUploadProvider;
 using Xunit;
 
-namespace Enterprise.Tests.MelriZo25
+namespace Enterprise.Tests.MelriZoGstPortal
 {
     // E-way bills through the portal DLL: a voucher's bill issued, its number and validity written
     // to RKACCT61, then cancelled.

@@ -2,10 +2,10 @@ using System.Data;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using Enterprise.Tests.MelriZo24;
+using Enterprise.Tests.MelriZoUploadProvider;
 using Xunit;
 
-namespace Enterprise.Tests.MelriZo25
+namespace Enterprise.Tests.MelriZoGstPortal
 {
     // GSTR-1 through the portal DLL: the entries the host calls, with the portal stand-in.
     public class Gstr1Tests

@@ -1,11 +1,11 @@
 using System.Data;
 using System.IO;
 using System.Linq;
-using Enterprise.Tests.MelriZo24;
+using Enterprise.Tests.MelriZoUploadProvider;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
-namespace Enterprise.Tests.MelriZo25
+namespace Enterprise.Tests.MelriZoGstPortal
 {
     // GSTR-2A and GSTR-2B of the recipient through the portal DLL, from the supplier's GSTR-1, on
     // into DBF through BelneBex.

@@ -2,10 +2,10 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
-using Enterprise.Tests.MelriZo24;
+using Enterprise.Tests.MelriZoUploadProvider;
 using Xunit;
 
-namespace Enterprise.Tests.MelriZo25
+namespace Enterprise.Tests.MelriZoGstPortal
 {
     // A party's taxpayer details and return status from the portal into RKGSTR05/06, signed in and
     // not; its returns are the GSTR-1 it filed at the portal.
