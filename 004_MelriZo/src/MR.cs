@@ -58,7 +58,7 @@ namespace MelriZo
                 int.TryParse(customerID, out customerIdNum);
                 // The order is fixed: connectivity first, then licence, then terms. Each failure
                 // returns 0 before any dialog or worker is started.
-                if (AxMRDLLST91.MR.Internet() != (int)1)
+                if (AxMRDLLST91.MR.Internet() != 1)
                 {
                     GlobalClass._lastError = NoInternet;
                     return 0;
@@ -154,7 +154,7 @@ namespace MelriZo
             try
             {
 
-                if (AxMRDLLST91.MR.Internet() != (int)1)
+                if (AxMRDLLST91.MR.Internet() != 1)
                 {
                     GlobalClass._lastError = NoInternet;
                     return 0;
@@ -231,7 +231,7 @@ namespace MelriZo
 
                 int.TryParse(customerID, out customerIdNum);
 
-                if (AxMRDLLST91.MR.Internet() != (int)1)
+                if (AxMRDLLST91.MR.Internet() != 1)
                 {
                     GlobalClass._lastError = NoInternet;
                     return 0;
@@ -315,7 +315,7 @@ namespace MelriZo
 
                 // Cancelling checks only connectivity. Neither a licence check nor a terms dialog
                 // is shown before the request.
-                if (AxMRDLLST91.MR.Internet() != (int)1)
+                if (AxMRDLLST91.MR.Internet() != 1)
                 {
                     GlobalClass._lastError = NoInternet;
                     return 0;
@@ -375,7 +375,7 @@ namespace MelriZo
         {
             try
             {
-                if (AxMRDLLST91.MR.Internet() != (int)1)
+                if (AxMRDLLST91.MR.Internet() != 1)
                 {
                     GlobalClass._lastError = NoInternet;
                     return 0;
@@ -445,7 +445,7 @@ namespace MelriZo
         {
             try
             {
-                if (AxMRDLLST91.MR.Internet() != (int)1)
+                if (AxMRDLLST91.MR.Internet() != 1)
                 {
                     GlobalClass._lastError = NoInternet;
                     return 0;
@@ -522,7 +522,7 @@ namespace MelriZo
 
                 int.TryParse(customerID, out customerIdNum);
 
-                if (AxMRDLLST91.MR.Internet() != (int)1)
+                if (AxMRDLLST91.MR.Internet() != 1)
                 {
                     GlobalClass._lastError = NoInternet;
                     return 0;
@@ -604,7 +604,7 @@ namespace MelriZo
         {
             try
             {
-                if (AxMRDLLST91.MR.Internet() != (int)1)
+                if (AxMRDLLST91.MR.Internet() != 1)
                 {
                     GlobalClass._lastError = NoInternet;
                     return 0;
@@ -667,7 +667,7 @@ namespace MelriZo
         {
             try
             {
-                if (AxMRDLLST91.MR.Internet() != (int)1)
+                if (AxMRDLLST91.MR.Internet() != 1)
                 {
                     GlobalClass._lastError = NoInternet;
                     return 0;
@@ -799,7 +799,7 @@ namespace MelriZo
 
             int.TryParse(CustomerID, out customerIdNum);
 
-            if (AxMRDLLST91.MR.Internet() != (int)1)
+            if (AxMRDLLST91.MR.Internet() != 1)
             {
                 GlobalClass._lastError = NoInternet;
                 // This method reports failure inside its string result, prefixed "ERROR=". It also
