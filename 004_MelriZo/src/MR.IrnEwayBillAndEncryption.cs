@@ -429,8 +429,7 @@ namespace MelriZo
                 ICryptoTransform encrTransform = rijndaelManaged.CreateEncryptor();
 
                 var inputBytes = Encoding.UTF8.GetBytes(textToEncr);
-                var log = Convert.ToBase64String(encrTransform.TransformFinalBlock(inputBytes, 0, inputBytes.Length));
-                return log;
+                return Convert.ToBase64String(encrTransform.TransformFinalBlock(inputBytes, 0, inputBytes.Length));
             }
             catch
             {
