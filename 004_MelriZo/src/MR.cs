@@ -631,8 +631,8 @@ namespace MelriZo
                 syderioParams.StateCode = stateCode;
 
                 BackgroundWorker Bgmain = new BackgroundWorker();
-                Bgmain.DoWork += Bgg1_DoWork;
-                Bgmain.RunWorkerCompleted += Bgg1_RunWorkerCompleted;
+                Bgmain.DoWork += BgGstr1Save_DoWork;
+                Bgmain.RunWorkerCompleted += BgGstr1Save_RunWorkerCompleted;
                 Bgmain.RunWorkerAsync(new object[] { syderioParams });
 
                 GlobalClass.ddl.ShowDlg();
@@ -648,7 +648,7 @@ namespace MelriZo
             return 0;
         }
 
-        private static void Bgg1_DoWork(object sender, DoWorkEventArgs e)
+        private static void BgGstr1Save_DoWork(object sender, DoWorkEventArgs e)
         {
             SYDERIO_GSP_Params_G1 syderioParams = (SYDERIO_GSP_Params_G1)((object[])e.Argument)[0];
 
@@ -656,7 +656,7 @@ namespace MelriZo
             g1Handler.GSP_ProcessUploadForSave();
         }
 
-        private static void Bgg1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        private static void BgGstr1Save_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             GlobalClass.ddl.CloseDlg();
         }
@@ -689,8 +689,8 @@ namespace MelriZo
                 syderioParams.StateCode = stateCode;
 
                 BackgroundWorker Bgmain = new BackgroundWorker();
-                Bgmain.DoWork += Bgg2_DoWork;
-                Bgmain.RunWorkerCompleted += Bgg2_RunWorkerCompleted;
+                Bgmain.DoWork += BgGstr1Submit_DoWork;
+                Bgmain.RunWorkerCompleted += BgGstr1Submit_RunWorkerCompleted;
                 Bgmain.RunWorkerAsync(new object[] { syderioParams });
 
                 GlobalClass.ddl.ShowDlg();
@@ -704,7 +704,7 @@ namespace MelriZo
             return 0;
         }
 
-        private static void Bgg2_DoWork(object sender, DoWorkEventArgs e)
+        private static void BgGstr1Submit_DoWork(object sender, DoWorkEventArgs e)
         {
             SYDERIO_GSP_Params_G1 syderioParams = (SYDERIO_GSP_Params_G1)((object[])e.Argument)[0];
 
@@ -712,7 +712,7 @@ namespace MelriZo
             g1Handler.GSP_ProcessUploadForSubmit();
         }
 
-        private static void Bgg2_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        private static void BgGstr1Submit_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             GlobalClass.ddl.CloseDlg();
         }
@@ -735,8 +735,8 @@ namespace MelriZo
                 SYDERIO_GSP_Params_G1 syderioParams = new SYDERIO_GSP_Params_G1();
 
                 BackgroundWorker Bgmain = new BackgroundWorker();
-                Bgmain.DoWork += Bgg3_DoWork;
-                Bgmain.RunWorkerCompleted += Bgg3_RunWorkerCompleted;
+                Bgmain.DoWork += BgGstr1File_DoWork;
+                Bgmain.RunWorkerCompleted += BgGstr1File_RunWorkerCompleted;
                 Bgmain.RunWorkerAsync(new object[] { syderioParams });
 
 
@@ -749,7 +749,7 @@ namespace MelriZo
             return 0;
         }
 
-        private static void Bgg3_DoWork(object sender, DoWorkEventArgs e)
+        private static void BgGstr1File_DoWork(object sender, DoWorkEventArgs e)
         {
             SYDERIO_GSP_Params_G1 syderioParams = (SYDERIO_GSP_Params_G1)((object[])e.Argument)[0];
 
@@ -757,7 +757,7 @@ namespace MelriZo
             g1Handler.GSP_ProcessUploadForFile();
         }
 
-        private static void Bgg3_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        private static void BgGstr1File_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             GlobalClass.ddl.CloseDlg();
         }
