@@ -408,8 +408,8 @@ namespace MelriZo
                 syderioParams.DatabasePath = yrPath;
 
                 BackgroundWorker Bgmain = new BackgroundWorker();
-                Bgmain.DoWork += BgUpdatebillno_DoWork;
-                Bgmain.RunWorkerCompleted += BgUpdatebillno_RunWorkerCompleted;
+                Bgmain.DoWork += BgUpdateVehicleNo_DoWork;
+                Bgmain.RunWorkerCompleted += BgUpdateVehicleNo_RunWorkerCompleted;
                 Bgmain.RunWorkerAsync(new object[] { syderioParams });
 
                 GlobalClass.ddl.ShowDlg();
@@ -424,12 +424,12 @@ namespace MelriZo
             return Convert.ToInt32(MR.Eway_Export_Result);
         }
 
-        private static void BgUpdatebillno_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        private static void BgUpdateVehicleNo_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             GlobalClass.ddl.CloseDlg();
         }
 
-        private static void BgUpdatebillno_DoWork(object sender, DoWorkEventArgs e)
+        private static void BgUpdateVehicleNo_DoWork(object sender, DoWorkEventArgs e)
         {
             SYDERIO_Params_Eway syderioParams = (SYDERIO_Params_Eway)((object[])e.Argument)[0];
 
