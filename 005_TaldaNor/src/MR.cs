@@ -270,7 +270,6 @@ namespace TaldaNor
             }
             catch { }
 
-            //Step 30
             gstr2aHelper.BtnClick(Selectors.DownloadBtn);
             fw.ChangeMessage("Checking if report is generated...");
             Thread.Sleep(3000);
@@ -285,7 +284,6 @@ namespace TaldaNor
 
                 var mainWindow = gstr2aHelper.Driver.CurrentWindowHandle;
 
-                //Step 31
                 if(gstr2aHelper.BtnClick(Selectors.DownloadFlag))
                 {                
                     fw.ChangeMessage("Downloading report...");
@@ -365,7 +363,6 @@ namespace TaldaNor
 
                     fw.ChangeMessage("Fetching file from disk...");
                     Thread.Sleep(1000);
-                    //Step 33
                     d = new DirectoryInfo(DefaultDownloadDirectory);
                     Files = d.GetFiles();
 
