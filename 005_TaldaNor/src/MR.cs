@@ -418,11 +418,11 @@ namespace TaldaNor
                 }
 
                 var months = gstr2aHelper.GetDDLItems(Selectors.MonthsDDL).ToList();
-                var yearCount = years[i];
+                var yearValue = years[i];
                 var item = new GSTR2AYears()
                 {
                     YearId = i,
-                    YearValue = yearCount,
+                    YearValue = yearValue,
                     Months = new List<GSTR2AMonths>()
                 };
 
@@ -433,11 +433,11 @@ namespace TaldaNor
                         gstr2aHelper.SelectDDLByIndex(Selectors.YearsDDL, 2);
                         return GetYearsAndMonths();
                     }
-                    var monthC = months[j];
+                    var monthValue = months[j];
                     item.Months.Add(new GSTR2AMonths()
                     {
                         MonthId = j,
-                        MonthValue = monthC
+                        MonthValue = monthValue
                     });
                 }
 
