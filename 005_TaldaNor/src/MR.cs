@@ -69,7 +69,7 @@ namespace TaldaNor
                     {
                         if (!gstr2aHelper.CheckIfElementExists(Selectors.ProfileDropDown))
                         {
-                            status = 1;
+                            status = (int)ResultCode.Success;
                         }
 
                         if (gstr2aHelper.BtnClick(Selectors.ProfileDropDown) && gstr2aHelper.BtnClick(Selectors.LogoutLink))
@@ -142,7 +142,7 @@ namespace TaldaNor
 
                             DefaultDownloadDirectory = arg;
                             gstr2aHelper = new GSTR2AHelper(new TimeSpan(0, 30, 0), Path.Combine(Application.StartupPath, "gstr2a-ff"), DefaultDownloadDirectory);
-                            return 1;
+                            return (int)ResultCode.Success;
                         case 6:
                             if (!gstr2aHelper.CheckIfElementExists(Selectors.ProfileDropDown))
                             {
