@@ -38,8 +38,7 @@ namespace RalroMex
 
             // A new handler is created for each call because Process formats its instance template
             // in place. A reused handler would no longer have the {0}/{1} placeholders.
-            string retValue = objHandler.Process(ReqModel, Action.Registration);
-            return retValue;
+            return objHandler.Process(ReqModel, Action.Registration);
 
         }
 
@@ -59,8 +58,7 @@ namespace RalroMex
             ReqModel.USERID = USERID.Trim();
             ReqModel.URN = URN.Trim();
 
-            string retValue = objHandler.Process(ReqModel, Action.Deregistration);
-            return retValue;
+            return objHandler.Process(ReqModel, Action.Deregistration);
         }
 
         // Registration Status
@@ -79,8 +77,7 @@ namespace RalroMex
             ReqModel.USERID = USERID.Trim();
             ReqModel.URN = URN.Trim();
 
-            string retValue = objHandler.Process(ReqModel, Action.RegistrationStatus);
-            return retValue;
+            return objHandler.Process(ReqModel, Action.RegistrationStatus);
         }
 
         // Mobile Number Fetch
@@ -99,8 +96,7 @@ namespace RalroMex
             ReqModel.USERID = USERID.Trim();
             ReqModel.URN = URN.Trim();
 
-            string retValue = objHandler.Process(ReqModel, Action.MobileFetch);
-            return retValue;
+            return objHandler.Process(ReqModel, Action.MobileFetch);
         }
 
         // Balance Inquiry
@@ -120,8 +116,7 @@ namespace RalroMex
             ReqModel.URN = URN.Trim();
             ReqModel.ACCOUNTNO = ACCNO.Trim();
 
-            string retValue = objHandler.Process(ReqModel, Action.BalanceInquiry);
-            return retValue;
+            return objHandler.Process(ReqModel, Action.BalanceInquiry);
         }
 
         // Validate Linked Account
@@ -141,8 +136,7 @@ namespace RalroMex
             ReqModel.URN = URN.Trim();
             ReqModel.ACCOUNTNO = ACCNO.Trim();
 
-            string retValue = objHandler.Process(ReqModel, Action.ValidateLinkedAccount);
-            return retValue;
+            return objHandler.Process(ReqModel, Action.ValidateLinkedAccount);
         }
 
         // Generate OTP
@@ -162,8 +156,7 @@ namespace RalroMex
             ReqModel.URN = URN.Trim();
             ReqModel.UNIQUEID = UNIQUEID.Trim();
 
-            string retValue = objHandler.Process(ReqModel, Action.GenerateOTP);
-            return retValue;
+            return objHandler.Process(ReqModel, Action.GenerateOTP);
         }
 
         // Bank Statement
@@ -188,8 +181,7 @@ namespace RalroMex
             // database. It is also serialized into the request JSON.
             ReqModel.YEARPATH = YEARPATH;
 
-            string retValue = objHandler.Process(ReqModel, Action.BankStatement);
-            return retValue;
+            return objHandler.Process(ReqModel, Action.BankStatement);
         }
 
         // OTP Based Transaction
@@ -221,8 +213,7 @@ namespace RalroMex
             ReqModel.REMARKS = Remarks.Trim();
             ReqModel.CUSTOMERID = Convert.ToString(CUSTOMERID);
 
-            string retValue = objHandler.Process(ReqModel, Action.TransactionWithOTP);
-            return retValue;
+            return objHandler.Process(ReqModel, Action.TransactionWithOTP);
         }
 
         // Transaction Inquiry
@@ -242,8 +233,7 @@ namespace RalroMex
             ReqModel.URN = URN.Trim();
             ReqModel.UNIQUEID = UNIQUEID.Trim();
 
-            string retValue = objHandler.Process(ReqModel, Action.TransactionInquiry);
-            return retValue;
+            return objHandler.Process(ReqModel, Action.TransactionInquiry);
         }
 
         // Generate OTP V2
@@ -264,8 +254,7 @@ namespace RalroMex
             ReqModel.UNIQUEID = UNIQUEID.Trim();
             ReqModel.AMOUNT = AMOUNT.Trim();
 
-            string retValue = objHandler.Process(ReqModel, Action.GenerateOTP);
-            return retValue;
+            return objHandler.Process(ReqModel, Action.GenerateOTP);
         }
 
         // Token Based Transaction
@@ -298,8 +287,7 @@ namespace RalroMex
             ReqModel.CUSTOMERID = Convert.ToString(CUSTOMERID);
             ReqModel.TOKEN = Token.Trim();
 
-            string retValue = objHandler.Process(ReqModel, Action.TransactionWithToken);
-            return retValue;
+            return objHandler.Process(ReqModel, Action.TransactionWithToken);
         }
 
         // CIB API
@@ -326,8 +314,7 @@ namespace RalroMex
 
             // COMPANYNAME is sent only by this call. The other CIB calls leave it null, so it is
             // omitted from their JSON.
-            string retValue = objHandler.Process(ReqModel, CIBAction.R001);
-            return retValue;
+            return objHandler.Process(ReqModel, CIBAction.R001);
         }
 
         public static string CIB_CheckStatus(string B_ACCNO, string B_IFSC, string ACCUNIQUEID, string COMPGUID, string CUSTOMERID)
@@ -349,8 +336,7 @@ namespace RalroMex
             // built.
             ReqModel.CUSTOMERID = CUSTOMERID.Trim();
 
-            string retValue = objHandler.Process(ReqModel, CIBAction.R002);
-            return retValue;
+            return objHandler.Process(ReqModel, CIBAction.R002);
         }
 
         public static string CIB_Deregister(string B_ACCNO, string B_IFSC, string ACCUNIQUEID, string COMPGUID, string CUSTOMERID)
@@ -370,8 +356,7 @@ namespace RalroMex
             ReqModel.COMPANYGUID = COMPGUID.Trim();
             ReqModel.CUSTOMERID = CUSTOMERID.Trim();
 
-            string retValue = objHandler.Process(ReqModel, CIBAction.R003);
-            return retValue;
+            return objHandler.Process(ReqModel, CIBAction.R003);
         }
 
         public static string CIB_BalanceInquiry(string B_ACCNO, string B_IFSC, string ACCUNIQUEID, string COMPGUID, string CUSTOMERID)
@@ -391,8 +376,7 @@ namespace RalroMex
             ReqModel.COMPANYGUID = COMPGUID.Trim();
             ReqModel.CUSTOMERID = CUSTOMERID.Trim();
 
-            string retValue = objHandler.Process(ReqModel, CIBAction.A001);
-            return retValue;
+            return objHandler.Process(ReqModel, CIBAction.A001);
         }
 
         /// <summary>
@@ -420,8 +404,7 @@ namespace RalroMex
             // Unlike BankStatement, YEARPATH is trimmed here, so a null path throws at this line.
             ReqModel.YEARPATH = YEARPATH.Trim();
 
-            string retValue = objHandler.Process(ReqModel, CIBAction.A002);
-            return retValue;
+            return objHandler.Process(ReqModel, CIBAction.A002);
         }
 
         public static string CIB_GetMobileNumber(string B_ACCNO, string B_IFSC, string ACCUNIQUEID, string COMPGUID, string CUSTOMERID)
@@ -441,8 +424,7 @@ namespace RalroMex
             ReqModel.COMPANYGUID = COMPGUID.Trim();
             ReqModel.CUSTOMERID = CUSTOMERID.Trim();
 
-            string retValue = objHandler.Process(ReqModel, CIBAction.A003);
-            return retValue;
+            return objHandler.Process(ReqModel, CIBAction.A003);
         }
 
         /// <summary>
@@ -467,8 +449,7 @@ namespace RalroMex
             ReqModel.TRANSACTION_UNIQUEID = UNIQUEID.Trim();
             ReqModel.TRANSACTION_AMOUNT = AMOUNT.Trim();
 
-            string retValue = objHandler.Process(ReqModel, CIBAction.A004);
-            return retValue;
+            return objHandler.Process(ReqModel, CIBAction.A004);
         }
 
         /// <summary>
@@ -504,8 +485,7 @@ namespace RalroMex
             ReqModel.OTP = OTP.Trim();
             ReqModel.REMARKS = REMARKS.Trim();
 
-            string retValue = objHandler.Process(ReqModel, CIBAction.A005);
-            return retValue;
+            return objHandler.Process(ReqModel, CIBAction.A005);
         }
 
         /// <summary>
@@ -529,8 +509,7 @@ namespace RalroMex
             ReqModel.CUSTOMERID = CUSTOMERID.Trim();
             ReqModel.TRANSACTION_UNIQUEID = UNIQUEID.Trim();
 
-            string retValue = objHandler.Process(ReqModel, CIBAction.A006);
-            return retValue;
+            return objHandler.Process(ReqModel, CIBAction.A006);
         }
 
 
