@@ -72,10 +72,10 @@ namespace MInstall.BaseControls
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
             this.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
             this.ClientSize = new System.Drawing.Size(650, 488);
-            this.Controls.Add((System.Windows.Forms.Control)this.btncancel);
-            this.Controls.Add((System.Windows.Forms.Control)this.panel1);
-            this.Controls.Add((System.Windows.Forms.Control)this.btnnext);
-            this.Controls.Add((System.Windows.Forms.Control)this.btnprevious);
+            this.Controls.Add(this.btncancel);
+            this.Controls.Add(this.panel1);
+            this.Controls.Add(this.btnnext);
+            this.Controls.Add(this.btnprevious);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
             this.Name = "baseForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
