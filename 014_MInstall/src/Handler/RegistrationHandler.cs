@@ -329,14 +329,14 @@ namespace MInstall.Handler
                 MInstallDataHolder.w4_copy[i] = new CopyType(arrCopy[i].Split(new string[] { "~C~" }, StringSplitOptions.None)[0], arrCopy[i].Split(new string[] { "~C~" }, StringSplitOptions.None)[1]);
             }
 
-            String twos = ini.IniReadValue("W4", "Inst");
+            String insts = ini.IniReadValue("W4", "Inst");
 
-            string[] arrTwo = twos.Split(new string[] { "~R~" }, StringSplitOptions.None);
-            MInstallDataHolder.w4_inst = new InstType[arrTwo.Length];
+            string[] arrInst = insts.Split(new string[] { "~R~" }, StringSplitOptions.None);
+            MInstallDataHolder.w4_inst = new InstType[arrInst.Length];
 
-            for (int i = 0; i < arrTwo.Length; i++)
+            for (int i = 0; i < arrInst.Length; i++)
             {
-                MInstallDataHolder.w4_inst[i] = new InstType(arrTwo[i].Split(new string[] { "~C~" }, StringSplitOptions.None)[0], arrTwo[i].Split(new string[] { "~C~" }, StringSplitOptions.None)[1]);
+                MInstallDataHolder.w4_inst[i] = new InstType(arrInst[i].Split(new string[] { "~C~" }, StringSplitOptions.None)[0], arrInst[i].Split(new string[] { "~C~" }, StringSplitOptions.None)[1]);
             }
 
             if (ini.IniReadValue("W4", "copyEnable").ToLower() == "false")
