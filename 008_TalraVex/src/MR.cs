@@ -320,35 +320,35 @@ namespace TalraVex
         }
         private static string OpenURL(string url)
         {
-            string fileName = "ERROR=Not Found!";
+            string response = "ERROR=Not Found!";
             try
             {
                 using (WebClient client = new WebClient())
                 {
-                    fileName = client.DownloadString(url);
+                    response = client.DownloadString(url);
                 }
             }
             catch (Exception ex)
             {
-                fileName = "ERROR=" + ex.Message;
+                response = "ERROR=" + ex.Message;
             }
-            return fileName;
+            return response;
         }
         private static string OpenURLPost(string url)
         {
-            string fileName = "ERROR=Not Found!";
+            string response = "ERROR=Not Found!";
             try
             {
                 using (WebClient client = new WebClient())
                 {
-                    fileName = client.UploadString(url, "POST", "");
+                    response = client.UploadString(url, "POST", "");
                 }
             }
             catch (Exception ex)
             {
-                fileName = "ERROR=" + ex.Message;
+                response = "ERROR=" + ex.Message;
             }
-            return fileName;
+            return response;
         }
         private static void DownloadFile(string webUrl, string filePath)
         {
