@@ -361,7 +361,7 @@ namespace TalraVex
         {
             try
             {
-                var host = System.Net.Dns.GetHostEntry(File.Exists("TGUPDATETEST.txt") ? new Uri(File.ReadAllText("TGUPDATETEST.txt").Trim()).Host : "www.google.com");
+                System.Net.Dns.GetHostEntry(File.Exists("TGUPDATETEST.txt") ? new Uri(File.ReadAllText("TGUPDATETEST.txt").Trim()).Host : "www.google.com");
                 return 1;
             }
             catch
