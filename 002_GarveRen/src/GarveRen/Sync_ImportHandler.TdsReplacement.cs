@@ -236,10 +236,10 @@ namespace GarveRen
                 foreach (var rowTDS in dsDataToImport.Tables["RKACCTDS"].Select(" TDSF17 = 'HH' OR TDSF17 = 'LL' "))
                 {
 
-                    string TDSF00 = ((DataRow)rowTDS)["TDSF00"].ConvertToString();
-                    string TDSF09 = Convert.ToString(((DataRow)rowTDS)["TDSF09"]);
-                    string TDSF19 = ((DataRow)rowTDS)["TDSF19"].ConvertToString();
-                    string TDSF02 = ((DataRow)rowTDS)["TDSF02"].ConvertToString();
+                    string TDSF00 = rowTDS["TDSF00"].ConvertToString();
+                    string TDSF09 = Convert.ToString(rowTDS["TDSF09"]);
+                    string TDSF19 = rowTDS["TDSF19"].ConvertToString();
+                    string TDSF02 = rowTDS["TDSF02"].ConvertToString();
 
                     CodeTable code = objCommonHandler.listChildCodeTable.Where(i => i.CH_01 == "RKACCTDS" && i.CH_02 == TDSF00).SingleOrDefault();
 
@@ -247,8 +247,8 @@ namespace GarveRen
                     {
                         string TDSF00_TDSF09 = code.CH_03 + TDSF09;
 
-                        string TDSF16 = ((DataRow)rowTDS)["TDSF16"].ConvertToString();
-                        string EI_CHGUID = ((DataRow)rowTDS)["EI_CHGUID"].ConvertToString();
+                        string TDSF16 = rowTDS["TDSF16"].ConvertToString();
+                        string EI_CHGUID = rowTDS["EI_CHGUID"].ConvertToString();
                         string[] TDSF17List = TDSF16.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
 
                         //for parent to child mapping
