@@ -249,14 +249,14 @@ namespace GarveRen
 
                         string TDSF16 = rowTDS["TDSF16"].ConvertToString();
                         string EI_CHGUID = rowTDS["EI_CHGUID"].ConvertToString();
-                        string[] TDSF17List = TDSF16.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
+                        string[] TDSF16List = TDSF16.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
 
                         //for parent to child mapping
                         Dictionary<string, string> dict = EI_CHGUID.SplitInDictionary("#", ",");
 
-                        if (TDSF17List != null && TDSF17List.Length != 0)
+                        if (TDSF16List != null && TDSF16List.Length != 0)
                         {
-                            foreach (string result in TDSF17List)
+                            foreach (string result in TDSF16List)
                             {
                                 string TDSF16Child = result.JSubstring(0, 12);
                                 string TDSF16SrNo = result.JSubstring(12, 4);
