@@ -291,9 +291,9 @@ namespace GarveRen
                 string _key = currCTItem.CH_03;
                 if (objGlobal.objGlobalSetupData.IsMasterOpening)
                 {
-                    foreach (DataRow drM21 in dsDataToImport.Tables["RKACAMB1"].Select($"MB1F01 = '{_oldGUID}' "))
+                    foreach (DataRow drMB1 in dsDataToImport.Tables["RKACAMB1"].Select($"MB1F01 = '{_oldGUID}' "))
                     {
-                        double drMB1F90 = Convert.ToDouble(drM21["MB1F90"]);
+                        double drMB1F90 = Convert.ToDouble(drMB1["MB1F90"]);
                         if (objGlobal.objGlobalSetupData.openFlag == "M" || objGlobal.objGlobalSetupData.openFlag == "Y")
                         {
                             objGlobal.ExecuteQuery("RKACAMB1", $"UPDATE RKACAMB1 SET MB1F90  = MB1F90 + {drMB1F90}  WHERE MB1F01 = '{_key}'");
