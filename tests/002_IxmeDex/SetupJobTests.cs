@@ -13,7 +13,7 @@ namespace Enterprise.Tests.IxmeDex
     [OnTestThread]
     public class SetupJobTests
     {
-        // Job 1 and 6: the node's registration lands in Dsync.config, which the program's other
+        // The node's registration lands in Dsync.config, which the program's other
         // reader (007) reads too.
         [Fact]
         public void RegisterNode_WritesTheSetupBothReadersRead()
@@ -33,7 +33,7 @@ namespace Enterprise.Tests.IxmeDex
             }
         }
 
-        // Job 2 and 6: the first node registers the company as main node, the second joins it.
+        // The first node registers the company as main node, the second joins it.
         [Fact]
         public void RegisterCompany_NewOnMainNodeJoinedByTheOther()
         {
@@ -64,7 +64,7 @@ namespace Enterprise.Tests.IxmeDex
             }
         }
 
-        // Job 3: only the main node opens node security, where it denies the other node.
+        // Only the main node opens node security, where it denies the other node.
         [Fact]
         public void SetRights_MainNodeDeniesTheOtherNode()
         {
@@ -105,7 +105,7 @@ namespace Enterprise.Tests.IxmeDex
             }
         }
 
-        // Jobs 8 and 10: rename the company and change the customer id, in the setup and on the
+        // Rename the company and change the customer id, in the setup and on the
         // server; unregister the node while its sync runs.
         [Fact]
         public void RenameCompanyChangeCustomerAndUnregister()
@@ -131,7 +131,7 @@ namespace Enterprise.Tests.IxmeDex
             }
         }
 
-        // Job 9: the file is encrypted beside itself as .enc and the source removed.
+        // The file is encrypted beside itself as .enc and the source removed.
         [Fact]
         public void EncryptSysFile_WritesEncAndRemovesSource()
         {

@@ -35,7 +35,7 @@ namespace Enterprise.Tests.IxmeDex
             env.Take();
         }
 
-        // Job 4 and 11: a master and a voucher queued in node A reach node B through the server;
+        // A master and a voucher queued in node A reach node B through the server;
         // then a change of the master does; the pending count follows the packets.
         [Fact]
         public void ForcedSync_MovesMasterAndVoucherFromNodeAToNodeB()
@@ -71,7 +71,7 @@ namespace Enterprise.Tests.IxmeDex
             }
         }
 
-        // Job 4: an account deleted in node A (its row and GUID gone, the GUID in the queue) is
+        // An account deleted in node A (its row and GUID gone, the GUID in the queue) is
         // deleted in node B, which keeps a zooming record of it.
         [Fact]
         public void ForcedSync_DeletesInNodeBAnAccountDeletedInNodeA()
@@ -97,7 +97,7 @@ namespace Enterprise.Tests.IxmeDex
             }
         }
 
-        // Job 5: the status window, from the host's call and from the tray menu, while the sync runs.
+        // The status window, from the host's call and from the tray menu, while the sync runs.
         [Fact]
         public void StatusWindow_FromHostAndTrayMenu()
         {
@@ -119,7 +119,7 @@ namespace Enterprise.Tests.IxmeDex
             }
         }
 
-        // Job 7: full export from node A, full import in node B, and node B's request for full data.
+        // Full export from node A, full import in node B, and node B's request for full data.
         [Fact]
         public void FullExportImportAndRequest()
         {
