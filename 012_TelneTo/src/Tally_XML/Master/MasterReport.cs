@@ -95,13 +95,13 @@ namespace TelneTo.Tally_XML.Master
 
                 if (dtstkgrp != null)
                 {
-                    stkcatList = GetStockGrpModel(dtstkgrp);
+                    stkgrpList = GetStockGrpModel(dtstkgrp);
                 }
 
 
                 if (dtstkgrp != null)
                 {
-                    stkgrpList = GetStockCatModel(dtstkgrp);
+                    stkcatList = GetStockCatModel(dtstkgrp);
                 }
 
 
@@ -132,7 +132,7 @@ namespace TelneTo.Tally_XML.Master
 
 
                 // From here the append order fixes the order of messages in the output. Units come
-                // first, then godowns, account groups, ledgers, stock groups and categories, stock
+                // first, then godowns, account groups, ledgers, stock categories and groups, stock
                 // items, and the company entry last.
                 if (locationList != null)
                 {
@@ -149,15 +149,15 @@ namespace TelneTo.Tally_XML.Master
                     unitList.AddRange(acctList);
                 }
 
-                if (stkgrpList.Count > 0)
-                {
-                    unitList.AddRange(stkgrpList);
-                }
-
-
                 if (stkcatList.Count > 0)
                 {
                     unitList.AddRange(stkcatList);
+                }
+
+
+                if (stkgrpList.Count > 0)
+                {
+                    unitList.AddRange(stkgrpList);
                 }
 
                 if (stkitemList.Count > 0)
