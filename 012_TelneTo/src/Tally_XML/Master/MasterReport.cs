@@ -971,7 +971,7 @@ namespace TelneTo.Tally_XML.Master
         //Method to create Location Model at time of GoDown Import
         public List<TALLYMESSAGE> GetLocationModel(DataTable dtlocation)
         {
-            List<TALLYMESSAGE> unitList = new List<TALLYMESSAGE>();
+            List<TALLYMESSAGE> godownList = new List<TALLYMESSAGE>();
             try
             {
                 if (dtlocation != null)
@@ -983,16 +983,16 @@ namespace TelneTo.Tally_XML.Master
                     // message.
                     foreach (var dtrowItem in dtlocation.Rows)
                     {
-                        TALLYMESSAGE unitItem = new TALLYMESSAGE();
+                        TALLYMESSAGE godownMsg = new TALLYMESSAGE();
 
 
-                        unitItem.GODOWN = new GODOWN();
-                        unitItem.GODOWN.NAME = ((DataRow)dtrowItem)["LocName"].ConvertToString();
-                        unitItem.GODOWN.RESERVEDNAME = "";
-                        unitItem.GODOWN.GUID = objCommon.GetFormatedGUID(((DataRow)dtrowItem)["GUID"].ConvertToString());
+                        godownMsg.GODOWN = new GODOWN();
+                        godownMsg.GODOWN.NAME = ((DataRow)dtrowItem)["LocName"].ConvertToString();
+                        godownMsg.GODOWN.RESERVEDNAME = "";
+                        godownMsg.GODOWN.GUID = objCommon.GetFormatedGUID(((DataRow)dtrowItem)["GUID"].ConvertToString());
 
                         List<LANGUAGENAMELIST> objTab = new List<LANGUAGENAMELIST>();
-                        unitItem.GODOWN.LANGUAGENAMELIST = new List<LANGUAGENAMELIST>();
+                        godownMsg.GODOWN.LANGUAGENAMELIST = new List<LANGUAGENAMELIST>();
                         LANGUAGENAMELIST nameListtab = new LANGUAGENAMELIST();
                         nameListtab.LANGUAGEID = "1000";
                         nameListtab.NAMELIST = new List<NAMELIST>();
@@ -1006,26 +1006,26 @@ namespace TelneTo.Tally_XML.Master
                         nameListtab.NAMELIST = nameLsttab;
                         objTab.Add(nameListtab);
 
-                        unitItem.GODOWN.LANGUAGENAMELIST = objTab;
+                        godownMsg.GODOWN.LANGUAGENAMELIST = objTab;
 
-                        unitItem.UDF = "TallyUDF";
+                        godownMsg.UDF = "TallyUDF";
 
-                        unitList.Add(unitItem);
+                        godownList.Add(godownMsg);
                     }
                 }
-                return unitList;
+                return godownList;
             }
             catch (Exception ex)
             {
                 GlobalClass.WriteLog(ex, GlobalClass.LogType.Error);
-                return unitList;
+                return godownList;
             }
         }
 
         //Method to create Company Detail Model at time of Company Import
         public TALLYMESSAGE GetCompanyDetailModel(DataTable dtcomp)
         {
-            TALLYMESSAGE unitItem = new TALLYMESSAGE();
+            TALLYMESSAGE companyMsg = new TALLYMESSAGE();
             try
             {
 
@@ -1041,15 +1041,15 @@ namespace TelneTo.Tally_XML.Master
                     cmp.REMOTECMPINFOLIST.REMOTECMPNAME = dtcomp.Rows[0]["CompanyName"].ConvertToString();
                     cmp.REMOTECMPINFOLIST.REMOTECMPSTATE = "";
 
-                    unitItem.COMPANY = cmp;
+                    companyMsg.COMPANY = cmp;
                 }
-                return unitItem;
+                return companyMsg;
 
             }
             catch (Exception ex)
             {
                 GlobalClass.WriteLog(ex, GlobalClass.LogType.Error);
-                return unitItem;
+                return companyMsg;
             }
         }
 
@@ -1060,7 +1060,7 @@ namespace TelneTo.Tally_XML.Master
         /// </summary>
         public TALLYMESSAGE AddStaticSalesLedger()
         {
-            TALLYMESSAGE stkitem = new TALLYMESSAGE();
+            TALLYMESSAGE ledgerMsg = new TALLYMESSAGE();
 
             try
             {
@@ -1104,15 +1104,15 @@ namespace TelneTo.Tally_XML.Master
 
 
 
-                stkitem.LEDGER = Ledg;
+                ledgerMsg.LEDGER = Ledg;
 
             }
             catch (Exception ex)
             {
                 GlobalClass.WriteLog(ex, GlobalClass.LogType.Error);
-                return stkitem;
+                return ledgerMsg;
             }
-            return stkitem;
+            return ledgerMsg;
         }
         /// <summary>
         /// Purchase-side counterpart of AddStaticSalesLedger. It differs only in name and the last
@@ -1120,7 +1120,7 @@ namespace TelneTo.Tally_XML.Master
         /// </summary>
         public TALLYMESSAGE AddStaticPurchaseLedger()
         {
-            TALLYMESSAGE stkitem = new TALLYMESSAGE();
+            TALLYMESSAGE ledgerMsg = new TALLYMESSAGE();
 
             try
             {
@@ -1157,15 +1157,15 @@ namespace TelneTo.Tally_XML.Master
                 Ledg.LANGUAGENAMELIST = objTab;
 
 
-                stkitem.LEDGER = Ledg;
+                ledgerMsg.LEDGER = Ledg;
 
             }
             catch (Exception ex)
             {
                 GlobalClass.WriteLog(ex, GlobalClass.LogType.Error);
-                return stkitem;
+                return ledgerMsg;
             }
-            return stkitem;
+            return ledgerMsg;
         }
     }
 }
