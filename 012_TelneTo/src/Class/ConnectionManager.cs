@@ -189,11 +189,11 @@ namespace TelneTo.Class
       }
       
        // The cast requires an OLE DB adapter. Any other provider throws InvalidCastException here.
-       var testbuilder = new System.Data.OleDb.OleDbCommandBuilder((System.Data.OleDb.OleDbDataAdapter)idataAdapter);
+       var commandBuilder = new System.Data.OleDb.OleDbCommandBuilder((System.Data.OleDb.OleDbDataAdapter)idataAdapter);
       // Brackets let generated statements use column or table names with spaces or reserved words.
-      testbuilder.QuotePrefix = "[";
-      testbuilder.QuoteSuffix = "]";
-      var insertCmd = testbuilder.GetInsertCommand();
+      commandBuilder.QuotePrefix = "[";
+      commandBuilder.QuoteSuffix = "]";
+      var insertCmd = commandBuilder.GetInsertCommand();
       idataAdapter.Update(sqlDs);
     } 
     /// <summary>

@@ -296,12 +296,12 @@ namespace TelneTo.Class
         {
             try
             {
-                DataTable t41 = new DataTable();
-                // Selects the same blank-Field04 rows into t41 before the update. The later
-                // GetData call is handed this same table, so whatever these rows leave in t41 is
+                DataTable m11 = new DataTable();
+                // Selects the same blank-Field04 rows into m11 before the update. The later
+                // GetData call is handed this same table, so whatever these rows leave in m11 is
                 // there when the joined result is loaded.
                 string verifyQuery = "SELECT * FROM rkaccm11 WHERE Field04='        '";
-                conManager.GetData(verifyQuery, ref t41);
+                conManager.GetData(verifyQuery, ref m11);
                 // Writes to the source table before reading it: every account group whose Field04
                 // is exactly eight spaces gets Field05 copied into Field04. This permanently
                 // changes the package's data, and running it again only touches rows still blank.
@@ -316,8 +316,8 @@ namespace TelneTo.Class
                 conManager.GetData(@"SELECT m11a.FIELD01,IIF(TRIM(m11a.FIELD01) == TRIM(m11b.FIELD01),'', m11a.FIELD02) as ParentName,
                                     m11b.FIELD01 as AcctGrpCode,m11b.FIELD02 as ChildName,m11b.Ei_guid as GUID
                                     FROM RKACCM11 m11a 
-                                    JOIN RKACCM11 m11b ON m11a.FIELD01=m11b.FIELD04", ref t41);
-                return t41;
+                                    JOIN RKACCM11 m11b ON m11a.FIELD01=m11b.FIELD04", ref m11);
+                return m11;
             }
             catch (Exception ex)
             {
@@ -678,7 +678,7 @@ namespace TelneTo.Class
         {
             try
             {
-                DataTable t11 = new DataTable();
+                DataTable m21 = new DataTable();
                 // When both files exist, left joins keep every item. When only one exists, an
                 // inner join keeps only the items that have a group, or that have a category. When
                 // neither exists, nothing is queried, and the empty table means stkCatGrp is left
@@ -690,7 +690,7 @@ namespace TelneTo.Class
                                                  m27.M27F01 as StkCatCode,m27.M27F02 as StkCatName,m27.Ei_guid as cat_GUID
                                                 FROM RKACCM21 m21 
                                                 LEFT JOIN RKACCM26 m26 ON m21.FIELD11 = m26.M26F01  
-                                                LEFT JOIN RKACCM27 m27 ON m21.FIELD12 = m27.M27F01", ref t11);
+                                                LEFT JOIN RKACCM27 m27 ON m21.FIELD12 = m27.M27F01", ref m21);
                 }
                 else if (File.Exists(Path.Combine(filePath, "rkaccm26.dbf")))
                 {
@@ -698,7 +698,7 @@ namespace TelneTo.Class
                                                  m26.M26F01 as StkGrpCode,m26.M26F02 as StkGrpName,m26.Ei_guid as grp_GUID,
                                                  '' as StkCatCode,'' as StkCatName,'' as cat_GUID
                                                 FROM RKACCM21 m21 
-                                                JOIN RKACCM26 m26 ON m21.FIELD11 = m26.M26F01 ", ref t11);
+                                                JOIN RKACCM26 m26 ON m21.FIELD11 = m26.M26F01 ", ref m21);
                 }
                 else if (File.Exists(Path.Combine(filePath, "rkaccm27.dbf")))
                 {
@@ -706,9 +706,9 @@ namespace TelneTo.Class
                                                  '' as StkGrpCode,'' as StkGrpName,'' as grp_GUID,
                                                  m27.M27F01 as StkCatCode,m27.M27F02 as StkCatName,m27.Ei_guid as cat_GUID
                                                 FROM RKACCM21 m21 
-                                                JOIN RKACCM27 m27 ON m21.FIELD12 = m27.M27F01", ref t11);
+                                                JOIN RKACCM27 m27 ON m21.FIELD12 = m27.M27F01", ref m21);
                 }
-                return t11;
+                return m21;
             }
             catch (Exception ex)
             {
