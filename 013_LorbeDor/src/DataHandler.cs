@@ -109,7 +109,7 @@ namespace LorbeDor
             else
                 parameters = null;
 
-            return (IDbDataParameter[])parameters;
+            return parameters;
         }
     }
     public class ConnectionManager : IDBManager, IDisposable

@@ -250,7 +250,7 @@ namespace LorbeDor
         private void txtProductName_TextChanged(object sender, EventArgs e)
         {
             DataTable dt = (DataTable)dgvShortage.DataSource;
-            dt.DefaultView.RowFilter = "[Product Name] LIKE '%" + txtProductName.Text.ToString().Replace("'", "''") + "%'";
+            dt.DefaultView.RowFilter = "[Product Name] LIKE '%" + txtProductName.Text.Replace("'", "''") + "%'";
         }
 
         protected override void Dispose(bool disposing)

@@ -697,7 +697,7 @@ namespace LorbeDor
             {
                 // Single quotes are doubled so the text stays a valid RowFilter literal. Example:
                 // O'Neil becomes O''Neil.
-                string searchText = this.txtSearch.Text.ToString().Replace("'", "''");
+                string searchText = this.txtSearch.Text.Replace("'", "''");
                 // Matches mobile number (FIELD03) or user name (FIELD04) anywhere in the text.
                 string strrowfilter = "FIELD04 LIKE '%" + searchText + "%' OR " +
                   "FIELD03 LIKE '%" + searchText + "%'";
@@ -706,7 +706,7 @@ namespace LorbeDor
 
                 // Status filters are hidden and unticked while search text is present, so the two
                 // filters are not combined.
-                lblStatus.Visible = string.IsNullOrWhiteSpace(txtSearch.Text.ToString());
+                lblStatus.Visible = string.IsNullOrWhiteSpace(txtSearch.Text);
                 chkApprove.Visible = lblStatus.Visible;
                 chkPending.Visible = lblStatus.Visible;
                 chkSuspend.Visible = lblStatus.Visible;

@@ -82,9 +82,9 @@ namespace LorbeDor
                 CommonFilter = CommonFilter + (CommonFilter == "" ?  "" : " AND ") + SelectedFilter;
             }
 
-            if (txtAccountName.Text.ToString().Trim() != "")
+            if (txtAccountName.Text.Trim() != "")
             {
-                CommonFilter = CommonFilter + (CommonFilter == "" ? "" : " AND ") +  " FIELD02 LIKE '%" + txtAccountName.Text.ToString().Replace("'", "''") + "%'";
+                CommonFilter = CommonFilter + (CommonFilter == "" ? "" : " AND ") +  " FIELD02 LIKE '%" + txtAccountName.Text.Replace("'", "''") + "%'";
             }
 
             bs.Filter = CommonFilter;
@@ -222,19 +222,19 @@ namespace LorbeDor
         /// </summary>
         private void txtGroupSearch_TextChanged(object sender, EventArgs e)
         {
-            bsGroup.Filter = " GROUPNAME LIKE '%" + txtGroupSearch.Text.ToString().Replace("'", "''") + "%'";
+            bsGroup.Filter = " GROUPNAME LIKE '%" + txtGroupSearch.Text.Replace("'", "''") + "%'";
             FormatGried(dgvGroup, new string[] { "groupname" });
         }
 
         private void txtCitySearch_TextChanged(object sender, EventArgs e)
         {
-            bsCity.Filter  = " M08F02 LIKE '%" + txtCitySearch.Text.ToString().Replace("'", "''") + "%'";
+            bsCity.Filter  = " M08F02 LIKE '%" + txtCitySearch.Text.Replace("'", "''") + "%'";
             FormatGried(dgvCity, new string[] { "m08f02" });
         }
 
         private void txtAreaSearch_TextChanged(object sender, EventArgs e)
         {
-            bsArea.Filter = " M09F02 LIKE '%" + txtAreaSearch.Text.ToString().Replace("'", "''") + "%'";
+            bsArea.Filter = " M09F02 LIKE '%" + txtAreaSearch.Text.Replace("'", "''") + "%'";
             FormatGried(dgvArea, new string[] { "m09f02" });
         }
 

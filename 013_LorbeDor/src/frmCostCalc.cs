@@ -275,7 +275,7 @@ namespace LorbeDor
         {
             try
             {
-                Filter = txtProductName.Text.ToString();
+                Filter = txtProductName.Text;
                 NextTimeProcess();
             }
             catch (Exception ex)

@@ -332,7 +332,7 @@ namespace LorbeDor
             DataTable _dt = (DataTable)bs.DataSource;
             // Quotes are doubled for the filter expression. Setting the filter on DefaultView
             // narrows the grid, because a bound DataTable shows through its default view.
-            _dt.DefaultView.RowFilter = "[Product Name] LIKE '%" + txtProductName.Text.ToString().Replace("'", "''") +
+            _dt.DefaultView.RowFilter = "[Product Name] LIKE '%" + txtProductName.Text.Replace("'", "''") +
                 "%'";
         }
 

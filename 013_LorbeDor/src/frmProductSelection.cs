@@ -249,11 +249,11 @@ namespace LorbeDor
             {
                 _filter += ((_filter == "") ? "" : " AND ") + SelectedFilter;
             }
-            if (txtProductName.Text.ToString().Trim() != "")
+            if (txtProductName.Text.Trim() != "")
             {
                 // Doubling single quotes keeps text such as Baker's Mix inside the string literal
                 // of the filter expression.
-                string searchText = txtProductName.Text.ToString().Replace("'", "''");
+                string searchText = txtProductName.Text.Replace("'", "''");
                 _filter += ((_filter == "") ? "" : " AND ") + " (FIELD02 LIKE '%" + searchText + "%' OR FIELD40 LIKE '%" + searchText + "%')";
             }
 
@@ -308,7 +308,7 @@ namespace LorbeDor
 
         private void txtGroupFilter_TextChanged(object sender, EventArgs e)
         {
-            bsGroup.Filter = " M26f02 LIKE '%" + txtGroupFilter.Text.ToString().Replace("'", "''") + "%'";
+            bsGroup.Filter = " M26f02 LIKE '%" + txtGroupFilter.Text.Replace("'", "''") + "%'";
             FormatGried(dgvGroup, (new string[] { "m26f02" }));
         }
 
@@ -357,7 +357,7 @@ namespace LorbeDor
 
         private void txtCategorySearch_TextChanged(object sender, EventArgs e)
         {
-            bsCategory.Filter = " M27f02 LIKE '%" + txtCategorySearch.Text.ToString().Replace("'", "''") + "%'";
+            bsCategory.Filter = " M27f02 LIKE '%" + txtCategorySearch.Text.Replace("'", "''") + "%'";
             FormatGried(dgvCategory, (new string[] { "m27f02" }));
         }
 

@@ -161,7 +161,7 @@ namespace LorbeDor.APIHandler
             {
                 object chkinfo = GlobalClass.ConvertJsonToData(res.Content, null);
                 string[] arrchkinfo = chkinfo.ToString().Split('#');
-                long.TryParse(arrchkinfo[0].ToString(), out bytecnt);
+                long.TryParse(arrchkinfo[0], out bytecnt);
                 if (bytecnt != 0)
                 {
                     using (FileStream fs = new FileStream(_Filepath, FileMode.Open))
@@ -169,7 +169,7 @@ namespace LorbeDor.APIHandler
                         // Offsets above Int32.MaxValue throw in this conversion.
                         byte[] bty = new byte[Convert.ToInt32(bytecnt)];
                         fs.Read(bty, 0, Convert.ToInt32(bytecnt));
-                        if (GlobalClass.GetHasValue(bty) != arrchkinfo[1].ToString())
+                        if (GlobalClass.GetHasValue(bty) != arrchkinfo[1])
                         {
                             DeleteTmpFile(FileName);
                             bytecnt = 0;

@@ -351,8 +351,8 @@ namespace TelneTo.Tally_XML.Master
                         // The second argument selects the form of the registration type. The
                         // ledger uses "1", while the GST registration details below use "2".
                         acctLgr.LEDGER.GSTREGISTRATIONTYPE = objCommon.GetGSTRegType(((DataRow)dtrowAcct)["GstRegType"].ConvertToString(), "1");
-                        acctLgr.LEDGER.LEDSTATENAME = ((DataRow)dtrowAcct)["State"].ToString().ConvertToString();
-                        acctLgr.LEDGER.PINCODE = ((DataRow)dtrowAcct)["PinCode"].ToString().ConvertToString();
+                        acctLgr.LEDGER.LEDSTATENAME = ((DataRow)dtrowAcct)["State"].ConvertToString();
+                        acctLgr.LEDGER.PINCODE = ((DataRow)dtrowAcct)["PinCode"].ConvertToString();
 
                         acctLgr.LEDGER.OPENINGBALANCE = ((DataRow)dtrowAcct)["OPBal"].ConvertToString();
 
@@ -406,7 +406,7 @@ namespace TelneTo.Tally_XML.Master
 
                             leg.APPLICABLEFROM = APPLICABLEFROM;
                             leg.GSTREGISTRATIONTYPE = objCommon.GetGSTRegType(((DataRow)dtrowAcct)["GstRegType"].ConvertToString(), "2");
-                            leg.PLACEOFSUPPLY = ((DataRow)dtrowAcct)["State"].ToString().ConvertToString();
+                            leg.PLACEOFSUPPLY = ((DataRow)dtrowAcct)["State"].ConvertToString();
                             leg.GSTIN = ((DataRow)dtrowAcct)["GSTIN"].ConvertToString();
                             leg.ISOTHTERRITORYASSESSEE = "No";
                             leg.CONSIDERPURCHASEFOREXPORT = "No";
@@ -433,9 +433,9 @@ namespace TelneTo.Tally_XML.Master
                             objadd2.Add(ad_);
                             mail.ADDRESSLIST = objadd2;
                             mail.APPLICABLEFROM = APPLICABLEFROM;
-                            mail.PINCODE = ((DataRow)dtrowAcct)["PinCode"].ToString().ConvertToString();
+                            mail.PINCODE = ((DataRow)dtrowAcct)["PinCode"].ConvertToString();
                             mail.MAILINGNAME = tempAcct;
-                            mail.STATE = ((DataRow)dtrowAcct)["State"].ToString().ConvertToString();
+                            mail.STATE = ((DataRow)dtrowAcct)["State"].ConvertToString();
                             mail.COUNTRY = "India";
 
                             acctLgr.LEDGER.LEDMAILINGDETAILSLIST = mail;
