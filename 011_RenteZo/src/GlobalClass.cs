@@ -261,8 +261,7 @@ namespace RenteZo
         #region Json Implementation
         public static string ConvertDataToJson(object obj)
         {
-            string returnJsonString = JsonConvert.SerializeObject(obj).ToString();
-            return returnJsonString;
+            return JsonConvert.SerializeObject(obj);
         }
 
         public static object ConvertJsonToData(string obj, string ReturnType = null)

@@ -187,8 +187,6 @@ namespace TelneTo
         {
             try
             {
-                string URL = string.Empty;
-
                 if (!HasConnection()) // No Internet Connection
                     return "";
 
@@ -196,8 +194,7 @@ namespace TelneTo
                     return "";
 
                 WebClient wc = new WebClient();
-                URL = wc.DownloadString("https://vendor.example/GetInfo/GetInfo/URL/P002/" + UCode);
-                return URL;
+                return wc.DownloadString("https://vendor.example/GetInfo/GetInfo/URL/P002/" + UCode);
             }
             catch (Exception ex)
             {

@@ -39,13 +39,9 @@ namespace TelneTo.Tally_XML
                 switch (expType)
                 {
                     case "M":
-                        var modelMaster = new Master.ENVELOPE();
-                        modelMaster = ProcessForXMLData_Master(ds);
-                        return xmlMngr.XML_Export_Master(expPath, modelMaster);
+                        return xmlMngr.XML_Export_Master(expPath, ProcessForXMLData_Master(ds));
                     case "T":
-                        var modelVoucher = new Transaction.ENVELOPE();
-                        modelVoucher = ProcessForXMLData_Voucher(ds);
-                        return xmlMngr.XML_Export_Voucher(expPath, modelVoucher);
+                        return xmlMngr.XML_Export_Voucher(expPath, ProcessForXMLData_Voucher(ds));
 
                     default:
                         break;
@@ -88,9 +84,7 @@ namespace TelneTo.Tally_XML
                 model.BODY.IMPORTDATA.REQUESTDATA.TALLYMESSAGE = new System.Collections.Generic.List<Master.TALLYMESSAGE>();
 
                 // Preapare List Form Datatable and assign this list to BODY - IMPORTDATA - REQUESTDATA - TALLYMESSAGE model
-                System.Collections.Generic.List<Master.TALLYMESSAGE> resultMaster = new System.Collections.Generic.List<Master.TALLYMESSAGE>();
-                resultMaster = mr.GetMasterModel(ds);
-                model.BODY.IMPORTDATA.REQUESTDATA.TALLYMESSAGE = resultMaster;
+                model.BODY.IMPORTDATA.REQUESTDATA.TALLYMESSAGE = mr.GetMasterModel(ds);
                 GlobalClass.WriteLog("XML Master File Generated Successfully.....!!!!!!", GlobalClass.LogType.Info);
                 return model;
             }
@@ -123,9 +117,7 @@ namespace TelneTo.Tally_XML
                 model.BODY.IMPORTDATA.REQUESTDATA.TALLYMESSAGE = new System.Collections.Generic.List<Transaction.TALLYMESSAGE>();
 
                 // Preapare List Form Datatable and assign this list to BODY - IMPORTDATA - REQUESTDATA - TALLYMESSAGE model
-                System.Collections.Generic.List<Transaction.TALLYMESSAGE> resultTrans = new System.Collections.Generic.List<Transaction.TALLYMESSAGE>();
-                resultTrans = resultVoucher.GetVoucherModel(ds);
-                model.BODY.IMPORTDATA.REQUESTDATA.TALLYMESSAGE = resultTrans;
+                model.BODY.IMPORTDATA.REQUESTDATA.TALLYMESSAGE = resultVoucher.GetVoucherModel(ds);
                 GlobalClass.WriteLog("XML Transaction File Generated Successfully.....!!!!!!", GlobalClass.LogType.Info);
                 return model;
             }

@@ -20,7 +20,6 @@ namespace LorbeDor.APIHandler
         /// </summary>
         public bool Uploading(PROP_Uploading objfullupload, string _FilePath, ref string returnMsg)
         {
-            bool bRes = true;
             bool bchunks = false;
             int trycnt = 0;
             long pktSize = 0;
@@ -110,8 +109,7 @@ namespace LorbeDor.APIHandler
                 }
             }
             // The result is false when every attempt fails; details show in returnMsg and the log.
-            bRes = trycnt < 15;
-            return bRes;
+            return trycnt < 15;
         }
 
         /// <summary>

@@ -94,7 +94,7 @@ namespace LorbeDor.Class
         }
         public static string ConvertDataToJson(object obj)
         {
-            return JsonConvert.SerializeObject(obj).ToString();
+            return JsonConvert.SerializeObject(obj);
         }
         public static object ConvertJsonToData(string obj, string ReturnType = null)
         {
