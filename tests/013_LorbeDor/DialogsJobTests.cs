@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Enterprise.Tests.LorbeDor
 {
-    /// <summary>Job 4: the rights, voucher series and price-list upload dialogs.</summary>
+    /// <summary>The rights, voucher series and price-list upload dialogs.</summary>
     [Collection("LorbeDor")]
     public class DialogsJobTests : IDisposable
     {

@@ -11,7 +11,7 @@ using LMS = LorbeDor.MS;
 
 namespace Enterprise.Tests.LorbeDor
 {
-    /// <summary>Jobs 5-7: order approval against raw-material shortage, producible stock, cost
+    /// <summary>Order approval against raw-material shortage, producible stock, cost
     /// calculation import into a price list. One chair takes 2 wood and 4 nails (a batch of 10
     /// takes 20 and 40); the order is for 60 chairs.</summary>
     [Collection("LorbeDor")]

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Enterprise.Tests.LorbeDor
 {
-    /// <summary>Jobs 1-3: app users and rights, delete users, product selection and its copy.</summary>
+    /// <summary>App users and rights, delete users, product selection and its copy.</summary>
     [Collection("LorbeDor")]
     public class UserRightsJobTests : IDisposable
     {
