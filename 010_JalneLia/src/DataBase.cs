@@ -135,7 +135,7 @@ namespace JalneLia
 				{
 					if (dr[dc] == DBNull.Value)
 					{
-						Type dataType = (Type)dc.DataType;
+						Type dataType = dc.DataType;
 						if (dataType == typeof(System.String))
 						{
 							dr[dc] = "";

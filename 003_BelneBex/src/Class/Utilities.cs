@@ -464,7 +464,7 @@ namespace BelneBex.Class
             var lstBatch = new List<string>();
             // Rounds up so a final short page is kept: 25 items with page size 10 give 3 pages of
             // 10, 10 and 5.
-            double r = Math.Ceiling((double)listOfObjects.Count / (double)pageSize);
+            double r = Math.Ceiling((double)listOfObjects.Count / pageSize);
 
             for (int i = 1; i <= r; i++)
             {

@@ -271,7 +271,7 @@ namespace BelneBex.GSTR3B
                             File.Delete(exportFilePath);
                         }
                         File.Move(tmpFile, exportFilePath);
-                        GlobalClass.WriteLog(new Exception($"Excel file \"{exportFilePath}\" exported. ", (Exception)null), GlobalClass.LogType.Info);
+                        GlobalClass.WriteLog(new Exception($"Excel file \"{exportFilePath}\" exported. ", null), GlobalClass.LogType.Info);
                         return true;
                     }
                 }

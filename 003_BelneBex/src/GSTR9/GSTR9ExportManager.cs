@@ -130,7 +130,7 @@ namespace BelneBex.GSTR9
                         File.Move(tmpFile, exportFilePath);
                         // Success is written as an Info entry through the same Exception-based log
                         // call that errors use.
-                        GlobalClass.WriteLog(new Exception($"Excel file \"{exportFilePath}\" exported. ", (Exception)null), GlobalClass.LogType.Info);
+                        GlobalClass.WriteLog(new Exception($"Excel file \"{exportFilePath}\" exported. ", null), GlobalClass.LogType.Info);
                         return true;
                     }
                 }

@@ -35,7 +35,7 @@ namespace JalneLia.Class
                 }
                 catch 
                 {
-                    mirVer = (float)0;
+                    mirVer = 0;
                 }
             }
             // Version numbers parsed below 9.6, including the 0 used when the version is blank or

@@ -187,7 +187,7 @@ namespace JalneLia.Class
             {
                 if (chrList[index] == 220)
                 {
-                    temp_char_save_for_previous = (int)chrList[index];
+                    temp_char_save_for_previous = chrList[index];
                 }
                 else if ((index + 1) < chrList.Count && chrList[index] == 219 && chrList[index + 1] == 233)
                 {
