@@ -415,7 +415,6 @@ namespace LorbeDor
             Dsource = GlobalClass.DecryptSourceFile(dbh.dbPath, SpecificProductFileName);
             if (AppName != "C")
             {
-                Psource = new DataSet();
                 Psource = GlobalClass.DecryptSourceFile(dbh.dbPath, SpecificAccountFileName);
             }
             foreach (DataTable dt in Dsource.Tables)
@@ -1048,7 +1047,6 @@ namespace LorbeDor
 
                     // The user file is read back only after GenerateAppUser has rewritten it
                     // above, so dttmpur lists the users approved now.
-                    dttmpur = new DataTable();
                     dttmpur = GlobalClass.ReadUserFile(Companypath, tblFileName);
 
                     // Clean-up has to follow the read of dttmpur, and must come before FillColor

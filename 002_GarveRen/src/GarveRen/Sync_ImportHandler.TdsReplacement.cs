@@ -175,8 +175,7 @@ namespace GarveRen
                     {
                         for (int x = 0; x < list4.Length; x++)
                         {
-                            DataTable dt1 = new DataTable();
-                            dt1 = objGlobal.GetData("RKACCT43", string.Format(@"SELECT * FROM RKACCT43 WHERE FIELD01 = '{0}' ", list4[x]));
+                            DataTable dt1 = objGlobal.GetData("RKACCT43", string.Format(@"SELECT * FROM RKACCT43 WHERE FIELD01 = '{0}' ", list4[x]));
                             if (dt1.Rows.Count <= 0)
                                 continue;
 

@@ -664,7 +664,6 @@ namespace GarveRen
                     if (!string.IsNullOrEmpty(codeToAdd) && !(objCommonHandler.listChildCodeTable.Where(i => i.CH_01.Equals("RKACCT06") && i.CH_02.Equals(codeToAdd)).Count() > 0))
                     {
                         CodeTable t = new CodeTable();
-                        t = new CodeTable();
                         t.CH_01 = "RKACCT06";
                         t.CH_02 = codeToAdd;
                         t.CH_07 = "A";

@@ -141,8 +141,7 @@ namespace BelneBex.GSTR1
         public List<AdvanceAdjustedDetails> GetModel(DataTable dt)
         {
             List<AdvanceAdjustedDetails> advAdjDetailsList = new List<AdvanceAdjustedDetails>();
-            List<string> posList = new List<string>();
-            posList = dt.AsEnumerable().Select(s => s.Field<string>("Place_Of_Supply")).Distinct().ToList();
+            List<string> posList = dt.AsEnumerable().Select(s => s.Field<string>("Place_Of_Supply")).Distinct().ToList();
             
             foreach (string pos in posList)
             {

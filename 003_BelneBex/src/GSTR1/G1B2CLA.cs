@@ -94,7 +94,6 @@ namespace BelneBex.GSTR1
         public List<B2CLA> GetModel(DataTable dt)
         {
             List<B2CLA> b2cLA = new List<B2CLA>();
-            b2cLA = new List<B2CLA>();
             foreach (string pos in dt.AsEnumerable().Select(s => s.Field<string>("Original_Place_Of_Supply")).Distinct().ToList())
             {
                 List<B2CLAInvoice> invoices = new List<B2CLAInvoice>();

@@ -191,8 +191,6 @@ namespace BelneBex.GSTR1
         {
             List<B2CL> _lstB2CL = new List<B2CL>();
 
-            _lstB2CL = new List<B2CL>();
-
             List<string> lstPlaceOfSupply = dt.AsEnumerable().Select(s => s.Field<string>("Place_Of_Supply")).Distinct().ToList();
 
             foreach (var pos in lstPlaceOfSupply)

@@ -398,8 +398,7 @@ namespace BelneBex.GSTR2
                     G2Nil _nil = new G2Nil();
                     // G2Nil builds its own table instead of filling the shared layout. Because of
                     // that, the empty table created here is discarded.
-                    DataTable dt = new DataTable();
-                    dt = _nil.GetJsonData(dsAll.Tables["exemp"]);
+                    DataTable dt = _nil.GetJsonData(dsAll.Tables["exemp"]);
                     if (dt != null && dt.Rows.Count > 0)
                     {
                         dsExport.Tables.Add(dt);

@@ -30,8 +30,7 @@ namespace JalneLia.APIHandler
 
             if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
-                PROP_APIResponse objPROP_APIRes = new PROP_APIResponse();
-                objPROP_APIRes = GlobalClass.FetchWebApiResponce(response.Content, "DataTable");
+                PROP_APIResponse objPROP_APIRes = GlobalClass.FetchWebApiResponce(response.Content, "DataTable");
                 DtRequest = (DataTable)(objPROP_APIRes.Items);
                 Status = true;
             }
@@ -54,8 +53,7 @@ namespace JalneLia.APIHandler
 
             if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
-                PROP_APIResponse objPROP_APIRes = new PROP_APIResponse();
-                objPROP_APIRes = GlobalClass.FetchWebApiResponce(response.Content, "string");
+                PROP_APIResponse objPROP_APIRes = GlobalClass.FetchWebApiResponce(response.Content, "string");
                 Status = true;
             }
 
@@ -111,8 +109,7 @@ namespace JalneLia.APIHandler
 
             if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
-                PROP_APIResponse objPROP_APIRes = new PROP_APIResponse();
-                objPROP_APIRes = GlobalClass.FetchWebApiResponce(response.Content, "DataTable");
+                PROP_APIResponse objPROP_APIRes = GlobalClass.FetchWebApiResponce(response.Content, "DataTable");
                 Status = true;
             }
 
@@ -132,8 +129,7 @@ namespace JalneLia.APIHandler
 
             if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
-                PROP_APIResponse objPROP_APIRes = new PROP_APIResponse();
-                objPROP_APIRes = GlobalClass.FetchWebApiResponce(response.Content, "DataTable");
+                PROP_APIResponse objPROP_APIRes = GlobalClass.FetchWebApiResponce(response.Content, "DataTable");
                 Status = true;
             }
 

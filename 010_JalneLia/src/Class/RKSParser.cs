@@ -158,9 +158,7 @@ namespace JalneLia.Class
                     dsFieldHelp.DataSetName = "FieldHelp";
                     foreach (DataColumn item in mData.Columns)
                     {
-                        System.Data.DataTable dt = new System.Data.DataTable();
-
-                        dt = mData.DefaultView.ToTable(true, item.ColumnName);
+                        System.Data.DataTable dt = mData.DefaultView.ToTable(true, item.ColumnName);
                         dt.TableName = item.ColumnName;
 
                         dt.Columns.Add("OPR");
@@ -286,8 +284,7 @@ namespace JalneLia.Class
 
             foreach (DataColumn item in mData.Columns)
             {
-                DataTable dtDistinct = new DataTable();
-                dtDistinct = mData.DefaultView.ToTable(true, item.ColumnName);
+                DataTable dtDistinct = mData.DefaultView.ToTable(true, item.ColumnName);
 
                 // Throws if mData has no rows.
                 string OPR = dtDistinct.Rows[0][0].ToString();

@@ -118,7 +118,6 @@ namespace JalneLia.Export
             dt08.Dispose();
 
             DataTable dtGstPer;
-            dtGstPer = new DataTable();
             dtGstPer = dt.DefaultView.ToTable(true, "M13F01", "M13F03", "CESSSlab", "GSTSlab", "SGSTPER", "CGSTPer", "IGSTPER", "CESSCGSTPER", "Field98");
 
             dtGstPer.DefaultView.Sort = "M13F01 ASC";

@@ -124,7 +124,6 @@ namespace LorbeDor.Class
             double ProductQty = 0, OrderQty = 0;
             foreach (DataRow dr in DT_Products.Rows)
             {
-                DT_Product = new DataTable();
                 DT_Product = FetchLastProductProcess(dr["ProductCode"].ToString());
                 // Holds at most one row because the query groups by product.
                 DataRow[] drrCustomSelect = dt_OrderDetail.Select("ProductCode='" + dr["ProductCode"].ToString() + "'");
@@ -193,8 +192,7 @@ namespace LorbeDor.Class
                 // reads it by name, so when the folder is missing that read fails.
                 DT_Products.Columns.Add("Image", typeof(byte[]));
 
-                DataTable DT_Image = new DataTable();
-                DT_Image = clsM21Other.GetProductImageDetail(IsPribevan, "");
+                DataTable DT_Image = clsM21Other.GetProductImageDetail(IsPribevan, "");
                 foreach (DataRow dr in DT_Products.Rows)
                 {
                     dr["ProductName"] = dr["ProductName"].ToString().TrimEnd();
@@ -440,8 +438,7 @@ namespace LorbeDor.Class
             {
                 DT_Products.Columns.Add("Image", typeof(byte[]));
 
-                DataTable DT_Image = new DataTable();
-                DT_Image = clsM21Other.GetProductImageDetail(IsPribevan, "'" + EscapeSql(ProductCode) + "'");
+                DataTable DT_Image = clsM21Other.GetProductImageDetail(IsPribevan, "'" + EscapeSql(ProductCode) + "'");
                 foreach (DataRow dr in DT_Products.Rows)
                 {
                     dr["ProductName"] = dr["ProductName"].ToString().TrimEnd();
@@ -607,8 +604,7 @@ namespace LorbeDor.Class
                 DataRow[] drrCustomSelect = null;
                 drrCustomSelect = DT_OrderDetail.Select("ProductCode='" + dr["ProductCode"].ToString() + "'");
 
-                DataTable DT_Product = new DataTable();
-                DT_Product = FetchLastProductProcess(dr["ProductCode"].ToString());
+                DataTable DT_Product = FetchLastProductProcess(dr["ProductCode"].ToString());
 
                 foreach (DataRow drRaw in DT_Product.Rows)
                 {
@@ -655,8 +651,7 @@ namespace LorbeDor.Class
             {
                 if (DT_ProductMaterial.Select("ProductCode='" + dr["ProductCode"].ToString() + "'").Count() == 0)
                 {
-                    DataTable DT_Product = new DataTable();
-                    DT_Product = FetchLastProductProcess(dr["ProductCode"].ToString());
+                    DataTable DT_Product = FetchLastProductProcess(dr["ProductCode"].ToString());
                     foreach (DataRow drRaw in DT_Product.Rows)
                     {
                         DataRow DrWRM = DT_ProductMaterial.NewRow();

@@ -108,9 +108,7 @@ namespace GarveRen.Delete
         private bool CheckOpeningBalance()
         {
             bool found = false;
-            DataTable dt = new DataTable();
-
-            dt = objGlobal.dbHandler_Year.GetDataTable("SELECT MB1F90,MB1F97,MB1F98 FROM RKACAMB1 WHERE MB1F01='" + code + "'");
+            DataTable dt = objGlobal.dbHandler_Year.GetDataTable("SELECT MB1F90,MB1F97,MB1F98 FROM RKACAMB1 WHERE MB1F01='" + code + "'");
 
             if (dt.Rows.Count > 0)
             {

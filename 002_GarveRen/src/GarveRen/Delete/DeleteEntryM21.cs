@@ -33,9 +33,7 @@ namespace GarveRen.Delete
         private bool CheckOpeningBalance()
         {
             bool found = false;
-            DataTable dt = new DataTable();
-
-            dt = objGlobal.dbHandler_Year.GetDataTable("SELECT MB2F80,MB2F94,MB2F96 FROM RKACPMB2 WHERE MB2F01='" + code + "'");
+            DataTable dt = objGlobal.dbHandler_Year.GetDataTable("SELECT MB2F80,MB2F94,MB2F96 FROM RKACPMB2 WHERE MB2F01='" + code + "'");
 
             if (dt.Rows.Count == 0)
             {

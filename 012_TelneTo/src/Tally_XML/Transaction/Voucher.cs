@@ -167,8 +167,7 @@ namespace TelneTo.Tally_XML.Transaction
                                 objMsg.VOUCHER.ALLLEDGERENTRIESLIST = new List<ALLLEDGERENTRIESLIST>();
 
                                 List<ALLLEDGERENTRIESLIST> lstout = new List<ALLLEDGERENTRIESLIST>();
-                                List<DataRow> dritems = new List<DataRow>();
-                                dritems = T01.AsEnumerable().Where(r => r.Field<string>("Vno") == vcode).ToList();
+                                List<DataRow> dritems = T01.AsEnumerable().Where(r => r.Field<string>("Vno") == vcode).ToList();
 
                                 List<DataRow> drBills = new List<DataRow>();
                                 string ledgeracct = string.Empty;
@@ -356,8 +355,7 @@ namespace TelneTo.Tally_XML.Transaction
                                 objMsg.VOUCHER.ALLLEDGERENTRIESLIST = new List<ALLLEDGERENTRIESLIST>();
 
                                 List<ALLLEDGERENTRIESLIST> lstout = new List<ALLLEDGERENTRIESLIST>();
-                                List<DataRow> dritems = new List<DataRow>();
-                                dritems = T01.AsEnumerable().Where(r => r.Field<string>("Vno") == vcode).ToList();
+                                List<DataRow> dritems = T01.AsEnumerable().Where(r => r.Field<string>("Vno") == vcode).ToList();
 
                                 List<DataRow> drBills = new List<DataRow>();
                                 string ledgeracct = string.Empty;
@@ -614,8 +612,7 @@ namespace TelneTo.Tally_XML.Transaction
                                 if (T08 != null && T08.Rows.Count > 0)
                                 {
                                     //Get Party Info
-                                    List<DataRow> drParty = new List<DataRow>();
-                                    drParty = T08.AsEnumerable().Where(r => r.Field<string>("Vno") == vcode).ToList();
+                                    List<DataRow> drParty = T08.AsEnumerable().Where(r => r.Field<string>("Vno") == vcode).ToList();
                                     DataTable dtParty = drParty.Any() ? drParty.CopyToDataTable() : T08.Clone();
 
                                     if (dtParty.Rows.Count > 0)
@@ -1204,8 +1201,7 @@ namespace TelneTo.Tally_XML.Transaction
                                 objMsg.VOUCHER.REFERENCE = dr["InvNo"].ConvertToString();
 
                                 List<DataRow> drBills = new List<DataRow>();
-                                List<DataRow> dritemsinv = new List<DataRow>();
-                                dritemsinv = T02.AsEnumerable().Where(r => r.Field<string>("Vno") == vcode).ToList();
+                                List<DataRow> dritemsinv = T02.AsEnumerable().Where(r => r.Field<string>("Vno") == vcode).ToList();
                                 string itemcode = string.Empty;
                                 string t02crdr = string.Empty;
 
@@ -1246,15 +1242,13 @@ namespace TelneTo.Tally_XML.Transaction
                                             var dtBatchRow = dtRows.Any() ? dtRows.CopyToDataTable() : dtbatch.Clone();
                                             if (dtBatchRow.Rows.Count > 0)
                                             {
-                                                List<BATCHALLOCATIONSLIST> lstbatchalloc = new List<BATCHALLOCATIONSLIST>();
-                                                lstbatchalloc = this.GetBatchAllocationDetails(dtBatchRow, t02crdr);
+                                                List<BATCHALLOCATIONSLIST> lstbatchalloc = this.GetBatchAllocationDetails(dtBatchRow, t02crdr);
                                                 objAdqInvValOut.BATCHALLOCATIONSLIST = lstbatchalloc;
                                             }
                                         }
                                         else
                                         {
-                                            List<BATCHALLOCATIONSLIST> lstbatchalloc = new List<BATCHALLOCATIONSLIST>();
-                                            lstbatchalloc = this.GetDefaultBatchAllocationDetails(t02crdr, Convert.ToDecimal(drItem["Amount"]), Convert.ToDecimal(drItem["ActualQty"]));
+                                            List<BATCHALLOCATIONSLIST> lstbatchalloc = this.GetDefaultBatchAllocationDetails(t02crdr, Convert.ToDecimal(drItem["Amount"]), Convert.ToDecimal(drItem["ActualQty"]));
                                             objAdqInvValOut.BATCHALLOCATIONSLIST = lstbatchalloc;
                                         }
                                     }
@@ -1277,15 +1271,13 @@ namespace TelneTo.Tally_XML.Transaction
                                             var dtBatchRow = dtRows.Any() ? dtRows.CopyToDataTable() : dtbatch.Clone();
                                             if (dtBatchRow.Rows.Count > 0)
                                             {
-                                                List<BATCHALLOCATIONSLIST> lstbatchalloc = new List<BATCHALLOCATIONSLIST>();
-                                                lstbatchalloc = this.GetBatchAllocationDetails(dtBatchRow, t02crdr);
+                                                List<BATCHALLOCATIONSLIST> lstbatchalloc = this.GetBatchAllocationDetails(dtBatchRow, t02crdr);
                                                 objAdqInvValOut.BATCHALLOCATIONSLIST = lstbatchalloc;
                                             }
                                         }
                                         else
                                         {
-                                            List<BATCHALLOCATIONSLIST> lstbatchalloc = new List<BATCHALLOCATIONSLIST>();
-                                            lstbatchalloc = this.GetDefaultBatchAllocationDetails(t02crdr, Convert.ToDecimal(drItem["Amount"]), Convert.ToDecimal(drItem["ActualQty"]));
+                                            List<BATCHALLOCATIONSLIST> lstbatchalloc = this.GetDefaultBatchAllocationDetails(t02crdr, Convert.ToDecimal(drItem["Amount"]), Convert.ToDecimal(drItem["ActualQty"]));
                                             objAdqInvValOut.BATCHALLOCATIONSLIST = lstbatchalloc;
                                         }
                                     }
