@@ -211,7 +211,6 @@ namespace JalneLia
             if (IsBlankEmptyNull(cashParty)) { return d; }
             dbh.conManager.CreateParameters(1);
             dbh.conManager.AddParameter(0, "@FIELD01", cashParty.Trim());
-            DataTable dt = new DataTable();
             dbh.conManager.ReOpen();
             using (IDbCommand cmd = dbh.conManager.Connection.CreateCommand())
             {

@@ -76,7 +76,6 @@ namespace GarveRen
             if (!File.Exists(accountTable))
                 return null;
 
-            var codes = new List<string>();
             var dt = objGlobal.GetData("RKACCT04", string.Format("SELECT * FROM {0} WHERE FIELD01 = '{1}'", "RKACCT04", EscapeSqlLiteral(field01)));
             return null;
         }

@@ -79,7 +79,6 @@ namespace JalneLia.APIHandler
         /// </summary>
         public bool UpdateRegisterDetil(Company objreg)
         {
-            DataTable dt = new DataTable();
             var request = new RestRequest("ANDRSYNC/Company/UpdateDetail", Method.POST);
             request.RequestFormat = DataFormat.Json;
             request.AddBody(objreg);
@@ -96,7 +95,6 @@ namespace JalneLia.APIHandler
         /// </summary>
         public bool TempUpdateRegisterDetil(Company objreg)
         {
-            DataTable dt = new DataTable();
             var request = new RestRequest("ANDRSYNC/Company/TempUpdate", Method.POST);
             request.RequestFormat = DataFormat.Json;
             request.AddBody(objreg);

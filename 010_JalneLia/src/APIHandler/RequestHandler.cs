@@ -78,7 +78,6 @@ namespace JalneLia.APIHandler
 
             if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
-                PROP_APIResponse objPROP_APIRes = new PROP_APIResponse();
                 DtStatus = (DataTable)(GlobalClass.FetchWebApiResponce(response.Content, "DataTable").Items);
                 try
                 {

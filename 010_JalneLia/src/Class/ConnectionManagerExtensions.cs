@@ -30,7 +30,6 @@ namespace JalneLia
         /// <summary>The target nodes of a request (RKANDR04 rows of its key), comma separated.</summary>
         public static string FetchTnodeDetail(this ConnectionManager cm, string yr, string key)
         {
-            DataTable dt = new DataTable();
             cm.CreateParameters(1);
             cm.AddParameter(0, "@R04F01", key);
             string nodes = "";
