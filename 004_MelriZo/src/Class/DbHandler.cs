@@ -138,8 +138,8 @@ namespace MelriZo.Class
                 // CREATE TABLE fails if G1B2B_New is left over from an earlier call, so any such
                 // table is dropped first.
                 DropHelperTable("G1B2B_New");
-                string DbDeleteG1B2B = "CREATE TABLE G1B2B_New(T52F01 CHAR(12))";
-                conManager.ExecuteNonQuery(CommandType.Text, DbDeleteG1B2B);
+                string DbCreateG1B2B = "CREATE TABLE G1B2B_New(T52F01 CHAR(12))";
+                conManager.ExecuteNonQuery(CommandType.Text, DbCreateG1B2B);
                                 
                 // GROUP BY T52F01 drops duplicate keys. Without it, the join below would repeat
                 // rows.
@@ -184,8 +184,8 @@ namespace MelriZo.Class
                 DataTable dbTable = new DataTable();
                 // Any G1B2CS_New left over from an earlier call is dropped first.
                 DropHelperTable("G1B2CS_New");
-                string DbDeleteG1B2CS = "CREATE TABLE G1B2CS_New(T52F01 CHAR(12))";
-                conManager.ExecuteNonQuery(CommandType.Text, DbDeleteG1B2CS);
+                string DbCreateG1B2CS = "CREATE TABLE G1B2CS_New(T52F01 CHAR(12))";
+                conManager.ExecuteNonQuery(CommandType.Text, DbCreateG1B2CS);
 
                 string DbInsertG1B2CS = "Insert into  G1B2CS_New(T52F01) Select T52F01 From G1B2CS Group by T52F01";
                 conManager.ExecuteNonQuery(CommandType.Text, DbInsertG1B2CS);
@@ -226,8 +226,8 @@ namespace MelriZo.Class
 
                 // Any G1B2CL_New left over from an earlier call is dropped first.
                 DropHelperTable("G1B2CL_New");
-                string DbDeleteG1B2CL = "CREATE TABLE G1B2CL_New(T52F01 CHAR(12))";
-                conManager.ExecuteNonQuery(CommandType.Text, DbDeleteG1B2CL);
+                string DbCreateG1B2CL = "CREATE TABLE G1B2CL_New(T52F01 CHAR(12))";
+                conManager.ExecuteNonQuery(CommandType.Text, DbCreateG1B2CL);
 
                 string DbInsertG1B2CL = "Insert into  G1B2CL_New(T52F01) Select T52F01 From G1B2CL Group by T52F01";
                 conManager.ExecuteNonQuery(CommandType.Text, DbInsertG1B2CL);
@@ -300,8 +300,8 @@ namespace MelriZo.Class
                 DataTable dbTable = new DataTable();
                 // Any G1EXEMP_New left over from an earlier call is dropped first.
                 DropHelperTable("G1EXEMP_New");
-                string DbDeleteG1EXEMP = "CREATE TABLE G1EXEMP_New(T52F01 CHAR(12))";
-                conManager.ExecuteNonQuery(CommandType.Text, DbDeleteG1EXEMP);
+                string DbCreateG1EXEMP = "CREATE TABLE G1EXEMP_New(T52F01 CHAR(12))";
+                conManager.ExecuteNonQuery(CommandType.Text, DbCreateG1EXEMP);
 
                 string DbInsertG1EXEMP = "Insert into  G1EXEMP_New(T52F01) Select T52F01 From G1EXEMP Group by T52F01";
                 conManager.ExecuteNonQuery(CommandType.Text, DbInsertG1EXEMP);
@@ -338,8 +338,8 @@ namespace MelriZo.Class
                 DataTable dbTable = new DataTable();
                 // Any G1AT_New left over from an earlier call is dropped first.
                 DropHelperTable("G1AT_New");
-                string DbDeleteG1AT = "CREATE TABLE G1AT_New(T52F01 CHAR(12))";
-                conManager.ExecuteNonQuery(CommandType.Text, DbDeleteG1AT);
+                string DbCreateG1AT = "CREATE TABLE G1AT_New(T52F01 CHAR(12))";
+                conManager.ExecuteNonQuery(CommandType.Text, DbCreateG1AT);
 
                 string DbInsertG1AT = "Insert into  G1AT_New(T52F01) Select T52F01 From G1AT Group by T52F01";
                 conManager.ExecuteNonQuery(CommandType.Text, DbInsertG1AT);
@@ -377,8 +377,8 @@ namespace MelriZo.Class
                 DataTable dbTable = new DataTable();
                 // Any G1EXP_New left over from an earlier call is dropped first.
                 DropHelperTable("G1EXP_New");
-                string DbDeleteG1EXP = "CREATE TABLE G1EXP_New(T52F01 CHAR(12))";
-                conManager.ExecuteNonQuery(CommandType.Text, DbDeleteG1EXP);
+                string DbCreateG1EXP = "CREATE TABLE G1EXP_New(T52F01 CHAR(12))";
+                conManager.ExecuteNonQuery(CommandType.Text, DbCreateG1EXP);
 
                 string DbInsertG1EXP = "Insert into  G1EXP_New(T52F01) Select T52F01 From G1EXP Group by T52F01";
                 conManager.ExecuteNonQuery(CommandType.Text, DbInsertG1EXP);
