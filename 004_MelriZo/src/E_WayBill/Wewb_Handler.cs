@@ -239,8 +239,8 @@ namespace MelriZo.E_WayBill
             }
             if (dtCancelUpload != null)
             {
-                frmCancelEway objFrmUploadSummary = new frmCancelEway(dtCancelUpload, ewayCancel);
-                objFrmUploadSummary.ShowDialog();
+                frmCancelEway objFrmCancelEway = new frmCancelEway(dtCancelUpload, ewayCancel);
+                objFrmCancelEway.ShowDialog();
             }
         }
         private DataTable GetDataForEwayBillCancel(CancelEwayBill cancleJsonData)
@@ -375,8 +375,8 @@ namespace MelriZo.E_WayBill
             }
             if (dtUpdateVehicle != null)
             {
-                frmUpdateVehicle objFrmUploadSummary = new frmUpdateVehicle(dtUpdateVehicle, updateVehicleNo);
-                objFrmUploadSummary.ShowDialog();
+                frmUpdateVehicle objFrmUpdateVehicle = new frmUpdateVehicle(dtUpdateVehicle, updateVehicleNo);
+                objFrmUpdateVehicle.ShowDialog();
             }
         }
 
@@ -489,8 +489,8 @@ namespace MelriZo.E_WayBill
             }
             if (dtExtendValidity != null)
             {
-                frmExtendValidity objFrmUploadSummary = new frmExtendValidity(dtExtendValidity, extendValidity);
-                objFrmUploadSummary.ShowDialog();
+                frmExtendValidity objFrmExtendValidity = new frmExtendValidity(dtExtendValidity, extendValidity);
+                objFrmExtendValidity.ShowDialog();
             }
         }
 

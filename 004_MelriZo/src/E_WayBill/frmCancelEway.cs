@@ -67,17 +67,17 @@ namespace MelriZo.E_WayBill
         {
             DataSet objDS = new DataSet();
            Wewb objWEWBUpload = new Wewb();
-            DataTable dtErrorSummary = objWEWBUpload.GenerateDataTableFromJson_UploadedDetails(jsonData);
-            if (dtErrorSummary!=null && dtErrorSummary.Rows.Count>0)
+            DataTable dtUploadedDetails = objWEWBUpload.GenerateDataTableFromJson_UploadedDetails(jsonData);
+            if (dtUploadedDetails!=null && dtUploadedDetails.Rows.Count>0)
             {
-                objDS.Tables.Add(dtErrorSummary);
+                objDS.Tables.Add(dtUploadedDetails);
             }
 
             return objDS;
         }
         #endregion
 
-        private void frmSummary_KeyDown(object sender, KeyEventArgs e)
+        private void frmCancelEway_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Escape)
             {
@@ -204,7 +204,7 @@ namespace MelriZo.E_WayBill
             this.Name = "frmCancelEway";
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "E-Way Bill Upload Summary";
-            this.KeyDown += new KeyEventHandler(this.frmSummary_KeyDown);
+            this.KeyDown += new KeyEventHandler(this.frmCancelEway_KeyDown);
             this.groupBox2.ResumeLayout(false);
             ((ISupportInitialize)this.dgCancel).EndInit();
             this.ResumeLayout(false);

@@ -122,10 +122,10 @@ namespace MelriZo.E_WayBill
         {
             DataSet objDS = new DataSet();
            Wewb objWEWBUpload = new Wewb();
-            DataTable dtErrorSummary = objWEWBUpload.GenerateDataTableFromJson_UploadedDetails(jsonData);
-            if (dtErrorSummary!=null && dtErrorSummary.Rows.Count>0)
+            DataTable dtUploadedDetails = objWEWBUpload.GenerateDataTableFromJson_UploadedDetails(jsonData);
+            if (dtUploadedDetails!=null && dtUploadedDetails.Rows.Count>0)
             {
-                objDS.Tables.Add(dtErrorSummary);
+                objDS.Tables.Add(dtUploadedDetails);
             }
 
             return objDS;
@@ -180,8 +180,8 @@ namespace MelriZo.E_WayBill
                     DataSet dsEWEUploadedDetails = GetDataTableFromModel_UplodadedDetails(Wewb_UploadResponse.EwayResponseModel);
                     if (dsEWEUploadedDetails != null)
                     {
-                        frmViewUploadedDetails openViewErrorPop = new frmViewUploadedDetails(dsEWEUploadedDetails);
-                        openViewErrorPop.ShowDialog();
+                        frmViewUploadedDetails openUploadedDetailsPop = new frmViewUploadedDetails(dsEWEUploadedDetails);
+                        openUploadedDetailsPop.ShowDialog();
                     }
                 }
                 catch (Exception ex)
