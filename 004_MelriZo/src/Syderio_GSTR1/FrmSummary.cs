@@ -38,8 +38,8 @@ namespace MelriZo.Syderio_GSTR1
                     // section had failed rows.
                     if (dsErrors != null)
                     {
-                        FrmViewErrors frmViewErrorsB2C = new FrmViewErrors(dsErrors);
-                        frmViewErrorsB2C.ShowDialog();
+                        FrmViewErrors frmViewErrors = new FrmViewErrors(dsErrors);
+                        frmViewErrors.ShowDialog();
                     }
                 }
                 catch (Exception)

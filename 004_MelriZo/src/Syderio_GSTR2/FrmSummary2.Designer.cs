@@ -163,7 +163,7 @@ namespace MelriZo.Syderio_GSTR2
             return dsResult;
         }
 
-        private void SyderioGSTR1_KeyDown(object sender, KeyEventArgs e)
+        private void FrmSummary2_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Escape)
             {
@@ -302,7 +302,7 @@ namespace MelriZo.Syderio_GSTR2
             this.Name = "FrmSummary";
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = " GSTR1 Upload Summary";
-            this.KeyDown += new KeyEventHandler(this.SyderioGSTR1_KeyDown);
+            this.KeyDown += new KeyEventHandler(this.FrmSummary2_KeyDown);
             this.groupBox2.ResumeLayout(false);
             ((ISupportInitialize)(this.dgSummary)).EndInit();
             this.ResumeLayout(false);
