@@ -93,15 +93,15 @@ namespace MelriZo.Syderio_GSTR1
         /// One row per summary data entry, with the section's error copied onto each; only taxable
         /// value, IGST and cess are filled, so the other columns stay DBNull.
         /// </summary>
-        public DataTable GetDataTableFromJson_whsn(List<SYDERIO_GSP_MGSTR1.Hsnsum> jmodelEXP)
+        public DataTable GetDataTableFromJson_whsn(List<SYDERIO_GSP_MGSTR1.Hsnsum> jmodelHSN)
         {
             DataTable dt = null;
             try
             {
-                if (jmodelEXP != null)
+                if (jmodelHSN != null)
                 {
                     dt = GetHSNDataTableStructure();
-                    foreach (var item in jmodelEXP)
+                    foreach (var item in jmodelHSN)
                     {
                         // A null data list throws and the whole HSN result becomes null.
                         foreach (var item1 in item.data)

@@ -25,7 +25,7 @@ namespace MelriZo.Syderio_GSTR2
                 {
                     // The table always has the full ITCRVSL column set, even when no detail has
                     // error records.
-                    dtItc = GetIMPGDataTableStructure();
+                    dtItc = GetITCRVSLDataTableStructure();
 
                     foreach (G2Detail itm in jmodelItc)
                     {
@@ -94,7 +94,7 @@ namespace MelriZo.Syderio_GSTR2
         /// To get DataTable structure
         /// </summary>
         /// <returns></returns>
-        private DataTable GetIMPGDataTableStructure()
+        private DataTable GetITCRVSLDataTableStructure()
         {
             // The table name and column set must stay in step with the assignments above, and the
             // export removes the three count columns by name.

@@ -26,7 +26,7 @@ namespace MelriZo.Syderio_GSTR2
                 {
                     // Creating the structure first means an empty list yields an empty TXI table
                     // rather than null.
-                    dtTxi = GetIMPGDataTableStructure();
+                    dtTxi = GetTXIDataTableStructure();
 
                     foreach (G2Detail itm in jmodelTxi)
                     {
@@ -95,7 +95,7 @@ namespace MelriZo.Syderio_GSTR2
         /// To get DataTable structure
         /// </summary>
         /// <returns></returns>
-        private DataTable GetIMPGDataTableStructure()
+        private DataTable GetTXIDataTableStructure()
         {
             // The export manager later drops the last three columns by name, so renaming them
             // breaks the export.

@@ -26,7 +26,7 @@ namespace MelriZo.Syderio_GSTR2
                 {
                     // Every detail adds its rows to this one table, in the order of the input
                     // list.
-                    dtTxpd = GetIMPGDataTableStructure();
+                    dtTxpd = GetTXPDDataTableStructure();
 
                     foreach (G2Detail itm in jmodelTxpd)
                     {
@@ -95,7 +95,7 @@ namespace MelriZo.Syderio_GSTR2
         /// To get DataTable structure
         /// </summary>
         /// <returns></returns>
-        private DataTable GetIMPGDataTableStructure()
+        private DataTable GetTXPDDataTableStructure()
         {
             // Column names here are read by the generator above and by the export manager, so all
             // three must agree.
