@@ -877,13 +877,13 @@ namespace MelriZo
                     ResultData _resultData = _gspHandler.ExecAPI(GSP.GSP.Adaequare, API.CANEWB, _apiParams, rsPath);
                     if (_resultData.Success)
                     {
-                        A0004_RESP aOO1_RESP = (A0004_RESP)_resultData.ReturnObject;
+                        A0004_RESP cancelResp = (A0004_RESP)_resultData.ReturnObject;
 
                         DataTable TableContent = new DataTable();
                         TableContent.Columns.Add("Status");
                         TableContent.Columns.Add("Eway Bill No");
                         TableContent.Columns.Add("Cancelled Date");
-                        TableContent.Rows.Add("Success", aOO1_RESP.EwayBillNo, aOO1_RESP.CancelDate);
+                        TableContent.Rows.Add("Success", cancelResp.EwayBillNo, cancelResp.CancelDate);
 
                         rtnType = 1;
                         frmShowSummary frmShowSummary = new E_WayBill.frmShowSummary(TableContent);

@@ -195,11 +195,11 @@ namespace MelriZo
                                 case "CDNR":
                                     if (EInvData.data.cdnr != null)
                                     {
-                                        foreach (EInv_Data_cdnr objB2b in EInvData.data.cdnr)
+                                        foreach (EInv_Data_cdnr objCdnr in EInvData.data.cdnr)
                                         {
-                                            if (objB2b.nt != null)
+                                            if (objCdnr.nt != null)
                                             {
-                                                foreach (EInv_Data_cdnr_Nt objNt in objB2b.nt)
+                                                foreach (EInv_Data_cdnr_Nt objNt in objCdnr.nt)
                                                 {
                                                     if (objNt.itms != null)
                                                     {
@@ -207,8 +207,8 @@ namespace MelriZo
                                                         {
                                                             dbh._params.Add("SRNO", iCnt);
                                                             dbh._params.Add("sec_nm", sSectionNm);
-                                                            dbh._params.Add("ctin", objB2b.ctin);
-                                                            dbh._params.Add("trdname", objB2b.trdname);
+                                                            dbh._params.Add("ctin", objCdnr.ctin);
+                                                            dbh._params.Add("trdname", objCdnr.trdname);
                                                             dbh._params.Add("chksum", objNt.chksum);
                                                             dbh._params.Add("ntty", objNt.ntty);
                                                             dbh._params.Add("nt_num", objNt.nt_num);

@@ -611,11 +611,11 @@ namespace MelriZo
 
                     if (returnStatus.data.user != null)
                     {
-                        foreach (GP.GSTR1Upload.userModel hsnList in returnStatus.data.user)
+                        foreach (GP.GSTR1Upload.userModel userEntry in returnStatus.data.user)
                         {
-                            if (hsnList.returns != null)
+                            if (userEntry.returns != null)
                             {
-                                foreach (GP.GSTR1Upload.returnsModel hndt in hsnList.returns)
+                                foreach (GP.GSTR1Upload.returnsModel hndt in userEntry.returns)
                                 {
                                     if (hndt.return_ty.ToUpper() == "GSTR1")
                                     {
@@ -738,22 +738,22 @@ namespace MelriZo
                     {
                         if (prnOff.data.upload != null)
                         {
-                            foreach (GP.GSTR1Upload.UploadOffline hsnList in prnOff.data.upload)
+                            foreach (GP.GSTR1Upload.UploadOffline upload in prnOff.data.upload)
                             {
                                 if (isDirect)
                                 {
                                     // A direct call only needs the reference ids, so the other
                                     // columns are left out.
-                                    returnString = returnString + hsnList.ref_id + RawSep;
+                                    returnString = returnString + upload.ref_id + RawSep;
                                 }
                                 else
                                 {
                                     returnString = returnString +
-                                                hsnList.num.ToString() + ColSep +
-                                                hsnList.date + ColSep +
-                                                hsnList.time + ColSep +
-                                                hsnList.ref_id + ColSep +
-                                                hsnList.status + RawSep;
+                                                upload.num.ToString() + ColSep +
+                                                upload.date + ColSep +
+                                                upload.time + ColSep +
+                                                upload.ref_id + ColSep +
+                                                upload.status + RawSep;
                                     }
                             }
                         }

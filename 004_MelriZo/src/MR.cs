@@ -771,17 +771,17 @@ namespace MelriZo
             SYDERIO_GSP_Params_G1 syderioParams = new SYDERIO_GSP_Params_G1();
 
             BackgroundWorker Bgmain = new BackgroundWorker();
-            Bgmain.DoWork += Bg_DoWork;
-            Bgmain.RunWorkerCompleted += Bg_RunWorkerCompleted;
+            Bgmain.DoWork += BgShowErrorData_DoWork;
+            Bgmain.RunWorkerCompleted += BgShowErrorData_RunWorkerCompleted;
             Bgmain.RunWorkerAsync(new object[] { syderioParams });
         }
 
-        private static void Bg_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        private static void BgShowErrorData_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             GlobalClass.ddl.CloseDlg();
         }
 
-        private static void Bg_DoWork(object sender, DoWorkEventArgs e)
+        private static void BgShowErrorData_DoWork(object sender, DoWorkEventArgs e)
         {
             SYDERIO_GSP_Params_G1 syderioParams = (SYDERIO_GSP_Params_G1)((object[])e.Argument)[0];
 
