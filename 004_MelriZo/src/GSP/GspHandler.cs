@@ -609,12 +609,12 @@ namespace MelriZo.GSP
                     System.Data.DataTable dTemp = new System.Data.DataTable();
                     conDBF.conManager.GetData("SELECT T41.FIELD98,T41.FIELD12,T41.FIELD02,T41.FIELD10,T41.FIELD06,M01.M01F05 FROM RKACCT41 AS T41 LEFT JOIN RKACCM01 AS M01 ON T41.FIELD04=M01.FIELD01 WHERE T41.FIELD01='" + safeVouCode + "'", ref dTemp);
 
-                    System.Data.DataTable DTProd = new System.Data.DataTable();
+                    System.Data.DataTable dtEInvStatus = new System.Data.DataTable();
                     GlobalClass.WriteLog("Get T61 Data", GlobalClass.LogType.Info);
-                    conDBF.conManager.GetData("SELECT T63F05 FROM RKACCT63 WHERE T63F01='" + safeVouCode + "'", ref DTProd);
-                    if (DTProd.Rows.Count > 0)
+                    conDBF.conManager.GetData("SELECT T63F05 FROM RKACCT63 WHERE T63F01='" + safeVouCode + "'", ref dtEInvStatus);
+                    if (dtEInvStatus.Rows.Count > 0)
                     {
-                        EInvoiceStatus = DTProd.Rows[0]["T63F05"].ConverttoString();
+                        EInvoiceStatus = dtEInvStatus.Rows[0]["T63F05"].ConverttoString();
                         GlobalClass.WriteLog("Get T61 Status"+ EInvoiceStatus, GlobalClass.LogType.Info);
                     }
                     // Closed here after both reads; the finally block closes it again when the
