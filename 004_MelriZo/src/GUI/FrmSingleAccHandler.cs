@@ -343,8 +343,8 @@ namespace MelriZo.GUI
                         isNonActive = true;
                     }
 
-                    char rInx = 'A';
-                    int cInx = 2;
+                    char colLetter = 'A';
+                    int rowNo = 2;
 
                     if (!Directory.Exists(exportFilePath))
                     {
@@ -379,83 +379,83 @@ namespace MelriZo.GUI
                         //Column header
                         foreach (DataColumn dc in tbl1.Columns)
                         {
-                            workSheet.Cells[rInx.ToString() + cInx.ToString()].Value = dc.ColumnName.ToUpper();
+                            workSheet.Cells[colLetter.ToString() + rowNo.ToString()].Value = dc.ColumnName.ToUpper();
 
-                            workSheet.Cells[rInx.ToString() + cInx.ToString()].Style.WrapText = true;
-                            workSheet.Cells[rInx.ToString() + cInx.ToString()].Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Top;
-                            workSheet.Cells[rInx.ToString() + cInx.ToString()].Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
-                            workSheet.Cells[rInx.ToString() + cInx.ToString()].Style.Fill.BackgroundColor.SetColor(System.Drawing.Color.LightBlue);
-                            workSheet.Cells[rInx.ToString() + cInx.ToString()].Style.Font.Bold = true;
-                            workSheet.Cells[rInx.ToString() + cInx.ToString()].Style.ShrinkToFit = true;
+                            workSheet.Cells[colLetter.ToString() + rowNo.ToString()].Style.WrapText = true;
+                            workSheet.Cells[colLetter.ToString() + rowNo.ToString()].Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Top;
+                            workSheet.Cells[colLetter.ToString() + rowNo.ToString()].Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
+                            workSheet.Cells[colLetter.ToString() + rowNo.ToString()].Style.Fill.BackgroundColor.SetColor(System.Drawing.Color.LightBlue);
+                            workSheet.Cells[colLetter.ToString() + rowNo.ToString()].Style.Font.Bold = true;
+                            workSheet.Cells[colLetter.ToString() + rowNo.ToString()].Style.ShrinkToFit = true;
                             colIndex++;
-                            GetNextColumn(ref rInx);
+                            GetNextColumn(ref colLetter);
                         }
-                        GetNextColumn(ref rInx);
+                        GetNextColumn(ref colLetter);
                         colIndex++;
                         foreach (DataColumn dc in tbl2.Columns)
                         {
-                            workSheet.Cells[rInx.ToString() + cInx.ToString()].Value = dc.ColumnName.ToUpper();
+                            workSheet.Cells[colLetter.ToString() + rowNo.ToString()].Value = dc.ColumnName.ToUpper();
 
-                            workSheet.Cells[rInx.ToString() + cInx.ToString()].Style.WrapText = true;
-                            workSheet.Cells[rInx.ToString() + cInx.ToString()].Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Top;
-                            workSheet.Cells[rInx.ToString() + cInx.ToString()].Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
-                            workSheet.Cells[rInx.ToString() + cInx.ToString()].Style.Fill.BackgroundColor.SetColor(System.Drawing.Color.LightBlue);
-                            workSheet.Cells[rInx.ToString() + cInx.ToString()].Style.Font.Bold = true;
-                            workSheet.Cells[rInx.ToString() + cInx.ToString()].Style.ShrinkToFit = true;
+                            workSheet.Cells[colLetter.ToString() + rowNo.ToString()].Style.WrapText = true;
+                            workSheet.Cells[colLetter.ToString() + rowNo.ToString()].Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Top;
+                            workSheet.Cells[colLetter.ToString() + rowNo.ToString()].Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
+                            workSheet.Cells[colLetter.ToString() + rowNo.ToString()].Style.Fill.BackgroundColor.SetColor(System.Drawing.Color.LightBlue);
+                            workSheet.Cells[colLetter.ToString() + rowNo.ToString()].Style.Font.Bold = true;
+                            workSheet.Cells[colLetter.ToString() + rowNo.ToString()].Style.ShrinkToFit = true;
                             colIndex++;
-                            GetNextColumn(ref rInx);
+                            GetNextColumn(ref colLetter);
                         }
 
-                        cInx++;
+                        rowNo++;
                         //Details Tbl
                         foreach (DataRow dr in tbl1.Rows)
                         {
-                            rInx = 'A';
+                            colLetter = 'A';
                             foreach (DataColumn dc in tbl1.Columns)
                             {
                                 if (dr[dc.ColumnName] == DBNull.Value)
                                 {
-                                    workSheet.Cells[rInx.ToString() + cInx.ToString()].Value = "-";
+                                    workSheet.Cells[colLetter.ToString() + rowNo.ToString()].Value = "-";
                                 }
                                 else if (dc.DataType == typeof(DateTime))
                                 {
-                                    workSheet.Cells[rInx.ToString() + cInx.ToString()].Value = DateTime.Parse(dr[dc.ColumnName].ToString()).ToString("dd-MM-yyyy");
+                                    workSheet.Cells[colLetter.ToString() + rowNo.ToString()].Value = DateTime.Parse(dr[dc.ColumnName].ToString()).ToString("dd-MM-yyyy");
                                 }
                                 else
                                 {
-                                    workSheet.Cells[rInx.ToString() + cInx.ToString()].Value = dr[dc.ColumnName];
+                                    workSheet.Cells[colLetter.ToString() + rowNo.ToString()].Value = dr[dc.ColumnName];
                                 }
 
                                 if (dr[0].ToString().Trim().ToUpper() == "GSTIN STATUS" & isNonActive)
                                 {
-                                    workSheet.Cells[rInx.ToString() + cInx.ToString()].Style.Font.Color.SetColor(System.Drawing.Color.Red);
+                                    workSheet.Cells[colLetter.ToString() + rowNo.ToString()].Style.Font.Color.SetColor(System.Drawing.Color.Red);
                                 }
-                                GetNextColumn(ref rInx);
+                                GetNextColumn(ref colLetter);
                             }
-                            cInx++;
+                            rowNo++;
                         }
 
-                        cInx = 3;
+                        rowNo = 3;
                         foreach (DataRow dr in tbl2.Rows)
                         {
-                            rInx = 'D';
+                            colLetter = 'D';
                             foreach (DataColumn dc in tbl2.Columns)
                             {
                                 if (dr[dc.ColumnName] == DBNull.Value)
                                 {
-                                    workSheet.Cells[rInx.ToString() + cInx.ToString()].Value = "-";
+                                    workSheet.Cells[colLetter.ToString() + rowNo.ToString()].Value = "-";
                                 }
                                 else if (dc.DataType == typeof(DateTime))
                                 {
-                                    workSheet.Cells[rInx.ToString() + cInx.ToString()].Value = DateTime.Parse(dr[dc.ColumnName].ToString()).ToString("dd-MM-yyyy");
+                                    workSheet.Cells[colLetter.ToString() + rowNo.ToString()].Value = DateTime.Parse(dr[dc.ColumnName].ToString()).ToString("dd-MM-yyyy");
                                 }
                                 else
                                 {
-                                    workSheet.Cells[rInx.ToString() + cInx.ToString()].Value = dr[dc.ColumnName];
+                                    workSheet.Cells[colLetter.ToString() + rowNo.ToString()].Value = dr[dc.ColumnName];
                                 }
-                                GetNextColumn(ref rInx);
+                                GetNextColumn(ref colLetter);
                             }
-                            cInx++;
+                            rowNo++;
                         }
 
                         workSheet.Cells["A1:F18"].AutoFitColumns();
