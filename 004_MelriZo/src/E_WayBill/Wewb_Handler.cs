@@ -733,7 +733,7 @@ namespace MelriZo.E_WayBill
                     {
                         if (validUptoDate == "")
                         {
-                            string[] validUpTo = Convert.ToString(date).Split(' ');
+                            string[] validUpTo = date.Split(' ');
                             string[] strValiddate = validUpTo[0].Split('/');
                             string[] strValidTime = validUpTo[1].Split(':');
                             if (validUpTo[2] == "PM" && Convert.ToInt32(strValidTime[0]) < 12)

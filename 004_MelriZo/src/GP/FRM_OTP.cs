@@ -24,7 +24,7 @@ namespace MelriZo.GP
 
         private void Btn_OK_Click(object sender, EventArgs e)
         {
-            this.otp = this.TXT_OTP.Text.ToString();
+            this.otp = this.TXT_OTP.Text;
             base.DialogResult = DialogResult.OK;
         }
 

@@ -54,7 +54,7 @@ namespace MelriZo.GSP
         {
             ResultData objResultData = new ResultData();
             A0001 objResponse;
-            objResponse = JsonConvert.DeserializeObject<A0001>(objResponseData.Content.ToString());
+            objResponse = JsonConvert.DeserializeObject<A0001>(objResponseData.Content);
             if (objResponse.success)
             {
                 objResultData.Success = true;
@@ -74,7 +74,7 @@ namespace MelriZo.GSP
         {
             ResultData objResultData = new ResultData();
             A0006 objResponse;
-            objResponse = JsonConvert.DeserializeObject<A0006>(objResponseData.Content.ToString());
+            objResponse = JsonConvert.DeserializeObject<A0006>(objResponseData.Content);
             if (objResponse.success)
             {
                 objResultData.Success = true;
@@ -91,7 +91,7 @@ namespace MelriZo.GSP
         {
             ResultData objResultData = new ResultData();
             A0004 objResponse;
-            objResponse = JsonConvert.DeserializeObject<A0004>(objResponseData.Content.ToString());
+            objResponse = JsonConvert.DeserializeObject<A0004>(objResponseData.Content);
             if (objResponse.success)
             {
                 objResultData.Success = true;
@@ -107,7 +107,7 @@ namespace MelriZo.GSP
         {
             ResultData objResultData = new ResultData();
             A0009 objResponse;
-            objResponse = JsonConvert.DeserializeObject<A0009>(objResponseData.Content.ToString());
+            objResponse = JsonConvert.DeserializeObject<A0009>(objResponseData.Content);
             if (objResponse.success)
             {
                 objResultData.Success = true;

@@ -96,7 +96,7 @@ namespace MelriZo.GUI
 
                 try
                 {
-                    if (Convert.ToString(data.Rows[0][2].ToString().Trim()) == "01")
+                    if (data.Rows[0][2].ToString().Trim() == "01")
                     {
                         if (!File.Exists(Path.Combine(dataPath, "ctag01.FXP")))
                         {

@@ -143,7 +143,7 @@ namespace MelriZo.Syderio_GSTR1
                     {
                         // The OTP is trimmed, so input made only of whitespace counts as empty and
                         // ends the sign-in without calling the portal.
-                        _OTPRequestCode = objForm.txtOTPRequest.Text.ToString().Trim();
+                        _OTPRequestCode = objForm.txtOTPRequest.Text.Trim();
                         if (!string.IsNullOrEmpty(_OTPRequestCode))
                         {
                             GlobalClass.ddl.ChangeTitle("Generating Token...");

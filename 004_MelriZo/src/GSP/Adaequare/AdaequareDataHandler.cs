@@ -47,7 +47,7 @@ namespace MelriZo.GSP.Adaequare
 
             A0001 objResponse;
 
-            objResponse = JsonConvert.DeserializeObject<A0001>(objResponseData.Content.ToString());
+            objResponse = JsonConvert.DeserializeObject<A0001>(objResponseData.Content);
             if (objResponse.success)
             {
                 objResultData.Success = true;
@@ -64,7 +64,7 @@ namespace MelriZo.GSP.Adaequare
         {
             ResultData objResultData = new ResultData();
             A0004 objResponse;
-            objResponse = JsonConvert.DeserializeObject<A0004>(objResponseData.Content.ToString());
+            objResponse = JsonConvert.DeserializeObject<A0004>(objResponseData.Content);
             if (objResponse.success)
             {
                 objResultData.Success = true;
@@ -80,7 +80,7 @@ namespace MelriZo.GSP.Adaequare
         {
             ResultData objResultData = new ResultData();
             A0009 objResponse;
-            objResponse = JsonConvert.DeserializeObject<A0009>(objResponseData.Content.ToString());
+            objResponse = JsonConvert.DeserializeObject<A0009>(objResponseData.Content);
             if (objResponse.success)
             {
                 objResultData.Success = true;

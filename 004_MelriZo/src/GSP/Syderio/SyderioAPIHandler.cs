@@ -161,7 +161,7 @@ namespace MelriZo.GSP.Syderio
                             {
                                 // Unlike the sales-side sign-in, this OTP is not trimmed, so
                                 // whitespace around it is sent as typed.
-                                OTPValue = otpReqForm.txtOTPRequest.Text.ToString();
+                                OTPValue = otpReqForm.txtOTPRequest.Text;
                                 if (!string.IsNullOrEmpty(OTPValue))
                                 {
                                     result = GenerateToken(OTPValue);
