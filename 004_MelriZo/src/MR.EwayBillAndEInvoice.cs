@@ -248,10 +248,6 @@ namespace MelriZo
                 decimal dOthCharge;
                 decimal dRndOff;
 
-                dDis = new decimal();
-                dOthCharge = new decimal();
-                dRndOff = new decimal();
-
                 // Each TryParse leaves 0 on text that is not a number or is null, so a bad
                 // discount, other charge or round-off is sent as 0 without any error.
                 decimal.TryParse(discount, out dDis);

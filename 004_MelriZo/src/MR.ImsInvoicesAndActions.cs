@@ -58,7 +58,7 @@ namespace MelriZo
             }
 
 
-            DataTable _dt = new DataTable();
+            DataTable _dt;
             DbHandler objDbHandler = new DbHandler(_rsPath);
             if (objDbHandler.isConnected)
             {
@@ -438,7 +438,7 @@ namespace MelriZo
                 }
                 _tandc.Close();
 
-                DataTable _dt = new DataTable();
+                DataTable _dt;
                 DbHandler objDbHandler = new DbHandler(_filePath);
                 if (objDbHandler.isConnected)
                 {

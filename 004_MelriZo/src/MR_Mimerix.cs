@@ -22,10 +22,9 @@ namespace MelriZo
             try
             {
                 MelriZo.Models.SYDERIO_Params_Eway objmodel = new MelriZo.Models.SYDERIO_Params_Eway();
-                BelneBex.E_WayBill.ModelEWayBill_SYDERIO j_model = new BelneBex.E_WayBill.ModelEWayBill_SYDERIO();
                 // The handler is built only to turn the DataTable into an export model; the empty
                 // constructor argument and the seller fields set here feed that conversion alone.
-                j_model = new BelneBex.EWAYBILL.EWayBillHandler("")
+                BelneBex.E_WayBill.ModelEWayBill_SYDERIO j_model = new BelneBex.EWAYBILL.EWayBillHandler("")
                 {
                     MainGSTIN_or_TransporterId = model.Gstin,
                     IsTaxPayer = model.IsTaxPayer,

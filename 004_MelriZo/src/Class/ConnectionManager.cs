@@ -189,12 +189,8 @@ namespace MelriZo.Class
             idataAdapter.Update(targetSet);
         }
 
-        /// <summary>
-        /// The first assignment is replaced at once by the factory's array.
-        /// </summary>
         public void CreateParameters(int paramsCount)
         {
-            idbdataParameters = new IDbDataParameter[paramsCount];
             idbdataParameters = DBManagerFactory.GetParameters(this.ProviderType, paramsCount);
         }
 

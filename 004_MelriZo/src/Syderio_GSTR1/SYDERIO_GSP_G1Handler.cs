@@ -179,8 +179,6 @@ namespace MelriZo.Syderio_GSTR1
         {
             try
             {
-                DataSet dataSet = new DataSet();
-
                 string jsonContents = File.ReadAllText("Error_File.json");
 
                 SYDERIO_GSP_MGSTR1 _JsonModel = (SYDERIO_GSP_MGSTR1)JsonConvert.DeserializeObject(jsonContents, typeof(SYDERIO_GSP_MGSTR1));
