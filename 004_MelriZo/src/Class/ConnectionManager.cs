@@ -182,10 +182,10 @@ namespace MelriZo.Class
             }
             // The command builder generates the INSERT from the SELECT above. The brackets quote
             // column names that are reserved words.
-            OleDbCommandBuilder custCB = new OleDbCommandBuilder((OleDbDataAdapter)idataAdapter);
-            custCB.QuotePrefix = "[";
-            custCB.QuoteSuffix = "]";
-            custCB.GetInsertCommand();
+            OleDbCommandBuilder commandBuilder = new OleDbCommandBuilder((OleDbDataAdapter)idataAdapter);
+            commandBuilder.QuotePrefix = "[";
+            commandBuilder.QuoteSuffix = "]";
+            commandBuilder.GetInsertCommand();
             idataAdapter.Update(targetSet);
         }
 
