@@ -157,10 +157,9 @@ namespace BelneBex.GSTR1
         public List<AdvanceTaxInvoice> GetModel(DataTable dt)
         {
             List<AdvanceTaxInvoice> jsonModel = new List<AdvanceTaxInvoice>();
-            List<string> posList = new List<string>();
             // Each distinct place of supply becomes one AdvanceTaxInvoice, and every row for that
             // place becomes one item in it. A null place of supply still forms its own group.
-            posList = dt.AsEnumerable().Select(s => s.Field<string>("Place_Of_Supply")).Distinct().ToList();
+            List<string> posList = dt.AsEnumerable().Select(s => s.Field<string>("Place_Of_Supply")).Distinct().ToList();
             foreach (var pos in posList)
             {
                 AdvanceTaxInvoice invoice = new AdvanceTaxInvoice();

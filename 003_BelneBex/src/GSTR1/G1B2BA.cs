@@ -118,16 +118,14 @@ namespace BelneBex.GSTR1
         public List<B2BA> GetModel(System.Data.DataTable dt, string gstin)
         {
             List<B2BA> _objListB2BA_GosNew = new List<B2BA>();
-            List<string> ctinList = new List<string>();
             // ctins
-            ctinList = dt.AsEnumerable().Select(s => s.Field<string>("GSTIN_of_Recipient")).Distinct().ToList();
+            List<string> ctinList = dt.AsEnumerable().Select(s => s.Field<string>("GSTIN_of_Recipient")).Distinct().ToList();
             foreach (string ctinNumber in ctinList)
             {
                 List<B2BAInvoice> _listB2BAInvoice_GosNew = new List<B2BAInvoice>();
                 // inum in ctin.
-                List<string> invoiceNumList = new List<string>();
                 // Distinct keeps the first-seen order of invoice numbers within this recipient.
-                invoiceNumList = dt.AsEnumerable().Where(r => r.Field<string>("GSTIN_of_Recipient") == ctinNumber).Select(s => s.Field<string>("Revised_Invoice_Number")).Distinct().ToList();
+                List<string> invoiceNumList = dt.AsEnumerable().Where(r => r.Field<string>("GSTIN_of_Recipient") == ctinNumber).Select(s => s.Field<string>("Revised_Invoice_Number")).Distinct().ToList();
                 foreach (string invoiceNumber in invoiceNumList)
                 {
                     // Rows are selected by both recipient and invoice number, so one number

@@ -123,18 +123,16 @@ namespace BelneBex.GSTR2
             // Rows are grouped first by supplier GSTIN and then by invoice number within that
             // supplier. Each group becomes one invoice, and each row in it becomes one item.
             List<B2B> jmodelB2B = new List<B2B>();
-            List<string> ctinList = new List<string>();
 
             // Distinct keeps the order in which values first appear, so suppliers are output in
             // row order. A null GSTIN forms its own group.
-            ctinList = dt.AsEnumerable().Select(s => s.Field<string>("GSTIN_of_Supplier")).Distinct().ToList();
+            List<string> ctinList = dt.AsEnumerable().Select(s => s.Field<string>("GSTIN_of_Supplier")).Distinct().ToList();
             foreach (string ctinNumber in ctinList)
             {
                 List<B2BInvoice> invoceList = new List<B2BInvoice>();
-                List<string> invoiceNumberList = new List<string>();
                 // The same invoice number under two different suppliers gives two separate
                 // invoices, because the grouping key is the pair.
-                invoiceNumberList = dt.AsEnumerable().Where(r => r.Field<string>("GSTIN_of_Supplier") == ctinNumber).Select(s => s.Field<string>("Invoice_Number")).Distinct().ToList();
+                List<string> invoiceNumberList = dt.AsEnumerable().Where(r => r.Field<string>("GSTIN_of_Supplier") == ctinNumber).Select(s => s.Field<string>("Invoice_Number")).Distinct().ToList();
                 foreach (string invoiceNumber in invoiceNumberList)
                 {
                     EnumerableRowCollection<DataRow> query = dt.AsEnumerable().Where(r => (r.Field<string>("GSTIN_of_Supplier") == ctinNumber) && (r.Field<string>("Invoice_Number") == invoiceNumber));

@@ -109,10 +109,9 @@ namespace BelneBex.GSTR2
             // GSTIN to group by. An empty table gives an empty list.
             List<B2BUR> jmodelB2BUR = new List<B2BUR>();
             List<B2BURInvoice> invList = new List<B2BURInvoice>();
-            List<string> invNoList = new List<string>();
             // Grouping is by invoice number alone. The same number from two different suppliers
             // merges into one invoice.
-            invNoList = dt.AsEnumerable().Select(s => s.Field<string>("Invoice_Number")).Distinct().ToList();
+            List<string> invNoList = dt.AsEnumerable().Select(s => s.Field<string>("Invoice_Number")).Distinct().ToList();
 
             if (invNoList.Count > 0)
             {

@@ -100,10 +100,9 @@ namespace BelneBex.GSTR2
         {
             List<ImpG> jmodelImpg = new List<ImpG>();
 
-            List<string> itmCodes = new List<string>();
             // Distinct keeps first-seen order, so models come out in the order each invoice number
             // first appears.
-            itmCodes = dt.AsEnumerable().Select(s => s.Field<string>("Invoice_Number")).Distinct().ToList();
+            List<string> itmCodes = dt.AsEnumerable().Select(s => s.Field<string>("Invoice_Number")).Distinct().ToList();
             if (itmCodes.Count > 0)
             {
                 foreach (var invoiceNumber in itmCodes)

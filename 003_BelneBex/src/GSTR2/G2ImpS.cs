@@ -86,9 +86,8 @@ namespace BelneBex.GSTR2
         {
             List<ImpS> jmodelImpS = new List<ImpS>();
 
-            List<string> itmCodes = new List<string>();
             // Row order decides both the model order and the item numbering within each invoice.
-            itmCodes = dt.AsEnumerable().Select(s => s.Field<string>("Invoice_Number")).Distinct().ToList();
+            List<string> itmCodes = dt.AsEnumerable().Select(s => s.Field<string>("Invoice_Number")).Distinct().ToList();
             if (itmCodes.Count > 0)
             {
                 foreach (var invoiceNumber in itmCodes)

@@ -278,7 +278,7 @@ namespace BelneBex.GSTR2
                 // insertion order for a Dictionary that is only ever added to. Adding the same
                 // header twice within one block throws ArgumentException and fails the whole
                 // layout.
-                var Coulumns = new Dictionary<string, DataType>();
+                Dictionary<string, DataType> Coulumns;
 
                 {
                     Coulumns = new Dictionary<string, DataType>();

@@ -644,13 +644,12 @@ namespace BelneBex.GSTR2
           try {
             GlobalClass.WriteLog(string.Format("Opening generated Json file:\"{0}\"", fname), GlobalClass.LogType.Info);
 
-            DataSet ds = new DataSet();
             string fileData = System.IO.File.ReadAllText(fname);
             // Any JSON properties that do not match MGSTR2 members are ignored by the default
             // serializer settings. A file holding only "null" gives a null model, which fails in
             // GenerateDataFromModel and is caught below.
             MGSTR2 mGstr1 = (MGSTR2)JsonConvert.DeserializeObject(fileData, typeof(MGSTR2));
-            ds = GenerateDataFromModel(mGstr1);
+            DataSet ds = GenerateDataFromModel(mGstr1);
             FrmGstr2 frm = new FrmGstr2(this, ds);
             frm.ShowDialog();
             
