@@ -22,9 +22,6 @@ namespace BelneBex.GSTR1
             DataTable _b2baData = GetB2BADataTableStructure();
             foreach (DataRow drs in dtAll.Rows)
             {
-                // MonthName is never read afterwards; the quarterly filter below uses the revised
-                // date in B2ba007, not the original date in B2ba005.
-                string MonthName = drs["B2ba005"].GetMonthMMFormat("MM");
                 // In quarterly mode, rows whose revised-invoice month number is in _Gstr1Month are
                 // skipped; the month goes through ToInt32 so "03" compares as "3".
                 if (GlobalClass._Gstr1Qtr == true)

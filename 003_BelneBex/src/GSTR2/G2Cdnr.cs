@@ -114,8 +114,6 @@ namespace BelneBex.GSTR2
         public List<CDN> GetModel(DataTable dt)
         {
             List<CDN> modelCDN = null;
-            MGSTR2 jsonCDN = new MGSTR2();
-            jsonCDN.gstin = jsonCDN.fp = jsonCDN.fp;
             // Throws if dt is null, since Rows is read without a null check.
             if (dt.Rows.Count > 0)
             {
