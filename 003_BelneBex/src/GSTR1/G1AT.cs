@@ -77,7 +77,7 @@ namespace BelneBex.GSTR1
         dynamic FilterData(DataTable dtAll)
         {
             dynamic jsonObj = (from m in dtAll.AsEnumerable()
-                               group m by new { tax_rate = m.Field<string>("T52F11"), rate = m.Field<decimal>("T52F18") } into g
+                               group m by new { pos = m.Field<string>("T52F11"), rate = m.Field<decimal>("T52F18") } into g
                                orderby g.First()["T52F11"], g.First()["T52F18"]
                                select new
                                {

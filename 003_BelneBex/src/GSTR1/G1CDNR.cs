@@ -426,7 +426,7 @@ namespace BelneBex.GSTR1
         {
             // Shared column layout for every CDNR table. All amounts are decimal; every other
             // column is a string.
-            DataTable B2BDataTable = new DataTable
+            DataTable cdnrDataTable = new DataTable
             {
                 TableName = "cdnr",
                 Columns = {
@@ -445,7 +445,7 @@ namespace BelneBex.GSTR1
                     { "Cess_Amount", typeof(System.Decimal) }
                 }
             };
-            return B2BDataTable;
+            return cdnrDataTable;
         }
         /// <summary>
         /// Get invoice type name from B2BInvoiceType

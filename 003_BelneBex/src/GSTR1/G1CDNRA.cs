@@ -109,7 +109,7 @@ namespace BelneBex.GSTR1
         /// </summary>
         public List<CDNRA> GetModel(DataTable dt)
         {
-            var b2bModel = new List<CDNRA>();
+            var cdnraModels = new List<CDNRA>();
 
             foreach (var ctinNumber in dt.AsEnumerable().Select(s => s.Field<string>("GSTIN_of_Recipient")).Distinct().ToList())
             {
@@ -167,7 +167,7 @@ namespace BelneBex.GSTR1
                 // A recipient whose notes produced no invoices is left out of the model entirely.
                 if(invoiceItemList.Count > 0)
                 {
-                    b2bModel.Add(new CDNRA
+                    cdnraModels.Add(new CDNRA
                     {
                         ctin = ctinNumber,
                         nt = invoiceItemList
@@ -175,7 +175,7 @@ namespace BelneBex.GSTR1
                 }
             }
 
-            return b2bModel;
+            return cdnraModels;
         }
 
         /// <summary>

@@ -249,15 +249,15 @@ namespace BelneBex.GSTR1
                     objCDNR.itms = new List<CDNURItem>();
                     for (int i = 0; i < USTprsBnfcr.Rows.Count; i++)
                     {
-                        CDNURItemDetail hsnsDetail = new CDNURItemDetail();
-                        hsnsDetail.csamt = Convert.ToDecimal(USTprsBnfcr.Rows[i]["Cess_Amount"]);
-                        hsnsDetail.txval = Convert.ToDecimal(USTprsBnfcr.Rows[i]["Taxable_Value"]);
-                        hsnsDetail.rt = Convert.ToDecimal(USTprsBnfcr.Rows[i]["Rate"]);
-                        hsnsDetail.samt = Convert.ToDecimal(USTprsBnfcr.Rows[i]["SGST_Amount"]);
-                        hsnsDetail.camt = Convert.ToDecimal(USTprsBnfcr.Rows[i]["CGST_Amount"]);
-                        hsnsDetail.iamt = Convert.ToDecimal(USTprsBnfcr.Rows[i]["IGST_Amount"]);
+                        CDNURItemDetail itemDetail = new CDNURItemDetail();
+                        itemDetail.csamt = Convert.ToDecimal(USTprsBnfcr.Rows[i]["Cess_Amount"]);
+                        itemDetail.txval = Convert.ToDecimal(USTprsBnfcr.Rows[i]["Taxable_Value"]);
+                        itemDetail.rt = Convert.ToDecimal(USTprsBnfcr.Rows[i]["Rate"]);
+                        itemDetail.samt = Convert.ToDecimal(USTprsBnfcr.Rows[i]["SGST_Amount"]);
+                        itemDetail.camt = Convert.ToDecimal(USTprsBnfcr.Rows[i]["CGST_Amount"]);
+                        itemDetail.iamt = Convert.ToDecimal(USTprsBnfcr.Rows[i]["IGST_Amount"]);
                         // Item numbers start at 1 and follow the row order of the table.
-                        objCDNR.itms.Add(new CDNURItem() { num = i + 1, itm_det = hsnsDetail });
+                        objCDNR.itms.Add(new CDNURItem() { num = i + 1, itm_det = itemDetail });
                     }
                     _cdnrData.Add(objCDNR);
                 }

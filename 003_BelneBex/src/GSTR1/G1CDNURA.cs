@@ -169,7 +169,7 @@ namespace BelneBex.GSTR1
 
                     foreach (var item in jmodelCDNURA)
                     {
-                        foreach (var b2bItem in item.itms)
+                        foreach (var cdnuraItem in item.itms)
                         {
                             DataRow drnew = dttemp.NewRow();
                             drnew["UR_Type"] = item.type;
@@ -179,9 +179,9 @@ namespace BelneBex.GSTR1
                             drnew["Revised_Note_Date"] = item.nt_dt;
                             drnew["Note_Type"] = item.ntty;
                             drnew["Note_Value"] = (object)item.val ?? DBNull.Value;
-                            drnew["Rate"] = b2bItem.itm_det.rt;
-                            drnew["Taxable_Value"] = b2bItem.itm_det.txval;
-                            drnew["Cess_Amount"] = b2bItem.itm_det.csamt;
+                            drnew["Rate"] = cdnuraItem.itm_det.rt;
+                            drnew["Taxable_Value"] = cdnuraItem.itm_det.txval;
+                            drnew["Cess_Amount"] = cdnuraItem.itm_det.csamt;
 
                             dttemp.Rows.Add(drnew);
                         }

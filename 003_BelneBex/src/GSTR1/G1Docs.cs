@@ -286,7 +286,7 @@ namespace BelneBex.GSTR1
         /// </summary>
         private DataTable GetDocsDataTableStructure()
         {
-            DataTable dtServices = new DataTable()
+            DataTable dtDocs = new DataTable()
             {
                 TableName = "docs",
                 Columns =
@@ -298,7 +298,7 @@ namespace BelneBex.GSTR1
                         {"Cancelled", typeof(Int64)},
                     }
             };
-            return dtServices;
+            return dtDocs;
         }
 
         /// <summary>

@@ -67,7 +67,7 @@ namespace BelneBex.GSTR2
             // for the first type.
             cmbExptype.SelectedIndex = 0;
             this.KeyPreview = true;
-            this.KeyDown += FrmG1ExpDlg_KeyDown;
+            this.KeyDown += FrmG2ExpDlg_KeyDown;
             
         }
 
@@ -76,7 +76,7 @@ namespace BelneBex.GSTR2
             return string.Join("", path.Split(Path.GetInvalidFileNameChars()));
         }
 
-        private void FrmG1ExpDlg_KeyDown(object sender, KeyEventArgs e)
+        private void FrmG2ExpDlg_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Escape)
                 DialogResult = DialogResult.Cancel;

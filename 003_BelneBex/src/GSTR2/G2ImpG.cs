@@ -102,10 +102,10 @@ namespace BelneBex.GSTR2
 
             // Distinct keeps first-seen order, so models come out in the order each invoice number
             // first appears.
-            List<string> itmCodes = dt.AsEnumerable().Select(s => s.Field<string>("Invoice_Number")).Distinct().ToList();
-            if (itmCodes.Count > 0)
+            List<string> invoiceNumbers = dt.AsEnumerable().Select(s => s.Field<string>("Invoice_Number")).Distinct().ToList();
+            if (invoiceNumbers.Count > 0)
             {
-                foreach (var invoiceNumber in itmCodes)
+                foreach (var invoiceNumber in invoiceNumbers)
                 {
                     // Rescans the whole table once per distinct invoice, so the cost grows with
                     // rows times invoices.

@@ -87,10 +87,10 @@ namespace BelneBex.GSTR2
             List<ImpS> jmodelImpS = new List<ImpS>();
 
             // Row order decides both the model order and the item numbering within each invoice.
-            List<string> itmCodes = dt.AsEnumerable().Select(s => s.Field<string>("Invoice_Number")).Distinct().ToList();
-            if (itmCodes.Count > 0)
+            List<string> invoiceNumbers = dt.AsEnumerable().Select(s => s.Field<string>("Invoice_Number")).Distinct().ToList();
+            if (invoiceNumbers.Count > 0)
             {
-                foreach (var invoiceNumber in itmCodes)
+                foreach (var invoiceNumber in invoiceNumbers)
                 {
                     var result = dt.AsEnumerable().Where(r => r.Field<string>("Invoice_Number") == invoiceNumber);
                     DataTable newdt = result.Any() ? result.CopyToDataTable() : null; //Extracting from Main data table the data of one document number

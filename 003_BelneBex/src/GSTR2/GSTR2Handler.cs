@@ -648,8 +648,8 @@ namespace BelneBex.GSTR2
             // Any JSON properties that do not match MGSTR2 members are ignored by the default
             // serializer settings. A file holding only "null" gives a null model, which fails in
             // GenerateDataFromModel and is caught below.
-            MGSTR2 mGstr1 = (MGSTR2)JsonConvert.DeserializeObject(fileData, typeof(MGSTR2));
-            DataSet ds = GenerateDataFromModel(mGstr1);
+            MGSTR2 mGstr2 = (MGSTR2)JsonConvert.DeserializeObject(fileData, typeof(MGSTR2));
+            DataSet ds = GenerateDataFromModel(mGstr2);
             FrmGstr2 frm = new FrmGstr2(this, ds);
             frm.ShowDialog();
             
