@@ -169,21 +169,21 @@ namespace BelneBex.GSTR1
             DataTable _cdnrData = GetCDNURDataTableStructure();
             foreach (DataRow item in dtAll.Rows)
             {
-                DataRow USTprsBnfcr = _cdnrData.NewRow();
-                USTprsBnfcr["UR_Type"] = item["Cdnur002"].ConvertToString();
-                USTprsBnfcr["Note_Number"] = item["Cdnur003"].ConvertToString();
-                USTprsBnfcr["Note_Date"] = item["Cdnur004"].FormatDateString("dd-MMM-yyyy");
-                USTprsBnfcr["Note_Type"] = item["Cdnur005"].ConvertToString();
-                USTprsBnfcr["Place_Of_Supply"] = item["Cdnur009"].ConvertToString();
-                USTprsBnfcr["Note_Value"] = item["Cdnur010"];
-                USTprsBnfcr["Rate"] = item["Cdnur011"];
-                USTprsBnfcr["Taxable_Value"] = item["Cdnur012"];
-                USTprsBnfcr["Cess_Amount"] = item["Cdnur013"];
+                DataRow dr = _cdnrData.NewRow();
+                dr["UR_Type"] = item["Cdnur002"].ConvertToString();
+                dr["Note_Number"] = item["Cdnur003"].ConvertToString();
+                dr["Note_Date"] = item["Cdnur004"].FormatDateString("dd-MMM-yyyy");
+                dr["Note_Type"] = item["Cdnur005"].ConvertToString();
+                dr["Place_Of_Supply"] = item["Cdnur009"].ConvertToString();
+                dr["Note_Value"] = item["Cdnur010"];
+                dr["Rate"] = item["Cdnur011"];
+                dr["Taxable_Value"] = item["Cdnur012"];
+                dr["Cess_Amount"] = item["Cdnur013"];
 
                 // Incomplete rows are kept, as in GetExcelData; only errString records the missing
                 // fields.
-                isEmptyField(USTprsBnfcr);
-                _cdnrData.Rows.Add(USTprsBnfcr);
+                isEmptyField(dr);
+                _cdnrData.Rows.Add(dr);
             }
             return _cdnrData;
         }
@@ -193,27 +193,27 @@ namespace BelneBex.GSTR1
             _cdnrData.TableName = "cdnur";
             foreach (DataRow item in dtAll.Rows)
             {
-                DataRow USTprsBnfcr = _cdnrData.NewRow();
-                USTprsBnfcr["UR_Type"] = item["Cdnur002"].ConvertToString();
-                USTprsBnfcr["Note_Number"] = item["Cdnur003"].ConvertToString();
-                USTprsBnfcr["Note_Date"] = item["Cdnur004"].FormatDateString("dd-MM-yyyy");
-                USTprsBnfcr["Note_Type"] = item["Cdnur005"].ConvertToString();
-                USTprsBnfcr["Invoice_Number"] = item["Cdnur006"].ConvertToString();
-                USTprsBnfcr["Invoice_Date"] = item["Cdnur007"].FormatDateString("dd-MM-yyyy");
-                USTprsBnfcr["Place_Of_Supply"] = item["Cdnur009"].ConvertToString();
-                USTprsBnfcr["Note_Value"] = item["Cdnur010"];
-                USTprsBnfcr["Rate"] = item["Cdnur011"];
-                USTprsBnfcr["Taxable_Value"] = item["Cdnur012"];
-                USTprsBnfcr["Cess_Amount"] = item["Cdnur013"];
-                USTprsBnfcr["PreGST"] = item["Cdnur014"].ConvertToString();
-                USTprsBnfcr["IGST_Amount"] = item["Cdnur015"];
-                USTprsBnfcr["CGST_Amount"] = item["Cdnur016"];
-                USTprsBnfcr["SGST_Amount"] = item["Cdnur017"];
+                DataRow dr = _cdnrData.NewRow();
+                dr["UR_Type"] = item["Cdnur002"].ConvertToString();
+                dr["Note_Number"] = item["Cdnur003"].ConvertToString();
+                dr["Note_Date"] = item["Cdnur004"].FormatDateString("dd-MM-yyyy");
+                dr["Note_Type"] = item["Cdnur005"].ConvertToString();
+                dr["Invoice_Number"] = item["Cdnur006"].ConvertToString();
+                dr["Invoice_Date"] = item["Cdnur007"].FormatDateString("dd-MM-yyyy");
+                dr["Place_Of_Supply"] = item["Cdnur009"].ConvertToString();
+                dr["Note_Value"] = item["Cdnur010"];
+                dr["Rate"] = item["Cdnur011"];
+                dr["Taxable_Value"] = item["Cdnur012"];
+                dr["Cess_Amount"] = item["Cdnur013"];
+                dr["PreGST"] = item["Cdnur014"].ConvertToString();
+                dr["IGST_Amount"] = item["Cdnur015"];
+                dr["CGST_Amount"] = item["Cdnur016"];
+                dr["SGST_Amount"] = item["Cdnur017"];
                 // Same stop-on-first-error rule as GetJsonData: later rows are never checked or
                 // added.
-                if (isEmptyField(USTprsBnfcr))
+                if (isEmptyField(dr))
                     break; // if we found required field empty then break foreach loop
-                _cdnrData.Rows.Add(USTprsBnfcr);
+                _cdnrData.Rows.Add(dr);
             }
             return _cdnrData;
         }
@@ -228,34 +228,34 @@ namespace BelneBex.GSTR1
                 var rows = dt.AsEnumerable().Where(r => r.Field<string>("Note_Number") == invoiceNumber);
                 // The rows come from the distinct list, so this is never empty; the null branch is
                 // only a guard.
-                DataTable USTprsBnfcr = rows.Any() ? rows.CopyToDataTable() : null;
+                DataTable noteTable = rows.Any() ? rows.CopyToDataTable() : null;
                 CDNUR objCDNR = new CDNUR();
-                if ((USTprsBnfcr != null) && (USTprsBnfcr.Rows.Count > 0))
+                if ((noteTable != null) && (noteTable.Rows.Count > 0))
                 {
-                    objCDNR.ntty = Convert.ToString(USTprsBnfcr.Rows[0]["Note_Type"]);
-                    if (!string.IsNullOrEmpty(Convert.ToString(USTprsBnfcr.Rows[0]["Place_Of_Supply"])))
+                    objCDNR.ntty = Convert.ToString(noteTable.Rows[0]["Note_Type"]);
+                    if (!string.IsNullOrEmpty(Convert.ToString(noteTable.Rows[0]["Place_Of_Supply"])))
                     {
                         // Only the first two characters of the place of supply are kept, for
                         // example "27-StateName" becomes "27". A non-empty value shorter than two
                         // characters throws here.
-                        objCDNR.pos = Convert.ToString(USTprsBnfcr.Rows[0]["Place_Of_Supply"]).Substring(0, 2);
+                        objCDNR.pos = Convert.ToString(noteTable.Rows[0]["Place_Of_Supply"]).Substring(0, 2);
                     }
-                    objCDNR.typ = Convert.ToString(USTprsBnfcr.Rows[0]["UR_Type"]);
-                    objCDNR.nt_dt = Convert.ToString(USTprsBnfcr.Rows[0]["Note_Date"]);
-                    objCDNR.nt_num = Convert.ToString(USTprsBnfcr.Rows[0]["Note_Number"]);
+                    objCDNR.typ = Convert.ToString(noteTable.Rows[0]["UR_Type"]);
+                    objCDNR.nt_dt = Convert.ToString(noteTable.Rows[0]["Note_Date"]);
+                    objCDNR.nt_num = Convert.ToString(noteTable.Rows[0]["Note_Number"]);
                     // Note type, place of supply, UR type, date and value come from the first row
                     // of each note; later rows add only item details.
-                    objCDNR.val = Convert.ToDecimal(USTprsBnfcr.Rows[0]["Note_Value"]);
+                    objCDNR.val = Convert.ToDecimal(noteTable.Rows[0]["Note_Value"]);
                     objCDNR.itms = new List<CDNURItem>();
-                    for (int i = 0; i < USTprsBnfcr.Rows.Count; i++)
+                    for (int i = 0; i < noteTable.Rows.Count; i++)
                     {
                         CDNURItemDetail itemDetail = new CDNURItemDetail();
-                        itemDetail.csamt = Convert.ToDecimal(USTprsBnfcr.Rows[i]["Cess_Amount"]);
-                        itemDetail.txval = Convert.ToDecimal(USTprsBnfcr.Rows[i]["Taxable_Value"]);
-                        itemDetail.rt = Convert.ToDecimal(USTprsBnfcr.Rows[i]["Rate"]);
-                        itemDetail.samt = Convert.ToDecimal(USTprsBnfcr.Rows[i]["SGST_Amount"]);
-                        itemDetail.camt = Convert.ToDecimal(USTprsBnfcr.Rows[i]["CGST_Amount"]);
-                        itemDetail.iamt = Convert.ToDecimal(USTprsBnfcr.Rows[i]["IGST_Amount"]);
+                        itemDetail.csamt = Convert.ToDecimal(noteTable.Rows[i]["Cess_Amount"]);
+                        itemDetail.txval = Convert.ToDecimal(noteTable.Rows[i]["Taxable_Value"]);
+                        itemDetail.rt = Convert.ToDecimal(noteTable.Rows[i]["Rate"]);
+                        itemDetail.samt = Convert.ToDecimal(noteTable.Rows[i]["SGST_Amount"]);
+                        itemDetail.camt = Convert.ToDecimal(noteTable.Rows[i]["CGST_Amount"]);
+                        itemDetail.iamt = Convert.ToDecimal(noteTable.Rows[i]["IGST_Amount"]);
                         // Item numbers start at 1 and follow the row order of the table.
                         objCDNR.itms.Add(new CDNURItem() { num = i + 1, itm_det = itemDetail });
                     }
@@ -276,19 +276,19 @@ namespace BelneBex.GSTR1
                     {
                         foreach (CDNURItem nitem in item.itms)
                         {
-                            DataRow USPrsBnfcr = _dataTable.NewRow();
-                            USPrsBnfcr["UR_Type"] = item.type;
-                            USPrsBnfcr["Note_Number"] = item.nt_num;
-                            USPrsBnfcr["Note_Date"] = item.nt_dt;
-                            USPrsBnfcr["Note_Type"] = item.ntty;
+                            DataRow dr = _dataTable.NewRow();
+                            dr["UR_Type"] = item.type;
+                            dr["Note_Number"] = item.nt_num;
+                            dr["Note_Date"] = item.nt_dt;
+                            dr["Note_Type"] = item.ntty;
                             // A null or one-character pos throws. The catch below then turns the
                             // whole result into null, not just this row.
-                            USPrsBnfcr["Place_Of_Supply"] = item.pos.Substring(0, 2);
-                            USPrsBnfcr["Note_Value"] = (object)item.val ?? DBNull.Value;
-                            USPrsBnfcr["Rate"] = nitem.itm_det.rt;
-                            USPrsBnfcr["Taxable_Value"] = nitem.itm_det.txval;
-                            USPrsBnfcr["Cess_Amount"] = nitem.itm_det.csamt;
-                            _dataTable.Rows.Add(USPrsBnfcr);
+                            dr["Place_Of_Supply"] = item.pos.Substring(0, 2);
+                            dr["Note_Value"] = (object)item.val ?? DBNull.Value;
+                            dr["Rate"] = nitem.itm_det.rt;
+                            dr["Taxable_Value"] = nitem.itm_det.txval;
+                            dr["Cess_Amount"] = nitem.itm_det.csamt;
+                            _dataTable.Rows.Add(dr);
                         }
                     }
                 }
