@@ -254,7 +254,7 @@ namespace BelneBex.GSTR1
         /// </summary>
         public DataTable GetDataTableFromJson(List<B2CL> jmodelB2CL)
         {
-            var excelData = (DataTable)null;
+            DataTable excelData = null;
             try
             {
                 if (jmodelB2CL != null)
