@@ -233,8 +233,7 @@ namespace BelneBex.GSTR1
         {
             // Keeps only letters, digits, whitespace, '/' and '-'.
             var rgx = new System.Text.RegularExpressions.Regex("[^\\sA-Za-z0-9/-]");
-            String mdata = rgx.Replace(mData, "");
-            return mdata;
+            return rgx.Replace(mData, "");
         }
 
         private void AddInvoiceDetails(string inv_no, string inv_type, Dictionary<string, Dictionary<String, List<Int64>>> inv_range, Dictionary<string, int> seriesWidth)
