@@ -20,8 +20,8 @@ namespace BelneBex.GSTR3B
                 GlobalClass.ddl.ChangeProgress("Generating Excel...");
                 if (dtG3B != null && dtG3B.Rows.Count > 0)
                 {
-                    string txt = Path.GetTempPath();
-                    string tmpFile = Path.Combine(txt, "GSTR3B.xlsm");
+                    string tempDir = Path.GetTempPath();
+                    string tmpFile = Path.Combine(tempDir, "GSTR3B.xlsm");
                     // The zip is looked up by a relative name, so it is found against the
                     // process's current directory.
                     if (File.Exists((useNewTemplate) ? "GSTR3BNEW.zip" : "GSTR3B.zip"))
@@ -213,19 +213,19 @@ namespace BelneBex.GSTR3B
                         {
                             // Each distinct place of supply gets one sheet row, and its A1, B1 and
                             // C1 rows go side by side in column pairs C/D, E/F and G/H.
-                            var dtA = dt_3_2_Vat.AsEnumerable().Select(s => s.Field<string>("Place_Of_Supply")).Distinct().ToList();
-                            if (dtA != null)
+                            var places = dt_3_2_Vat.AsEnumerable().Select(s => s.Field<string>("Place_Of_Supply")).Distinct().ToList();
+                            if (places != null)
                             {
                                 // Blank or whitespace-only places are dropped; a null place would
                                 // throw here and end the export through the catch.
-                                dtA.RemoveAll(x => string.IsNullOrEmpty(x.Trim()));
+                                places.RemoveAll(x => string.IsNullOrEmpty(x.Trim()));
                                 // The text sort puts "10-..." before "9-...", because the code
                                 // prefix is compared as characters, not as a number.
-                                dtA = dtA.OrderBy(x => x).ToList();
+                                places = places.OrderBy(x => x).ToList();
                                 // The places are written from row 79 downward with no upper bound,
                                 // so a long list runs past the template's prepared rows.
                                 int rowCnt = 79;
-                                foreach (string stateName in dtA)
+                                foreach (string stateName in places)
                                 {
                                     drs = dt_3_2_Vat.AsEnumerable().Where(r => r.Field<string>("Place_Of_Supply") == stateName);
                                     DataTable dtPos = drs.Any() ? drs.CopyToDataTable() : null;
