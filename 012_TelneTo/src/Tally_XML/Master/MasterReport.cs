@@ -194,8 +194,6 @@ namespace TelneTo.Tally_XML.Master
             {
                 if (dtAcctGrp != null)
                 {
-                    var allAcctGrp = new List<DataRow>();
-                    var noDupes = dtAcctGrp.AsEnumerable().Distinct().ToList();
 
                     foreach (var dtrowAcct in dtAcctGrp.Rows)
                     {
@@ -260,8 +258,6 @@ namespace TelneTo.Tally_XML.Master
             {
                 if (dtAcct != null)
                 {
-                    var allAccts = new List<DataRow>();
-                    var noDupes = dtAcct.AsEnumerable().Distinct().ToList();
 
                     foreach (var dtrowAcct in dtAcct.Rows)
                     {
@@ -521,8 +517,6 @@ namespace TelneTo.Tally_XML.Master
             {
                 if (dtstkcat != null)
                 {
-                    var allStkCat = new List<DataRow>();
-                    var noDupes = dtstkcat.AsEnumerable().Distinct().ToList();
 
                     foreach (var dtrowStkCat in dtstkcat.Rows)
                     {
@@ -589,8 +583,6 @@ namespace TelneTo.Tally_XML.Master
             {
                 if (dtstkgrp != null)
                 {
-                    var allStkGrp = new List<DataRow>();
-                    var noDupes = dtstkgrp.AsEnumerable().Distinct().ToList();
 
                     foreach (var dtrowStkGrp in dtstkgrp.Rows)
                     {
@@ -917,8 +909,6 @@ namespace TelneTo.Tally_XML.Master
             {
                 if (dtitem != null)
                 {
-                    var allItems = new List<DataRow>();
-                    var noDupes = dtitem.AsEnumerable().Distinct().ToList();
 
                     foreach (var dtrowItem in dtitem.Rows)
                     {
@@ -976,8 +966,6 @@ namespace TelneTo.Tally_XML.Master
             {
                 if (dtlocation != null)
                 {
-                    var allItems = new List<DataRow>();
-                    var noDupes = dtlocation.AsEnumerable().Distinct().ToList();
 
                     // Godowns are not de-duplicated. Each row of the location table produces one
                     // message.
