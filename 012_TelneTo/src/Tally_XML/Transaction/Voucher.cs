@@ -169,7 +169,6 @@ namespace TelneTo.Tally_XML.Transaction
                                 List<ALLLEDGERENTRIESLIST> lstout = new List<ALLLEDGERENTRIESLIST>();
                                 List<DataRow> dritems = T01.AsEnumerable().Where(r => r.Field<string>("Vno") == vcode).ToList();
 
-                                List<DataRow> drBills = new List<DataRow>();
                                 string ledgeracct = string.Empty;
                                 string crdrT02 = string.Empty;
 
@@ -357,7 +356,6 @@ namespace TelneTo.Tally_XML.Transaction
                                 List<ALLLEDGERENTRIESLIST> lstout = new List<ALLLEDGERENTRIESLIST>();
                                 List<DataRow> dritems = T01.AsEnumerable().Where(r => r.Field<string>("Vno") == vcode).ToList();
 
-                                List<DataRow> drBills = new List<DataRow>();
                                 string ledgeracct = string.Empty;
                                 string crdrT02 = string.Empty;
 
@@ -641,7 +639,6 @@ namespace TelneTo.Tally_XML.Transaction
                                 // not stored as decimal.
                                 dritems = T01.AsEnumerable().Where(r => r.Field<string>("Vno") == vcode).OrderByDescending(r => r.Field<decimal>("amount")).ToList();
 
-                                List<DataRow> drBills = new List<DataRow>();
                                 string ledgeracct = string.Empty;
                                 string crdrT02 = string.Empty;
 
@@ -1200,7 +1197,6 @@ namespace TelneTo.Tally_XML.Transaction
                                 objMsg.VOUCHER.OBJVIEW = "Consumption Voucher View";
                                 objMsg.VOUCHER.REFERENCE = dr["InvNo"].ConvertToString();
 
-                                List<DataRow> drBills = new List<DataRow>();
                                 List<DataRow> dritemsinv = T02.AsEnumerable().Where(r => r.Field<string>("Vno") == vcode).ToList();
                                 string itemcode = string.Empty;
                                 string t02crdr = string.Empty;
