@@ -435,7 +435,7 @@ namespace LorbeDor
             OleDbCommandBuilder commandBuilder = new OleDbCommandBuilder(dataAdapter);
             commandBuilder.QuotePrefix = "[";
             commandBuilder.QuoteSuffix = "]";
-            var cmd = commandBuilder.GetInsertCommand();
+            commandBuilder.GetInsertCommand();
             this.idataAdapter.Update(ds);
         }
 

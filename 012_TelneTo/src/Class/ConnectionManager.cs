@@ -193,7 +193,7 @@ namespace TelneTo.Class
       // Brackets let generated statements use column or table names with spaces or reserved words.
       commandBuilder.QuotePrefix = "[";
       commandBuilder.QuoteSuffix = "]";
-      var insertCmd = commandBuilder.GetInsertCommand();
+      commandBuilder.GetInsertCommand();
       idataAdapter.Update(sqlDs);
     } 
     /// <summary>
