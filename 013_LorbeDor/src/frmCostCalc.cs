@@ -358,7 +358,6 @@ namespace LorbeDor
             // The name carries the time to the second, so each export gets its own copy. File.Copy
             // does not overwrite, so a second export within the same second throws.
             string ExportfileName = "CostCalculation_" + DateTime.Now.ToString("ddMMyyyy_HHmmss") + ".xls";
-            string imgPath = Path.Combine(cmpdPath, "IMAGE");
 
             if (!Directory.Exists(ExportDirectory))
             {

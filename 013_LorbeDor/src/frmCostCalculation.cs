@@ -136,7 +136,6 @@ namespace LorbeDor
             // The stamp runs to the second, so each export gets its own file in ExportFile.
             // File.Copy does not overwrite, so the name must not already exist.
             string ExportfileName = "CostCalculation_" + DateTime.Now.ToString("ddMMyyyy_HHmmss") + ".xls";
-            string Imgdir = Path.Combine(dbFilePath, "IMAGE");
 
             #region Check Directory
             if (!Directory.Exists(ExportDirectory))

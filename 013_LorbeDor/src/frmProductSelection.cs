@@ -53,7 +53,6 @@ namespace LorbeDor
 
         private void frmProductSelection_Load(object sender, EventArgs e)
         {
-            string DBName = "YR" + CurrentYear;
             // The LEFT JOINs keep products with no group or category; those show blank in the
             // Group and Category columns.
             string SQL = $"Select M21.FIELD01, M21.FIELD02, M21.FIELD40, M26.M26f02, M27.M27f02 FROM YR{CurrentYear}/RKACCM21 M21 " +

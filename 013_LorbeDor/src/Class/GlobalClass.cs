@@ -467,7 +467,7 @@ namespace LorbeDor.Class
             if (File.Exists(Path.Combine(_CompanyPath, FileName)))
             {
                 EncrDecrHandler encrDecrHandler = new EncrDecrHandler(_CompanyPath);
-                var decrStatus2 = encrDecrHandler.WFA_DecryptFile(Path.Combine(_CompanyPath, FileName),
+                encrDecrHandler.WFA_DecryptFile(Path.Combine(_CompanyPath, FileName),
                                     _tmpFile, encrDecrHandler.EncryKey);
                 ds.ReadXml(_tmpFile);
                 File.Delete(_tmpFile);
