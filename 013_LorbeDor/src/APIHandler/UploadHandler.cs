@@ -39,7 +39,7 @@ namespace LorbeDor.APIHandler
                 {
                     bchunks = true;
                     long StartPos = 0;
-                    int BytePosition = 0;
+                    int ChunkSize = 0;
 
                     // The resume offset is asked once per attempt; a rejected prefix gives 0.
                     StartPos = checkFileInfo(objfullupload.TMPFileName, _FilePath);
@@ -52,27 +52,27 @@ namespace LorbeDor.APIHandler
                             // 4,096 per chunk gives 4,096, 4,096 and 1,808.
                             if (StartPos + GlobalClass.Transferbyte < pktSize)
                             {
-                                BytePosition = GlobalClass.Transferbyte;
+                                ChunkSize = GlobalClass.Transferbyte;
                             }
                             else if (StartPos + GlobalClass.Transferbyte > pktSize)
                             {
-                                BytePosition = int.Parse((pktSize - StartPos).ToString());
+                                ChunkSize = int.Parse((pktSize - StartPos).ToString());
                             }
                             else
                             {
-                                BytePosition = GlobalClass.Transferbyte;
+                                ChunkSize = GlobalClass.Transferbyte;
                             }
 
-                            byte[] cnks = new byte[BytePosition];
+                            byte[] cnks = new byte[ChunkSize];
                             fs.Position = StartPos;
-                            fs.Read(cnks, 0, BytePosition);
+                            fs.Read(cnks, 0, ChunkSize);
 
                             // Each chunk carries its own hash so the server can check it alone.
                             objfullupload.TMPSHA = GlobalClass.GetHasValue(cnks);
                             bool bChk = ChunkUpload(objfullupload, cnks);
                             if (bChk)
                             {
-                                StartPos += BytePosition;
+                                StartPos += ChunkSize;
                             }
                             else
                             {
