@@ -227,7 +227,7 @@ namespace LorbeDor.APIHandler
         private void DeleteTmpFile(string _FileName)
         {
             var request = new RestRequest("ANDRSYNC/Upload/DeleteFile?objFileName=" + _FileName, Method.POST);
-            IRestResponse res = Execute(request);
+            Execute(request);
         }
     }
 }
