@@ -69,11 +69,11 @@ namespace LorbeDor
                     //If Line contains following string then set coNsumer group On / Off Filter Status according to file
                     if (line.StartsWith("consumer_group_filter"))
                     {
-                        var Lines = line.Split('|');
-                        if (Lines.Count() == 0)
+                        var Parts = line.Split('|');
+                        if (Parts.Count() == 0)
                             break;
                         //Sets coNsumer group On / Off Filter Status according to file
-                        MS.CompanySetup.Con_Group_Filter = Lines[1] == "1" ? true : false;
+                        MS.CompanySetup.Con_Group_Filter = Parts[1] == "1" ? true : false;
                         // Only the first matching line counts.
                         break;
                     }
@@ -95,11 +95,11 @@ namespace LorbeDor
 
             #region Condition to check if Customer is SolnoRio or other + SolnoRio+LRGIMG+SQLite 
             // Only the first file whose name contains "cmpsetup.mem" is read.
-            foreach (var Row in Directory.GetFiles(dbh.dbPath))
+            foreach (var FilePath in Directory.GetFiles(dbh.dbPath))
             {
-                if (Path.GetFileName(Row).ToLower().Contains("cmpsetup.mem") && File.Exists(Path.Combine(dbh.dbPath, Row)))
+                if (Path.GetFileName(FilePath).ToLower().Contains("cmpsetup.mem") && File.Exists(Path.Combine(dbh.dbPath, FilePath)))
                 {
-                    string mFileData = File.ReadAllText(Path.Combine(dbh.dbPath, Row)).ToLower();
+                    string mFileData = File.ReadAllText(Path.Combine(dbh.dbPath, FilePath)).ToLower();
                     // Tokens are matched with commas on both sides on the lowered text, so a
                     // longer word containing "solnorio" does not match. The file token and the
                     // constructor flag must both be set.
