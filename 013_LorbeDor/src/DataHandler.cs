@@ -733,11 +733,11 @@ namespace LorbeDor
         /// and 1899-12-30 for dates, which is the zero point of the OLE Automation date scale.
         /// Columns of other types keep DBNull.
         /// </summary>
-        void ProcessEmpty(DataTable srcDt)
+        void ProcessEmpty(DataTable dbfDt)
         {
-            foreach (DataRow dr in srcDt.Rows)
+            foreach (DataRow dr in dbfDt.Rows)
             {
-                foreach (DataColumn dc in srcDt.Columns)
+                foreach (DataColumn dc in dbfDt.Columns)
                 {
                     if (dr[dc] == DBNull.Value)
                     {
