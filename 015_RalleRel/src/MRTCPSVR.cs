@@ -242,9 +242,9 @@ namespace RalleRel {
 						fs = System.IO.File.OpenRead(file);
 						if(fs.CanRead) {
 							byte[] lpData = new byte[pkt_size];
-							int iBytesLeft = 0;
-							while((iBytesLeft = fs.Read(lpData, 0, pkt_size)) > 0) {
-								if(! SendByte(clid, Globalclass.ByteToByte(lpData, 1, 1, iBytesLeft))) {
+							int iBytesRead = 0;
+							while((iBytesRead = fs.Read(lpData, 0, pkt_size)) > 0) {
+								if(! SendByte(clid, Globalclass.ByteToByte(lpData, 1, 1, iBytesRead))) {
 									break;
 								}
 							}
