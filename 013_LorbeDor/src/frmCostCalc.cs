@@ -470,7 +470,7 @@ namespace LorbeDor
                         //Read Excel
                         using (ExcelPackage Pkg = new ExcelPackage())//Open Excel)
                         {
-                            using (var stream = File.OpenRead(OfdSelectFile.FileName.ToString()))
+                            using (var stream = File.OpenRead(OfdSelectFile.FileName))
                             {
                                 Pkg.Load(stream);
                             }

@@ -352,7 +352,7 @@ namespace LorbeDor
                                                             // chosen file is not held open while rows are read.
                                                             using (ExcelPackage package = new ExcelPackage())
                                                             {
-                                                                using (FileStream stream = File.OpenRead(fl.FileName.ToString()))
+                                                                using (FileStream stream = File.OpenRead(fl.FileName))
                                                                     package.Load(stream);
 
                                                                 ExcelWorksheet worksheet = package.Workbook.Worksheets.First();
