@@ -399,9 +399,9 @@ namespace LorbeDor.Class
             bool _RV = true;
             if (IsBlankEmptyNull(SYNC_URL))
             {
-                URLHandler cmd1 = new URLHandler();
+                URLHandler urlHandler = new URLHandler();
                 var UrlStatus = true;
-                UrlStatus = cmd1.GetSyncURL("U0009");
+                UrlStatus = urlHandler.GetSyncURL("U0009");
                 if (!UrlStatus)
                 {
                     MessageBox.Show("Web URL not found!", "Web Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
