@@ -1054,7 +1054,6 @@ namespace JalneLia
                     if (CmpMain.shWeb.um != null && CmpMain.shWeb.um.LastSync.HasValue)
                     {
                         // LastSync is read only when the nullable has a value.
-                        DateTime tmpDate = CmpMain.shWeb.um.LastSync.Value;
                         gui.UL_LastSync = CmpMain.shWeb.um.LastSync.Value;
                     }
                     if (CmpMain.shWeb.um != null)

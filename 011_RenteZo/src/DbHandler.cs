@@ -488,7 +488,6 @@ namespace RenteZo
                 {
                     using (sqlreader = cmd.ExecuteReader())
                     {
-                        PropertyInfo[] properties = typeof(T).GetProperties();
                         while (sqlreader.Read())
                         {
                             T item = Activator.CreateInstance<T>();
@@ -559,7 +558,6 @@ namespace RenteZo
                 {
                     using (sqlreader = cmd.ExecuteReader())
                     {
-                        PropertyInfo[] properties = typeof(T).GetProperties();
                         while (sqlreader.Read())
                         {
                             T item = Activator.CreateInstance<T>();
@@ -623,7 +621,6 @@ namespace RenteZo
                 if (_dt == null || _dt.Rows.Count == 0)
                     return default(T);
 
-                PropertyInfo[] properties = typeof(T).GetProperties();
 
                 T item = Activator.CreateInstance<T>();
                 foreach (PropertyInfo property in typeof(T).GetProperties())
@@ -670,7 +667,6 @@ namespace RenteZo
                 if (_dt == null || _dt.Rows.Count == 0)
                     return null;
 
-                PropertyInfo[] properties = typeof(T).GetProperties();
                 for (int i = 0; i < _dt.Rows.Count; i++)
                 {
                     T item = Activator.CreateInstance<T>();

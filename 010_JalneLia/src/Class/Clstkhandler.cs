@@ -703,7 +703,7 @@ namespace JalneLia.Class
         /// </summary>
         private decimal CalcStockfixed(DateTime? SDate, decimal? nClQty, ProductData _prd)
         {
-            decimal result = 0, sramt = 0, pramt = 0;
+            decimal sramt = 0, pramt = 0;
             bool SRFnd = false, PRFnd = false;
             DataRow[] trns = dtMt02.AsEnumerable().Where(r => r.Field<string>("FIELD03") == _prd.FIELD01 && r.Field<DateTime>("FIELD02") >= sConfig.CurrentYearObj._fStartDate)
                                .ToArray();

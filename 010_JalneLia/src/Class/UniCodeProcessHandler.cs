@@ -13,9 +13,6 @@ namespace JalneLia.Class
     /// </summary>
     public class UniCodeProcessHandler
     {
-        DataTable dt = new DataTable();
-        DataTable dt1 = new DataTable();
-
         /// <summary>
         /// Key is a Windows-1252 code point (0–255) or the internal key 256; value is a UTF-16
         /// little-endian byte sequence. Each pair of bytes is one code unit, so { 0xE6, 0x0A }

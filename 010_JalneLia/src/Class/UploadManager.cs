@@ -1133,7 +1133,6 @@ namespace JalneLia.Class
                 string AllNodeO = "";
                 string AllNodeS = "";
                 string AllNodeC = "";
-                string T41EditBlankNodes = "";
 
                 // A FULL request with no action, no app, a non-empty R02F07 and R02F12 = 'F' is
                 // given to the owner app in the database. Other active apps instead get an account

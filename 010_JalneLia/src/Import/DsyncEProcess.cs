@@ -12,7 +12,6 @@ namespace JalneLia.Import
         DbHandler dbh;
         VouBase vBase;
         JalneLia.Class.SyncConfig sConfig;
-        List<JalneLia.Model.PROP_Uploading> ZoomingRecord = new List<JalneLia.Model.PROP_Uploading>();
 
         public DsyncEProcess(DbHandler _dbh, VouBase _vBase, JalneLia.Class.SyncConfig _sConfig)
         {
