@@ -253,14 +253,14 @@ namespace RenteZo
                 iCount = cnt;
                 if (logDet.Value.voucherdet.vouaccdet != null)
                 {
-                    foreach (var expd in logDet.Value.voucherdet.vouaccdet)
+                    foreach (var accd in logDet.Value.voucherdet.vouaccdet)
                     {
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.accName;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.accAmt;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.crdr;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.date;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.ForexExRate;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.forexAccountAmt;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = accd.accName;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = accd.accAmt;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = accd.crdr;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = accd.date;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = accd.ForexExRate;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = accd.forexAccountAmt;
                     }
                 }
             }
@@ -268,18 +268,18 @@ namespace RenteZo
 
         private void AddVoucherCommDetails(Dictionary<int, VoucherModel> objDict, DataTable dtLog)
         {
-            int maxExpCount = 0;
+            int maxCommCount = 0;
             foreach (var logDet in objDict)
             {
-                if (logDet.Value.voucherdet.commdet != null && logDet.Value.voucherdet.commdet.Count > maxExpCount)
+                if (logDet.Value.voucherdet.commdet != null && logDet.Value.voucherdet.commdet.Count > maxCommCount)
                 {
-                    maxExpCount = logDet.Value.voucherdet.commdet.Count;
+                    maxCommCount = logDet.Value.voucherdet.commdet.Count;
                 }
             }
 
             // The commodity group header is added only when some version has commodity entries, so
             // a voucher without any gets no empty section.
-            if (maxExpCount > 0)
+            if (maxCommCount > 0)
             {
                 dtLog.Rows.Add(new string[] { "Voucher Commodity Entries", "G" });
             }
@@ -287,7 +287,7 @@ namespace RenteZo
             // cnt is taken after the optional header, so filling starts at the first commodity row
             // either way. Each entry takes fourteen rows.
             int cnt = dtLog.Rows.Count;
-            for (int i = 0; i < maxExpCount; i++)
+            for (int i = 0; i < maxCommCount; i++)
             {
                 dtLog.Rows.Add(new string[] { "Sale-Purchase Account Name" });
                 dtLog.Rows.Add(new string[] { "Commodity Name" });
@@ -310,22 +310,22 @@ namespace RenteZo
                 iCount = cnt;
                 if (logDet.Value.voucherdet.commdet != null)
                 {
-                    foreach (var expd in logDet.Value.voucherdet.commdet)
+                    foreach (var commd in logDet.Value.voucherdet.commdet)
                     {
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.spAccName;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.commName;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.accessibleAmt;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.tranAmt;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.cgstExpAmt;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.sgstExpAmt;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.igstExpAmt;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.cessExpAmt;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.cgstExpAcc;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.sgstExpAcc;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.igstExpAcc;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.cessExpAcc;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.originalInvDate;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.originalBillNo;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = commd.spAccName;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = commd.commName;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = commd.accessibleAmt;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = commd.tranAmt;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = commd.cgstExpAmt;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = commd.sgstExpAmt;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = commd.igstExpAmt;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = commd.cessExpAmt;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = commd.cgstExpAcc;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = commd.sgstExpAcc;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = commd.igstExpAcc;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = commd.cessExpAcc;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = commd.originalInvDate;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = commd.originalBillNo;
                     }
                 }
             }
@@ -422,45 +422,45 @@ namespace RenteZo
                 iItemCount = 0;
                 if (logDet.Value.voucherdet.items != null)
                 {
-                    foreach (var expd in logDet.Value.voucherdet.items)
+                    foreach (var item in logDet.Value.voucherdet.items)
                     {
                         // This skips the "Item Entry n" group row. The 30 field writes below then
                         // land on the 30 labelled rows that follow it, in the same order.
                         ++iCount;
                         ++iItemCount;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.entryNo;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.prodName;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.prodGSTUnit;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.gstCommodity;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.hsn;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.prodType;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.flagRI;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.qty1;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.qty2;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.freeQty;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.rate;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.itemAmt;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.accessibleAmt;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.cgstPer;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.cgstAmt;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.sgstPer;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.sgstAmt;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.igstPer;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.igstAmt;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.cessPer;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.cessPerAmt;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.cessRtAmt;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.beforeGstAmt;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.afterGstAmt;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.gstRcmPer;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.impAccessibleAmt;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.forexItemAmt;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.forexRate;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.jobworkRate;
-                        dtLog.Rows[iCount++][logDet.Key.ToString()] = expd.jobworkAmount;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.entryNo;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.prodName;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.prodGSTUnit;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.gstCommodity;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.hsn;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.prodType;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.flagRI;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.qty1;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.qty2;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.freeQty;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.rate;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.itemAmt;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.accessibleAmt;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.cgstPer;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.cgstAmt;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.sgstPer;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.sgstAmt;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.igstPer;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.igstAmt;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.cessPer;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.cessPerAmt;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.cessRtAmt;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.beforeGstAmt;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.afterGstAmt;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.gstRcmPer;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.impAccessibleAmt;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.forexItemAmt;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.forexRate;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.jobworkRate;
+                        dtLog.Rows[iCount++][logDet.Key.ToString()] = item.jobworkAmount;
                         // An item with no expenses must still step past its slot's expense area,
                         // or the next item's values would land on expense rows.
-                        if (expd.iexpd == null || expd.iexpd.Count == 0)
+                        if (item.iexpd == null || item.iexpd.Count == 0)
                         {
                             // dictMaxItemExpdCount is keyed from 1, matching the item position
                             // counted by iItemCount.
@@ -477,7 +477,7 @@ namespace RenteZo
                         // This skips the "Item Expense Details" caption row so the first expense
                         // starts on "Expense Name".
                         ++iCount;
-                        foreach (var iexpd in expd.iexpd)
+                        foreach (var iexpd in item.iexpd)
                         {
                             dtLog.Rows[iCount++][logDet.Key.ToString()] = iexpd.expName;                            
                             dtLog.Rows[iCount++][logDet.Key.ToString()] = iexpd.expAcc;
@@ -485,7 +485,7 @@ namespace RenteZo
                             dtLog.Rows[iCount++][logDet.Key.ToString()] = iexpd.expAmt;
                             dtLog.Rows[iCount++][logDet.Key.ToString()] = iexpd.forexExpAmt;
                         }
-                        iCount = iCount + ((dictMaxItemExpdCount[iItemCount] - expd.iexpd.Count) * 5);
+                        iCount = iCount + ((dictMaxItemExpdCount[iItemCount] - item.iexpd.Count) * 5);
                     }
                 }
             }
