@@ -1253,7 +1253,7 @@ namespace JalneLia.Class
                         DataRow _dr = dtFinal.NewRow();
                         foreach (DataColumn _dcol in dtPending.Columns)
                         {
-                            _dr[_dcol.ColumnName.ToString()] = dr[_dcol.ColumnName.ToString()];
+                            _dr[_dcol.ColumnName] = dr[_dcol.ColumnName];
                         }
                         dtFinal.Rows.Add(_dr);
                     }

@@ -20,8 +20,8 @@ namespace JalneLia.Export
 			{
 				string[] array = System.Text.RegularExpressions.Regex.Split(dataTable.Rows[0]["FIELD02"].ToString(), "#@#");
 				string[] array2 = array[0].Split(',');
-				DateTime date = GenerateDateTime(array2[0].ToString());
-				DateTime date2 = GenerateDateTime(array2[1].ToString());
+				DateTime date = GenerateDateTime(array2[0]);
+				DateTime date2 = GenerateDateTime(array2[1]);
 				dataTable = new DataTable();
 				dataTable.Columns.Add("FIELD01", typeof(DateTime));
 				dataTable.Columns.Add("FIELD02", typeof(DateTime));
@@ -29,7 +29,7 @@ namespace JalneLia.Export
 				DataRow dataRow = dataTable.NewRow();
 				dataRow["FIELD01"] = date;
 				dataRow["FIELD02"] = date2;
-				dataRow["FIELD03"] = array[2].ToString();
+				dataRow["FIELD03"] = array[2];
 				dataTable.Rows.Add(dataRow);
 			}
 			else

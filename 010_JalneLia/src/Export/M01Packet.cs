@@ -37,7 +37,7 @@ namespace JalneLia.Export
 			List<string> list = new List<string>();
 			foreach (DataColumn column in dataTable.Columns)
 			{
-				list.Add(column.ColumnName.ToString());
+				list.Add(column.ColumnName);
 			}
 			return dataTable = dataTable.DefaultView.ToTable(true, list.ToArray());
 		}

@@ -43,7 +43,7 @@ namespace JalneLia.Export
 			List<string> list = new List<string>();
 			foreach (DataColumn column in dataTable.Columns)
 			{
-				list.Add(column.ColumnName.ToString());
+				list.Add(column.ColumnName);
 			}
 			dataTable = dataTable.DefaultView.ToTable(true, list.ToArray());
 			if (config._mSetup.LIVESTK && dataTable.Columns.Contains("LIV_STK") && OPR != "D")
