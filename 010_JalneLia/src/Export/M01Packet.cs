@@ -39,7 +39,7 @@ namespace JalneLia.Export
 			{
 				list.Add(column.ColumnName);
 			}
-			return dataTable = dataTable.DefaultView.ToTable(true, list.ToArray());
+			return dataTable.DefaultView.ToTable(true, list.ToArray());
 		}
 	}
 }
