@@ -243,19 +243,19 @@ namespace JalneLia.Import
         //Changed in 9.7.2
         private void GetT02Record(DataRow t02 ,DataRow t02t52)
         {
-            DataTable accRow = GetM21Record(Convert.ToString(t02["FIELD03"]));
-            DataTable StateRow = null;
-            if (accRow != null)
+            DataTable itemRow = GetM21Record(Convert.ToString(t02["FIELD03"]));
+            DataTable commodityRow = null;
+            if (itemRow != null)
             {
-                StateRow = GetM14Record(Convert.ToString(accRow.Rows[0]["M21F27"]));
+                commodityRow = GetM14Record(Convert.ToString(itemRow.Rows[0]["M21F27"]));
             }
             t02t52["T52F03"] = "2";
             t02t52["T52F04"] = "T";
             t02t52["T52F05"] = "";
-            t02t52["T52F07"] = StateRow == null ? "" : StateRow.Rows[0]["M14F03"];
-            t02t52["T52F08"] = StateRow == null ? "" : StateRow.Rows[0]["M14F04"];
+            t02t52["T52F07"] = commodityRow == null ? "" : commodityRow.Rows[0]["M14F03"];
+            t02t52["T52F08"] = commodityRow == null ? "" : commodityRow.Rows[0]["M14F04"];
             t02t52["T52F09"] = t02["FIELD09"];
-            t02t52["T52F10"] = accRow == null ? "" : GetGstSlabID(Convert.ToString(accRow.Rows[0]["M21F27"]), Convert.ToDateTime(t02t52["T52F02"]));
+            t02t52["T52F10"] = itemRow == null ? "" : GetGstSlabID(Convert.ToString(itemRow.Rows[0]["M21F27"]), Convert.ToDateTime(t02t52["T52F02"]));
             if (vBase.objT02.T02.Columns.Contains("T52F13"))
             {
                 t02t52["T52F13"] = t02["T52F13"];
@@ -343,7 +343,7 @@ namespace JalneLia.Import
                 t02t52["T52F22"] = "D";
             }
             t02t52["T52F25"] = Convert.ToDecimal(t02t52["T52F15"] == DBNull.Value ? 0 : t02t52["T52F15"]) + Convert.ToDecimal(t02t52["T52F17"] == DBNull.Value ? 0 : t02t52["T52F17"]) + Convert.ToDecimal(t02t52["T52F19"] == DBNull.Value ? 0 : t02t52["T52F19"]); //final change
-            t02t52["T52F31"] = accRow == null ? (object)0 : accRow.Rows[0]["M21F27"];
+            t02t52["T52F31"] = itemRow == null ? (object)0 : itemRow.Rows[0]["M21F27"];
         }
         private string GenerateRandomNumber(string _prifix)
         {
