@@ -141,28 +141,28 @@ namespace JalneLia.Import
                 row1["T02F37"] = vd.RKACCT41["FIELD16"];                
                 row1["T02F83"] = vBase.GetVouSequence((DateTime)vd.RKACCT41["FIELD02"], "Rkacct02", "T02F83");
 
-                string StateCode = "";
+                string gstAccount = "";
                 GSTExpenseSalesAcc objGst = new GSTExpenseSalesAcc(_dbh, _sConfig);
-                DataTable dtAccount = new DataTable();
-                _dbh.conManager.GetData(string.Format("SELECT FIELD02, FIELD11, FIELD12, FIELD77, m21f27 FROM YR{0}\\RKACCM21 WHERE FIELD01='{1}'", _sConfig.CurrentYear, row1["FIELD03"].ConverttoString().Replace("'", "''")), ref dtAccount);
-                if (vBase.T41.Rows.Count > 0 && dtAccount.Rows.Count > 0 && _sConfig._mStruct._GstInvoice != null)
+                DataTable dtItem = new DataTable();
+                _dbh.conManager.GetData(string.Format("SELECT FIELD02, FIELD11, FIELD12, FIELD77, m21f27 FROM YR{0}\\RKACCM21 WHERE FIELD01='{1}'", _sConfig.CurrentYear, row1["FIELD03"].ConverttoString().Replace("'", "''")), ref dtItem);
+                if (vBase.T41.Rows.Count > 0 && dtItem.Rows.Count > 0 && _sConfig._mStruct._GstInvoice != null)
                 {
-                    StateCode = objGst.GetGSTAccount("SS", vBase.T41.Rows[0]["Field13"].ToString().Trim(), dtAccount.Rows[0]["FIELD77"].ToString().Trim(),
-                                             dtAccount.Rows[0]["m21f27"].ToString().Trim(), dtAccount.Rows[0]["FIELD11"].ToString().Trim(),
-                                             dtAccount.Rows[0]["FIELD12"].ToString().Trim());
+                    gstAccount = objGst.GetGSTAccount("SS", vBase.T41.Rows[0]["Field13"].ToString().Trim(), dtItem.Rows[0]["FIELD77"].ToString().Trim(),
+                                             dtItem.Rows[0]["m21f27"].ToString().Trim(), dtItem.Rows[0]["FIELD11"].ToString().Trim(),
+                                             dtItem.Rows[0]["FIELD12"].ToString().Trim());
                 }
                 if (strIGstCols!="")
                 {
                     foreach (string Col in strIGstCols.Split(new char[] { ',' }))
                     {
-                        row1[Col] = StateCode;
+                        row1[Col] = gstAccount;
                     }
                     
                 }
                 //------End 9.7.2
                 if( row1["Field16"].ToString()=="")
                 {
-                    row1["Field16"] = StateCode;
+                    row1["Field16"] = gstAccount;
                 }                
                 vBase.objT02.T02.Rows.Add(row1);
             }
