@@ -1078,14 +1078,14 @@ namespace JalneLia.Class
                             foreach (DataRow dr in drnd)
                             {
                                 string ActualTnode = dr["R02F11"].ToString();
-                                string AccountCode = dr["R02F04"].ToString().Trim();
+                                string voucherCode = dr["R02F04"].ToString().Trim();
                                 
                                 string TestTnode = dbh.conManager.FetchTnodeDetail(sConfig.CurrentYear, ActualTnode);
-                                DataTable objTesT = new DataTable();
-                                dbh.conManager.GetData("Select * from YR" + sConfig.CurrentYear + "\\RKACCT02 Where Trim(Field01) = '" + AccountCode + "' AND LEN(TRIM(Field03))>0", ref objTesT);
+                                DataTable dtVoucherItems = new DataTable();
+                                dbh.conManager.GetData("Select * from YR" + sConfig.CurrentYear + "\\RKACCT02 Where Trim(Field01) = '" + voucherCode + "' AND LEN(TRIM(Field03))>0", ref dtVoucherItems);
 
                                 string ProductValue = "";
-                                foreach (DataRow _dr in objTesT.AsEnumerable())
+                                foreach (DataRow _dr in dtVoucherItems.AsEnumerable())
                                     ProductValue += _dr["Field03"].ToString().Trim() + ",";
                                 if (ProductValue.Length > 0)
                                     ProductValue = ProductValue.Substring(0, ProductValue.Length - 1);
