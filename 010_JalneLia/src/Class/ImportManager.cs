@@ -227,8 +227,8 @@ namespace JalneLia.Class
                             {
                                 cmpLength = cmpLength - 1;
                             }
-                           var  cmpPath = cmpdata[cmpLength].ToUpper().Split(new string[] { "CMP" }, StringSplitOptions.None)[1].TrimStart('0');
-                            dbH.conManager.GetData("select count(am05f00) from sdata\\RKANDR05 WHERE AM05F08 = 'P' And trim(AM05F13) = '" + cmpPath + "' and trim(AM05F14) = '" + sConfig.CurrentYear + "'", ref dt);
+                           var  comCode = cmpdata[cmpLength].ToUpper().Split(new string[] { "CMP" }, StringSplitOptions.None)[1].TrimStart('0');
+                            dbH.conManager.GetData("select count(am05f00) from sdata\\RKANDR05 WHERE AM05F08 = 'P' And trim(AM05F13) = '" + comCode + "' and trim(AM05F14) = '" + sConfig.CurrentYear + "'", ref dt);
                             if (dt.Rows.Count > 0)
                                 int.TryParse((dt.Rows[0][0].ToString()), out rCount);
                             dbH.conManager.Close();
