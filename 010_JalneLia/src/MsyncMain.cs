@@ -827,8 +827,8 @@ namespace JalneLia
         {
             try
             {
-                string sw = GetLogPath();
-                using (System.IO.StreamWriter _LW = System.IO.File.AppendText(System.IO.Path.Combine(sw, filename)))
+                string logPath = GetLogPath();
+                using (System.IO.StreamWriter _LW = System.IO.File.AppendText(System.IO.Path.Combine(logPath, filename)))
                 { _LW.WriteLine(ldata); _LW.Close(); }
             }
             catch { }
