@@ -41,14 +41,14 @@ namespace JalneLia.Tray
         {
             try
             {
-                string strHostName = "";
+                string ipAddresses = "";
                 foreach (IPAddress ip in Dns.Resolve(Environment.MachineName).AddressList)
                 {
-                    strHostName = strHostName + ip.ToString() + Environment.NewLine;
+                    ipAddresses = ipAddresses + ip.ToString() + Environment.NewLine;
                 }
                 if (objMSync.GUIRequired)
                 {
-                    MessageBox.Show(strHostName, "IP Address", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    MessageBox.Show(ipAddresses, "IP Address", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
             }
             catch
