@@ -1745,7 +1745,7 @@ namespace JalneLia.Class
             return cnt + cnt2;
         }
         /// <summary>
-        /// BackgroundWorker RunWork.
+        /// BackgroundWorker RunWorkerCompleted.
         /// </summary>
         private void bw_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
