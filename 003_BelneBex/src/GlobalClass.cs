@@ -435,12 +435,12 @@ namespace BelneBex
             WriteLog("Check data table for Port Code LIST", LogType.Info);
             if (dPort != null)
             {
-                DataRow[] foundHSNs = dPort.Select("portcode='" + portcode + "'");
+                DataRow[] foundPorts = dPort.Select("portcode='" + portcode + "'");
 
-                if (foundHSNs.Length > 0)
+                if (foundPorts.Length > 0)
                 {
-                    WriteLog("PortCode Record Found : " + foundHSNs.Length.ToString(), LogType.Info);
-                    return foundHSNs.Length;
+                    WriteLog("PortCode Record Found : " + foundPorts.Length.ToString(), LogType.Info);
+                    return foundPorts.Length;
                 }
                 else
                 {
