@@ -344,7 +344,7 @@ namespace BelneBex.EWAYBILL
                     if (!isBlankDate)
                         drNew["TRANSDOCDATE"] = dr["TRANSDOCDATE"].FormatDateString("dd/MM/yyyy");
 
-                    drNew["VEHICLENO"] = RemoveAllExceptNumberAndDigits(dr["VEHICLENO"].ConvertToString());
+                    drNew["VEHICLENO"] = RemoveAllExceptLettersAndDigits(dr["VEHICLENO"].ConvertToString());
                     drNew["VEHICLETYPE"] = dr["VEHICLETYPE"].ConvertToString();
                     drNew["SUPPLY TYPE DESC"] = dr["SUPPLY_OTHER_SPECIFY"].ConvertToString();
 
@@ -525,7 +525,7 @@ namespace BelneBex.EWAYBILL
                         newEWayBill.transporterName = RemoveSpecialChars(dtItem.Rows[0]["TRANSPORTERNAME"].ConvertToString());
                         newEWayBill.transDocNo = RemoveAllSpecialChars(dtItem.Rows[0]["TRANSDOCNO"].ConvertToString());
                         newEWayBill.transporterId = dtItem.Rows[0]["TRANSPORTERID"].ConvertToString();
-                        newEWayBill.vehicleNo = RemoveAllExceptNumberAndDigits(dtItem.Rows[0]["VEHICLENO"].ConvertToString());
+                        newEWayBill.vehicleNo = RemoveAllExceptLettersAndDigits(dtItem.Rows[0]["VEHICLENO"].ConvertToString());
 
                         if (!string.IsNullOrWhiteSpace(newEWayBill.transporterId) && newEWayBill.transporterId.Trim().Length < 15)
                         {
@@ -665,7 +665,7 @@ namespace BelneBex.EWAYBILL
                         newEWayBill.transporterId = dtItem.Rows[0]["TRANSPORTERID"].ConvertToString();
                         newEWayBill.transDocNo = RemoveAllSpecialChars(dtItem.Rows[0]["TRANSDOCNO"].ConvertToString());
                         newEWayBill.transDocDate = dtItem.Rows[0]["TRANSDOCDATE"].FormatDateString("dd/MM/yyyy");
-                        newEWayBill.vehicleNo = RemoveAllExceptNumberAndDigits(dtItem.Rows[0]["VEHICLENO"].ConvertToString());
+                        newEWayBill.vehicleNo = RemoveAllExceptLettersAndDigits(dtItem.Rows[0]["VEHICLENO"].ConvertToString());
                         newEWayBill.vehicleType = (dtItem.Rows[0]["VEHICLETYPE"].ConvertToString() == "ODC" ? "O" : "R");
                         newEWayBill.mainHsnCode = string.Empty;
                         newEWayBill.itemList = new List<EWayBillItem_SYDERIO>();
@@ -768,7 +768,7 @@ namespace BelneBex.EWAYBILL
                         newEWayBill.transporterId = dtItem.Rows[0]["TRANSPORTERID"].ConvertToString();
                         newEWayBill.transDocNo = RemoveAllSpecialChars(dtItem.Rows[0]["TRANSDOCNO"].ConvertToString());
                         newEWayBill.transDocDate = dtItem.Rows[0]["TRANSDOCDATE"].FormatDateString("dd/MM/yyyy");
-                        newEWayBill.vehicleNo = RemoveAllExceptNumberAndDigits(dtItem.Rows[0]["VEHICLENO"].ConvertToString());
+                        newEWayBill.vehicleNo = RemoveAllExceptLettersAndDigits(dtItem.Rows[0]["VEHICLENO"].ConvertToString());
                         newEWayBill.vehicleType = (dtItem.Rows[0]["VEHICLETYPE"].ConvertToString() == "ODC" ? "O" : "R");
                         newEWayBill.mainHsnCode = string.Empty;
                         newEWayBill.itemList = new List<EWayBillItem_SYDERIO>();
@@ -1174,7 +1174,7 @@ namespace BelneBex.EWAYBILL
         /// </summary>
         /// <param name="mData"></param>
         /// <returns></returns>
-        private static string RemoveAllExceptNumberAndDigits(string mData)
+        private static string RemoveAllExceptLettersAndDigits(string mData)
         {
             // This drops every character except ASCII letters and digits, so "MH 12-AB 1234"
             // becomes "MH12AB1234".
