@@ -271,7 +271,7 @@ namespace BelneBex
                 int exportType;
                 string exportFilePath = "";
                 bool showAgreeForm = true;
-                bool showExportDlg = false;
+                bool monthGiven = false;
                 // lRestfold is static. It is reset before parsing so that a value from an earlier
                 // call does not carry into this export.
                 GlobalClass.lRestfold = false;
@@ -305,7 +305,7 @@ namespace BelneBex
                                     GlobalClass._Gstr1Month = keys[1];
                                     // A month passed in here marks the month as fixed, so the
                                     // quarterly branch below does not clear it.
-                                    showExportDlg = true;
+                                    monthGiven = true;
                                     break;
                                 case "RESTFOLD":
                                     GlobalClass.lRestfold = (keys[1] == "0" ? false : true);
@@ -359,7 +359,7 @@ namespace BelneBex
                     Open_In_GenerateFile = false;
                     // For a quarterly return with no month supplied, the month is cleared rather
                     // than left over from an earlier call.
-                    if (isQuarter == 1 && !showExportDlg)
+                    if (isQuarter == 1 && !monthGiven)
                     {
                         GlobalClass._Gstr1Month = "";
                     }
