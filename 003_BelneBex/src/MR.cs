@@ -1354,12 +1354,12 @@ namespace BelneBex
                         if (openFileDialog.ShowDialog() == DialogResult.OK)
                         {
                             var tempPath = Path.GetTempPath();
-                            string zipFileName = ExtractZipFile(openFileDialog.FileName, tempPath);
-                            if (!string.IsNullOrEmpty(zipFileName))
+                            string extractedFileName = ExtractZipFile(openFileDialog.FileName, tempPath);
+                            if (!string.IsNullOrEmpty(extractedFileName))
                             {
                                 // Only the last extracted entry is checked, and it must be a .json
                                 // file to be imported.
-                                extractedFilePath = Path.Combine(tempPath, zipFileName);
+                                extractedFilePath = Path.Combine(tempPath, extractedFileName);
                                 if (File.Exists(extractedFilePath)
                                         && Path.GetExtension(extractedFilePath).Equals(".json", StringComparison.OrdinalIgnoreCase))
                                 {
@@ -1387,10 +1387,10 @@ namespace BelneBex
                     else
                     {
                         var tempPath = Path.GetTempPath();
-                        string zipFileName = ExtractZipFile(zipPath, tempPath);
-                        if (!string.IsNullOrEmpty(zipFileName))
+                        string extractedFileName = ExtractZipFile(zipPath, tempPath);
+                        if (!string.IsNullOrEmpty(extractedFileName))
                         {
-                            extractedFilePath = Path.Combine(tempPath, zipFileName);
+                            extractedFilePath = Path.Combine(tempPath, extractedFileName);
                             if (File.Exists(extractedFilePath)
                                     && Path.GetExtension(extractedFilePath).Equals(".json", StringComparison.OrdinalIgnoreCase))
                             {
@@ -1536,10 +1536,10 @@ namespace BelneBex
                             }
                             // For a JSON pick the file name itself stands in for the extracted
                             // entry name, so both routes share the checks below.
-                            string zipFileName = Is_Json ? Path.GetFileName(openFileDialog.FileName) : ExtractZipFile(openFileDialog.FileName, tempPath);
-                            if (!string.IsNullOrEmpty(zipFileName))
+                            string extractedFileName = Is_Json ? Path.GetFileName(openFileDialog.FileName) : ExtractZipFile(openFileDialog.FileName, tempPath);
+                            if (!string.IsNullOrEmpty(extractedFileName))
                             {
-                                extractedFilePath = Path.Combine(tempPath, zipFileName);
+                                extractedFilePath = Path.Combine(tempPath, extractedFileName);
                                 if (File.Exists(extractedFilePath)
                                         && Path.GetExtension(extractedFilePath).Equals(".json", StringComparison.OrdinalIgnoreCase))
                                 {
@@ -1565,10 +1565,10 @@ namespace BelneBex
                     else
                     {
                         var tempPath = Path.GetTempPath();
-                        string zipFileName = ExtractZipFile(zipPath, tempPath);
-                        if (!string.IsNullOrEmpty(zipFileName))
+                        string extractedFileName = ExtractZipFile(zipPath, tempPath);
+                        if (!string.IsNullOrEmpty(extractedFileName))
                         {
-                            extractedFilePath = Path.Combine(tempPath, zipFileName);
+                            extractedFilePath = Path.Combine(tempPath, extractedFileName);
                             if (File.Exists(extractedFilePath)
                                     && Path.GetExtension(extractedFilePath).Equals(".json", StringComparison.OrdinalIgnoreCase))
                             {
