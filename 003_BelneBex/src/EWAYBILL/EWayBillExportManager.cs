@@ -85,9 +85,8 @@ namespace BelneBex.EWAYBILL
                     oXL.AutomationSecurity = Microsoft.Office.Core.MsoAutomationSecurity.msoAutomationSecurityForceDisable;
                     oWB = oXL.Workbooks.Open(filename);
                     sheet = oWB.Sheets["eWayBill"];
-                    Excel.Worksheet destSheet = sheet;
                     // The sheet is protected. Cells cannot be written until it is unprotected.
-                    destSheet.Unprotect("ef$v1a2t3");
+                    sheet.Unprotect("ef$v1a2t3");
                     // Data starts on row 4 below the template header. Table column j goes to sheet
                     // column j+1.
                     int rows = 4;
@@ -95,7 +94,7 @@ namespace BelneBex.EWAYBILL
                     {
                         for (int j = 0; j < dt.Columns.Count; j++)
                         {
-                            destSheet.Cells[rows, j + 1] = dt.Rows[i][j];
+                            sheet.Cells[rows, j + 1] = dt.Rows[i][j];
                         }
                         rows++;
                     }
