@@ -1,7 +1,6 @@
 using BelneBex.Class;
 using System;
 using System.Data;
-using System.Threading;
 
 namespace BelneBex.GSTR2A_Match
 {
@@ -19,7 +18,6 @@ namespace BelneBex.GSTR2A_Match
             set;
         }
         private string _dbPath = "";
-        private ManualResetEvent _waitHandle = new ManualResetEvent(false);
         #endregion
 
         #region ===============Constructor ===============

@@ -15,7 +15,6 @@ namespace BelneBex.GSTR4
         public string FinancialYear { get; set; }
         public string MonthName { get; set; }
         private string _dbPath = "";
-        System.Threading.ManualResetEvent _waitHandle = new System.Threading.ManualResetEvent(false);
         public string TemplateFilePath { get; set; }
 
         public GSTR4Handler(string dbPath)
