@@ -37,7 +37,7 @@ namespace BelneBex.GSTR4
                 cmbSection.SelectedIndex = 0;
                 // F6, F7 and Escape reach this handler even while the grid has focus, because
                 // KeyPreview is set to true in InitializeComponent.
-                KeyDown += FrmGstr2_KeyDown;
+                KeyDown += FrmGstr4_KeyDown;
             }
         }
 
@@ -103,7 +103,7 @@ namespace BelneBex.GSTR4
             }
         }
 
-        private void FrmGstr2_KeyDown(object sender, KeyEventArgs e)
+        private void FrmGstr4_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Escape)
                 Close();
