@@ -111,33 +111,33 @@ namespace BelneBex.GSTR4
 
 
                 // A group always has at least one row, because its key came from the same table.
-                DataTable dtDB2BInvoice = filteredRows.Any() ? filteredRows.CopyToDataTable() : null;
+                DataTable dtCdnurInvoice = filteredRows.Any() ? filteredRows.CopyToDataTable() : null;
 
 
                 Cdnur cdnurModel = new Cdnur();
 
-                if (dtDB2BInvoice != null && dtDB2BInvoice.Rows.Count > 0)
+                if (dtCdnurInvoice != null && dtCdnurInvoice.Rows.Count > 0)
                 {
-                    cdnurModel.inum = Convert.ToString(dtDB2BInvoice.Rows[0]["Invoice_Number"]);
-                    cdnurModel.idt = Convert.ToString(dtDB2BInvoice.Rows[0]["Invoice_Date"]);
-                    cdnurModel.ntty = Convert.ToString(dtDB2BInvoice.Rows[0]["Document_Type"]);
-                    cdnurModel.sply_ty = Convert.ToString(dtDB2BInvoice.Rows[0]["Supply_Type"]);
-                    cdnurModel.typ = Convert.ToString(dtDB2BInvoice.Rows[0]["Inward_Supply_Type"]);
-                    cdnurModel.nt_dt = Convert.ToString(dtDB2BInvoice.Rows[0]["Note_Refund_Voucher_Date"]);
-                    cdnurModel.nt_num = Convert.ToString(dtDB2BInvoice.Rows[0]["Note_Refund_Voucher_No"]);
-                    cdnurModel.val = Convert.ToDecimal(dtDB2BInvoice.Rows[0]["Note_Refund_Voucher_Value"]);
+                    cdnurModel.inum = Convert.ToString(dtCdnurInvoice.Rows[0]["Invoice_Number"]);
+                    cdnurModel.idt = Convert.ToString(dtCdnurInvoice.Rows[0]["Invoice_Date"]);
+                    cdnurModel.ntty = Convert.ToString(dtCdnurInvoice.Rows[0]["Document_Type"]);
+                    cdnurModel.sply_ty = Convert.ToString(dtCdnurInvoice.Rows[0]["Supply_Type"]);
+                    cdnurModel.typ = Convert.ToString(dtCdnurInvoice.Rows[0]["Inward_Supply_Type"]);
+                    cdnurModel.nt_dt = Convert.ToString(dtCdnurInvoice.Rows[0]["Note_Refund_Voucher_Date"]);
+                    cdnurModel.nt_num = Convert.ToString(dtCdnurInvoice.Rows[0]["Note_Refund_Voucher_No"]);
+                    cdnurModel.val = Convert.ToDecimal(dtCdnurInvoice.Rows[0]["Note_Refund_Voucher_Value"]);
 
 
                     cdnurModel.itms = new List<CdnurItem>();
-                    for (int i = 0; i < dtDB2BInvoice.Rows.Count; i++)
+                    for (int i = 0; i < dtCdnurInvoice.Rows.Count; i++)
                     {
                         CdnurItemDetail itmDet = new CdnurItemDetail();
-                        itmDet.csamt = Convert.ToDecimal(dtDB2BInvoice.Rows[i]["Cess_Amount"]);
-                        itmDet.txval = Convert.ToDecimal(dtDB2BInvoice.Rows[i]["Taxable_Value"]);
-                        itmDet.rt = Convert.ToDecimal(dtDB2BInvoice.Rows[i]["Rate"]);
-                        itmDet.samt = Convert.ToDecimal(dtDB2BInvoice.Rows[i]["SGST_Amount"]);
-                        itmDet.camt = Convert.ToDecimal(dtDB2BInvoice.Rows[i]["CGST_Amount"]);
-                        itmDet.iamt = Convert.ToDecimal(dtDB2BInvoice.Rows[i]["IGST_Amount"]);
+                        itmDet.csamt = Convert.ToDecimal(dtCdnurInvoice.Rows[i]["Cess_Amount"]);
+                        itmDet.txval = Convert.ToDecimal(dtCdnurInvoice.Rows[i]["Taxable_Value"]);
+                        itmDet.rt = Convert.ToDecimal(dtCdnurInvoice.Rows[i]["Rate"]);
+                        itmDet.samt = Convert.ToDecimal(dtCdnurInvoice.Rows[i]["SGST_Amount"]);
+                        itmDet.camt = Convert.ToDecimal(dtCdnurInvoice.Rows[i]["CGST_Amount"]);
+                        itmDet.iamt = Convert.ToDecimal(dtCdnurInvoice.Rows[i]["IGST_Amount"]);
                         cdnurModel.itms.Add(new CdnurItem {
                             num = i + 1,
                             itm_det = itmDet
