@@ -77,7 +77,7 @@ namespace BelneBex.GSTR9
                 }
                 GlobalClass.WriteLog("Exporting data...", GlobalClass.LogType.Info);
 
-                GSTR9ExportManager gr3bExpManager = new GSTR9ExportManager();
+                GSTR9ExportManager gr9ExpManager = new GSTR9ExportManager();
 
                 switch (exportType)
                 {
@@ -88,7 +88,7 @@ namespace BelneBex.GSTR9
                         if (dHandler.CheckAndDownload(this.TemplateFilePath,Templates.GSTR9))
                         {
                             dsData = ProcessMiracleData(dsML);
-                            return gr3bExpManager.Excel_Export(this, dsData, expPath);
+                            return gr9ExpManager.Excel_Export(this, dsData, expPath);
                         }
                         return false;
                     default:
