@@ -56,7 +56,7 @@ namespace BelneBex.ITC04
             // items are added.
             cmbExptype.SelectedIndex = 0;
             this.KeyPreview = true;
-            this.KeyDown += new KeyEventHandler(FrmG1ExpDlg_KeyDown);
+            this.KeyDown += new KeyEventHandler(FrmITC04_KeyDown);
         }
         private string Getsafepath(string path)
         {
@@ -64,7 +64,7 @@ namespace BelneBex.ITC04
             // Split on the invalid characters and rejoin with nothing, e.g. "A/B:C" becomes "ABC".
             return String.Join("", path.Split(invalidChars));
         }
-        private void FrmG1ExpDlg_KeyDown(object sender, KeyEventArgs e)
+        private void FrmITC04_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Escape)
             {
