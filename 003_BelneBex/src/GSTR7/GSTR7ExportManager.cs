@@ -19,11 +19,11 @@ namespace BelneBex.GSTR7
         /// Serializes the return model to an indented JSON file. Returns false when the model is
         /// null or any step throws; the exception is logged, not rethrown.
         /// </summary>
-        public bool Json_Export(MGSTR7 mGSTR1, string exportFilePath)
+        public bool Json_Export(MGSTR7 mGSTR7, string exportFilePath)
         {
             try
             {
-                if (mGSTR1 == null)
+                if (mGSTR7 == null)
                 {
                     GlobalClass.WriteLog("No data found for generating Json file.", GlobalClass.LogType.Info);
                     return false;
@@ -32,7 +32,7 @@ namespace BelneBex.GSTR7
                 // DefaultValueHandling.Ignore drops members still at their default, so a numeric 0
                 // or false is left out of the file. NullValueHandling.Include then has effect only
                 // for members that are null yet not skipped by that rule.
-                string jsonString = JsonConvert.SerializeObject(mGSTR1, Formatting.Indented, new JsonSerializerSettings
+                string jsonString = JsonConvert.SerializeObject(mGSTR7, Formatting.Indented, new JsonSerializerSettings
                 {
                     DefaultValueHandling = DefaultValueHandling.Ignore,
                     NullValueHandling = NullValueHandling.Include,
