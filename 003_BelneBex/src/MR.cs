@@ -1329,7 +1329,7 @@ namespace BelneBex
         #region DBF Function
         public static int GenerateDBFFromGSTR2AJson(string exportPath)
         {
-            return Convert.ToInt32(GenerateDBFFromGSTR2AJson_New(exportPath, null, null, "Y", null));
+            return GenerateDBFFromGSTR2AJson_New(exportPath, null, null, "Y", null);
         }
 
         public static int GenerateDBFFromGSTR2AJson_New(string exportPath, [Optional] string gstin, [Optional] string yearPath, [Optional]string isFileDialog, [Optional]string zipPath)
@@ -1503,7 +1503,7 @@ namespace BelneBex
 
         public static int GenerateDBFFromGSTR2BJson(string exportPath)
         {
-            return Convert.ToInt32(GenerateDBFFromGSTR2BJson_New(exportPath, null, null, "Y", null));
+            return GenerateDBFFromGSTR2BJson_New(exportPath, null, null, "Y", null);
         }
 
         public static int GenerateDBFFromGSTR2BJson_New(string exportPath, [Optional] string gstin, [Optional] string yearPath, [Optional] string isFileDialog, [Optional] string zipPath)
@@ -2290,7 +2290,7 @@ namespace BelneBex
                                 gstin = keys[1];
                                 break;
                             case "DBPATH":
-                                dbPath = keys[1].ToString();
+                                dbPath = keys[1];
                                 break;
                             case "SHORTNM":
                                 shortNm = keys[1];

@@ -367,7 +367,7 @@ namespace BelneBex.Class
                             {
                                 // Only the first entry whose stored name equals the given name
                                 // exactly is extracted, overwriting an existing file.
-                                if (entry.FileName.ToString() == filename)
+                                if (entry.FileName == filename)
                                 {
                                     entry.Extract(destinationpath, ExtractExistingFileAction.OverwriteSilently);
                                     break;
