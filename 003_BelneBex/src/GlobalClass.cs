@@ -206,7 +206,7 @@ namespace BelneBex
         {
             try
             {
-                System.Net.IPHostEntry i = System.Net.Dns.GetHostEntry(File.Exists("GETURLTEST.txt") ? new Uri(File.ReadAllText("GETURLTEST.txt").Trim()).Host : "www.google.com");
+                System.Net.Dns.GetHostEntry(File.Exists("GETURLTEST.txt") ? new Uri(File.ReadAllText("GETURLTEST.txt").Trim()).Host : "www.google.com");
                 return true;
             }
             catch
