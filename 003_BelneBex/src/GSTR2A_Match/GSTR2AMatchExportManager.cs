@@ -431,43 +431,43 @@ namespace BelneBex.GSTR2A_Match
             // Data starts at row 3, because row 1 holds the title and row 2 the column headers.
             int row = 3;
 
-            foreach (System.Data.DataRow drGSTR1B2B in dtMatch.Rows)
+            foreach (System.Data.DataRow dr in dtMatch.Rows)
             {
                 var wsRow = worksheet.Row(row);
 
                 // A zero serial number is shown as an empty cell. Serials are written as text, so
                 // the Number column gets no numeric format.
-                worksheet.Cells[row, 1].Value = drGSTR1B2B["Sr_No"].ConvertToString() == "0" ? "" : drGSTR1B2B["Sr_No"].ConvertToString();
-                worksheet.Cells[row, 2].Value = drGSTR1B2B["Invoice_Number"].ConvertToString();
-                worksheet.Cells[row, 3].Value = drGSTR1B2B["Source"].ConvertToString();
-                worksheet.Cells[row, 4].Value = DateCell(drGSTR1B2B["Invoice_Date"]);
-                worksheet.Cells[row, 5].Value = drGSTR1B2B["Note_No"].ConvertToString();
+                worksheet.Cells[row, 1].Value = dr["Sr_No"].ConvertToString() == "0" ? "" : dr["Sr_No"].ConvertToString();
+                worksheet.Cells[row, 2].Value = dr["Invoice_Number"].ConvertToString();
+                worksheet.Cells[row, 3].Value = dr["Source"].ConvertToString();
+                worksheet.Cells[row, 4].Value = DateCell(dr["Invoice_Date"]);
+                worksheet.Cells[row, 5].Value = dr["Note_No"].ConvertToString();
                 // Dates are written as dd/MM/yyyy strings, not DateTime values, so the column's
                 // "d-mmm-yy" format does not apply to them.
-                worksheet.Cells[row, 6].Value = DateCell(drGSTR1B2B["Note_Date"]);
-                worksheet.Cells[row, 7].Value = drGSTR1B2B["Section"].ConvertToString();
-                worksheet.Cells[row, 8].Value = drGSTR1B2B["Supplier_Name"].ConvertToString();
-                worksheet.Cells[row, 9].Value = drGSTR1B2B["GSTIN_of_Supplier"].ConvertToString();
-                worksheet.Cells[row, 10].Value = drGSTR1B2B["State_Of_Supply"].ConvertToString();
-                worksheet.Cells[row, 11].Value = drGSTR1B2B["Supply_Type"].ConvertToString();
-                worksheet.Cells[row, 12].Value = drGSTR1B2B["Invoice_Type"].ConvertToString();
-                worksheet.Cells[row, 13].Value = drGSTR1B2B["Reverse_Charge"].ConvertToString();
+                worksheet.Cells[row, 6].Value = DateCell(dr["Note_Date"]);
+                worksheet.Cells[row, 7].Value = dr["Section"].ConvertToString();
+                worksheet.Cells[row, 8].Value = dr["Supplier_Name"].ConvertToString();
+                worksheet.Cells[row, 9].Value = dr["GSTIN_of_Supplier"].ConvertToString();
+                worksheet.Cells[row, 10].Value = dr["State_Of_Supply"].ConvertToString();
+                worksheet.Cells[row, 11].Value = dr["Supply_Type"].ConvertToString();
+                worksheet.Cells[row, 12].Value = dr["Invoice_Type"].ConvertToString();
+                worksheet.Cells[row, 13].Value = dr["Reverse_Charge"].ConvertToString();
                 // A rate of exactly "0" becomes blank, while other values keep their original
                 // type. A value like "0.00" does not compare equal to "0" and is still shown.
-                worksheet.Cells[row, 14].Value = (drGSTR1B2B["RC_Rate"].ToString() == "0" ? "" : drGSTR1B2B["RC_Rate"]);
-                worksheet.Cells[row, 15].Value = drGSTR1B2B["Taxable_Value"];
-                worksheet.Cells[row, 16].Value = drGSTR1B2B["IGST_Amount"];
-                worksheet.Cells[row, 17].Value = drGSTR1B2B["CGST_Amount"];
-                worksheet.Cells[row, 18].Value = drGSTR1B2B["SGST_Amount"];
-                worksheet.Cells[row, 19].Value = drGSTR1B2B["Total_Tax"];
-                worksheet.Cells[row, 20].Value = drGSTR1B2B["Invoice_Value"];
-                worksheet.Cells[row, 21].Value = drGSTR1B2B["Return_Filled_By_CP"].ConvertToString();
-                worksheet.Cells[row, 22].Value = drGSTR1B2B["Remark"].ConvertToString();
-                worksheet.Cells[row, 23].Value = drGSTR1B2B["Return_Period"].ConvertToString();
+                worksheet.Cells[row, 14].Value = (dr["RC_Rate"].ToString() == "0" ? "" : dr["RC_Rate"]);
+                worksheet.Cells[row, 15].Value = dr["Taxable_Value"];
+                worksheet.Cells[row, 16].Value = dr["IGST_Amount"];
+                worksheet.Cells[row, 17].Value = dr["CGST_Amount"];
+                worksheet.Cells[row, 18].Value = dr["SGST_Amount"];
+                worksheet.Cells[row, 19].Value = dr["Total_Tax"];
+                worksheet.Cells[row, 20].Value = dr["Invoice_Value"];
+                worksheet.Cells[row, 21].Value = dr["Return_Filled_By_CP"].ConvertToString();
+                worksheet.Cells[row, 22].Value = dr["Remark"].ConvertToString();
+                worksheet.Cells[row, 23].Value = dr["Return_Period"].ConvertToString();
                 // GR03F26 is read here but never passed on, so on this sheet a differing amount or
                 // date is not reddened. Only FLDFLAG decides the font colour.
-                string GR03F26 = drGSTR1B2B["GR03F26"].ConvertToString();
-                string FLDFLAG = drGSTR1B2B["FLDFLAG"].ToString().Trim();
+                string GR03F26 = dr["GR03F26"].ConvertToString();
+                string FLDFLAG = dr["FLDFLAG"].ToString().Trim();
                 // A solid white fill is set for every data row, so each row looks the same
                 // whatever style the row held before.
                 wsRow.Style.Fill.PatternType = ExcelFillStyle.Solid;
@@ -493,38 +493,38 @@ namespace BelneBex.GSTR2A_Match
 
             int row = 3;
 
-            foreach (System.Data.DataRow drGSTR1B2B in dtMisMatched.Rows)
+            foreach (System.Data.DataRow dr in dtMisMatched.Rows)
             {
                 var wsRow = worksheet.Row(row);
 
                 // Unlike the other fills, this check uses ToString, so a DBNull serial gives an
                 // empty string and is written unchanged.
-                worksheet.Cells[row, 1].Value = drGSTR1B2B["Sr_No"].ToString() == "0" ? "" : drGSTR1B2B["Sr_No"].ConvertToString();
-                worksheet.Cells[row, 2].Value = drGSTR1B2B["Invoice_Number"].ConvertToString();
-                worksheet.Cells[row, 3].Value = drGSTR1B2B["Source"].ConvertToString();
-                worksheet.Cells[row, 4].Value = DateCell(drGSTR1B2B["Invoice_Date"]);
-                worksheet.Cells[row, 5].Value = drGSTR1B2B["Note_No"].ConvertToString();
-                worksheet.Cells[row, 6].Value = DateCell(drGSTR1B2B["Note_Date"]);
-                worksheet.Cells[row, 7].Value = drGSTR1B2B["Section"].ConvertToString();
-                worksheet.Cells[row, 8].Value = drGSTR1B2B["Supplier_Name"].ConvertToString();
-                worksheet.Cells[row, 9].Value = drGSTR1B2B["GSTIN_of_Supplier"].ConvertToString();
-                worksheet.Cells[row, 10].Value = drGSTR1B2B["State_Of_Supply"].ConvertToString();
-                worksheet.Cells[row, 11].Value = drGSTR1B2B["Supply_Type"].ConvertToString();
-                worksheet.Cells[row, 12].Value = drGSTR1B2B["Invoice_Type"].ConvertToString();
-                worksheet.Cells[row, 13].Value = drGSTR1B2B["Reverse_Charge"].ConvertToString();
-                worksheet.Cells[row, 14].Value = (drGSTR1B2B["RC_Rate"].ToString() == "0" ? "" : drGSTR1B2B["RC_Rate"]);
-                worksheet.Cells[row, 15].Value = drGSTR1B2B["Taxable_Value"];
-                worksheet.Cells[row, 16].Value = drGSTR1B2B["IGST_Amount"];
-                worksheet.Cells[row, 17].Value = drGSTR1B2B["CGST_Amount"];
-                worksheet.Cells[row, 18].Value = drGSTR1B2B["SGST_Amount"];
-                worksheet.Cells[row, 19].Value = drGSTR1B2B["Total_Tax"];
-                worksheet.Cells[row, 20].Value = drGSTR1B2B["Invoice_Value"];
-                worksheet.Cells[row, 21].Value = drGSTR1B2B["Return_Filled_By_CP"].ConvertToString();
-                worksheet.Cells[row, 22].Value = drGSTR1B2B["Remark"].ConvertToString();
-                worksheet.Cells[row, 23].Value = drGSTR1B2B["Return_Period"].ConvertToString();
+                worksheet.Cells[row, 1].Value = dr["Sr_No"].ToString() == "0" ? "" : dr["Sr_No"].ConvertToString();
+                worksheet.Cells[row, 2].Value = dr["Invoice_Number"].ConvertToString();
+                worksheet.Cells[row, 3].Value = dr["Source"].ConvertToString();
+                worksheet.Cells[row, 4].Value = DateCell(dr["Invoice_Date"]);
+                worksheet.Cells[row, 5].Value = dr["Note_No"].ConvertToString();
+                worksheet.Cells[row, 6].Value = DateCell(dr["Note_Date"]);
+                worksheet.Cells[row, 7].Value = dr["Section"].ConvertToString();
+                worksheet.Cells[row, 8].Value = dr["Supplier_Name"].ConvertToString();
+                worksheet.Cells[row, 9].Value = dr["GSTIN_of_Supplier"].ConvertToString();
+                worksheet.Cells[row, 10].Value = dr["State_Of_Supply"].ConvertToString();
+                worksheet.Cells[row, 11].Value = dr["Supply_Type"].ConvertToString();
+                worksheet.Cells[row, 12].Value = dr["Invoice_Type"].ConvertToString();
+                worksheet.Cells[row, 13].Value = dr["Reverse_Charge"].ConvertToString();
+                worksheet.Cells[row, 14].Value = (dr["RC_Rate"].ToString() == "0" ? "" : dr["RC_Rate"]);
+                worksheet.Cells[row, 15].Value = dr["Taxable_Value"];
+                worksheet.Cells[row, 16].Value = dr["IGST_Amount"];
+                worksheet.Cells[row, 17].Value = dr["CGST_Amount"];
+                worksheet.Cells[row, 18].Value = dr["SGST_Amount"];
+                worksheet.Cells[row, 19].Value = dr["Total_Tax"];
+                worksheet.Cells[row, 20].Value = dr["Invoice_Value"];
+                worksheet.Cells[row, 21].Value = dr["Return_Filled_By_CP"].ConvertToString();
+                worksheet.Cells[row, 22].Value = dr["Remark"].ConvertToString();
+                worksheet.Cells[row, 23].Value = dr["Return_Period"].ConvertToString();
 
-                string GR03F26 = drGSTR1B2B["GR03F26"].ConvertToString();
-                string FLDFLAG = drGSTR1B2B["FLDFLAG"].ToString().Trim();
+                string GR03F26 = dr["GR03F26"].ConvertToString();
+                string FLDFLAG = dr["FLDFLAG"].ToString().Trim();
 
                 wsRow.Style.Fill.PatternType = ExcelFillStyle.Solid;
                 wsRow.Style.Fill.BackgroundColor.SetColor(Color.White);
@@ -555,36 +555,36 @@ namespace BelneBex.GSTR2A_Match
 
             int row = 3;
 
-            foreach (System.Data.DataRow drGSTR1B2B in dtPartial.Rows)
+            foreach (System.Data.DataRow dr in dtPartial.Rows)
             {
                 var wsRow = worksheet.Row(row);
 
-                worksheet.Cells[row, 1].Value = drGSTR1B2B["Sr_No"].ConvertToString() == "0" ? "" : drGSTR1B2B["Sr_No"].ConvertToString();
-                worksheet.Cells[row, 2].Value = drGSTR1B2B["Invoice_Number"].ConvertToString();
-                worksheet.Cells[row, 3].Value = drGSTR1B2B["Source"].ConvertToString();
-                worksheet.Cells[row, 4].Value = DateCell(drGSTR1B2B["Invoice_Date"]);
-                worksheet.Cells[row, 5].Value = drGSTR1B2B["Note_No"].ConvertToString();
-                worksheet.Cells[row, 6].Value = DateCell(drGSTR1B2B["Note_Date"]);
-                worksheet.Cells[row, 7].Value = drGSTR1B2B["Section"].ConvertToString();
-                worksheet.Cells[row, 8].Value = drGSTR1B2B["Supplier_Name"].ConvertToString();
-                worksheet.Cells[row, 9].Value = drGSTR1B2B["GSTIN_of_Supplier"].ConvertToString();
-                worksheet.Cells[row, 10].Value = drGSTR1B2B["State_Of_Supply"].ConvertToString();
-                worksheet.Cells[row, 11].Value = drGSTR1B2B["Supply_Type"].ConvertToString();
-                worksheet.Cells[row, 12].Value = drGSTR1B2B["Invoice_Type"].ConvertToString();
-                worksheet.Cells[row, 13].Value = drGSTR1B2B["Reverse_Charge"].ConvertToString();
-                worksheet.Cells[row, 14].Value = (drGSTR1B2B["RC_Rate"].ToString() == "0" ? "" : drGSTR1B2B["RC_Rate"]);
-                worksheet.Cells[row, 15].Value = drGSTR1B2B["Taxable_Value"];
-                worksheet.Cells[row, 16].Value = drGSTR1B2B["IGST_Amount"];
-                worksheet.Cells[row, 17].Value = drGSTR1B2B["CGST_Amount"];
-                worksheet.Cells[row, 18].Value = drGSTR1B2B["SGST_Amount"];
-                worksheet.Cells[row, 19].Value = drGSTR1B2B["Total_Tax"];
-                worksheet.Cells[row, 20].Value = drGSTR1B2B["Invoice_Value"];
-                worksheet.Cells[row, 21].Value = drGSTR1B2B["Return_Filled_By_CP"].ConvertToString();
-                worksheet.Cells[row, 22].Value = drGSTR1B2B["Remark"].ConvertToString();
-                worksheet.Cells[row, 23].Value = drGSTR1B2B["Return_Period"].ConvertToString();
+                worksheet.Cells[row, 1].Value = dr["Sr_No"].ConvertToString() == "0" ? "" : dr["Sr_No"].ConvertToString();
+                worksheet.Cells[row, 2].Value = dr["Invoice_Number"].ConvertToString();
+                worksheet.Cells[row, 3].Value = dr["Source"].ConvertToString();
+                worksheet.Cells[row, 4].Value = DateCell(dr["Invoice_Date"]);
+                worksheet.Cells[row, 5].Value = dr["Note_No"].ConvertToString();
+                worksheet.Cells[row, 6].Value = DateCell(dr["Note_Date"]);
+                worksheet.Cells[row, 7].Value = dr["Section"].ConvertToString();
+                worksheet.Cells[row, 8].Value = dr["Supplier_Name"].ConvertToString();
+                worksheet.Cells[row, 9].Value = dr["GSTIN_of_Supplier"].ConvertToString();
+                worksheet.Cells[row, 10].Value = dr["State_Of_Supply"].ConvertToString();
+                worksheet.Cells[row, 11].Value = dr["Supply_Type"].ConvertToString();
+                worksheet.Cells[row, 12].Value = dr["Invoice_Type"].ConvertToString();
+                worksheet.Cells[row, 13].Value = dr["Reverse_Charge"].ConvertToString();
+                worksheet.Cells[row, 14].Value = (dr["RC_Rate"].ToString() == "0" ? "" : dr["RC_Rate"]);
+                worksheet.Cells[row, 15].Value = dr["Taxable_Value"];
+                worksheet.Cells[row, 16].Value = dr["IGST_Amount"];
+                worksheet.Cells[row, 17].Value = dr["CGST_Amount"];
+                worksheet.Cells[row, 18].Value = dr["SGST_Amount"];
+                worksheet.Cells[row, 19].Value = dr["Total_Tax"];
+                worksheet.Cells[row, 20].Value = dr["Invoice_Value"];
+                worksheet.Cells[row, 21].Value = dr["Return_Filled_By_CP"].ConvertToString();
+                worksheet.Cells[row, 22].Value = dr["Remark"].ConvertToString();
+                worksheet.Cells[row, 23].Value = dr["Return_Period"].ConvertToString();
 
-                string GR03F26 = drGSTR1B2B["GR03F26"].ConvertToString();
-                string FLDFLAG = drGSTR1B2B["FLDFLAG"].ToString().Trim();
+                string GR03F26 = dr["GR03F26"].ConvertToString();
+                string FLDFLAG = dr["FLDFLAG"].ToString().Trim();
 
                 wsRow.Style.Fill.PatternType = ExcelFillStyle.Solid;
                 wsRow.Style.Fill.BackgroundColor.SetColor(Color.White);
@@ -610,41 +610,41 @@ namespace BelneBex.GSTR2A_Match
 
             int row = 3;
 
-            foreach (System.Data.DataRow drGSTR1B2B in dtConsolidate.Rows)
+            foreach (System.Data.DataRow dr in dtConsolidate.Rows)
             {
                 var wsRow = worksheet.Row(row);
 
-                worksheet.Cells[row, 1].Value = drGSTR1B2B["Sr_No"].ConvertToString() == "0" ? "" : drGSTR1B2B["Sr_No"].ConvertToString();
-                worksheet.Cells[row, 2].Value = drGSTR1B2B["Invoice_Number"].ConvertToString();
-                worksheet.Cells[row, 3].Value = drGSTR1B2B["Source"].ConvertToString();
-                worksheet.Cells[row, 4].Value = DateCell(drGSTR1B2B["Invoice_Date"]);
-                worksheet.Cells[row, 5].Value = drGSTR1B2B["Note_No"].ConvertToString();
-                worksheet.Cells[row, 6].Value = DateCell(drGSTR1B2B["Note_Date"]);
-                worksheet.Cells[row, 7].Value = drGSTR1B2B["Section"].ConvertToString();
-                worksheet.Cells[row, 8].Value = drGSTR1B2B["Supplier_Name"].ConvertToString();
-                worksheet.Cells[row, 9].Value = drGSTR1B2B["GSTIN_of_Supplier"].ConvertToString();
-                worksheet.Cells[row, 10].Value = drGSTR1B2B["State_Of_Supply"].ConvertToString();
-                worksheet.Cells[row, 11].Value = drGSTR1B2B["Supply_Type"].ConvertToString();
-                worksheet.Cells[row, 12].Value = drGSTR1B2B["Invoice_Type"].ConvertToString();
-                worksheet.Cells[row, 13].Value = drGSTR1B2B["Reverse_Charge"].ConvertToString();
-                worksheet.Cells[row, 14].Value = (drGSTR1B2B["RC_Rate"].ToString() == "0" ? "" : drGSTR1B2B["RC_Rate"]);
-                worksheet.Cells[row, 15].Value = drGSTR1B2B["Taxable_Value"];
-                worksheet.Cells[row, 16].Value = drGSTR1B2B["IGST_Amount"];
-                worksheet.Cells[row, 17].Value = drGSTR1B2B["CGST_Amount"];
-                worksheet.Cells[row, 18].Value = drGSTR1B2B["SGST_Amount"];
-                worksheet.Cells[row, 19].Value = drGSTR1B2B["Total_Tax"];
-                worksheet.Cells[row, 20].Value = drGSTR1B2B["Invoice_Value"];
+                worksheet.Cells[row, 1].Value = dr["Sr_No"].ConvertToString() == "0" ? "" : dr["Sr_No"].ConvertToString();
+                worksheet.Cells[row, 2].Value = dr["Invoice_Number"].ConvertToString();
+                worksheet.Cells[row, 3].Value = dr["Source"].ConvertToString();
+                worksheet.Cells[row, 4].Value = DateCell(dr["Invoice_Date"]);
+                worksheet.Cells[row, 5].Value = dr["Note_No"].ConvertToString();
+                worksheet.Cells[row, 6].Value = DateCell(dr["Note_Date"]);
+                worksheet.Cells[row, 7].Value = dr["Section"].ConvertToString();
+                worksheet.Cells[row, 8].Value = dr["Supplier_Name"].ConvertToString();
+                worksheet.Cells[row, 9].Value = dr["GSTIN_of_Supplier"].ConvertToString();
+                worksheet.Cells[row, 10].Value = dr["State_Of_Supply"].ConvertToString();
+                worksheet.Cells[row, 11].Value = dr["Supply_Type"].ConvertToString();
+                worksheet.Cells[row, 12].Value = dr["Invoice_Type"].ConvertToString();
+                worksheet.Cells[row, 13].Value = dr["Reverse_Charge"].ConvertToString();
+                worksheet.Cells[row, 14].Value = (dr["RC_Rate"].ToString() == "0" ? "" : dr["RC_Rate"]);
+                worksheet.Cells[row, 15].Value = dr["Taxable_Value"];
+                worksheet.Cells[row, 16].Value = dr["IGST_Amount"];
+                worksheet.Cells[row, 17].Value = dr["CGST_Amount"];
+                worksheet.Cells[row, 18].Value = dr["SGST_Amount"];
+                worksheet.Cells[row, 19].Value = dr["Total_Tax"];
+                worksheet.Cells[row, 20].Value = dr["Invoice_Value"];
                 // Approved, Status and Type are written as raw objects without ConvertToString, so
                 // a DBNull value reaches the cell as it is.
-                worksheet.Cells[row, 21].Value = drGSTR1B2B["Approved"];
-                worksheet.Cells[row, 22].Value = drGSTR1B2B["Status"];
-                worksheet.Cells[row, 23].Value = drGSTR1B2B["Return_Filled_By_CP"].ConvertToString();
-                worksheet.Cells[row, 24].Value = drGSTR1B2B["Remark"].ConvertToString();
-                worksheet.Cells[row, 25].Value = drGSTR1B2B["Type"];
-                worksheet.Cells[row, 26].Value = drGSTR1B2B["Return_Period"].ConvertToString();
+                worksheet.Cells[row, 21].Value = dr["Approved"];
+                worksheet.Cells[row, 22].Value = dr["Status"];
+                worksheet.Cells[row, 23].Value = dr["Return_Filled_By_CP"].ConvertToString();
+                worksheet.Cells[row, 24].Value = dr["Remark"].ConvertToString();
+                worksheet.Cells[row, 25].Value = dr["Type"];
+                worksheet.Cells[row, 26].Value = dr["Return_Period"].ConvertToString();
 
-                string GR03F26 = drGSTR1B2B["GR03F26"].ConvertToString();
-                string FLDFLAG = drGSTR1B2B["FLDFLAG"].ToString().Trim();
+                string GR03F26 = dr["GR03F26"].ConvertToString();
+                string FLDFLAG = dr["FLDFLAG"].ToString().Trim();
                 wsRow.Style.Fill.PatternType = ExcelFillStyle.Solid;
                 wsRow.Style.Fill.BackgroundColor.SetColor(Color.White);
                 if (FLDFLAG.Equals("G"))
@@ -670,32 +670,32 @@ namespace BelneBex.GSTR2A_Match
 
             int row = 3;
 
-            foreach (System.Data.DataRow drGSTR1B2B in dtMiracleOnly.Rows)
+            foreach (System.Data.DataRow dr in dtMiracleOnly.Rows)
             {
                 var wsRow = worksheet.Row(row);
 
-                worksheet.Cells[row, 1].Value = drGSTR1B2B["Sr_No"].ConvertToString() == "0" ? "" : drGSTR1B2B["Sr_No"].ConvertToString();
-                worksheet.Cells[row, 2].Value = drGSTR1B2B["Invoice_Number"].ConvertToString();
+                worksheet.Cells[row, 1].Value = dr["Sr_No"].ConvertToString() == "0" ? "" : dr["Sr_No"].ConvertToString();
+                worksheet.Cells[row, 2].Value = dr["Invoice_Number"].ConvertToString();
                 // The Books-only layout has no Source column, so every value sits one column left
                 // of the 23-column sheets. No colouring is applied, so the SetCellColor numbers do
                 // not matter here.
-                worksheet.Cells[row, 3].Value = DateCell(drGSTR1B2B["Invoice_Date"]);
-                worksheet.Cells[row, 4].Value = drGSTR1B2B["Note_No"].ConvertToString();
-                worksheet.Cells[row, 5].Value = DateCell(drGSTR1B2B["Note_Date"]);
-                worksheet.Cells[row, 6].Value = drGSTR1B2B["Section"].ConvertToString();
-                worksheet.Cells[row, 7].Value = drGSTR1B2B["Supplier_Name"].ConvertToString();
-                worksheet.Cells[row, 8].Value = drGSTR1B2B["GSTIN_of_Supplier"].ConvertToString();
-                worksheet.Cells[row, 9].Value = drGSTR1B2B["State_Of_Supply"].ConvertToString();
-                worksheet.Cells[row, 10].Value = drGSTR1B2B["Supply_Type"].ConvertToString();
-                worksheet.Cells[row, 11].Value = drGSTR1B2B["Invoice_Type"].ConvertToString();
-                worksheet.Cells[row, 12].Value = drGSTR1B2B["Reverse_Charge"].ConvertToString();
-                worksheet.Cells[row, 13].Value = (drGSTR1B2B["RC_Rate"].ToString() == "0" ? "" : drGSTR1B2B["RC_Rate"]);
-                worksheet.Cells[row, 14].Value = drGSTR1B2B["Taxable_Value"];
-                worksheet.Cells[row, 15].Value = drGSTR1B2B["IGST_Amount"];
-                worksheet.Cells[row, 16].Value = drGSTR1B2B["CGST_Amount"];
-                worksheet.Cells[row, 17].Value = drGSTR1B2B["SGST_Amount"];
-                worksheet.Cells[row, 18].Value = drGSTR1B2B["Total_Tax"];
-                worksheet.Cells[row, 19].Value = drGSTR1B2B["Invoice_Value"];
+                worksheet.Cells[row, 3].Value = DateCell(dr["Invoice_Date"]);
+                worksheet.Cells[row, 4].Value = dr["Note_No"].ConvertToString();
+                worksheet.Cells[row, 5].Value = DateCell(dr["Note_Date"]);
+                worksheet.Cells[row, 6].Value = dr["Section"].ConvertToString();
+                worksheet.Cells[row, 7].Value = dr["Supplier_Name"].ConvertToString();
+                worksheet.Cells[row, 8].Value = dr["GSTIN_of_Supplier"].ConvertToString();
+                worksheet.Cells[row, 9].Value = dr["State_Of_Supply"].ConvertToString();
+                worksheet.Cells[row, 10].Value = dr["Supply_Type"].ConvertToString();
+                worksheet.Cells[row, 11].Value = dr["Invoice_Type"].ConvertToString();
+                worksheet.Cells[row, 12].Value = dr["Reverse_Charge"].ConvertToString();
+                worksheet.Cells[row, 13].Value = (dr["RC_Rate"].ToString() == "0" ? "" : dr["RC_Rate"]);
+                worksheet.Cells[row, 14].Value = dr["Taxable_Value"];
+                worksheet.Cells[row, 15].Value = dr["IGST_Amount"];
+                worksheet.Cells[row, 16].Value = dr["CGST_Amount"];
+                worksheet.Cells[row, 17].Value = dr["SGST_Amount"];
+                worksheet.Cells[row, 18].Value = dr["Total_Tax"];
+                worksheet.Cells[row, 19].Value = dr["Invoice_Value"];
                 row++;
             }
         }
@@ -710,33 +710,33 @@ namespace BelneBex.GSTR2A_Match
 
             int row = 3;
 
-            foreach (System.Data.DataRow drGSTR1B2B in dt2A.Rows)
+            foreach (System.Data.DataRow dr in dt2A.Rows)
             {
                 var wsRow = worksheet.Row(row);
 
-                worksheet.Cells[row, 1].Value = drGSTR1B2B["Sr_No"].ConvertToString() == "0" ? "" : drGSTR1B2B["Sr_No"].ConvertToString();
-                worksheet.Cells[row, 2].Value = drGSTR1B2B["Invoice_Number"].ConvertToString();
-                worksheet.Cells[row, 3].Value = DateCell(drGSTR1B2B["Invoice_Date"]);
-                worksheet.Cells[row, 4].Value = drGSTR1B2B["Note_No"].ConvertToString();
-                worksheet.Cells[row, 5].Value = DateCell(drGSTR1B2B["Note_Date"]);
-                worksheet.Cells[row, 6].Value = drGSTR1B2B["Section"].ConvertToString();
-                worksheet.Cells[row, 7].Value = drGSTR1B2B["Supplier_Name"].ConvertToString();
-                worksheet.Cells[row, 8].Value = drGSTR1B2B["GSTIN_of_Supplier"].ConvertToString();
-                worksheet.Cells[row, 9].Value = drGSTR1B2B["State_Of_Supply"].ConvertToString();
-                worksheet.Cells[row, 10].Value = drGSTR1B2B["Supply_Type"].ConvertToString();
-                worksheet.Cells[row, 11].Value = drGSTR1B2B["Invoice_Type"].ConvertToString();
-                worksheet.Cells[row, 12].Value = drGSTR1B2B["Reverse_Charge"].ConvertToString();
-                worksheet.Cells[row, 13].Value = (drGSTR1B2B["RC_Rate"].ToString() == "0" ? "" : drGSTR1B2B["RC_Rate"]);
-                worksheet.Cells[row, 14].Value = drGSTR1B2B["Taxable_Value"];
-                worksheet.Cells[row, 15].Value = drGSTR1B2B["IGST_Amount"];
-                worksheet.Cells[row, 16].Value = drGSTR1B2B["CGST_Amount"];
-                worksheet.Cells[row, 17].Value = drGSTR1B2B["SGST_Amount"];
-                worksheet.Cells[row, 18].Value = drGSTR1B2B["Total_Tax"];
-                worksheet.Cells[row, 19].Value = drGSTR1B2B["Invoice_Value"];
+                worksheet.Cells[row, 1].Value = dr["Sr_No"].ConvertToString() == "0" ? "" : dr["Sr_No"].ConvertToString();
+                worksheet.Cells[row, 2].Value = dr["Invoice_Number"].ConvertToString();
+                worksheet.Cells[row, 3].Value = DateCell(dr["Invoice_Date"]);
+                worksheet.Cells[row, 4].Value = dr["Note_No"].ConvertToString();
+                worksheet.Cells[row, 5].Value = DateCell(dr["Note_Date"]);
+                worksheet.Cells[row, 6].Value = dr["Section"].ConvertToString();
+                worksheet.Cells[row, 7].Value = dr["Supplier_Name"].ConvertToString();
+                worksheet.Cells[row, 8].Value = dr["GSTIN_of_Supplier"].ConvertToString();
+                worksheet.Cells[row, 9].Value = dr["State_Of_Supply"].ConvertToString();
+                worksheet.Cells[row, 10].Value = dr["Supply_Type"].ConvertToString();
+                worksheet.Cells[row, 11].Value = dr["Invoice_Type"].ConvertToString();
+                worksheet.Cells[row, 12].Value = dr["Reverse_Charge"].ConvertToString();
+                worksheet.Cells[row, 13].Value = (dr["RC_Rate"].ToString() == "0" ? "" : dr["RC_Rate"]);
+                worksheet.Cells[row, 14].Value = dr["Taxable_Value"];
+                worksheet.Cells[row, 15].Value = dr["IGST_Amount"];
+                worksheet.Cells[row, 16].Value = dr["CGST_Amount"];
+                worksheet.Cells[row, 17].Value = dr["SGST_Amount"];
+                worksheet.Cells[row, 18].Value = dr["Total_Tax"];
+                worksheet.Cells[row, 19].Value = dr["Invoice_Value"];
                 // In the 2A-only layout, Return Filled By CP and Return Period fall at columns 20
                 // and 21, with no Remark column.
-                worksheet.Cells[row, 20].Value = drGSTR1B2B["Return_Filled_By_CP"].ConvertToString();
-                worksheet.Cells[row, 21].Value = drGSTR1B2B["Return_Period"].ConvertToString();
+                worksheet.Cells[row, 20].Value = dr["Return_Filled_By_CP"].ConvertToString();
+                worksheet.Cells[row, 21].Value = dr["Return_Period"].ConvertToString();
                 row++;
             }
         }
