@@ -15,7 +15,7 @@ namespace BelneBex.GSTR2BMatch
         public DataTable GetExcelDataNew(DataTable dtAll)
         {
 
-            DataTable dtRes = Get2A_OnlyTableStructure();
+            DataTable dtRes = Get2B_OnlyTableStructure();
             foreach (DataRow dr in dtAll.Rows)
             {
                 var drRes  = dtRes.NewRow();
@@ -69,7 +69,7 @@ namespace BelneBex.GSTR2BMatch
         /// Column order here is the column order of the exported sheet. All dates are kept as
         /// formatted dd/MM/yyyy strings, not DateTime.
         /// </summary>
-        private DataTable Get2A_OnlyTableStructure()
+        private DataTable Get2B_OnlyTableStructure()
         {
             return new DataTable()
             {
