@@ -741,6 +741,12 @@ namespace BelneBex.GSTR2A_Match
             }
         }
 
+        // A blank date is written as an empty cell; unparsable text throws and the whole export fails.
+        private static string DateCell(object value)
+        {
+            return string.IsNullOrWhiteSpace(value.ToString()) ? "" : Convert.ToDateTime(value).ToString("dd/MM/yyyy");
+        }
+
         /// <summary>
         /// Set Cell Color.
         /// </summary>
@@ -748,12 +754,6 @@ namespace BelneBex.GSTR2A_Match
         /// <param name="GR03F26"></param>
         /// <param name="FLDFLAG"></param>
         /// <param name="worksheet"></param>
-        // A blank date is written as an empty cell; unparsable text throws and the whole export fails.
-        private static string DateCell(object value)
-        {
-            return string.IsNullOrWhiteSpace(value.ToString()) ? "" : Convert.ToDateTime(value).ToString("dd/MM/yyyy");
-        }
-
         private void SetCellColor(int row, String GR03F26, String FLDFLAG, ExcelWorksheet worksheet)
         {
 
