@@ -192,7 +192,7 @@ namespace BelneBex.GSTR4
 
         /// <summary>
         /// Exports the 4A variant from GSTR4A.xls. The header has no month, and the year goes in
-        /// C7. colHide is filled here but never read below, so every column is written.
+        /// C7. No column is left out: every column is written.
         /// </summary>
         public bool Excel_Export4A(string gstin, string fYear, DataSet dsGSTR4, string exportFilePath)
         {
@@ -216,11 +216,6 @@ namespace BelneBex.GSTR4
                         GlobalClass.WriteLog(new Exception("GSTR4A.xls file not found.", new Exception("GSTR4A.xls file Not Found")), GlobalClass.LogType.Error);
                         return false;
                     }
-
-                    List<string> colHide = new List<string>();
-                    colHide.Add("IGST_Amount");
-                    colHide.Add("CGST_Amount");
-                    colHide.Add("SGST_Amount");
 
                     Excel.Application xlApp = new Excel.Application();
                     Excel.Workbook xlWorkbook = xlApp.Workbooks.Open(excelPath);
