@@ -192,7 +192,7 @@ namespace BelneBex.GSTR4
 
         /// <summary>
         /// Exports the 4A variant from GSTR4A.xls. The header has no month, and the year goes in
-        /// C7. No column is left out: every column is written.
+        /// C7.
         /// </summary>
         public bool Excel_Export4A(string gstin, string fYear, DataSet dsGSTR4, string exportFilePath)
         {
