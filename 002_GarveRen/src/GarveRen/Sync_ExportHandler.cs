@@ -318,7 +318,6 @@ namespace GarveRen
             #region Bill To Bill
             if (objGlobal.objGlobalSetupData._BILLTOBIL && dsDataToExport.Tables.Contains(DBF.RKACCT05.ToString()))
             {
-                List<string> documentNumberList = new List<string>();
                 List<B2BExtraInformation> lstB2BInformation = new List<B2BExtraInformation>();
 
                 foreach (DataRow dr in dsDataToExport.Tables[DBF.RKACCT05.ToString()].Rows)
@@ -353,7 +352,6 @@ namespace GarveRen
 
             #region CodeTable CodeCursor
             List<string> listForemptyTables = new List<string>();
-            DataSet dsOnlyCodeCursorTables = new DataSet();
             {
                 DataTable dtCodeCursorTable = objCommonHandler.GetCodeCursorTable();
                 dtCodeCursorTable.TableName = DBF.CODECURSOR.ToString();

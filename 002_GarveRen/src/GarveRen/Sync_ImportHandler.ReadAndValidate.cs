@@ -311,7 +311,6 @@ namespace GarveRen
                 foreach (DataRow row in dsDataToImport.Tables["RKACCT41"].Rows)
                 {
                     string newAccountCode = "";
-                    string oldAccountCode = "";
                     string prevOldAccountCode = "";
 
                     if (row["EI_T4101"].ConvertToBoolean() && !objGlobal.objGlobalSetupData.IsDesktopSynchronization)

@@ -149,7 +149,7 @@ namespace IxmeDex.APIHandler
             return rs;
         }
         /// <summary>
-        /// Success depends only on the status code. The converted body in tmp is never used.
+        /// Success depends only on the status code.
         /// </summary>
         public bool VerifyRegistration(IxmeDex.Models.MCVRFY objreg)
         {
@@ -167,7 +167,6 @@ namespace IxmeDex.APIHandler
             if (response.StatusCode ==  System.Net.HttpStatusCode.OK)
             {
                 rs = true;
-                var tmp = GlobalClass.ConvertJsonToData(response.Content) as string;
             }
             else
             {
