@@ -2161,7 +2161,7 @@ namespace GarveRen
 
                 string[] codeList = field04.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
 
-                CodeTable objCodeTable = new CodeTable();
+                CodeTable objCodeTable;
                 foreach (string code in codeList)
                 {
                     objCodeTable = new CodeTable();
