@@ -123,7 +123,7 @@ namespace GarveRen.Delete
             objGlobal.dbHandler_Year.Delete("RKACCM71", "FIELD01", MOBGRPSS);
             objGlobal.dbHandler_Year.Delete("RKACCM73", "FIELD01", MOBGRPSS);
 
-            objGlobal.dbHandler_Year.ExecQuery("UPDATE RKACCM21 SET PUX002 = ''  WHERE FIELD01='" + code + "'").ConvertToString();
+            objGlobal.dbHandler_Year.ExecQuery("UPDATE RKACCM21 SET PUX002 = ''  WHERE FIELD01='" + code + "'");
         }
 
         private void DeleteGoldData()
