@@ -255,11 +255,11 @@ namespace IxmeDex.Classes
         }
 
         /// <summary>
-        /// Returns the serialized JSON text; ToString() on it has no effect.
+        /// Returns the serialized JSON text.
         /// </summary>
         public static string ConvertDataToJson(object obj)
         {
-            return JsonConvert.SerializeObject(obj).ToString();
+            return JsonConvert.SerializeObject(obj);
         }
 
         /// <summary>
