@@ -351,7 +351,7 @@ namespace GarveRen
             #endregion
 
             #region CodeTable CodeCursor
-            List<string> listForemptyTables = new List<string>();
+            List<string> listOfFilledTables = new List<string>();
             {
                 DataTable dtCodeCursorTable = objCommonHandler.GetCodeCursorTable();
                 dtCodeCursorTable.TableName = DBF.CODECURSOR.ToString();
@@ -424,7 +424,7 @@ namespace GarveRen
 
                     objGlobal.dbHandler_Export.FillDBF(dt, dt.TableName);
 
-                    listForemptyTables.Add(dt.TableName);
+                    listOfFilledTables.Add(dt.TableName);
 
                     if (dt.TableName == DBF.RKCMPIMG.ToString())
                     {
@@ -491,7 +491,7 @@ namespace GarveRen
                 }
             }
 
-            dtSyncExpInfo.Rows.Add(new object[] { "FILESADD", string.Join(",", listForemptyTables) });
+            dtSyncExpInfo.Rows.Add(new object[] { "FILESADD", string.Join(",", listOfFilledTables) });
             dtSyncExpInfo.Rows.Add(new object[] { "SYNCYRNG", objGlobal.objGlobalSetupData.StartDate.ToString("dd/MM/yyyy") + "~C~" + objGlobal.objGlobalSetupData.EndDate.ToString("dd/MM/yyyy") });
             dtSyncExpInfo.Rows.Add(new object[] { "SYCMPNM", objGlobal.objGlobalSetupData.CompanyName });
             dtSyncExpInfo.Rows.Add(new object[] { "SYCMPGID", objGlobal.objGlobalSetupData.CompanyGUID });
