@@ -1473,10 +1473,10 @@ namespace GarveRen
                 string listOfProcessedDBFJoined = string.Join(",", listOfRemainingDBF.Select(i => "'" + i + "'"));
                 foreach (DataRow mainRow in dtRKACCM41.Rows)
                 {
-                    string field16M41 = mainRow["FIELD30"].ConvertToString();
-                    string field17M41 = mainRow["FIELD31"].ConvertToString();
+                    string field30M41 = mainRow["FIELD30"].ConvertToString();
+                    string field31M41 = mainRow["FIELD31"].ConvertToString();
 
-                    if (listOfProcessedDBFJoined.Contains(field17M41) || (str.Contains(field16M41)))
+                    if (listOfProcessedDBFJoined.Contains(field31M41) || (str.Contains(field30M41)))
                     {
                         dsDataToExport.Tables[DBF.RKACCM41.ToString()].ImportRow(mainRow);
                     }
@@ -1486,8 +1486,8 @@ namespace GarveRen
             {
                 foreach (DataRow mainRow in dtRKACCM41.Rows)
                 {
-                    string field17M41 = mainRow["FIELD31"].ConvertToString();
-                    if (listOfRemainingDBF.Contains(field17M41)
+                    string field31M41 = mainRow["FIELD31"].ConvertToString();
+                    if (listOfRemainingDBF.Contains(field31M41)
                         && !dsDataToExport.Tables[DBF.RKACCM41.ToString()].AsEnumerable().Where(r => r.Field<string>("FIELD02").Trim() == mainRow["FIELD02"].ConvertToString()).Any())
                     {
                         dsDataToExport.Tables[DBF.RKACCM41.ToString()].ImportRow(mainRow);
