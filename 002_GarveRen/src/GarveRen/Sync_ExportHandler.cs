@@ -1681,10 +1681,10 @@ namespace GarveRen
             {
                 if (string.IsNullOrEmpty(Convert.ToString(dr["EI_GID_R"])))
                 {
-                    string billingState = Convert.ToString(dr["FIELD01"]);
-                    if (!string.IsNullOrEmpty(billingState))
+                    string receiptVoucherCode = Convert.ToString(dr["FIELD01"]);
+                    if (!string.IsNullOrEmpty(receiptVoucherCode))
                     {
-                        string GID = objGlobal.dbHandler_Company.GetFieldValue("SELECT FIELD03 FROM RKACCGID WHERE ALLTRIM(FIELD01)='YRT41' AND ALLTRIM(FIELD02)='" + billingState + "'").ConvertToString();
+                        string GID = objGlobal.dbHandler_Company.GetFieldValue("SELECT FIELD03 FROM RKACCGID WHERE ALLTRIM(FIELD01)='YRT41' AND ALLTRIM(FIELD02)='" + receiptVoucherCode + "'").ConvertToString();
                         if (!string.IsNullOrWhiteSpace(GID))
                         {
                             dr["EI_GID_R"] = GID;
@@ -1694,11 +1694,11 @@ namespace GarveRen
 
                 if (string.IsNullOrEmpty(Convert.ToString(dr["EI_GID_I"])) && !string.IsNullOrEmpty(Convert.ToString(dr["FIELD06"])))
                 {
-                    string deliveryState = Convert.ToString(dr["FIELD06"]);
-                    if (!string.IsNullOrEmpty(deliveryState))
+                    string issueVoucherCode = Convert.ToString(dr["FIELD06"]);
+                    if (!string.IsNullOrEmpty(issueVoucherCode))
                     {
 
-                        string GID = objGlobal.dbHandler_Company.GetFieldValue("SELECT FIELD03 FROM RKACCGID WHERE ALLTRIM(FIELD01)='YRT41' AND ALLTRIM(FIELD02)='" + deliveryState + "'").ConvertToString();
+                        string GID = objGlobal.dbHandler_Company.GetFieldValue("SELECT FIELD03 FROM RKACCGID WHERE ALLTRIM(FIELD01)='YRT41' AND ALLTRIM(FIELD02)='" + issueVoucherCode + "'").ConvertToString();
                         if (!string.IsNullOrWhiteSpace(GID))
                         {
                             dr["EI_GID_I"] = GID;
