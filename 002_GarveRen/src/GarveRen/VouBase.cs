@@ -309,7 +309,7 @@ namespace GarveRen
             {
                 objSys10 = objGlobal.listOfSYS10.Where(r => r.FIELD01 == _vouType).FirstOrDefault();
             }
-            DataTable dr = objGlobal.dbHandler_Year.GetDataTable(string.Format("SELECT * FROM RKACCT02 WHERE FIELD01='{0}'", _vouCode));
+            DataTable dtT02 = objGlobal.dbHandler_Year.GetDataTable(string.Format("SELECT * FROM RKACCT02 WHERE FIELD01='{0}'", _vouCode));
             bool IsBatch = false, IsLoca = false, forceLoca = false;
             string fieldNames = "I,L";
             string roughtJWpriemUpdation = objSys10.FIELD25;
@@ -334,7 +334,7 @@ namespace GarveRen
                 }
             }
 
-            foreach (DataRow dt2 in dr.Rows)
+            foreach (DataRow dt2 in dtT02.Rows)
             {
                 DataTable dt21 = objGlobal.dbHandler_Year.GetDataTable(string.Format("SELECT FIELD51,FIELD52,FIELD57,FIELD59 FROM RKACCM21 WHERE FIELD01='{0}'", ExtensionMethods.ConvertToString(dt2["FIELD03"])));
                 if (dt21 == null || dt21.Rows.Count == 0) continue;
