@@ -1794,10 +1794,10 @@ namespace GarveRen
             {
                 string SIGSTCode = "";
                 bool isAvailable = true;
-                DataTable dt02 = objGlobal.dbHandler_Year.GetDataTable(string.Format(@"SELECT FIELD22 FROM RKACCT41 WHERE FIELD01 = '{0}'", _vouCode));
-                if (dt02.Rows.Count > 0)
+                DataTable dt41 = objGlobal.dbHandler_Year.GetDataTable(string.Format(@"SELECT FIELD22 FROM RKACCT41 WHERE FIELD01 = '{0}'", _vouCode));
+                if (dt41.Rows.Count > 0)
                 {
-                    SIGSTCode = ExtensionMethods.ConvertToString(dt02.Rows[0]["FIELD22"]);
+                    SIGSTCode = ExtensionMethods.ConvertToString(dt41.Rows[0]["FIELD22"]);
                 }
                 if (!string.IsNullOrWhiteSpace(SIGSTCode))
                 {
