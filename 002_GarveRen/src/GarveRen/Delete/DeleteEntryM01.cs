@@ -21,7 +21,7 @@ namespace GarveRen.Delete
 
         public bool CanDelete()
         {
-            bool found = true;
+            bool canDelete = true;
 
             if (CheckDefaultAcouont())
             {
@@ -70,7 +70,7 @@ namespace GarveRen.Delete
                 return false;
             }
 
-            return found;
+            return canDelete;
         }
 
         private bool CheckDefaultAcouont()

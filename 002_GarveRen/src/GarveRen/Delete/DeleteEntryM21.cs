@@ -20,14 +20,14 @@ namespace GarveRen.Delete
 
         public bool CanDelete()
         {
-            bool found = true;
+            bool canDelete = true;
 
             if (CheckOpeningBalance())
             {
                 return false;
             }
 
-            return found;
+            return canDelete;
         }
 
         private bool CheckOpeningBalance()
