@@ -23,10 +23,10 @@ namespace GarveRen
         {
             foreach (var item in objCommonHandler.listChildCodeTable.Where(i => i.CH_01 == "RKACCM22").ToList())
             {
-                var recordDub21 = objCommonHandler.listChildCodeTable.Where(i => i.CH_01 == "RKACCM01" && i.CH_02 == item.CH_02.JSubstring(0, 8)).SingleOrDefault();
-                if (recordDub21 != null)
+                var recordM01 = objCommonHandler.listChildCodeTable.Where(i => i.CH_01 == "RKACCM01" && i.CH_02 == item.CH_02.JSubstring(0, 8)).SingleOrDefault();
+                if (recordM01 != null)
                 {
-                    item.CH_03 = recordDub21.CH_03;
+                    item.CH_03 = recordM01.CH_03;
                     item.CH_07 = objGlobal.dbHandler_Year.GetRecordCount(string.Format("SELECT COUNT(*) FROM RKACCM22 WHERE FIELD01 = 'RKACCM01' AND FIELD02 = '{0}'", item.CH_03)) > 0 ? "E" : item.CH_07;
                 }
 
