@@ -48,13 +48,13 @@ namespace GarveRen
                                 drCurrent["FIELD01"] = currCTItem.CH_03;
                                 dt_Entry.ImportRow(drCurrent);
 
-                                string _rkaccT07ActCode = dsDataToImport.Tables["RKACCGID"].AsEnumerable().Where(i => (i.Field<string>("FIELD01").ConvertToString().Trim() == "YRT43" && i.Field<string>("FIELD02").ConvertToString() == currCTItem.CH_02)).Select(i => i.Field<string>("FIELD03")).SingleOrDefault();
+                                string t43GUID = dsDataToImport.Tables["RKACCGID"].AsEnumerable().Where(i => (i.Field<string>("FIELD01").ConvertToString().Trim() == "YRT43" && i.Field<string>("FIELD02").ConvertToString() == currCTItem.CH_02)).Select(i => i.Field<string>("FIELD03")).SingleOrDefault();
                                 DataTable dtToInsert = dt_RKACCGID.Clone();
-                                DataRow drT06 = dtToInsert.NewRow();
-                                drT06["FIELD01"] = "YRT43";
-                                drT06["FIELD02"] = currCTItem.CH_03;
-                                drT06["FIELD03"] = _rkaccT07ActCode;
-                                dtToInsert.Rows.Add(drT06);
+                                DataRow drGID = dtToInsert.NewRow();
+                                drGID["FIELD01"] = "YRT43";
+                                drGID["FIELD02"] = currCTItem.CH_03;
+                                drGID["FIELD03"] = t43GUID;
+                                dtToInsert.Rows.Add(drGID);
                                 objGlobal.InsertDataToDBF("RKACCGID", dtToInsert);
                             }
                         }
