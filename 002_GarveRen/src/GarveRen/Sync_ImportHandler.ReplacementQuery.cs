@@ -561,10 +561,10 @@ namespace GarveRen
                 }
             }
 
-            foreach (CodeTable dbf in objCommonHandler.listChildCodeTable.Where(l => l.CH_01 == GlobalDataHolder.MasterNames.RKACCM21.ToString()))
+            foreach (CodeTable product in objCommonHandler.listChildCodeTable.Where(l => l.CH_01 == GlobalDataHolder.MasterNames.RKACCM21.ToString()))
             {
                 objGlobal.dbHandler_Year.ExecQuery(string.Format("UPDATE RKACCT11 SET FIELD01 = '{0}' " +
-                    "WHERE FIELD01 = '{1}' AND RECNO() > {2} ", dbf.CH_03, dbf.CH_02, recordCountDetails.RecordCount));
+                    "WHERE FIELD01 = '{1}' AND RECNO() > {2} ", product.CH_03, product.CH_02, recordCountDetails.RecordCount));
             }
         }
     }
