@@ -187,11 +187,11 @@ namespace GarveRen
                 {
                     foreach (DataRow drCmpPnaDataRow in attachmentRecords.Rows)
                     {
-                        var drCmpPnaRowGUID = ExtensionMethods.ConvertToString(drCmpPnaDataRow["FIELD02"]);
-                        CodeTable codeHolder = objCommonHandler.listChildCodeTable.Where(i => i.CH_02 == drCmpPnaRowGUID).FirstOrDefault();
+                        var oldCode = ExtensionMethods.ConvertToString(drCmpPnaDataRow["FIELD02"]);
+                        CodeTable codeHolder = objCommonHandler.listChildCodeTable.Where(i => i.CH_02 == oldCode).FirstOrDefault();
                         if (codeHolder != null)
                         {
-                            foxProQuery = string.Format(sqlUpdateCMPPNA, codeHolder.CH_03, objGlobal.objGlobalSetupData.YearCharacter, childXMLCMPMEIGuid, drCmpPnaRowGUID);
+                            foxProQuery = string.Format(sqlUpdateCMPPNA, codeHolder.CH_03, objGlobal.objGlobalSetupData.YearCharacter, childXMLCMPMEIGuid, oldCode);
                             objGlobal.dbHandler_Company.ExecQuery(foxProQuery);
                         }
                     }
