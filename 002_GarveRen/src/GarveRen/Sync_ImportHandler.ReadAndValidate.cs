@@ -85,18 +85,18 @@ namespace GarveRen
             foreach (var item in objCommonHandler.listChildCodeTable)
             {
                 string newCode = "";
-                string guidValue;
+                string code;
 
                 if (item.CH_01 == "RKACCM81")
                 {
-                    guidValue = item.CH_06 + item.CH_02;
+                    code = item.CH_06 + item.CH_02;
                 }
                 else
                 {
-                    guidValue = item.CH_02;
+                    code = item.CH_02;
                 }
 
-                var resultGuidRow = dsDataToImport.Tables["RKACCGID"].Select(string.Format("FIELD02 = '{0}' ", guidValue));
+                var resultGuidRow = dsDataToImport.Tables["RKACCGID"].Select(string.Format("FIELD02 = '{0}' ", code));
 
                 if (resultGuidRow.Length > 0)
                 {
