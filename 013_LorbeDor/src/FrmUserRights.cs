@@ -1047,6 +1047,7 @@ namespace LorbeDor
 
                     // The user file is read back only after GenerateAppUser has rewritten it
                     // above, so dttmpur lists the users approved now.
+                    dttmpur = new DataTable();
                     dttmpur = GlobalClass.ReadUserFile(Companypath, tblFileName);
 
                     // Clean-up has to follow the read of dttmpur, and must come before FillColor
