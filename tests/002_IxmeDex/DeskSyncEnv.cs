@@ -78,9 +78,12 @@ namespace Enterprise.Tests.IxmeDex
         public static void WaitFor(Func<bool> done, string what)
         {
             DateTime until = DateTime.Now.AddSeconds(60);
-            while (!done())
+            Exception read = null;
+            // the sync rewrites the company's tables while this polls them: a table caught half written reads as not yet done
+            Func<bool> ready = () => { try { return done(); } catch (System.Data.OleDb.OleDbException e) { read = e; return false; } };
+            while (!ready())
             {
-                if (DateTime.Now > until) throw new TimeoutException(what + "; last error: " + GlobalClass.LastError);
+                if (DateTime.Now > until) throw new TimeoutException(what + "; last error: " + GlobalClass.LastError, read);
                 Application.DoEvents();
                 System.Threading.Thread.Sleep(200);
             }
