@@ -396,8 +396,7 @@ namespace BelneBex.GSTR2
                 if (dsAll.Tables.Contains("exemp"))
                 {
                     G2Nil _nil = new G2Nil();
-                    // G2Nil builds its own table instead of filling the shared layout. Because of
-                    // that, the empty table created here is discarded.
+                    // G2Nil builds its own table instead of filling the shared layout.
                     DataTable dt = _nil.GetJsonData(dsAll.Tables["exemp"]);
                     if (dt != null && dt.Rows.Count > 0)
                     {
