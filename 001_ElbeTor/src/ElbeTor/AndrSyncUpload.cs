@@ -153,8 +153,8 @@ namespace ElbeTor
         }
 
         /// <summary>
-        /// Loops until no pending packet is left; each round has its own progress entry keyed by a
-        /// new GUID.
+        /// Loops until no pending packet is left that this run has not tried yet; each round has its
+        /// own progress entry keyed by a new GUID.
         /// </summary>
         public void StartUploading()
         {
