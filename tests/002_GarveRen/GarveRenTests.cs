@@ -177,5 +177,19 @@ namespace Enterprise.Tests.GarveRen
                 Assert.Contains("AS:0:TRAN-A", links);
             }
         }
+
+        [Fact]
+        public void ZoomingRecordOfAccountWhoseCodeHasApostrophe()
+        {
+            using (var a = new GarveRenCompany("Alpha", true))
+            {
+                GarveRenCompany.Exec(a.Year, "INSERT INTO RKACCM01 (FIELD01, FIELD02) VALUES ('D''SOUZA', 'D''Souza Stores')");
+                var parameters = new Parameters { DBFName = "RKACCM01", CodeFieldName = "FIELD01", Actual_Code_of_Imported_Entity = "D'SOUZA", EntryType = "ACCT" };
+                new ZoomingHandler(a.Open(), parameters).AddZoomingRecord();
+                DataRow z01 = GarveRenCompany.Query(a.Year, "SELECT * FROM RKACCZ01").Rows.Cast<DataRow>().Single();
+                Assert.Equal("D'SOUZA", z01["ZM01F04"].ToString().Trim());
+                Assert.Equal(4, Convert.ToInt32(z01["ZM01F12"]));
+            }
+        }
     }
 }

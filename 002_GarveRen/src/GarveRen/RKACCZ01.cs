@@ -167,7 +167,7 @@ namespace GarveRen
                 if ((objModel.ZM01F06 == "E" && "TRAN,OSECLEAR,AUDT".Contains(objModel.ZM01F05))
                 || (objModel.ZM01F06 == "D" && objModel.ZM01F05 == "TRAN" && "BR,CR,OS".Contains(objParameters.SubVoucherType)))
                 {
-                    tenderDetails = objGlobal.dbHandler_Year.GetFieldValue(String.Format("SELECT T49F02C FROM RKACCT49 WHERE T49F01='{0}' AND T49F00='{1}'", objModel.ZM01F04, "A")).ConvertToString();
+                    tenderDetails = objGlobal.dbHandler_Year.GetData("SELECT T49F02C FROM RKACCT49 WHERE T49F01=? AND T49F00=?", objModel.ZM01F04, "A").AsEnumerable().Select(r => r[0]).FirstOrDefault().ConvertToString();
                     if (objModel.ZM01F05 == "AUDT" && String.IsNullOrWhiteSpace(tenderDetails)) return;
                     R02F11 = Guid.NewGuid().ToString().Replace("-", "").Substring(0, 10).ToUpper();
                 }
@@ -211,7 +211,7 @@ namespace GarveRen
             string strRecno = "";
             if (!String.IsNullOrWhiteSpace(codeField))
             {
-                strRecno = objGlobal.dbHandler_Year.GetFieldValue(String.Format("SELECT RECNO() AS RNO FROM {0} WHERE {1} = '{2}'", dbfName, codeField, code)).ConvertToString();
+                strRecno = objGlobal.dbHandler_Year.GetData(String.Format("SELECT RECNO() AS RNO FROM {0} WHERE {1} = ?", dbfName, codeField), code).AsEnumerable().Select(r => r[0]).FirstOrDefault().ConvertToString();
             }
             int.TryParse(strRecno, out recno);
             return recno;
@@ -221,15 +221,15 @@ namespace GarveRen
         {
             if (objGlobal.objGlobalSetupData._SRNOSTOCK)
             {
-                if (objGlobal.dbHandler_Year.RecordExist(String.Format("SELECT count(*) FROM RKACCT06 WHERE FIELD11='{0}' AND FIELD40='O'", objZ01.ZM01F04)))
+                if (Convert.ToInt32(objGlobal.dbHandler_Year.GetData("SELECT count(*) FROM RKACCT06 WHERE FIELD11=? AND FIELD40='O'", objZ01.ZM01F04).Rows[0][0]) > 0)
                     PrepareZoomingRecordCZ01(PrepareZoomingModelC01("BA", ".T.", objZ01.ZM01F12));
             }
             
             if (objGlobal.objGlobalSetupData._ABATCHSTK || objGlobal.objGlobalSetupData._LOCATIONW)
             {
-                var dtRKT11 = objGlobal.dbHandler_Year.GetDataTable(
-                                String.Format(@"SELECT RECNO() AS RNO ,FIELD01,FIELD13 FROM RKACCT11 WHERE FIELD08='{0}' AND FIELD14" // BD and BE
-                                                , objZ01.ZM01F04));
+                var dtRKT11 = objGlobal.dbHandler_Year.GetData(
+                                @"SELECT RECNO() AS RNO ,FIELD01,FIELD13 FROM RKACCT11 WHERE FIELD08=? AND FIELD14" // BD and BE
+                                                , objZ01.ZM01F04);
                 foreach (DataRow dr in dtRKT11.Rows)
                 {
                     if (!String.IsNullOrWhiteSpace(dr["FIELD13"].ConvertToString())) // BE
@@ -248,7 +248,7 @@ namespace GarveRen
         private void TransactionEffect()
         {
             if (objZ01.ZM01F06 == "D") return;
-            var dtMain = objGlobal.dbHandler_Year.GetDataTable(String.Format("SELECT FIELD04,FIELD05,FIELD31,FIELD75,RECNO() AS RNO FROM RKACCT41 WHERE FIELD01='{0}'", objZ01.ZM01F04));
+            var dtMain = objGlobal.dbHandler_Year.GetData("SELECT FIELD04,FIELD05,FIELD31,FIELD75,RECNO() AS RNO FROM RKACCT41 WHERE FIELD01=?", objZ01.ZM01F04);
             bool serviceAccounting = false, itemAccoutning = false, serialNumberEffect = false;
             if (dtMain.Rows.Count > 0)
             {
@@ -260,11 +260,11 @@ namespace GarveRen
                 if (!String.IsNullOrWhiteSpace(dtMain.Rows[0]["FIELD31"].ConvertToString())) // AA
                     PrepareZoomingRecordCZ01(PrepareZoomingModelC01("AA", dtMain.Rows[0]["FIELD31"].ConvertToString(), Convert.ToInt32(dtMain.Rows[0]["RNO"])));
                 PrepareZoomingRecordCZ01(PrepareZoomingModelC01("AS", dtMain.Rows[0]["FIELD75"].ConvertToString(), Convert.ToInt32(dtMain.Rows[0]["RNO"]))); // AS Always
-                var dtSales = objGlobal.dbHandler_Year.GetDataTable(String.Format("SELECT FIELD03,RECNO() AS RNO FROM RKACCT01 WHERE FIELD01='{0}'", objZ01.ZM01F04));
+                var dtSales = objGlobal.dbHandler_Year.GetData("SELECT FIELD03,RECNO() AS RNO FROM RKACCT01 WHERE FIELD01=?", objZ01.ZM01F04);
                 foreach (DataRow dr in dtSales.Rows)
                     PrepareZoomingRecordCZ01(PrepareZoomingModelC01("AA", dr["FIELD03"].ConvertToString(), Convert.ToInt32(dr["RNO"])));
-                var dtDetails = objGlobal.dbHandler_Year.GetDataTable(
-                                String.Format(@"SELECT *,RECNO() AS RNO FROM RKACCT02 WHERE FIELD01='{0}'", objZ01.ZM01F04));
+                var dtDetails = objGlobal.dbHandler_Year.GetData(
+                                @"SELECT *,RECNO() AS RNO FROM RKACCT02 WHERE FIELD01=?", objZ01.ZM01F04);
                 foreach (DataRow dr in dtDetails.Rows)
                 {
                     if ("IN,IJ".Contains(dr["FIELD99"].ConvertToString())) // AF - item accounting - sales
@@ -313,9 +313,9 @@ namespace GarveRen
                 }
                 if (objGlobal.objGlobalSetupData._SRNOSTOCK)
                 {
-                    serialNumberEffect = objGlobal.dbHandler_Year.RecordExist(String.Format("SELECT COUNT(*) FROM RKACCT06 WHERE FIELD01='{0}'", objZ01.ZM01F04));
+                    serialNumberEffect = Convert.ToInt32(objGlobal.dbHandler_Year.GetData("SELECT COUNT(*) FROM RKACCT06 WHERE FIELD01=?", objZ01.ZM01F04).Rows[0][0]) > 0;
                     if (!serialNumberEffect)
-                        serialNumberEffect = objGlobal.dbHandler_Year.RecordExist(String.Format("SELECT COUNT(*) FROM RKACCT06 WHERE '{0}' $ FIELD06", objZ01.ZM01F04));
+                        serialNumberEffect = Convert.ToInt32(objGlobal.dbHandler_Year.GetData("SELECT COUNT(*) FROM RKACCT06 WHERE ? $ FIELD06", objZ01.ZM01F04).Rows[0][0]) > 0;
                 }
                 if (dtSales.Rows.Count > 0)
                     PrepareZoomingRecordCZ01(PrepareZoomingModelC01("AN", ".T.", objZ01.ZM01F12)); // AN
