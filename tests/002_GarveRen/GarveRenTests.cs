@@ -179,6 +179,26 @@ namespace Enterprise.Tests.GarveRen
         }
 
         [Fact]
+        public void ImportKeepsApostropheInVoucherDetailMemo()
+        {
+            using (var a = new GarveRenCompany("Alpha", true))
+            using (var b = new GarveRenCompany("Beta", false))
+            {
+                foreach (var c in new[] { a, b })
+                    GarveRenCompany.Exec(c.Folder,
+                        "INSERT INTO RKSYS14 (FIELD01, FIELD07) VALUES ('RKACCT49', 'T49F01')",
+                        "INSERT INTO RKSYS17 (S17F00, S17F01, S17F02, S17F03, S17F11, S17F12, S17F20) VALUES ('Q050', 'RKACCT41', 'RKACCT49', 'FIELD01', .F., .F., 'T41')",
+                        "INSERT INTO RKSYS17 (S17F00, S17F01, S17F02, S17F03, S17F11, S17F12, S17F20) VALUES ('Q051', 'RKACCT49', 'RKACCT41', 'T49F01', .T., .F., 'T41')",
+                        "INSERT INTO RKSYS17 (S17F00, S17F01, S17F02, S17F03, S17F11, S17F12, S17F17, S17F20) VALUES ('Q196', 'RKACCT49', 'RKACCT41', 'T49F02C', .T., .F., 'M', 'T41')");
+                GarveRenCompany.Exec(a.Year, "INSERT INTO RKACCT49 (T49F00, T49F01, T49F02C) VALUES ('H', 'SS0000000001', 'D''Souza Transport')");
+                string voucher = Import(b, Export(a, "RKACCT41", "SS0000000001", SyncType.Transaction, "TRAN"));
+                DataRow t49 = GarveRenCompany.Query(b.Year, "SELECT * FROM RKACCT49").Rows.Cast<DataRow>().Single();
+                Assert.Equal(voucher, t49["T49F01"].ToString().Trim());
+                Assert.Equal("D'Souza Transport", t49["T49F02C"].ToString().Trim());
+            }
+        }
+
+        [Fact]
         public void ZoomingRecordOfAccountWhoseCodeHasApostrophe()
         {
             using (var a = new GarveRenCompany("Alpha", true))

@@ -154,10 +154,8 @@ namespace GarveRen
             if (dt != null && dt.Rows.Count > 0)
             {
                 memoField = Convert.ToString(dt.Rows[0]["T51F02C"]).TrimEnd();
-                memoField = memoField.Replace("'", "''");
                 // Only flag "C" in write mode maps codes, and only the voucher code itself is
-                // replaced; with any other flag or in read mode the escaped memo is returned as
-                // stored.
+                // replaced; with any other flag or in read mode the memo is returned as stored.
                 if (identificationFlag == "C" && !string.IsNullOrEmpty(memoField) && isWriteMode)
                 {
                     if (objCommonHandler != null)

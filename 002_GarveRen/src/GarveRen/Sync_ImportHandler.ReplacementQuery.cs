@@ -189,22 +189,22 @@ namespace GarveRen
                                 {
                                     if (!(item.S17F00 == "Q207" && row["T51F00"].ConvertToString() == "A"))
                                     {
-                                        queryList.Add(string.Format(" {0} = IIF( {1} , '{2}' , {3} )", item.S17F03, item.S17F09, memoValue, item.S17F03));
+                                        queryList.Add(string.Format(" {0} = IIF( {1} , '{2}' , {3} )", item.S17F03, item.S17F09, Sync_CommonHandler.QuoteText(memoValue), item.S17F03));
 
                                         if (numofRecords > 1)
                                         {
-                                            whereConditionList.Add(string.Format(updatePattern, item.S17F03, row[item.S17F03].ConvertToString()));
+                                            whereConditionList.Add(string.Format(updatePattern, item.S17F03, Sync_CommonHandler.QuoteText(row[item.S17F03].ConvertToString())));
                                         }
                                     }
                                 }
                                 else
                                 {
 
-                                    queryList.Add(string.Format(updatePattern, item.S17F03, memoValue));
+                                    queryList.Add(string.Format(updatePattern, item.S17F03, Sync_CommonHandler.QuoteText(memoValue)));
 
                                     if (numofRecords > 1)
                                     {
-                                        whereConditionList.Add(string.Format(updatePattern, item.S17F03, row[item.S17F03].ConvertToString()));
+                                        whereConditionList.Add(string.Format(updatePattern, item.S17F03, Sync_CommonHandler.QuoteText(row[item.S17F03].ConvertToString())));
                                     }
                                 }
                             }
