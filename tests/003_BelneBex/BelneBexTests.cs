@@ -523,6 +523,27 @@ namespace Enterprise.Tests.BelneBex
         }
 
         [Fact]
+        public void Anx1_SezSheet()
+        {
+            Sql(co, "CREATE DATABASE gst");
+            Sql(Path.Combine(co, "gst.dbc"),
+                "CREATE TABLE GXSEZ (GSTIN_of_Recipient C(15), Receiver_Name C(40), Document_Type C(2), Document_Number C(16), Document_Date C(10), Document_Value N(14,2), "
+                + "Place_Of_Supply C(40), GST_Payment_Type C(3), Differential_of_TaxRate C(1), Claim_Refund C(1), HSN C(8), Rate_Of_Tax N(6,2), Taxable_Value N(14,2), "
+                + "IGST_Amount N(14,2), Cess_Amount N(14,2))",
+                "INSERT INTO GXSEZ (GSTIN_of_Recipient, Document_Number, Document_Value, GST_Payment_Type, Taxable_Value, IGST_Amount) VALUES ('27AAPFU0939F1ZV', 'SEZ-1', 1180, 'WP', 1000, 180)");
+            File.Move(GstTemplates.WriteZip("GSTANX1", co), "GSTANX1.zip");
+            string xlsx = Path.Combine(co, "sez.xlsx");
+            try
+            {
+                Assert.True(new GAnx1Handler(co).ExportMiracleData(xlsx, 0));
+            }
+            finally { File.Delete("GSTANX1.zip"); }
+            Assert.Equal("SEZ-1", Cell(xlsx, "SEZ", "D3"));
+            Assert.Equal("WP", Cell(xlsx, "SEZ", "H3"));
+            Assert.Equal(180d, Convert.ToDouble(Cell(xlsx, "SEZ", "N3")));
+        }
+
+        [Fact]
         public void Gstr2BMatch_WritesSevenSheets()
         {
             string cols = "FLDFLAG C(1), GR03F20 C(10), GR03F25 C(10), GR03F26 C(10), GR03F28 C(10), GR03F33 C(10), GR03F34 C(10), GR03F35 C(1), GR03F36 C(10), GR03F37 C(10), "

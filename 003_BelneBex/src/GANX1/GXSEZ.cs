@@ -19,28 +19,25 @@ namespace BelneBex.GANX1
                 foreach (DataRow dr in dtAll.Rows)
                 {
                     DataRow dr1 = dt1.NewRow();
-                    // Every source column here is read by an empty name, so this mapping only
-                    // works if the input table has a column named that way; otherwise DataRow
-                    // throws on the first row.
-                    dr1["GSTIN_of_Recipient"] = dr[""].ConvertToString();
-                    dr1["Receiver_Name"] = dr[""].ConvertToString();
-                    dr1["Document_Type"] = dr[""].ConvertToString();
-                    dr1["Document_Number"] = dr[""].ConvertToString();
-                    dr1["Document_Date"] = dr[""].ConvertToString();
+                    dr1["GSTIN_of_Recipient"] = dr["GSTIN_of_Recipient"].ConvertToString();
+                    dr1["Receiver_Name"] = dr["Receiver_Name"].ConvertToString();
+                    dr1["Document_Type"] = dr["Document_Type"].ConvertToString();
+                    dr1["Document_Number"] = dr["Document_Number"].ConvertToString();
+                    dr1["Document_Date"] = dr["Document_Date"].ConvertToString();
                     // Document_Value keeps its sign, while the rate, taxable value and tax amounts
                     // below are stored as absolute values.
-                    dr1["Document_Value"] = dr[""].ConvertToDecimal();
-                    dr1["Place_Of_Supply"] = dr[""].ConvertToString();
-                    dr1["GST_Payment_Type"] = dr[""].ConvertToString();
-                    dr1["Differential_of_TaxRate"] = dr[""].ConvertToString();
-                    dr1["Claim_Refund"] = dr[""].ConvertToString();
-                    dr1["HSN"] = dr[""].ConvertToString();
+                    dr1["Document_Value"] = dr["Document_Value"].ConvertToDecimal();
+                    dr1["Place_Of_Supply"] = dr["Place_Of_Supply"].ConvertToString();
+                    dr1["GST_Payment_Type"] = dr["GST_Payment_Type"].ConvertToString();
+                    dr1["Differential_of_TaxRate"] = dr["Differential_of_TaxRate"].ConvertToString();
+                    dr1["Claim_Refund"] = dr["Claim_Refund"].ConvertToString();
+                    dr1["HSN"] = dr["HSN"].ConvertToString();
                     // Math.Abs turns a value such as -18 into 18, so a credit entry cannot be told
                     // from a debit in the output.
-                    dr1["Rate_Of_Tax"] = Math.Abs(dr[""].ConvertToDecimal());
-                    dr1["Taxable_Value"] = Math.Abs(dr[""].ConvertToDecimal());
-                    dr1["IGST_Amount"] = Math.Abs(dr[""].ConvertToDecimal());
-                    dr1["Cess_Amount"] = Math.Abs(dr[""].ConvertToDecimal());
+                    dr1["Rate_Of_Tax"] = Math.Abs(dr["Rate_Of_Tax"].ConvertToDecimal());
+                    dr1["Taxable_Value"] = Math.Abs(dr["Taxable_Value"].ConvertToDecimal());
+                    dr1["IGST_Amount"] = Math.Abs(dr["IGST_Amount"].ConvertToDecimal());
+                    dr1["Cess_Amount"] = Math.Abs(dr["Cess_Amount"].ConvertToDecimal());
 
                     dt1.Rows.Add(dr1);
                 }
