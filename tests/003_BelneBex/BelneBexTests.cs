@@ -278,6 +278,27 @@ namespace Enterprise.Tests.BelneBex
             Assert.Equal("DN/001 DN/003 1", docs.from + " " + docs.to + " " + docs.cancel);
         }
 
+        // The older layout's note to an unregistered buyer fills the note columns of the cdnur sheet and the JSON.
+        [Fact]
+        public void Gstr1_OldLayout_NoteToAnUnregisteredBuyer()
+        {
+            Sql(co, "CREATE TABLE G1CDNUR (TAFIELD10 C(16), TAFIELD12 C(16), T52F02 D, TAT41F83 C(10), TQT56F03 C(16), TQT56F02 D, T52F06 C(2), T52F47 C(2), PQT53F11 C(40), "
+                + "T52F11 C(2), TAFIELD06 N(14,2), T52F18 N(6,2), T52F13 N(14,2), T52F15 N(14,2), T52F17 N(14,2), T52F19 N(14,2), T52F39 N(14,2))",
+                "INSERT INTO G1CDNUR (TAFIELD10, T52F02, TQT56F03, TQT56F02, T52F06, T52F47, T52F11, TAFIELD06, T52F18, T52F13, T52F19) "
+                + "VALUES ('CN-7', {^2024-04-20}, 'L-1', {^2024-04-05}, 'B', 'CN', '29', 11800, 18, 10000, 1800)");
+            var h = new GSTR1Handler(co) { GSTIN = Gstin, ReturnPeriod = "042024", CreateExcelTemplate = true };
+            string xlsx = Path.Combine(co, "cdnur.xlsx"), json = Path.Combine(co, "cdnur.json");
+            Assert.True(h.ExportMiracleData("cdnur", 0, xlsx));
+            Assert.Equal("CN-7", Cell(xlsx, "cdnur", "B5"));
+            Assert.Equal("C", Cell(xlsx, "cdnur", "D5"));
+            Assert.True(h.ExportMiracleData("cdnur", 1, json));
+            var note = JsonConvert.DeserializeObject<MGSTR1>(File.ReadAllText(json)).cdnur.Single();
+            Assert.Equal("CN-7 20-04-2024 C 29", note.nt_num + " " + note.nt_dt + " " + note.ntty + " " + note.pos);
+            Assert.Equal(11800m, note.val);
+            Assert.Equal(1800m, note.itms.Single().itm_det.iamt);
+            MR.errorValidation = null;
+        }
+
         // The zip's JSON must belong to the company: another GSTIN is refused and nothing is written.
         [Theory]
         [InlineData(Gstin, 1)]

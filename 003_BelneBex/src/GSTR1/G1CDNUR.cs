@@ -26,38 +26,34 @@ namespace BelneBex.GSTR1
                 else
                     dr["UR_Type"] = "B2CL";
 
-                dr["Invoice_Number"] = Convert.ToString(item.TQT56F03).Trim();
                 // The Excel output uses dd-MMM-yyyy and the JSON output uses dd-MM-yyyy. Keep each
-                // method on its own format.
-                dr["Invoice_Date"] = Utilities.FormatDateString(item.TQT56F02, "dd-MMM-yyyy");
-                dr["Note_Refund_Voucher_Date"] = Utilities.FormatDateString(item.T52F02, "dd-MMM-yyyy");
+                // method on its own format. The sheet's note columns hold the voucher; it has no
+                // column for the original invoice, the reason or pre-GST.
+                dr["Note_Date"] = Utilities.FormatDateString(item.T52F02, "dd-MMM-yyyy");
                 // The reference rule here matches the grouping key in FilterData, which keeps the
                 // voucher number consistent with the group it came from.
                 if (string.IsNullOrEmpty(Convert.ToString(item.tafield12).Trim()))
                 {
-                    dr["Note_Refund_Voucher_No"] = Convert.ToString(item.tafield10).Trim();
+                    dr["Note_Number"] = Convert.ToString(item.tafield10).Trim();
                 }
                 else
                 {
-                    dr["Note_Refund_Voucher_No"] = Convert.ToString(item.tafield12).Trim();
+                    dr["Note_Number"] = Convert.ToString(item.tafield12).Trim();
                 }
-                dr["Note_Refund_Voucher_Value"] = item.tafield06;
-                // The comparison ignores case. Any value other than CN or DN leaves Document_Type
+                dr["Note_Value"] = item.tafield06;
+                // The comparison ignores case. Any value other than CN or DN leaves Note_Type
                 // empty.
                 if (Convert.ToString(item.T52F47).Equals("CN", StringComparison.OrdinalIgnoreCase))
-                    dr["Document_Type"] = "C";
+                    dr["Note_Type"] = "C";
                 else if (Convert.ToString(item.T52F47).Equals("DN", StringComparison.OrdinalIgnoreCase))
-                    dr["Document_Type"] = "D";
+                    dr["Note_Type"] = "D";
                 else
-                    dr["Document_Type"] = "";
-                dr["Reason For Issue Document"] = Utilities.GetCNDNReason(Convert.ToString(item.PQT53F11).Trim());
+                    dr["Note_Type"] = "";
                 dr["Place_Of_Supply"] = Utilities.GetStateNameWithCode(Convert.ToString(item.T52F11));
                 dr["Rate"] = item.T52F18;
                 dr["Taxable_Value"] = item.T52F13;
                 dr["Cess_Amount"] = item.T52F39;
 
-                // Rows from accounting records are always marked as not pre-GST.
-                dr["PreGST"] = "N";
                 // The result is not used here, so incomplete rows are still added; the check only
                 // appends to errString for the caller to show.
                 isEmptyField(dr);
@@ -86,23 +82,22 @@ namespace BelneBex.GSTR1
                 // dd-MM-yyyy is the numeric date form written into the JSON model, unlike the
                 // month-name form used for Excel.
                 dr["Invoice_Date"] = Utilities.FormatDateString(item.TQT56F02, "dd-MM-yyyy");
-                dr["Note_Refund_Voucher_Date"] = Utilities.FormatDateString(item.T52F02, "dd-MM-yyyy");
+                dr["Note_Date"] = Utilities.FormatDateString(item.T52F02, "dd-MM-yyyy");
                 if (string.IsNullOrEmpty(Convert.ToString(item.tafield12).Trim()))
                 {
-                    dr["Note_Refund_Voucher_No"] = Convert.ToString(item.tafield10).Trim();
+                    dr["Note_Number"] = Convert.ToString(item.tafield10).Trim();
                 }
                 else
                 {
-                    dr["Note_Refund_Voucher_No"] = Convert.ToString(item.tafield12).Trim();
+                    dr["Note_Number"] = Convert.ToString(item.tafield12).Trim();
                 }
-                dr["Note_Refund_Voucher_Value"] = item.tafield06;
+                dr["Note_Value"] = item.tafield06;
                 if (Convert.ToString(item.T52F47).Equals("CN", StringComparison.OrdinalIgnoreCase))
-                    dr["Document_Type"] = "C";
+                    dr["Note_Type"] = "C";
                 else if (Convert.ToString(item.T52F47).Equals("DN", StringComparison.OrdinalIgnoreCase))
-                    dr["Document_Type"] = "D";
+                    dr["Note_Type"] = "D";
                 else
-                    dr["Document_Type"] = "";
-                dr["Reason For Issue Document"] = Utilities.GetCNDNReason(Convert.ToString(item.PQT53F11).Trim());
+                    dr["Note_Type"] = "";
                 dr["Place_Of_Supply"] = Utilities.GetStateNameWithCode(Convert.ToString(item.T52F11));
                 dr["Rate"] = item.T52F18;
                 dr["Taxable_Value"] = item.T52F13;
