@@ -164,6 +164,20 @@ namespace Enterprise.Tests.BelneBex
             Assert.Equal(new[] { 118m, 59m }, notes.Select(n => n.val));
         }
 
+        // A purchase from an unregistered supplier whose supply type is left blank is written without one.
+        [Fact]
+        public void Gstr2_UnregisteredSupplierWithoutSupplyType()
+        {
+            Sql(co, "CREATE TABLE G2B2BUR (B2bur002 C(40), B2bur003 C(16), B2bur004 D, B2bur005 N(14,2), B2bur006 C(40), B2bur007 C(20), B2bur008 N(6,2), B2bur009 N(14,2), "
+                + "B2bur010 N(14,2), B2bur011 N(14,2), B2bur012 N(14,2), B2bur013 N(14,2), B2bur014 C(20))",
+                "INSERT INTO G2B2BUR (B2bur003, B2bur004, B2bur005, B2bur006, B2bur008, B2bur009, B2bur011, B2bur012, B2bur014) "
+                + "VALUES ('U-1', {^2024-04-08}, 1180, '27-Maharashtra', 18, 1000, 90, 90, 'Inputs')");
+            string json = Path.Combine(co, "b2bur.json");
+            Assert.True(new GSTR2Handler(co) { ReturnPeriod = "042024" }.ExportMiracleData("b2bur", 1, json));
+            Assert.Equal("U-1", JsonConvert.DeserializeObject<MGSTR2>(File.ReadAllText(json)).b2bur.Single().inv.Single().inum);
+            Assert.DoesNotContain("sply_ty", File.ReadAllText(json));
+        }
+
         void Gstr1Tables()
         {
             Sql(co, "CREATE TABLE G1B2B (B2b002 C(15), B2b003 C(16), B2b004 D, B2b005 N(14,2), B2b006 C(40), B2b007 C(1), B2b008 C(30), B2b009 C(15), B2b010 N(6,2), "

@@ -74,7 +74,7 @@ namespace BelneBex.GSTR2
                     row["Invoice_Value"] = dr["B2bur005"];
                     row["Place_Of_Supply"] = dr["B2bur006"].GetStateCodeFromString();
                     // Only "Intra State" and "Inter State", in any case, are mapped. Any other
-                    // value leaves Supply_Type unset, and the Enum.Parse in GetModel then throws.
+                    // value leaves Supply_Type unset, and GetModel then leaves sply_ty out.
                     if (dr["B2bur007"].ConvertToString().Equals("Intra State", StringComparison.OrdinalIgnoreCase))
                         row["Supply_Type"] = "INTRA";
                     else if (dr["B2bur007"].ConvertToString().Equals("Inter State", StringComparison.OrdinalIgnoreCase))
@@ -127,9 +127,10 @@ namespace BelneBex.GSTR2
                         invoice.idt = Convert.ToString(drowB2BUR.Rows[0]["Invoice_Date"]);
                         invoice.val = Convert.ToDouble(drowB2BUR.Rows[0]["Invoice_Value"]);
                         invoice.pos = Convert.ToString(drowB2BUR.Rows[0]["Place_Of_Supply"]);
-                        // Enum.Parse is case-sensitive and throws for an empty or unknown value,
-                        // and no try block here catches it.
-                        invoice.sply_ty = (B2BURSupplyType)Enum.Parse(typeof(B2BURSupplyType), Convert.ToString(drowB2BUR.Rows[0]["Supply_Type"]));
+                        // An empty or unknown value leaves sply_ty at its unset default, which
+                        // the JSON leaves out, as G2B2b does with an unknown invoice type.
+                        Enum.TryParse(Convert.ToString(drowB2BUR.Rows[0]["Supply_Type"]), out B2BURSupplyType supplyType);
+                        invoice.sply_ty = supplyType;
                         invoice.itms = new List<B2BURItem>();
                         for (int i = 0; i < drowB2BUR.Rows.Count; i++)
                         {
