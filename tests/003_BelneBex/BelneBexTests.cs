@@ -178,6 +178,19 @@ namespace Enterprise.Tests.BelneBex
             Assert.DoesNotContain("sply_ty", File.ReadAllText(json));
         }
 
+        [Fact]
+        public void Gstr2_HsnSummaryInTheJson()
+        {
+            Sql(co, "CREATE TABLE G2HSN (Hsn002 N(5,0), Hsn003 C(8), Hsn004 C(20), Hsn005 N(12,2), Hsn006 N(14,2), Hsn007 N(14,2), Hsn008 N(14,2), Hsn009 N(14,2), "
+                + "Hsn010 N(14,2), Hsn011 N(14,2), Hsn012 C(40))",
+                "INSERT INTO G2HSN (Hsn002, Hsn003, Hsn004, Hsn005, Hsn006, Hsn007, Hsn009, Hsn010, Hsn012) VALUES (1, '8471', 'NOS-NUMBERS', 2, 1180, 1000, 90, 90, 'LAPTOP')");
+            string json = Path.Combine(co, "hsn.json");
+            Assert.True(new GSTR2Handler(co) { ReturnPeriod = "042024" }.ExportMiracleData("hsn", 1, json));
+            HSNItem item = JsonConvert.DeserializeObject<MGSTR2>(File.ReadAllText(json)).hsnsum.det.Single();
+            Assert.Equal("8471 NOS", item.hsn_sc + " " + item.uqc);
+            Assert.Equal(1000m, item.txval);
+        }
+
         void Gstr1Tables()
         {
             Sql(co, "CREATE TABLE G1B2B (B2b002 C(15), B2b003 C(16), B2b004 D, B2b005 N(14,2), B2b006 C(40), B2b007 C(1), B2b008 C(30), B2b009 C(15), B2b010 N(6,2), "

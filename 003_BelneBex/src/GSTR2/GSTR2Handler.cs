@@ -473,6 +473,12 @@ namespace BelneBex.GSTR2
                 mdl.cdn = _cdnr.GetModel(ds.Tables["cdnr"]);
             }
 
+            if (ds.Tables.Contains("hsn") && ds.Tables["hsn"].Rows.Count > 0)
+            {
+                G2Hsn _hsn = new G2Hsn();
+                mdl.hsnsum = _hsn.GetModel(ds.Tables["hsn"]);
+            }
+
             if (ds.Tables.Contains("exemp") && ds.Tables["exemp"].Rows.Count > 0)
             {
                 G2Nil _nil = new G2Nil();
@@ -538,6 +544,12 @@ namespace BelneBex.GSTR2
             {
                 G2Cdnr _cdnr = new G2Cdnr();
                 mdl.cdn = _cdnr.GetModel(ds.Tables["cdnr"]);
+            }
+
+            if (ds.Tables.Contains("hsn") && ds.Tables["hsn"].Rows.Count > 0)
+            {
+                G2Hsn _hsn = new G2Hsn();
+                mdl.hsnsum = _hsn.GetModel(ds.Tables["hsn"]);
             }
 
             if (ds.Tables.Contains("exemp") && ds.Tables["exemp"].Rows.Count > 0)
