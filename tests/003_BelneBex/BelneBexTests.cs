@@ -599,7 +599,9 @@ namespace Enterprise.Tests.BelneBex
                 + "T52F15 N(14,2), T52F17 N(14,2), T52F18 N(6,2), T52F19 N(14,2), T52F25 N(14,2), T52F39 N(14,2), T52F43 C(1), T52F46 C(1), T52F54 C(1), T52F55 C(6), "
                 + "TAFIELD06 N(14,2), TAFIELD10 C(16), TAFIELD11 C(10), TQT56F02 C(10), TQT56F03 C(16), Tat41fvno C(16)";
             Sql(co, "CREATE TABLE G2BMATCHED (" + cols + ")",
-                "INSERT INTO G2BMATCHED (FLDFLAG, MAM01F02, SRNO, T52F11, T52F13, T52F54, TAFIELD10) VALUES ('M', 'SUPPLIER ONE', '1', '27', 10000, 'C', 'S-201')");
+                "INSERT INTO G2BMATCHED (FLDFLAG, MAM01F02, SRNO, T52F11, T52F13, T52F54, TAFIELD10) VALUES ('M', 'SUPPLIER ONE', '1', '27', 10000, 'C', 'S-201')",
+                "CREATE TABLE G2BPARTIAL (" + cols + ")",
+                "INSERT INTO G2BPARTIAL (FLDFLAG, SRNO, T52F13, T52F15, T52F17, T52F39, TAFIELD10) VALUES ('M', '1', 1000, 90, 90, 10, 'S-202')");
             string xlsx = Path.Combine(co, "m2b.xlsx");
             Assert.True(new GSTR2BMatchHandler(co) { ReturnPeriod = "112024" }.ExportMiracleData(0, xlsx));
             using (var p = new ExcelPackage(new FileInfo(xlsx)))
@@ -608,6 +610,9 @@ namespace Enterprise.Tests.BelneBex
                 var ws = p.Workbook.Worksheets["Matched"];
                 Assert.Contains(ws.Cells, c => Equals(c.Value, "S-201"));
                 Assert.Contains(ws.Cells, c => Equals(c.Value, "Claimed"));
+                // the partial sheet keeps the consolidated layout: State/UT tax, then cess
+                ws = p.Workbook.Worksheets["Partial_Matched"];
+                Assert.Equal("State/UT Tax 90 Cess 10", ws.Cells["S2"].Value + " " + Convert.ToDecimal(ws.Cells["S3"].Value) + " " + ws.Cells["T2"].Value + " " + Convert.ToDecimal(ws.Cells["T3"].Value));
             }
         }
 

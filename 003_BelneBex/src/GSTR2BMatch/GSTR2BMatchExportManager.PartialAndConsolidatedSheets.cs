@@ -71,9 +71,9 @@ namespace BelneBex.GSTR2BMatch
                 count = count + 1;
                 worksheet.Cells[row, count].Value = dr["CGST_Amount"];
                 count = count + 1;
-                worksheet.Cells[row, count].Value = dr["Cess_Amount"];
-                count = count + 1;
                 worksheet.Cells[row, count].Value = dr["SGST_Amount"];
+                count = count + 1;
+                worksheet.Cells[row, count].Value = dr["Cess_Amount"];
                 count = count + 1;
                 worksheet.Cells[row, count].Value = dr["Total_Tax"];
                 count = count + 1;
