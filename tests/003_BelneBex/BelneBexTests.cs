@@ -393,6 +393,19 @@ namespace Enterprise.Tests.BelneBex
             Assert.Equal("202404", Read(co, "G2BB2B").Rows[0]["FP"].ToString().Trim());
         }
 
+        // From October 2024 too, the imports from SEZ units come per supplier, each with its bills of entry.
+        [Fact]
+        public void Gstr2B_NewLayout_ImportsFromSezUnits()
+        {
+            var boe = new { boenum = "BE-1", boedt = "10-11-2024", portcode = "INMAA1", txval = 10000, igst = 1800, isamd = "N" };
+            string zip = Zip(co, "R2B_112024", new { data = new { gstin = Gstin, rtnprd = "112024",
+                docdata = new { impgsez = new[] { new { ctin = "27AAPFU0939F1ZV", trdnm = "SEZ UNIT", boe = new[] { boe } } } } } });
+            Assert.Equal(1, MR.GenerateDBFFromGSTR2BJson_New(co, Gstin, Path.Combine(co, "YR"), "N", zip));
+            DataRow r = Read(co, "G2BIMPGSEZ").Rows.Cast<DataRow>().Single();
+            Assert.Equal("BE-1 SEZ UNIT 27AAPFU0939F1ZV", r["BILL_NUMBE"].ToString().Trim() + " " + r["TRADNAME"].ToString().Trim() + " " + r["CTIN"].ToString().Trim());
+            Assert.Equal(1800m, r["IGST_AMOUN"]);
+        }
+
         [Fact]
         public void Gstr2AMatch_WritesTheMatchedSheet()
         {

@@ -626,6 +626,39 @@ namespace BelneBex.GSTR2B
                     }
                     #endregion
 
+                    #region IMPGSEZ
+                    if (objGstr2B.data.docdata.impgsez != null)
+                    {
+                        DataTable dt = new G2BIMPGSEZNew().GetDataTableFromJsonModelNew(objGstr2B.data.docdata.impgsez);
+                        if (dt != null && dt.Rows.Count > 0)
+                        {
+                            dt.Columns.Add("fp", typeof(string));
+                            dt.Columns.Add("FileName", typeof(string));
+                            dt.Columns.Add("A_B", typeof(string));
+
+                            dt.Rows.Cast<DataRow>().ToList().ForEach(r =>
+                            {
+                                r.SetField<string>("fp", objGstr2B.data.rtnprd.Substring(2, 4) + objGstr2B.data.rtnprd.Substring(0, 2));
+                            }
+                            );
+
+                            dt.Rows.Cast<DataRow>().ToList().ForEach(r =>
+                            {
+                                r.SetField<string>("FileName", zipName);
+                            }
+                            );
+
+                            dt.Rows.Cast<DataRow>().ToList().ForEach(r =>
+                            {
+                                r.SetField<string>("A_B", "B");
+                            }
+                            );
+                            resultDs.Tables.Add(dt);
+                        }
+
+                    }
+                    #endregion
+
                     #region ECOM
                     if (objGstr2B.data.docdata.ecom != null)
                     {

@@ -41,8 +41,8 @@ namespace BelneBex.GSTR2BNew
     }
 
     /// <summary>
-    /// b2ba and ecom reuse the B2b shape, and impgsez reuses Impg, so one converter can read each
-    /// of those lists.
+    /// b2ba and ecom reuse the B2b shape, so one converter can read each of those lists; impgsez
+    /// holds suppliers, each with its bills of entry (ImpgSez).
     /// </summary>
     public class Docdata
     {
@@ -51,7 +51,7 @@ namespace BelneBex.GSTR2BNew
         public List<Impg> impg { get; set; }
         public List<B2b> b2ba { get; set; }
         public List<Cdnr> cdnra { get; set; }
-        public List<Impg> impgsez { get; set; }
+        public List<ImpgSez> impgsez { get; set; }
         public List<B2b> ecom { get; set; }
     }
 
