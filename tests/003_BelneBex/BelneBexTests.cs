@@ -326,6 +326,25 @@ namespace Enterprise.Tests.BelneBex
             MR.errorValidation = null;
         }
 
+        // The older layout's note to a registered buyer fills the note columns of the cdnr sheet; it holds
+        // no reverse charge or supply type, so the JSON stops at the note and names those two.
+        [Fact]
+        public void Gstr1_OldLayout_NoteToARegisteredBuyer()
+        {
+            Sql(co, "CREATE TABLE G1CDNR (TAFIELD10 C(16), TAFIELD12 C(16), TAFIELD16 C(1), T08T08F13 C(15), MPM01F05 C(15), T52F02 D, TAT41F83 C(10), TQT56F03 C(16), TQT56F02 D, "
+                + "T52F47 C(2), PQT53F11 C(40), T52F11 C(2), TAFIELD06 N(14,2), T52F18 N(6,2), T52F13 N(14,2), T52F15 N(14,2), T52F17 N(14,2), T52F19 N(14,2), T52F39 N(14,2))",
+                "INSERT INTO G1CDNR (TAFIELD10, MPM01F05, T52F02, TQT56F03, TQT56F02, T52F47, T52F11, TAFIELD06, T52F18, T52F13, T52F19) "
+                + "VALUES ('CN-8', '29AAACB1234C1Z5', {^2024-04-20}, 'S-1', {^2024-04-05}, 'CN', '29', 11800, 18, 10000, 1800)");
+            var h = new GSTR1Handler(co) { GSTIN = Gstin, ReturnPeriod = "042024", CreateExcelTemplate = true };
+            string xlsx = Path.Combine(co, "cdnr.xlsx"), json = Path.Combine(co, "cdnr.json");
+            Assert.True(h.ExportMiracleData("cdnr", 0, xlsx));
+            Assert.Equal("29AAACB1234C1Z5 CN-8 20-Apr-2024 C 11800", string.Join(" ", new[] { "A5", "C5", "D5", "E5", "I5" }.Select(a => Cell(xlsx, "cdnr", a))));
+            MR.errorValidation = null;
+            Assert.False(h.ExportMiracleData("cdnr", 1, json));
+            Assert.Equal("Check CDNR Section ->  Mandatory field list : Reverse Charge, Note Supply Type", MR.errorValidation.Single());
+            MR.errorValidation = null;
+        }
+
         // The zip's JSON must belong to the company: another GSTIN is refused and nothing is written.
         [Theory]
         [InlineData(Gstin, 1)]

@@ -35,40 +35,37 @@ namespace BelneBex.GSTR1
             {
                 DataRow dr = _cdnrData.NewRow();
                 dr["GSTIN_of_Recipient"] = Convert.ToString(item.mpm01f05).Trim();
-                dr["Invoice_Number"] = Convert.ToString(item.TQT56F03).Trim();
                 // The export uses a month-name date, e.g. 05-Apr-2018, while GetJsonData uses
-                // 05-04-2018.
-                dr["Invoice_Date"] = Utilities.FormatDateString(item.TQT56F02, "dd-MMM-yyyy");
-                dr["Note_Refund_Voucher_Date"] = Utilities.FormatDateString(item.T52F02, "dd-MMM-yyyy");
+                // 05-04-2018. The sheet's note columns hold the voucher; it has no column for the
+                // original invoice, the reason or pre-GST.
+                dr["Note_Date"] = Utilities.FormatDateString(item.T52F02, "dd-MMM-yyyy");
 
                 // This must use the same tafield12-then-tafield10 fallback as the FilterData
                 // grouping key, so the printed note number matches the row's group.
                 if (string.IsNullOrEmpty(Convert.ToString(item.tafield12).Trim()))
-                    dr["Note_Refund_Voucher_No"] = Convert.ToString(item.tafield10).Trim();
+                    dr["Note_Number"] = Convert.ToString(item.tafield10).Trim();
                 else
-                    dr["Note_Refund_Voucher_No"] = Convert.ToString(item.tafield12).Trim();
+                    dr["Note_Number"] = Convert.ToString(item.tafield12).Trim();
 
-                dr["Note_Refund_Voucher_Value"] = item.tafield06;
+                dr["Note_Value"] = item.tafield06;
 
                 // CN maps to C and DN maps to D, ignoring case. Any other value, including null,
                 // leaves the type empty.
                 if (Convert.ToString(item.T52F47).Equals("CN", StringComparison.OrdinalIgnoreCase))
                 {
-                    dr["Document_Type"] = "C";
+                    dr["Note_Type"] = "C";
                 }
                 else if (Convert.ToString(item.T52F47).Equals("DN", StringComparison.OrdinalIgnoreCase))
                 {
-                    dr["Document_Type"] = "D";
+                    dr["Note_Type"] = "D";
                 }
                 else
-                    dr["Document_Type"] = "";
+                    dr["Note_Type"] = "";
 
-                dr["Reason For Issue Document"] = Utilities.GetCNDNReason(Convert.ToString(item.PQT53F11).Trim());
                 dr["Place_Of_Supply"] = Utilities.GetStateNameWithCode(Convert.ToString(item.T52F11));
                 dr["Rate"] = item.T52F18;
                 dr["Taxable_Value"] = item.T52F13;
                 dr["Cess_Amount"] = item.T52F39;
-                dr["PreGST"] = "N";
 
                 // A row with missing fields is still added here. The missing names only build up
                 // in errString.
@@ -101,27 +98,25 @@ namespace BelneBex.GSTR1
                 dr1["GSTIN_of_Recipient"] = Convert.ToString(item.mpm01f05).Trim();
                 dr1["Invoice_Number"] = Convert.ToString(item.TQT56F03).Trim();
                 dr1["Invoice_Date"] = Utilities.FormatDateString(item.TQT56F02, "dd-MM-yyyy");
-                dr1["Note_Refund_Voucher_Date"] = Utilities.FormatDateString(item.T52F02, "dd-MM-yyyy");
+                dr1["Note_Date"] = Utilities.FormatDateString(item.T52F02, "dd-MM-yyyy");
 
                 if (string.IsNullOrEmpty(Convert.ToString(item.tafield12).Trim()))
-                    dr1["Note_Refund_Voucher_No"] = Convert.ToString(item.tafield10).Trim();
+                    dr1["Note_Number"] = Convert.ToString(item.tafield10).Trim();
                 else
-                    dr1["Note_Refund_Voucher_No"] = Convert.ToString(item.tafield12).Trim();
+                    dr1["Note_Number"] = Convert.ToString(item.tafield12).Trim();
 
-                dr1["Note_Refund_Voucher_Value"] = item.tafield06;
+                dr1["Note_Value"] = item.tafield06;
 
                 if (Convert.ToString(item.T52F47).Equals("CN", StringComparison.OrdinalIgnoreCase))
                 {
-                    dr1["Document_Type"] = "C";
+                    dr1["Note_Type"] = "C";
                 }
                 else if (Convert.ToString(item.T52F47).Equals("DN", StringComparison.OrdinalIgnoreCase))
                 {
-                    dr1["Document_Type"] = "D";
+                    dr1["Note_Type"] = "D";
                 }
                 else
-                    dr1["Document_Type"] = "";
-
-                dr1["Reason For Issue Document"] = Utilities.GetCNDNReason(Convert.ToString(item.PQT53F11).Trim());
+                    dr1["Note_Type"] = "";
 
                 dr1["Place_Of_Supply"] = Utilities.GetStateNameWithCode(Convert.ToString(item.T52F11));
                 dr1["Taxable_Value"] = item.T52F13;//combine all item for taxable value sum
