@@ -127,6 +127,18 @@ namespace Enterprise.Tests.LorbeDor
             }
         }
 
+        // Nails have no stock-balance row: they count as none in stock.
+        [Fact]
+        public void MaterialWithoutStockRow_CountsAsNoStock()
+        {
+            cmp.Exec(@"DELETE FROM YR\RKACPMB2 WHERE MB2F01 = 'R0000002'", @"UPDATE YR\RKACCT41 SET FIELD75 = '0'");
+            DbHandler dbh = new DbHandler(cmp.Path);
+            Pribevan p = new Pribevan(ref dbh, "24");
+            // 240 nails on the open order, 40 per batch of 10: -6.
+            Assert.Equal(-6d, p.GenerateStockReport(true, true).Rows.Cast<DataRow>().Single()["Closing"]);
+            Assert.Equal(240d, p.VerifyOrderQty("ORD000000001").Select("[Shortage Product] = 'Nails'").Single()["Shortage Qty"]);
+        }
+
         [Fact]
         public void CostImport_RewritesPriceListRow()
         {

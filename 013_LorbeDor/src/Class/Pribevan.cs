@@ -178,9 +178,9 @@ namespace LorbeDor.Class
 
 
             // The expression column must be added after the loop. MaterialClosing = Closing -
-            // UsedInOrder; if Closing is null, the result is null.
+            // UsedInOrder; a material with no stock-balance row has no Closing and counts as 0.
             DT_RawMaterial.AcceptChanges();
-            DataColumn DcMaterial = new DataColumn("MaterialClosing", typeof(double), "Closing-UsedInOrder");
+            DataColumn DcMaterial = new DataColumn("MaterialClosing", typeof(double), "IsNull(Closing, 0)-UsedInOrder");
             DT_RawMaterial.Columns.Add(DcMaterial);
 
             M21OtherDetail clsM21Other = new M21OtherDetail(ref dbh, CurrentYear, false);
@@ -428,7 +428,7 @@ namespace LorbeDor.Class
 
 
             DT_RawMaterial.AcceptChanges();
-            DataColumn DcMaterial = new DataColumn("MaterialClosing", typeof(double), "Closing-UsedInOrder");
+            DataColumn DcMaterial = new DataColumn("MaterialClosing", typeof(double), "IsNull(Closing, 0)-UsedInOrder");
             DT_RawMaterial.Columns.Add(DcMaterial);
 
             M21OtherDetail clsM21Other = new M21OtherDetail(ref dbh, CurrentYear, false);
@@ -636,7 +636,7 @@ namespace LorbeDor.Class
 
 
             DT_Materials.AcceptChanges();
-            DataColumn DcMaterial = new DataColumn("MaterialClosing", typeof(double), "Closing-UsedInOrder");
+            DataColumn DcMaterial = new DataColumn("MaterialClosing", typeof(double), "IsNull(Closing, 0)-UsedInOrder");
             DT_Materials.Columns.Add(DcMaterial);
 
             // Starts as null so the first use can be detected and filled from MaterialClosing.
