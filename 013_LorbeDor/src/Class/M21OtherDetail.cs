@@ -1,6 +1,7 @@
 using LorbeDor.Class;
 using System;
 using System.Data;
+using System.Data.OleDb;
 
 namespace LorbeDor.Class
 {
@@ -27,9 +28,20 @@ namespace LorbeDor.Class
                                          LEFT JOIN yr{0}/rkyrimg YIMG ON YIMG.field01 = 'RKACCM21' AND YIMG.Field02 = 'PUM21F59' AND YIMG.Field03 = M21.Field01 AND YIMG.Field04 = M21.PUM21F59
                                          LEFT JOIN yr{0}/rkaccmdi mdi on mdi.mdif01 = M21.field01 AND mdi.mdif00='F'                                         
                                          LEFT JOIN rkcmpimg CIMG ON CIMG.Field01 = YIMG.FIELD05 {2}
-                                         ", CurrentYear, (IsForPribevan ? ",M21.ACMF01" : ""), (ProductCode != "" ? " WHERE M21.FIELD01 in (" + ProductCode + ")" : ""));
+                                         ", CurrentYear, (IsForPribevan ? ",M21.ACMF01" : ""), (ProductCode != "" ? " WHERE M21.FIELD01 = ?" : ""));
 
-                dbh.conManager.GetData(strSQL, ref dtResult);
+                if (ProductCode == "")
+                {
+                    dbh.conManager.GetData(strSQL, ref dtResult);
+                }
+                else
+                {
+                    using (OleDbDataAdapter da = new OleDbDataAdapter(strSQL, (OleDbConnection)dbh.conManager.Connection))
+                    {
+                        da.SelectCommand.Parameters.Add(new OleDbParameter("@FIELD01", ProductCode));
+                        da.Fill(dtResult);
+                    }
+                }
 
             }
             catch (Exception ex)

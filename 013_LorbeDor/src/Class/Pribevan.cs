@@ -438,7 +438,7 @@ namespace LorbeDor.Class
             {
                 DT_Products.Columns.Add("Image", typeof(byte[]));
 
-                DataTable DT_Image = clsM21Other.GetProductImageDetail(IsPribevan, "'" + EscapeSql(ProductCode) + "'");
+                DataTable DT_Image = clsM21Other.GetProductImageDetail(IsPribevan, ProductCode);
                 foreach (DataRow dr in DT_Products.Rows)
                 {
                     dr["ProductName"] = dr["ProductName"].ToString().TrimEnd();
