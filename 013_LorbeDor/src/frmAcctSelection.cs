@@ -56,8 +56,9 @@ namespace LorbeDor
 
         /// <summary>
         /// The filters are joined with AND, and each list filter is already a bracketed OR chain.
-        /// For example, "(GROUPNAME = 'A' OR GROUPNAME = 'B') AND (M08F02 = 'X')" matches accounts
-        /// in A or B that are also in city X. An empty part adds no restriction.
+        /// For example, "(GROUPNAME = 'A' OR GROUPNAME = 'B') AND (IsNull(M08F02, '') = 'X')" matches
+        /// accounts in A or B that are also in city X; the blank city entry, '', matches accounts
+        /// with no city. An empty part adds no restriction.
         /// </summary>
         private void FilterGried()
         {
@@ -170,7 +171,7 @@ namespace LorbeDor
                 {
                     if (Convert.ToBoolean(dgvCity.Rows[i].Cells["IsSelected"].Value.ToString()))
                     {
-                        CityFilter = CityFilter + "M08F02 = '" + dgvCity.Rows[i].Cells["m08f02"].Value.ToString().Replace("'", "''") + "' OR ";
+                        CityFilter = CityFilter + "IsNull(M08F02, '') = '" + dgvCity.Rows[i].Cells["m08f02"].Value.ToString().Replace("'", "''") + "' OR ";
                     }
                 }
             }
@@ -202,7 +203,7 @@ namespace LorbeDor
                 {
                     if (Convert.ToBoolean(dgvArea.Rows[i].Cells["IsSelected"].Value.ToString()))
                     {
-                        AreaFilter = AreaFilter + "M09F02 = '" + dgvArea.Rows[i].Cells["m09f02"].Value.ToString().Replace("'", "''") + "' OR ";
+                        AreaFilter = AreaFilter + "IsNull(M09F02, '') = '" + dgvArea.Rows[i].Cells["m09f02"].Value.ToString().Replace("'", "''") + "' OR ";
                     }
                 }
             }

@@ -134,6 +134,32 @@ namespace Enterprise.Tests.LorbeDor
             Assert.Equal(new[] { "P0000002" }, after.Tables["SP_USR001"].Rows.Cast<DataRow>().Select(r => r[0].ToString()));
         }
 
+        // Ticking the blank city lists the accounts that have no city.
+        [Fact]
+        public void AccountSelection_BlankCityShowsAccountsWithoutCity()
+        {
+            cmp.Exec(@"ALTER TABLE YR\RKACCM01 ADD COLUMN FIELD05 C(8)",
+                     @"ALTER TABLE YR\RKACCM01 ADD COLUMN FIELD18 C(8)",
+                     @"CREATE TABLE YR\RKACCM11 (FIELD01 C(8), FIELD02 C(40), FIELD04 C(8))",
+                     @"CREATE TABLE YR\RKACCM09 (M09F01 C(8), M09F02 C(30))",
+                     @"INSERT INTO YR\RKACCM11 (FIELD01, FIELD02, FIELD04) VALUES ('G0000020', 'Sundry Debtors', 'G0000003')",
+                     @"INSERT INTO YR\RKACCM08 (M08F01, M08F02) VALUES ('C001', 'Surat')",
+                     @"UPDATE YR\RKACCM01 SET FIELD05 = 'G0000020'",
+                     @"INSERT INTO YR\RKACCM01 (FIELD01, FIELD02, FIELD05, FIELD16) VALUES ('A0000002', 'Patel Stores', 'G0000020', '')");
+            DbHandler dbh = new DbHandler(cmp.Path);
+            string[] shown = null;
+            Ui.Drive(() => new frmAcctSelection(ref dbh, "24", "USR001", "AndrAcct.Mir", "S").ShowDialog(),
+                Ui.On<frmAcctSelection>(f =>
+                {
+                    DataGridView city = Ui.Field<DataGridView>(f, "dgvCity");
+                    int blank = city.Rows.Cast<DataGridViewRow>().Single(r => r.Cells["m08f02"].Value.ToString() == "").Index;
+                    Ui.Call(city, "OnCellContentClick", new DataGridViewCellEventArgs(city.Columns["IsSelected"].Index, blank));
+                    shown = Ui.Field<DataGridView>(f, "dgvAccount").Rows.Cast<DataGridViewRow>().Select(r => r.Cells["field02"].Value.ToString().Trim()).ToArray();
+                    f.Close();
+                }));
+            Assert.Equal(new[] { "Patel Stores" }, shown);
+        }
+
         [Fact]
         public void CopySelection_ToTickedUsersWithRequests()
         {
