@@ -75,6 +75,21 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal("VER", SyncEnv.Query(env.YrDir, "SELECT R02F02 FROM RKANDR02").Rows[0][0].ToString().Trim());
         }
 
+        // Empty setup values, "[]", read as no value, also in number columns.
+        [Fact]
+        public void UserFieldDetail_EmptyValuesLeftUnset()
+        {
+            env.SeedSoftware();
+            env.SeedCompany();
+            string xml = "<RKM41U><OS><A1>" + SyncEnv.Hidden("REMARK01RKACCT41OS01C200") + "</A1><A3>[Remark]</A3><A7>[H]</A7><B0>[1]</B0><B2>[]</B2><C2>[]</C2></OS></RKM41U>";
+            SyncEnv.Sql(env.YrDir, "CREATE TABLE rkyrxml (FIELD01 C(8), FIELD02 C(10), FIELD03 M)",
+                "INSERT INTO rkyrxml (FIELD01, FIELD02, FIELD03) VALUES ('YM41', 'RKM41U', '" + xml + "')");
+            DataRow r = new UserFieldDetail().GenerateUserFieldDetail(new CompanySetup(SyncEnv.Yr), new DbHandler(env.Cmp), SyncEnv.Yr, Config()).Rows.Cast<DataRow>().Single();
+            Assert.Equal("REMARK01", r["FIELD01"]);
+            Assert.Equal(DBNull.Value, r["FIELD12"]);
+            Assert.Equal(DBNull.Value, r["FIELD22"]);
+        }
+
         // The invoice types chosen are kept in the year's store, where the sync reads them back.
         [Fact]
         public void SetInvExpense_StoresChosenInvoiceTypes()

@@ -73,11 +73,16 @@ namespace JalneLia.Class
         }
 
         /// <summary>
-        /// Drops the first and last character, so "'Y'" becomes "Y". Strings of two characters or
-        /// fewer, such as "''", come back unchanged.
+        /// Drops the first and last character, so "[Y]" becomes "Y". An empty value, "[]", comes
+        /// back as DBNull, which leaves the column unset as when the value is absent. Shorter
+        /// strings come back unchanged.
         /// </summary>
-        private string getString(string str)
+        private object getString(string str)
         {
+            if (str.Length == 2)
+            {
+                return DBNull.Value;
+            }
             if (str.Length > 2)
             {
                 str = str.ToString().Substring(1, str.Length - 2);
@@ -143,7 +148,7 @@ namespace JalneLia.Class
                                 // FIELD31, 16-17 FIELD32, 18-19 FIELD30, 20 FIELD04, 21-22
                                 // FIELD05, 23 FIELD06. It needs at least 24 characters, or
                                 // Substring throws.
-                                decPln = CS.DecryptSetup(getString(dr1["A1"].ToString()));
+                                decPln = CS.DecryptSetup(Convert.ToString(getString(dr1["A1"].ToString())));
                                 dRow["FIELD01"] = decPln.Substring(0, 8).Trim();
                                 dRow["FIELD02"] = dt.TableName.Trim();
                                 dRow["FIELD04"] = decPln.Substring(20, 1);
