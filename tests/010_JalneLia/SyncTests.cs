@@ -96,13 +96,13 @@ namespace Enterprise.Tests.JalneLia
         }
 
         /// <summary>A packet as a phone leaves it on the service ("~W~" text, encrypted, zipped), downloaded and imported.</summary>
-        void PhonePacket(string text)
+        void PhonePacket(string text, string name = "p")
         {
             string dir = Directory.CreateDirectory(Path.Combine(env.Root, "phone")).FullName;
             File.WriteAllText(Path.Combine(dir, "p.txt"), text);
-            new EncrDecrHandler("").WFA_EncryptFile(Path.Combine(dir, "p.txt"), Path.Combine(dir, "p.mir"), GlobalClass.EncryKey);
+            new EncrDecrHandler("").WFA_EncryptFile(Path.Combine(dir, "p.txt"), Path.Combine(dir, name + ".mir"), GlobalClass.EncryKey);
             MemoryStream zip = new MemoryStream();
-            using (Ionic.Zip.ZipFile z = new Ionic.Zip.ZipFile()) { z.AddFile(Path.Combine(dir, "p.mir"), ""); z.Save(zip); }
+            using (Ionic.Zip.ZipFile z = new Ionic.Zip.ZipFile()) { z.AddFile(Path.Combine(dir, name + ".mir"), ""); z.Save(zip); }
             env.Srv.AddPacketForDesktop(new SyncPacket { SyncId = cmp.SyncId, YearNo = SyncEnv.Yr, FromNode = "PHONE1", Data = zip.ToArray() });
             new DownloadManager(sh._sSetup, m).DownloadFile();
             new ImportManager(sh._sSetup, m).ImportPendingData();
@@ -379,6 +379,18 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal(1100m, Convert.ToDecimal(SyncEnv.Query(env.YrDir, "SELECT MB1F99 FROM RKACAMB1 WHERE MB1F01 = 'C0001'").Rows[0][0]));
             string[] keys = SyncEnv.Query(env.YrDir, "SELECT ZM01F01 FROM RKACCZ01").Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray();
             Assert.Equal(keys.Length, keys.Distinct().Count());
+        }
+
+        // A user field help value deleted on the phone leaves the company's help table.
+        [Fact]
+        public void Import_PhoneFieldHelpValueDeleted()
+        {
+            Company();
+            SyncEnv.Sql(env.Cmp, "CREATE TABLE UFREMARK (FIELD01 C(20))",
+                "INSERT INTO UFREMARK (FIELD01) VALUES ('Urgent')", "INSERT INTO UFREMARK (FIELD01) VALUES ('Normal')");
+            PhonePacket("VERSION=2\nDTYPE=SEMI\nTABLE=UFREMARK\nFIELD=FIELD01~W~OPR\nDATA=Urgent~W~D\n", "FieldHelp");
+
+            Assert.Equal(new[] { "Normal" }, SyncEnv.Query(env.Cmp, "SELECT FIELD01 FROM UFREMARK").Rows.Cast<DataRow>().Select(r => r[0].ToString().Trim()));
         }
 
         // Requests: a packet request a phone sends is queued in RKANDR02 for the next upload pass.

@@ -39,7 +39,7 @@ namespace JalneLia.Import
                         newTable.Rows.RemoveAt(0);
                         foreach (DataRow row in newTable.AsEnumerable())
                         {
-                            int spcode = Dbh.conManager.ExecuteNonQuery(CommandType.Text, "Select count(Field01) from " + col.ColumnName + " where trim(Field01) = trim('" + row[col.ColumnName].ToString().Trim().Replace("'", "''") + "')");
+                            int spcode = Convert.ToInt32(Dbh.conManager.GetValue("Select count(Field01) from " + col.ColumnName + " where trim(Field01) = trim('" + row[col.ColumnName].ToString().Trim().Replace("'", "''") + "')"));
                             if (opr.Equals("A"))
                             {
                                 string tableName = col.ColumnName;
