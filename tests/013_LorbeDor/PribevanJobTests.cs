@@ -139,6 +139,19 @@ namespace Enterprise.Tests.LorbeDor
             Assert.Equal(240d, p.VerifyOrderQty("ORD000000001").Select("[Shortage Product] = 'Nails'").Single()["Shortage Qty"]);
         }
 
+        // A company with no IMAGE folder, then with no process yet: the stock report is built.
+        [Fact]
+        public void StockReport_WithoutImageFolderOrProcess()
+        {
+            Directory.Delete(Path.Combine(cmp.Path, "IMAGE"));
+            DbHandler dbh = new DbHandler(cmp.Path);
+            Pribevan p = new Pribevan(ref dbh, "24");
+            // Wood 100 per batch of 20 limits it to 5.
+            Assert.Equal(5d, p.GenerateStockReport(true).Rows.Cast<DataRow>().Single()["Closing"]);
+            cmp.Exec(@"DELETE FROM YR\RKACCM73");
+            Assert.Empty(p.GenerateStockReport(true).Rows.Cast<DataRow>());
+        }
+
         [Fact]
         public void CostImport_RewritesPriceListRow()
         {

@@ -186,12 +186,11 @@ namespace LorbeDor.Class
             M21OtherDetail clsM21Other = new M21OtherDetail(ref dbh, CurrentYear, false);
 
             string ImgPath = System.IO.Path.Combine(dbh.dbPath, "IMAGE");
+            // The projection below reads the Image column by name, so it is there also when the
+            // IMAGE folder is missing; it then stays empty.
+            DT_Products.Columns.Add("Image", typeof(byte[]));
             if (System.IO.Directory.Exists(ImgPath))
             {
-                // The Image column exists only when the IMAGE folder exists. The projection below
-                // reads it by name, so when the folder is missing that read fails.
-                DT_Products.Columns.Add("Image", typeof(byte[]));
-
                 DataTable DT_Image = clsM21Other.GetProductImageDetail(IsPribevan, "");
                 foreach (DataRow dr in DT_Products.Rows)
                 {
@@ -238,7 +237,7 @@ namespace LorbeDor.Class
                          select new { a, P };
 
             // LoadDataRow with true adds rows to dtReturn as the query runs. The rows are produced
-            // only when the query is enumerated, by CopyToDataTable.
+            // only when the query is enumerated, by ToList; with no rows dtReturn stays empty.
             var query4 = from a in query3
                          join R in DT_RawMaterial.AsEnumerable()
                          on a.P.Field<string>("MaterialCode") equals R.Field<string>("MaterialCode")
@@ -256,7 +255,7 @@ namespace LorbeDor.Class
                              true                             
                              );
 
-            dtReturn = query4.CopyToDataTable();
+            query4.ToList();
 
             
             // The scarcest material limits production, so each product takes the smallest Closing
@@ -434,10 +433,9 @@ namespace LorbeDor.Class
             M21OtherDetail clsM21Other = new M21OtherDetail(ref dbh, CurrentYear, false);
 
             string ImgPath = System.IO.Path.Combine(dbh.dbPath, "IMAGE");
+            DT_Products.Columns.Add("Image", typeof(byte[]));
             if (System.IO.Directory.Exists(ImgPath))
             {
-                DT_Products.Columns.Add("Image", typeof(byte[]));
-
                 DataTable DT_Image = clsM21Other.GetProductImageDetail(IsPribevan, ProductCode);
                 foreach (DataRow dr in DT_Products.Rows)
                 {
