@@ -152,6 +152,20 @@ namespace Enterprise.Tests.LorbeDor
             Assert.Empty(p.GenerateStockReport(true).Rows.Cast<DataRow>());
         }
 
+        // A stool line (10 wood per 10 stools) before the chairs: 30 stools take 30 of the 100
+        // wood, leaving 70 for the chairs' 120, so 50 short.
+        [Fact]
+        public void Shortage_LaterLineShortByWhatEarlierLinesLeft()
+        {
+            cmp.Exec(@"INSERT INTO YR\RKACCM21 (FIELD01, FIELD02, ACMF01, FIELD53) VALUES ('P0000000', 'Teak Stool', 'P', 'N')",
+                     @"INSERT INTO YR\RKACCM73 (FIELD01, FIELD03, FIELD04, FIELD05, FIELD06, FIELD07, FIELD08) VALUES ('PR02', 1, 'P0000000', 10, 0, 'O', 'P')",
+                     @"INSERT INTO YR\RKACCM73 (FIELD01, FIELD03, FIELD04, FIELD05, FIELD06, FIELD07, FIELD08) VALUES ('PR02', 2, 'R0000001', 10, 1000, 'I', 'R')",
+                     @"INSERT INTO YR\RKACCT02 (FIELD01, FIELD03, FIELD06, FIELD09, FIELD14) VALUES ('ORD000000001', 'P0000000', 30, '0002', '')");
+            DbHandler dbh = new DbHandler(cmp.Path);
+            DataTable dt = new Pribevan(ref dbh, "24").VerifyOrderQty("ORD000000001");
+            Assert.Equal(50d, dt.Select("[Product Name] = 'Teak Chair'").Single()["Shortage Qty"]);
+        }
+
         [Fact]
         public void CostImport_RewritesPriceListRow()
         {

@@ -722,9 +722,8 @@ namespace LorbeDor.Class
                                 }
                                 else
                                 {
-                                    // The result is right only on the first shortage, because this
-                                    // uses MaterialClosing, not the running FinalClosing.
-                                    DR["Shortage Qty"] = Math.Round((double.Parse(Ms["MaterialClosing"].ToString()) - UsageQty) * -1, 2);
+                                    // The running FinalClosing: what earlier lines left.
+                                    DR["Shortage Qty"] = Math.Round((double.Parse(Ms["FinalClosing"].ToString()) - UsageQty) * -1, 2);
                                 }
                                 DR["CSRNO"] = Csrno;
                                 DR["Field75"] = dr["Field75"];
