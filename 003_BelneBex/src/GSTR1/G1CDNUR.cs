@@ -148,7 +148,6 @@ namespace BelneBex.GSTR1
                     tafield12 = g.First()["tafield12"],
                     T52F02 = g.First()["T52F02"],
                     T52F47 = g.First()["T52F47"],
-                    PQT53F11 = g.First()["PQT53F11"],
                     T52F11 = g.First()["T52F11"],
                     tafield06 = g.First()["tafield06"],
                     T52F18 = g.First()["T52F18"],
