@@ -110,5 +110,47 @@ namespace Enterprise.Tests.ElbeTor
                 Directory.Delete(dir, true);
             }
         }
+
+        [Fact]
+        public void FrmSecurity_RightsTickedAfterSortingByAColumnGoToTheUserTicked()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "wifi" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                DataSet ds = new DataSet();
+                DataTable users = ds.Tables.Add("User");
+                foreach (string c in new[] { "Uname", "Mobile", "Imei", "Allow", "Mode" }) users.Columns.Add(c);
+                users.Rows.Add("Ravi", "9800000001", "111", "L", "A");
+                users.Rows.Add("Mala", "9800000002", "222", "", "A");
+                users.Rows.Add("Anil", "9800000003", "333", "S", "M");
+                ds.WriteXml(Path.Combine(dir, "WifiUser.xml"));
+                SyncConfig cfg = new SyncConfig { CompanyPath = dir, CompanyName = "Test Co" };
+
+                using (FrmSecurity f = new FrmSecurity(cfg, new WifiSetup(cfg)))
+                {
+                    f.Show();
+                    DataGridView grid = (DataGridView)f.Controls.Find("dgusers", true)[0];
+                    grid.Sort(grid.Columns["Name"], System.ComponentModel.ListSortDirection.Ascending);
+                    Assert.Equal("Mala", grid.Rows[1].Cells["Name"].Value);
+
+                    grid.Rows[1].Cells["Payable"].Value = true;
+                    grid.Rows[1].Cells["AutoSync"].Value = true;
+                    ((Button)f.Controls.Find("btnupdate", true)[0]).PerformClick();
+                }
+
+                WifiSetup saved = new WifiSetup(cfg);
+                Assert.Equal("L", saved.GetRights("111"));
+                Assert.Equal("A", saved.GetSyncMode("111"));
+                Assert.Equal("P", saved.GetRights("222"));
+                Assert.Equal("M", saved.GetSyncMode("222"));
+                Assert.Equal("S", saved.GetRights("333"));
+                Assert.Equal("M", saved.GetSyncMode("333"));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
     }
 }

@@ -100,6 +100,8 @@ namespace ElbeTor.Syncfrms
                 for (int i = 0; i < dgusers.Rows.Count; i++)
                 {
                     rights = "";
+                    // The grid may be sorted: the user row is the one behind the grid row, not row i.
+                    System.Data.DataRow user = wfSetup.xmldata.Tables["User"].Rows[((System.Data.DataTable)dgusers.DataSource).Rows.IndexOf(((System.Data.DataRowView)dgusers.Rows[i].DataBoundItem).Row)];
                     if (dgusers.Rows[i].Cells["Ledger"].Value.ToString() == "True")
                         rights += "L";
                     if (dgusers.Rows[i].Cells["StockLedger"].Value.ToString() == "True")
@@ -110,11 +112,11 @@ namespace ElbeTor.Syncfrms
                         rights += "P";
                     if (dgusers.Rows[i].Cells["AddressBook"].Value.ToString() == "True")
                         rights += "A";
-                    wfSetup.xmldata.Tables["User"].Rows[i]["Allow"] = rights;
+                    user["Allow"] = rights;
                     if (dgusers.Rows[i].Cells["AutoSync"].Value.ToString() == "True")
-                        wfSetup.xmldata.Tables["User"].Rows[i]["Mode"] = "M";
+                        user["Mode"] = "M";
                     else
-                        wfSetup.xmldata.Tables["User"].Rows[i]["Mode"] = "A";
+                        user["Mode"] = "A";
                 }
                 wfSetup.WriteXML();
             }
