@@ -156,6 +156,21 @@ namespace Enterprise.Tests.MelriZo
             }
         }
         [Fact]
+        public void ReplyItemLine_KeepsFractionalQuantityRatesAndAmounts()
+        {
+            string item = "{\"itemNo\":1,\"productId\":0,\"productName\":\"Cloth\",\"productDesc\":\"Cotton cloth\",\"hsnCode\":5208,\"quantity\":2.5,\"qtyUnit\":\"MTR\"," +
+                "\"cgstRate\":2.5,\"sgstRate\":2.5,\"igstRate\":0,\"cessRate\":0.5,\"cessNonAdvol\":12.75,\"taxableAmount\":1250.75}";
+            ItemList m = Newtonsoft.Json.JsonConvert.DeserializeObject<ItemList>(item);
+            global::MelriZo.GSP.Adaequare.Response.ItemList a = Newtonsoft.Json.JsonConvert.DeserializeObject<global::MelriZo.GSP.Adaequare.Response.ItemList>(item);
+            Assert.Equal(new[] { 2.5m, 2.5m, 2.5m, 0m, 0.5m, 12.75m, 1250.75m },
+                new decimal[] { m.Quantity, m.CgstRate, m.SgstRate, m.IgstRate, m.CessRate, m.CessNonAdvol, m.TaxableAmount });
+            Assert.Equal(new[] { 2.5m, 2.5m, 2.5m, 0m, 0.5m, 12.75m, 1250.75m },
+                new decimal[] { a.Quantity, a.CgstRate, a.SgstRate, a.IgstRate, a.CessRate, a.CessNonAdvol, a.TaxableAmount });
+            Assert.Equal(5208, m.HsnCode);
+            Assert.Equal("MTR", a.QtyUnit);
+        }
+
+        [Fact]
         public void VehicleUpdate_OfABillWithoutPartB_GivesItsValidity()
         {
             using (Gateway g = new Gateway())

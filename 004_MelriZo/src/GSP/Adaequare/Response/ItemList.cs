@@ -1,7 +1,8 @@
 namespace MelriZo.GSP.Adaequare.Response
 {
     /// <summary>
-    /// Numeric fields are long, so whole numbers are expected.
+    /// Quantity, rates and amounts are decimal, as in EWayBillItem, so values such as 2.5 are kept;
+    /// the numbers and codes are long.
     /// </summary>
     public class ItemList
     {
@@ -10,13 +11,13 @@ namespace MelriZo.GSP.Adaequare.Response
         public string ProductName { get; set; }
         public string ProductDesc { get; set; }
         public long HsnCode { get; set; }
-        public long Quantity { get; set; }
+        public decimal Quantity { get; set; }
         public string QtyUnit { get; set; }
-        public long CgstRate { get; set; }
-        public long SgstRate { get; set; }
-        public long IgstRate { get; set; }
-        public long CessRate { get; set; }
-        public long CessNonAdvol { get; set; }
-        public long TaxableAmount { get; set; }
+        public decimal CgstRate { get; set; }
+        public decimal SgstRate { get; set; }
+        public decimal IgstRate { get; set; }
+        public decimal CessRate { get; set; }
+        public decimal CessNonAdvol { get; set; }
+        public decimal TaxableAmount { get; set; }
     }
 }

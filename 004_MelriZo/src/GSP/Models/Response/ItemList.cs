@@ -1,7 +1,8 @@
 namespace MelriZo.GSP.Models.Response
 {
     /// <summary>
-    /// Every numeric field is long, so the reply must hold whole numbers for these.
+    /// Quantity, rates and amounts are decimal, as in EWayBillItem, so values such as 2.5 are kept;
+    /// the numbers and codes are long.
     /// </summary>
     public class ItemList
     {
@@ -13,16 +14,13 @@ namespace MelriZo.GSP.Models.Response
         /// Stored as a number, so leading zeros in the code are not kept.
         /// </summary>
         public long HsnCode { get; set; }
-        public long Quantity { get; set; }
+        public decimal Quantity { get; set; }
         public string QtyUnit { get; set; }
-        public long CgstRate { get; set; }
-        public long SgstRate { get; set; }
-        public long IgstRate { get; set; }
-        public long CessRate { get; set; }
-        public long CessNonAdvol { get; set; }
-        /// <summary>
-        /// Whole-number amount only.
-        /// </summary>
-        public long TaxableAmount { get; set; }
+        public decimal CgstRate { get; set; }
+        public decimal SgstRate { get; set; }
+        public decimal IgstRate { get; set; }
+        public decimal CessRate { get; set; }
+        public decimal CessNonAdvol { get; set; }
+        public decimal TaxableAmount { get; set; }
     }
 }
