@@ -90,6 +90,37 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal(DBNull.Value, r["FIELD22"]);
         }
 
+        // A version below 9.60, "9.5" as the program reads it, takes the setup records also where
+        // the dot groups thousands.
+        [Fact]
+        public void OldVersionUnderGermanCulture_TakesTheSetupRecords()
+        {
+            env.SeedSoftware();
+            env.SeedCompany();
+            string xml = "<RKM41U><OS><A1>" + SyncEnv.Hidden("REMARK01RKACCT41OS01C200") + "</A1><A3>[Remark]</A3><A7>[H]</A7><B0>[1]</B0></OS></RKM41U>";
+            SyncEnv.Sql(env.YrDir, "CREATE TABLE rkyrxml (FIELD01 C(8), FIELD02 C(10), FIELD03 M)",
+                "INSERT INTO rkyrxml (FIELD01, FIELD02, FIELD03) VALUES ('YM41', 'RKM41U', '" + xml + "')");
+            SyncConfig sc = Config();
+            sc.MiracleVersionNo = "9.5";
+            sc._mSetup = new CompanySetup(SyncEnv.Yr);
+            System.Globalization.CultureInfo old = System.Threading.Thread.CurrentThread.CurrentCulture;
+            File.WriteAllText(Path.Combine(env.YrDir, "RKACCM45I.XML"), "<ROOT_NODE><R1><A1>" + SyncEnv.Hidden("IT0000011SSSS") +
+                "</A1><A2>[Tax Invoice]</A2><A9>[A]</A9><D2>[T]</D2><L6>[G]</L6></R1></ROOT_NODE>");
+            DataTable dt, types;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                dt = new UserFieldDetail().GenerateUserFieldDetail(new CompanySetup(SyncEnv.Yr), new DbHandler(env.Cmp), SyncEnv.Yr, sc);
+                types = new ReadExpenseInvoiceType().ReadDetail("RKACCM45I.XML", sc);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = old;
+            }
+            Assert.Equal("REMARK01", dt.Rows.Cast<DataRow>().Single()["FIELD01"]);
+            Assert.Equal("Tax Invoice", types.Rows.Cast<DataRow>().Single()["FIELD02"].ToString());
+        }
+
         // The invoice types chosen are kept in the year's store, where the sync reads them back.
         [Fact]
         public void SetInvExpense_StoresChosenInvoiceTypes()

@@ -31,7 +31,7 @@ namespace JalneLia.Class
             {
                 try
                 {
-                    mirVer = Convert.ToSingle(_SynCon.MiracleVersionNo);
+                    mirVer = Convert.ToSingle(_SynCon.MiracleVersionNo, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 catch 
                 {

@@ -108,9 +108,9 @@ namespace JalneLia.Class
             {
                 try
                 {
-                    // Parsed with the current culture, so a decimal separator that doesn't match
-                    // that culture lands in the catch and gives 0.
-                    iVsnNo = Convert.ToSingle(config.MiracleVersionNo);
+                    // Version strings are written with a dot, so they are parsed the same under
+                    // every culture; one that doesn't parse lands in the catch and gives 0.
+                    iVsnNo = Convert.ToSingle(config.MiracleVersionNo, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 catch
                 {
