@@ -446,6 +446,23 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal("98201", new global::ElbeTor.WifiSetup(sh._sSetup).GetSyncMobile("IMEI1"));
         }
 
+        // A year of the company's list without a start date goes to the phone with that date empty.
+        [Fact]
+        public void Wifi_YearWithoutStartDateSentEmpty()
+        {
+            Company();
+            sh._sSetup.FillYears("24~Y~2024-04-01~C~2025-03-31~R~23~Y~~C~2024-03-31");
+            StreamReader rd;
+            StreamWriter wr;
+            using (System.Net.Sockets.TcpClient phone = Phone(out rd, out wr))
+            {
+                phone.ReceiveTimeout = 20000;
+                wr.WriteLine("YEAR~R~" + cmp.CompanyGuid);
+                Assert.Equal("YEAR~R~24~Y~2024-04-01~C~2025-03-31~W~23~Y~~C~2024-03-31", rd.ReadLine());
+                wr.WriteLine("EXIT");
+            }
+        }
+
         // A report asked for in the owner app is fetched into RKANDR05, and a report the host has
         // rendered into YRnn\APS is uploaded and its request set uploaded.
         [Fact]

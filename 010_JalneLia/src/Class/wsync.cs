@@ -295,7 +295,7 @@ namespace JalneLia.Class
             string yearDateList = "";
             for (int x = 0; x < sConfig.Years.Count; x++)
             {
-                yearDateList = yearDateList + sConfig.Years[x]._yearNo + "~Y~" + sConfig.Years[x]._fStartDate.Value.ToString("yyyy-MM-dd") + "~C~" + sConfig.Years[x]._fEndDate.Value.ToString("yyyy-MM-dd") + "~W~";
+                yearDateList = yearDateList + sConfig.Years[x]._yearNo + "~Y~" + sConfig.Years[x]._fStartDate?.ToString("yyyy-MM-dd") + "~C~" + sConfig.Years[x]._fEndDate?.ToString("yyyy-MM-dd") + "~W~";
             }
             if (yearDateList.Length > 3)
             {
