@@ -463,6 +463,22 @@ namespace Enterprise.Tests.JalneLia
             }
         }
 
+        // Under the standard-rate closing method, the closing value sent with a product is its
+        // closing quantity at the standard rate.
+        [Fact]
+        public void ClosingStock_StandardRateValuesClosingQuantity()
+        {
+            Company();
+            VoucherTables();
+            sh._sSetup._mSetup._CLSTKMETH = "S";
+            DataTable dt = new DataTable();
+            foreach (string c in new[] { "FIELD01", "FIELD58", "M21F30", "M29F13", "Field80", "Field81", "Field98", "Field99" }) dt.Columns.Add(c);
+            dt.Rows.Add("P0001", "Y", "Y", "12.5", "10", "100", "8", "");
+            bool stop = false;
+            new Clstkhandler(sh._sSetup, new DbHandler(env.Cmp), dt.Select()).CalcClStock_V2(ref stop);
+            Assert.Equal(100m, Convert.ToDecimal(dt.Rows[0]["Field99"]));
+        }
+
         // A report asked for in the owner app is fetched into RKANDR05, and a report the host has
         // rendered into YRnn\APS is uploaded and its request set uploaded.
         [Fact]

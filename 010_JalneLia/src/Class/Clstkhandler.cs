@@ -275,7 +275,10 @@ namespace JalneLia.Class
                         M29F13 = M29F13,
                         MB2F80 = MB2F80,
                         MB2F81 = MB2F81,
-                        MB2F98 = MB2F98
+                        MB2F98 = MB2F98,
+                        // Field98 is the closing quantity the other methods value; the standard
+                        // rate values the same quantity.
+                        ClStock = MB2F98
                     };
                     if (Math.Abs(_prd.MB2F80) > 0)
                         _prd.OpRate = _prd.MB2F81 / _prd.MB2F80;
