@@ -143,6 +143,26 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal("D", SyncEnv.Query(env.YrDir, "SELECT R02F08 FROM RKANDR02").Rows[0][0].ToString());
         }
 
+        // The company packet lists a year without a start date with that date empty.
+        [Fact]
+        public void WebSync_CompanyPacketYearWithoutStartDate()
+        {
+            Company();
+            m.GUIRequired = false;
+            sh._sSetup.FillYears("24~Y~2024-04-01~C~2025-03-31~R~23~Y~~C~2024-03-31");
+            SyncEnv.Sql(env.YrDir,
+                "INSERT INTO RKANDR04 (R04F01, R04F02) VALUES ('N1', 'PHONENODE0001')",
+                "INSERT INTO RKANDR02 (R02F02, R02F03, R02F04, R02F05, R02F08, R02F11, R02F12) VALUES ('CMP', 'E', '', 'O', 'P', 'N1', 'S')");
+            UploadPass();
+
+            using (Ionic.Zip.ZipFile z = Ionic.Zip.ZipFile.Read(new MemoryStream(env.Srv.Uploaded.Single().Data)))
+            {
+                MemoryStream ms = new MemoryStream();
+                z["CMP.mir"].Extract(ms);
+                Assert.Contains("24~Y~2024-04-01~C~2025-03-31~R~23~Y~~C~2024-03-31", Decrypt(ms.ToArray()));
+            }
+        }
+
         // An account whose code holds an apostrophe is uploaded with the other pending requests.
         [Fact]
         public void WebSync_AccountCodeWithApostropheUploaded()

@@ -84,7 +84,7 @@ namespace JalneLia.Export
 			string text = "";
 			for (int i = 0; i < sConfig.Years.Count; i++)
 			{
-				text = text + sConfig.Years[i]._yearNo + "~Y~" + sConfig.Years[i]._fStartDate.Value.ToString("yyyy-MM-dd") + "~C~" + sConfig.Years[i]._fEndDate.Value.ToString("yyyy-MM-dd") + "~R~";
+				text = text + sConfig.Years[i]._yearNo + "~Y~" + sConfig.Years[i]._fStartDate?.ToString("yyyy-MM-dd") + "~C~" + sConfig.Years[i]._fEndDate?.ToString("yyyy-MM-dd") + "~R~";
 			}
 			if (text.Length > 3)
 			{
