@@ -199,6 +199,26 @@ namespace Enterprise.Tests.GarveRen
         }
 
         [Fact]
+        public void ExportCarriesEveryConnectionOfAVoucherLine()
+        {
+            using (var a = new GarveRenCompany("Alpha", true))
+            {
+                GarveRenCompany.Exec(a.Folder,
+                    "INSERT INTO RKSYS14 (FIELD01, FIELD07) VALUES ('RKACCT12', 'T12FLD02')",
+                    "INSERT INTO RKSYS17 (S17F00, S17F01, S17F02, S17F03, S17F11, S17F12, S17F20) VALUES ('Q060', 'RKACCT41', 'RKACCT12', 'FIELD01', .F., .T., 'T41')",
+                    "INSERT INTO SOLMEZA03 (SY3F01, SY3F02, SY3F03, SY3F04) VALUES ('RKACCT12', 'T12FLD04', 'EI_GUID_P', 'YRT41')",
+                    "INSERT INTO SOLMEZA03 (SY3F01, SY3F02, SY3F03, SY3F04) VALUES ('RKACCT12', 'T12FLD06', 'EI_GUID_C', 'YRT41')");
+                GarveRenCompany.Exec(a.Year, "DROP TABLE RKACCT12",
+                    "CREATE TABLE RKACCT12.DBF (T12FLD02 C(3), T12FLD03 C(10), T12FLD04 C(16), T12FLD05 C(10), T12FLD06 C(16))",
+                    "INSERT INTO RKACCT12 (T12FLD02, T12FLD04, T12FLD06) VALUES ('TSV', 'SS00000000010001', 'SI00000000010001')",
+                    "INSERT INTO RKACCT12 (T12FLD02, T12FLD04, T12FLD06) VALUES ('TSV', 'SS00000000010001', 'SI00000000020001')");
+                string packet = Export(a, "RKACCT41", "SS0000000001", SyncType.Transaction, "TRAN");
+                var links = GarveRenCompany.Query(packet, "SELECT T12FLD06 FROM RKACCT12").AsEnumerable().Select(r => r[0].ToString().Trim()).OrderBy(c => c).ToList();
+                Assert.Equal(new[] { "SI00000000010001", "SI00000000020001" }, links);
+            }
+        }
+
+        [Fact]
         public void ZoomingRecordOfAccountWhoseCodeHasApostrophe()
         {
             using (var a = new GarveRenCompany("Alpha", true))

@@ -991,7 +991,7 @@ namespace GarveRen
                         {
                             foreach (DataRow dr1 in dtVc1.Rows)
                             {
-                                if (!dsDataToExport.Tables[DBF.RKACCT12.ToString()].AsEnumerable().Where(r => r.Field<string>("T12FLD04").Trim() == voucherCode_EntryNo).Any())
+                                if (!dsDataToExport.Tables[DBF.RKACCT12.ToString()].AsEnumerable().Where(r => r.Field<string>("T12FLD04").Trim() == voucherCode_EntryNo && r.Field<string>("T12FLD06").Trim() == dr1["T12FLD06"].ConvertToString()).Any())
                                 {
                                     dsDataToExport.Tables[DBF.RKACCT12.ToString()].ImportRow(dr1);
                                 }
@@ -1004,7 +1004,7 @@ namespace GarveRen
                         {
                             foreach (DataRow dr1 in dtVc21.Rows)
                             {
-                                if (!dsDataToExport.Tables[DBF.RKACCT12.ToString()].AsEnumerable().Where(r => r.Field<string>("T12FLD06").Trim() == voucherCode_EntryNo).Any())
+                                if (!dsDataToExport.Tables[DBF.RKACCT12.ToString()].AsEnumerable().Where(r => r.Field<string>("T12FLD06").Trim() == voucherCode_EntryNo && r.Field<string>("T12FLD04").Trim() == dr1["T12FLD04"].ConvertToString()).Any())
                                 {
                                     dsDataToExport.Tables[DBF.RKACCT12.ToString()].ImportRow(dr1);
                                 }
@@ -1052,7 +1052,7 @@ namespace GarveRen
                         {
                             foreach (DataRow dr1 in dtVc1.Rows)
                             {
-                                if (!dsDataToExport.Tables[DBF.RKACCT12.ToString()].AsEnumerable().Where(r => r.Field<string>("T12FLD04").Trim() == voucherCode).Any())
+                                if (!dsDataToExport.Tables[DBF.RKACCT12.ToString()].AsEnumerable().Where(r => r.Field<string>("T12FLD04").Trim() == voucherCode && r.Field<string>("T12FLD06").Trim() == dr1["T12FLD06"].ConvertToString()).Any())
                                 {
                                     dsDataToExport.Tables[DBF.RKACCT12.ToString()].ImportRow(dr1);
                                 }
@@ -1065,7 +1065,7 @@ namespace GarveRen
                         {
                             foreach (DataRow dr1 in dtVc2.Rows)
                             {
-                                if (!dsDataToExport.Tables[DBF.RKACCT12.ToString()].AsEnumerable().Where(r => r.Field<string>("T12FLD06").Trim() == voucherCode).Any())
+                                if (!dsDataToExport.Tables[DBF.RKACCT12.ToString()].AsEnumerable().Where(r => r.Field<string>("T12FLD06").Trim() == voucherCode && r.Field<string>("T12FLD04").Trim() == dr1["T12FLD04"].ConvertToString()).Any())
                                 {
                                     dsDataToExport.Tables[DBF.RKACCT12.ToString()].ImportRow(dr1);
                                 }
@@ -1091,7 +1091,7 @@ namespace GarveRen
                         {
                             foreach (DataRow dr1 in dtVc1.Rows)
                             {
-                                if (!dsDataToExport.Tables[DBF.RKACCT12.ToString()].AsEnumerable().Where(r => r.Field<string>("T12FLD04").Trim() == voucherCode_EntryNo).Any())
+                                if (!dsDataToExport.Tables[DBF.RKACCT12.ToString()].AsEnumerable().Where(r => r.Field<string>("T12FLD04").Trim() == voucherCode_EntryNo && r.Field<string>("T12FLD06").Trim() == dr1["T12FLD06"].ConvertToString()).Any())
                                 {
                                     dsDataToExport.Tables[DBF.RKACCT12.ToString()].ImportRow(dr1);
                                 }
@@ -1104,7 +1104,7 @@ namespace GarveRen
                         {
                             foreach (DataRow dr1 in dtVc2.Rows)
                             {
-                                if (!dsDataToExport.Tables[DBF.RKACCT12.ToString()].AsEnumerable().Where(r => r.Field<string>("T12FLD06").Trim() == voucherCode_EntryNo).Any())
+                                if (!dsDataToExport.Tables[DBF.RKACCT12.ToString()].AsEnumerable().Where(r => r.Field<string>("T12FLD06").Trim() == voucherCode_EntryNo && r.Field<string>("T12FLD04").Trim() == dr1["T12FLD04"].ConvertToString()).Any())
                                 {
                                     dsDataToExport.Tables[DBF.RKACCT12.ToString()].ImportRow(dr1);
                                 }
