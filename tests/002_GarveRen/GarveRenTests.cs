@@ -219,6 +219,42 @@ namespace Enterprise.Tests.GarveRen
         }
 
         [Fact]
+        public void NewUserFieldPassesWithItsUserMasterWhenMasterRowIsInImport()
+        {
+            using (var a = new GarveRenCompany("Alpha", true))
+            using (var b = new GarveRenCompany("Beta", false))
+            {
+                GarveRenCompany.Exec(b.Year, "DROP TABLE RKACCM41",
+                    "CREATE TABLE RKACCM41.DBF (FIELD01 M, FIELD02 M, FIELD04 M, FIELD07 M, FIELD10 N(5), FIELD11 M, FIELD12 M, FIELD13 M, FIELD30 M, FIELD31 M, FIELD32 M, FIELD91 L)",
+                    "INSERT INTO RKACCM41 (FIELD01, FIELD02, FIELD04, FIELD10, FIELD13, FIELD91) VALUES ('UMCOLOUR', 'UM000001', 'U', -1, 'Colour', .T.)",
+                    "INSERT INTO RKACCM41 (FIELD01, FIELD02, FIELD04, FIELD10, FIELD13, FIELD91) VALUES ('UMCOLOUR', 'UM000002', 'C', 0, 'NAME', .T.)");
+                string packet = Export(a, "RKACCM01", "AP000001", SyncType.Master, "ACCT");
+                GlobalDataHolder global = b.Open();
+                global.listOfSYS14.Add(new RKSYS14 { FIELD01 = "UMCOLOUR", FIELD05 = "U" });
+                var import = new Sync_ImportHandler(new Parameters { ImportLocation = packet }, global);
+
+                var m41 = new DataTable("RKACCM41");
+                foreach (string c in new[] { "FIELD01", "FIELD02", "FIELD04", "FIELD07", "FIELD11", "FIELD12", "FIELD13", "FIELD30", "FIELD31", "FIELD32", "EI_M4102", "EI_M4103" })
+                    m41.Columns.Add(c, typeof(string));
+                m41.Columns.Add("FIELD10", typeof(decimal));
+                m41.Columns.Add("FIELD91", typeof(bool));
+                m41.Columns.Add("EI_M4101", typeof(bool));
+                m41.Columns.Add("EI_M4104", typeof(bool));
+                DataRow field = m41.Rows.Add("UF01", "XF000001", "C", "Colour", "N", "UMCOLOUR", "Colour", "UF01", "RKACCT41", "", "", "", 0m, false, true, false);
+                DataRow master = m41.Rows.Add("UMCOLOUR", "XM000001", "U", "", "", "", "Colour", "", "", "", "", "", -1m, true, false, false);
+                DataRow sub = m41.Rows.Add("UMCOLOUR", "XM000002", "C", "", "", "", "NAME", "", "", "", "", "", 0m, true, false, false);
+                import.dsDataToImport.Tables.Add(m41);
+
+                import.Validate_UserField_UserMaster();
+
+                Assert.Equal("", field["EI_M4102"].ToString());
+                Assert.Equal("A", field["EI_M4103"].ToString());
+                Assert.Equal("UM000001", master["FIELD02"].ToString());
+                Assert.Equal("UM000002", sub["FIELD02"].ToString());
+            }
+        }
+
+        [Fact]
         public void ZoomingRecordOfAccountWhoseCodeHasApostrophe()
         {
             using (var a = new GarveRenCompany("Alpha", true))

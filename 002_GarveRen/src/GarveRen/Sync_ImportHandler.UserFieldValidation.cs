@@ -377,8 +377,9 @@ namespace GarveRen
                         bool userMasterCheckPassed = true;
                         // Each import row for that user master must match an existing target
                         // master row by FIELD01 and FIELD13, ignoring case. The target row must
-                        // not be a sub-row (FIELD10 != -1) and must have the same data type,
-                        // otherwise the whole field is skipped.
+                        // be of the same kind as the import row (master row FIELD10 = -1, or
+                        // sub-row) and have the same data type, otherwise the whole field is
+                        // skipped.
                         foreach (DataRow drUFWithUserMaster in dsDataToImport.Tables["RKACCM41"].Select($"TRIM(FIELD01) = '{userMasterDbfName}'"))
                         {
                             string _field01 = drUFWithUserMaster["FIELD01"].ConvertToString();
@@ -394,7 +395,7 @@ namespace GarveRen
                                 userMasterCheckPassed = false;
                                 break;
                             }
-                            if (Convert.ToInt32(temp.Rows[0]["FIELD10"]) != -1 && temp.Rows[0]["FIELD04"].ConvertToString() == _field04) //exists master not subs
+                            if ((Convert.ToInt32(temp.Rows[0]["FIELD10"]) == -1) == (Convert.ToInt32(drUFWithUserMaster["FIELD10"]) == -1) && temp.Rows[0]["FIELD04"].ConvertToString() == _field04) //master to master, subs to subs
                             {
                                 // The import row takes the target's FIELD02, so the master keeps
                                 // its existing internal code.
