@@ -537,7 +537,7 @@ namespace GarveRen
                         }
                         else
                         {
-                            foreach (DataRow orgRow in dsDataToImport.Tables["RKACCT05"].Select($@" FIELD03 = '{forLoopCodeGuid}'"))
+                            foreach (DataRow orgRow in dsDataToImport.Tables["RKACCT05"].Select($@" FIELD03 = '{forLoopCodeGuid}' AND FIELD07 = '{trNo}'"))
                             {
                                 string guidNumber = orgRow["EI_F07GID"].ConvertToString();
                                 dtCodeGuid = objGlobal.dbHandler_Company.GetDataTable(string.Format("SELECT * FROM RKACCGID WHERE FIELD03 = '{0}' ", guidNumber));
