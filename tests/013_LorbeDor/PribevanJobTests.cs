@@ -166,6 +166,28 @@ namespace Enterprise.Tests.LorbeDor
             Assert.Equal(50d, dt.Select("[Product Name] = 'Teak Chair'").Single()["Shortage Qty"]);
         }
 
+        static DataTable CostReport(Company cmp)
+        {
+            DataTable dt = null;
+            Ui.Drive(() => LMS.CostCalculationReport(cmp.Path, "24", true),
+                Ui.On<frmCostCalc>(f => { dt = Ui.Field<DataTable>(f, "dtcost"); f.Close(); }));
+            return dt;
+        }
+
+        // A product master without the size column: the cost sheet is built with an empty size.
+        // Wood 2000 and nails 80 for a batch of 10 chairs: 200 and 8 per chair.
+        [Fact]
+        public void CostReport_WithoutSizeColumn()
+        {
+            cmp.Exec(@"DROP TABLE YR\RKACCM21",
+                     @"CREATE TABLE YR\RKACCM21 (FIELD01 C(8), FIELD02 C(40), ACMF01 C(1), FIELD53 C(1), PUM21F59 C(10))",
+                     @"INSERT INTO YR\RKACCM21 (FIELD01, FIELD02, ACMF01, FIELD53) VALUES ('P0000001', 'Teak Chair', 'P', 'Y')",
+                     @"INSERT INTO YR\RKACCM21 (FIELD01, FIELD02, ACMF01, FIELD53) VALUES ('R0000001', 'Teak Wood', 'R', 'N')",
+                     @"INSERT INTO YR\RKACCM21 (FIELD01, FIELD02, ACMF01, FIELD53) VALUES ('R0000002', 'Nails', 'R', 'N')");
+            DataRow row = CostReport(cmp).Rows.Cast<DataRow>().Single();
+            Assert.Equal("|200|8", row["Size"] + "|" + ((decimal)row["AX 1"]).ToString("0.##") + "|" + ((decimal)row["AX 2"]).ToString("0.##"));
+        }
+
         [Fact]
         public void CostImport_RewritesPriceListRow()
         {

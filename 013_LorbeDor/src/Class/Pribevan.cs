@@ -793,10 +793,20 @@ namespace LorbeDor.Class
                 // columns.
                 dt = dt.DefaultView.ToTable(true, columnNames.ToArray()); // calls overload of DataView to only take those columns and get distinct rows
 
+                // Added before the renames and lookups below, so the final projection, which reads
+                // Image, also works on a table the catch left half built by one of them.
+                dt.Columns.Add("Image", typeof(byte[]));
                 dt.Columns["Field02"].ColumnName = "Product Name";
-                // This assumes USIZE was present. Without it the column lookup returns null and
-                // the rename throws, which the catch below logs.
-                dt.Columns["usize"].ColumnName = "Size";
+                // A product master without USIZE gets an empty Size, which the rows below and the
+                // export read.
+                if (dt.Columns.Contains("USIZE"))
+                {
+                    dt.Columns["usize"].ColumnName = "Size";
+                }
+                else
+                {
+                    dt.Columns.Add("Size");
+                }
                 dt.Columns.Add("AX 1", typeof(decimal));
                 dt.Columns.Add("AX 2", typeof(decimal));
                 dt.Columns.Add("AX 3", typeof(decimal));
@@ -826,7 +836,6 @@ namespace LorbeDor.Class
                 dt.Columns["RPOMultiplier"].DefaultValue = 2.35m;
 
                 dt.Columns.Add("ImageName");
-                dt.Columns.Add("Image", typeof(byte[]));
 
                 DataTable DT_Image = new DataTable();
                 M21OtherDetail clsM21Other = new M21OtherDetail(ref dbh, CurrentYear, false);
