@@ -188,6 +188,17 @@ namespace Enterprise.Tests.LorbeDor
             Assert.Equal("|200|8", row["Size"] + "|" + ((decimal)row["AX 1"]).ToString("0.##") + "|" + ((decimal)row["AX 2"]).ToString("0.##"));
         }
 
+        // A later process for the chair with wood at 3000 for 10: the cost takes it, 300 a chair.
+        [Fact]
+        public void CostReport_UsesLatestProcess()
+        {
+            cmp.Exec(@"INSERT INTO YR\RKACCM73 (FIELD01, FIELD03, FIELD04, FIELD05, FIELD06, FIELD07, FIELD08) VALUES ('PR03', 1, 'P0000001', 10, 0, 'O', 'P')",
+                     @"INSERT INTO YR\RKACCM73 (FIELD01, FIELD03, FIELD04, FIELD05, FIELD06, FIELD07, FIELD08) VALUES ('PR03', 2, 'R0000001', 20, 3000, 'I', 'R')",
+                     @"INSERT INTO YR\RKACCM73 (FIELD01, FIELD03, FIELD04, FIELD05, FIELD06, FIELD07, FIELD08) VALUES ('PR03', 3, 'R0000002', 40, 80, 'I', 'R')");
+            DataRow row = CostReport(cmp).Rows.Cast<DataRow>().Single();
+            Assert.Equal(300m, row["AX 1"]);
+        }
+
         [Fact]
         public void CostImport_RewritesPriceListRow()
         {

@@ -845,10 +845,9 @@ namespace LorbeDor.Class
 
 
                 DataTable DT_ProductProcessMaterial = new DataTable();
-                // All process headers. Only the first match per product is used below, and the
-                // ORDER BY column is constant here, so the row picked is not guaranteed to be the
-                // latest.
-                Qry = string.Format("SELECT M73M.Field01 As ProcessCode, M73M.Field04 As ProductCode \r\n                    FROM YR{0}/rkaccm73 AS M73M  \r\n                    WHERE M73M.FIELD07 = 'O' AND M73M.FIELD08 = 'P' \r\n                    Order by M73M.FIELD07 ASC", CurrentYear);
+                // All process headers, last entered first (as FetchLastProductProcess picks it).
+                // Only the first match per product is used below, so that is its latest process.
+                Qry = string.Format("SELECT RECNO() As SRNO, M73M.Field01 As ProcessCode, M73M.Field04 As ProductCode \r\n                    FROM YR{0}/rkaccm73 AS M73M  \r\n                    WHERE M73M.FIELD07 = 'O' AND M73M.FIELD08 = 'P' \r\n                    Order by SRNO DESC", CurrentYear);
                 dbh.conManager.GetData(Qry, ref DT_ProductProcessMaterial);
 
 
