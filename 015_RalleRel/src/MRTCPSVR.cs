@@ -20,6 +20,7 @@ namespace RalleRel {
 		private struct ClientInfo {
 			public Socket socket;
 			public string clientid;
+			public byte[] buffer;
 		}
 
 		public event DNewClientConnected NewClientConnected;
@@ -123,12 +124,13 @@ namespace RalleRel {
 				ClientInfo ci;
 				ci.clientid = (clientno++).ToString();
 				ci.socket = clientsocket;
+				ci.buffer = new byte[pkt_size + 12];
 				lock(clientList)
 				clientList.Add(ci);
 				serverSocket.BeginAccept(new AsyncCallback(OnAccept), null);
 				// Get the rest of the data
-				clientsocket.BeginReceive(byteData, 0, byteData.Length, 
-					SocketFlags.None, new AsyncCallback(OnReceive), clientsocket);
+				clientsocket.BeginReceive(ci.buffer, 0, ci.buffer.Length, 
+					SocketFlags.None, new AsyncCallback(OnReceive), ci);
 				if(NewClientConnected != null) {
 					NewClientConnected(ci.clientid);
 				}
@@ -141,11 +143,12 @@ namespace RalleRel {
 		}
 		private void OnReceive(IAsyncResult ar) {
 			try {
-                Socket sClient = (Socket)ar.AsyncState;
+                ClientInfo cr = (ClientInfo)ar.AsyncState;
+                Socket sClient = cr.socket;
 				if(sClient.EndReceive(ar) == 0) {
 					return;
 				}
-				object[] oObj = Globalclass.ToData(byteData);
+				object[] oObj = Globalclass.ToData(cr.buffer);
 				lock(clientList)
 				foreach(ClientInfo ci in clientList) {
 					if(ci.socket == sClient) {
@@ -157,7 +160,7 @@ namespace RalleRel {
 					}
 				}
 				// Get the rest of the data
-				sClient.BeginReceive(byteData, 0, byteData.Length, SocketFlags.None, new AsyncCallback(OnReceive), sClient);
+				sClient.BeginReceive(cr.buffer, 0, cr.buffer.Length, SocketFlags.None, new AsyncCallback(OnReceive), cr);
 			}
 			catch(Exception se) {
 				if(lLog) {

@@ -171,6 +171,40 @@ namespace Enterprise.Tests.RalleRel
             }
         }
 
+        // two clients that send at the same moment: each message reaches the server whole and under its own client
+        [Fact]
+        public void OldTcp_TwoClientsSendingAtOnce_EachMessageComesWholeFromItsClient()
+        {
+            int port = FreePort();
+            var svr = new MRTCPSVR();
+            var got = new ConcurrentQueue<string>();
+            svr.DataReceived += (id, d) => got.Enqueue(id + " " + d);
+            Assert.True(svr.Listen(port));
+            try
+            {
+                using (var a = new TcpClient("127.0.0.1", port))
+                using (var b = new TcpClient("127.0.0.1", port))
+                {
+                    var expected = new List<string>();
+                    for (int i = 0; i < 50; i++)
+                    {
+                        string ma = "bill " + i + " " + new string('a', 2000), mb = "receipt " + i;
+                        a.Client.Send(Globalclass.ToByte(ma, 0, 0));
+                        b.Client.Send(Globalclass.ToByte(mb, 0, 0));
+                        expected.Add("1 " + ma);
+                        expected.Add("2 " + mb);
+                        Assert.True(Until(() => got.Count >= expected.Count, 2000));
+                    }
+                    Thread.Sleep(100);
+                    Assert.Equal(expected.OrderBy(e => e), got.OrderBy(e => e));
+                }
+            }
+            finally
+            {
+                svr.Close();
+            }
+        }
+
         [Fact]
         public void NewTcp_ClientAndServerTalkSendAFileAndDisconnect()
         {
