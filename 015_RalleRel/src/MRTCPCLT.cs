@@ -24,6 +24,7 @@ namespace RalleRel {
 
 		private int pkt_size = 4096;
 		private byte[] byteData = new byte[4096 + 12];
+		private int rcvd = 0;
 		private Socket clientSocket;
 		private string logfile = "TCPCLTC811.txt";
 		private bool lLog;
@@ -128,8 +129,9 @@ namespace RalleRel {
 		public void OnConnect(IAsyncResult ar) {
 			try {
 				((Socket)ar.AsyncState).EndConnect( ar );
-				clientSocket.BeginReceive(byteData, 0, byteData.Length, SocketFlags.None,
-					new AsyncCallback(OnReceive), null);
+				rcvd = 0;
+				clientSocket.BeginReceive(byteData, 0, 12, SocketFlags.None,
+					new AsyncCallback(OnReceive), byteData);
 			}
 			catch(Exception sc) {
 				if(lLog) {
@@ -189,10 +191,21 @@ namespace RalleRel {
 
 		private void OnReceive(IAsyncResult ar) {
 			try {
-				if(clientSocket.EndReceive(ar) == 0) {
+				int n = clientSocket.EndReceive(ar);
+				if(n == 0) {
 					return;
 				}
-				object[] oObj = Globalclass.ToData(byteData);
+				rcvd += n;
+				// Each packet is received whole and alone, into the buffer it began in: its header, then the length it gives (file data fills the whole buffer)
+				byte[] buf = (byte[])ar.AsyncState;
+				int[] h = Globalclass.GetPacketHeader(buf);
+				int need = rcvd < 12 ? 12 : (h[1] != 0 && h[2] != 0 ? buf.Length : 12 + h[0]);
+				if(rcvd < need) {
+					clientSocket.BeginReceive(buf, rcvd, need - rcvd, SocketFlags.None, new AsyncCallback(OnReceive), buf);
+					return;
+				}
+				rcvd = 0;
+				object[] oObj = Globalclass.ToData(buf);
 				if((int)oObj[1] == 0) {
 					// Event 
 					if(DataReceived != null) {
@@ -236,8 +249,8 @@ namespace RalleRel {
 				}
 				oObj = null;
 				// For asynchronous communication
-				clientSocket.BeginReceive(byteData, 0, byteData.Length, 
-					SocketFlags.None, new AsyncCallback(OnReceive), null);
+				clientSocket.BeginReceive(byteData, 0, 12, 
+					SocketFlags.None, new AsyncCallback(OnReceive), byteData);
 			}
 			catch(Exception sd) {
 				if(fs != null) {

@@ -21,6 +21,7 @@ namespace RalleRel {
 			public Socket socket;
 			public string clientid;
 			public byte[] buffer;
+			public int received;
 		}
 
 		public event DNewClientConnected NewClientConnected;
@@ -125,11 +126,12 @@ namespace RalleRel {
 				ci.clientid = (clientno++).ToString();
 				ci.socket = clientsocket;
 				ci.buffer = new byte[pkt_size + 12];
+				ci.received = 0;
 				lock(clientList)
 				clientList.Add(ci);
 				serverSocket.BeginAccept(new AsyncCallback(OnAccept), null);
 				// Get the rest of the data
-				clientsocket.BeginReceive(ci.buffer, 0, ci.buffer.Length, 
+				clientsocket.BeginReceive(ci.buffer, 0, 12, 
 					SocketFlags.None, new AsyncCallback(OnReceive), ci);
 				if(NewClientConnected != null) {
 					NewClientConnected(ci.clientid);
@@ -145,9 +147,18 @@ namespace RalleRel {
 			try {
                 ClientInfo cr = (ClientInfo)ar.AsyncState;
                 Socket sClient = cr.socket;
-				if(sClient.EndReceive(ar) == 0) {
+				int n = sClient.EndReceive(ar);
+				if(n == 0) {
 					return;
 				}
+				cr.received += n;
+				// Each packet is received whole and alone: its header, then the length it gives
+				int need = cr.received < 12 ? 12 : 12 + BitConverter.ToInt32(cr.buffer, 0);
+				if(cr.received < need) {
+					sClient.BeginReceive(cr.buffer, cr.received, need - cr.received, SocketFlags.None, new AsyncCallback(OnReceive), cr);
+					return;
+				}
+				cr.received = 0;
 				object[] oObj = Globalclass.ToData(cr.buffer);
 				lock(clientList)
 				foreach(ClientInfo ci in clientList) {
@@ -159,8 +170,9 @@ namespace RalleRel {
 						break;
 					}
 				}
-				// Get the rest of the data
-				sClient.BeginReceive(cr.buffer, 0, cr.buffer.Length, SocketFlags.None, new AsyncCallback(OnReceive), cr);
+				// Get the rest of the data, in a buffer of the packet size now set
+				if(cr.buffer.Length != pkt_size + 12) cr.buffer = new byte[pkt_size + 12];
+				sClient.BeginReceive(cr.buffer, 0, 12, SocketFlags.None, new AsyncCallback(OnReceive), cr);
 			}
 			catch(Exception se) {
 				if(lLog) {

@@ -205,6 +205,134 @@ namespace Enterprise.Tests.RalleRel
             }
         }
 
+        // as on a network: the packets' bytes come in parts, and a part may end inside one packet or hold the start of the next
+        static void SendInParts(Socket s, byte[][] packets, params int[] cuts)
+        {
+            byte[] stream = packets.SelectMany(p => p).ToArray();
+            int from = 0;
+            foreach (int cut in cuts.Where(c => c < stream.Length).Concat(new[] { stream.Length }))
+            {
+                s.Send(stream, from, cut - from, SocketFlags.None);
+                from = cut;
+                Thread.Sleep(200);
+            }
+        }
+
+        [Fact]
+        public void OldTcp_ClientReadsMessagesWhoseBytesComeInOtherParts()
+        {
+            var peer = new TcpListener(IPAddress.Loopback, 0);
+            peer.Start();
+            var clt = new MRTCPCLT();
+            var got = new ConcurrentQueue<string>();
+            clt.DataReceived += d => got.Enqueue(d);
+            try
+            {
+                Assert.True(clt.Connect("127.0.0.1", ((IPEndPoint)peer.LocalEndpoint).Port));
+                using (Socket svr = peer.AcceptSocket())
+                {
+                    SendInParts(svr, new[] { Globalclass.ToByte("invoice 42 total 500", 0, 0), Globalclass.ToByte("next", 0, 0) }, 10);
+                    Until(() => got.Count >= 2, 2000);
+                    Assert.Equal(new[] { "invoice 42 total 500", "next" }, got.OrderBy(g => g));
+                }
+            }
+            finally
+            {
+                clt.Disconnect();
+                peer.Stop();
+            }
+        }
+
+        // a new packet size set on a connected client: the packet being read ends in its buffer, the next ones come in the new one
+        [Fact]
+        public void OldTcp_ClientKeepsReadingWhenPacketSizeIsSetWhileConnected()
+        {
+            var peer = new TcpListener(IPAddress.Loopback, 0);
+            peer.Start();
+            var clt = new MRTCPCLT();
+            var got = new ConcurrentQueue<string>();
+            clt.DataReceived += d => got.Enqueue(d);
+            try
+            {
+                Assert.True(clt.Connect("127.0.0.1", ((IPEndPoint)peer.LocalEndpoint).Port));
+                using (Socket svr = peer.AcceptSocket())
+                {
+                    System.Threading.Thread.Sleep(300);
+                    clt.PacketSize = 8192;
+                    foreach (string m in new[] { "one", "two", "three" }) { svr.Send(Globalclass.ToByte(m, 0, 0)); System.Threading.Thread.Sleep(200); }
+                    Until(() => got.Count >= 3, 2000);
+                    Assert.Equal(new[] { "one", "two", "three" }, got.ToArray());
+                }
+            }
+            finally
+            {
+                clt.Disconnect();
+                peer.Stop();
+            }
+        }
+
+        // the packets MRTCPSVR.SendFiles sends for one file, coming in parts of one network segment each
+        [Fact]
+        public void OldTcp_ClientWritesAFileWhosePacketsComeInOtherParts()
+        {
+            string folder = TempDir();
+            byte[] content = Encoding.ASCII.GetBytes(string.Concat(Enumerable.Range(0, 500).Select(i => "item" + i + "," + i + "\n")));
+            var packets = new List<byte[]> { Globalclass.ToByte("~FLSTART~stock.txt", 1, 0) };
+            for (int from = 0; from < content.Length; from += 4096)
+            {
+                byte[] chunk = new byte[4096];
+                int len = Math.Min(4096, content.Length - from);
+                Buffer.BlockCopy(content, from, chunk, 0, len);
+                packets.Add(Globalclass.ByteToByte(chunk, 1, 1, len));
+            }
+            packets.Add(Globalclass.ToByte("~FLEND~stock.txt", 1, 0));
+            packets.Add(Globalclass.ToByte("~FLEVENT~stock.txt", 1, 0));
+            var peer = new TcpListener(IPAddress.Loopback, 0);
+            peer.Start();
+            var clt = new MRTCPCLT { ReceiveFileFolder = folder };
+            var got = new ConcurrentQueue<string>();
+            clt.DataReceived += d => got.Enqueue(d);
+            try
+            {
+                Assert.True(clt.Connect("127.0.0.1", ((IPEndPoint)peer.LocalEndpoint).Port));
+                using (Socket svr = peer.AcceptSocket())
+                {
+                    SendInParts(svr, packets.ToArray(), Enumerable.Range(1, 10).Select(i => i * 1460).ToArray());
+                    Until(() => got.Count >= 1, 2000);
+                }
+                Assert.Equal("~FLEVENT~stock.txt", got.SingleOrDefault());
+                Assert.Equal(content, File.ReadAllBytes(Path.Combine(folder, "stock.txt")));
+            }
+            finally
+            {
+                clt.Disconnect();
+                peer.Stop();
+            }
+        }
+
+        [Fact]
+        public void OldTcp_ServerReadsMessagesWhoseBytesComeInOtherParts()
+        {
+            int port = FreePort();
+            var svr = new MRTCPSVR();
+            var got = new ConcurrentQueue<string>();
+            svr.DataReceived += (id, d) => got.Enqueue(id + " " + d);
+            Assert.True(svr.Listen(port));
+            try
+            {
+                using (var clt = new TcpClient("127.0.0.1", port))
+                {
+                    SendInParts(clt.Client, new[] { Globalclass.ToByte("order 7 qty 12", 0, 0), Globalclass.ToByte("next", 0, 0) }, 6, 15);
+                    Until(() => got.Count >= 2, 2000);
+                    Assert.Equal(new[] { "1 next", "1 order 7 qty 12" }, got.OrderBy(g => g));
+                }
+            }
+            finally
+            {
+                svr.Close();
+            }
+        }
+
         [Fact]
         public void NewTcp_ClientAndServerTalkSendAFileAndDisconnect()
         {
