@@ -59,7 +59,7 @@ namespace RalleRel
 
             if (data != null)
             {
-                b.AddRange(BitConverter.GetBytes(data.Length ));  
+                b.AddRange(BitConverter.GetBytes(Encoding.Default.GetByteCount(data)));  
                 b.AddRange(BitConverter.GetBytes(msgType));
                 b.AddRange(BitConverter.GetBytes(filedata));  
             }

@@ -333,6 +333,34 @@ namespace Enterprise.Tests.RalleRel
             }
         }
 
+        // a character that takes more than one byte in the code page
+        [Fact]
+        public void OldTcp_AMessageWithARupeeSignComesWholeAndSoDoesTheNext()
+        {
+            int port = FreePort();
+            var svr = new MRTCPSVR();
+            var clt = new MRTCPCLT();
+            var got = new ConcurrentQueue<string>();
+            svr.NewClientConnected += id => got.Enqueue("new " + id);
+            svr.DataReceived += (id, d) => got.Enqueue(id + " " + d);
+            Assert.True(svr.Listen(port));
+            try
+            {
+                Assert.True(clt.Connect("127.0.0.1", port));
+                Assert.True(Until(() => got.Count >= 1 && clt.Connected));
+                Assert.True(clt.Send("\u20b9500 paid"));
+                Assert.True(Until(() => got.Count >= 2));
+                Assert.True(clt.Send("next"));
+                Until(() => got.Count >= 3, 2000);
+                Assert.Equal(new[] { "new 1", "1 \u20b9500 paid", "1 next" }, got);
+            }
+            finally
+            {
+                clt.Disconnect();
+                svr.Close();
+            }
+        }
+
         [Fact]
         public void NewTcp_ClientAndServerTalkSendAFileAndDisconnect()
         {
