@@ -153,7 +153,7 @@ namespace RalleRel {
 				}
 				cr.received += n;
 				// Each packet is received whole and alone: its header, then the length it gives
-				int need = cr.received < 12 ? 12 : 12 + BitConverter.ToInt32(cr.buffer, 0);
+				int need = cr.received < 12 ? 12 : 12 + Globalclass.GetPacketHeader(cr.buffer)[0];
 				if(cr.received < need) {
 					sClient.BeginReceive(cr.buffer, cr.received, need - cr.received, SocketFlags.None, new AsyncCallback(OnReceive), cr);
 					return;
