@@ -218,22 +218,17 @@ namespace Enterprise.Tests.RalleRel
             }
         }
 
-        [Fact]
-        public void OldTcp_ClientReadsMessagesWhoseBytesComeInOtherParts()
+        // the old client connected to a plain socket that stands for the server
+        static void WithPeer(MRTCPCLT clt, Action<Socket> run)
         {
             var peer = new TcpListener(IPAddress.Loopback, 0);
             peer.Start();
-            var clt = new MRTCPCLT();
-            var got = new ConcurrentQueue<string>();
-            clt.DataReceived += d => got.Enqueue(d);
             try
             {
                 Assert.True(clt.Connect("127.0.0.1", ((IPEndPoint)peer.LocalEndpoint).Port));
                 using (Socket svr = peer.AcceptSocket())
                 {
-                    SendInParts(svr, new[] { Globalclass.ToByte("invoice 42 total 500", 0, 0), Globalclass.ToByte("next", 0, 0) }, 10);
-                    Until(() => got.Count >= 2, 2000);
-                    Assert.Equal(new[] { "invoice 42 total 500", "next" }, got.OrderBy(g => g));
+                    run(svr);
                 }
             }
             finally
@@ -243,32 +238,35 @@ namespace Enterprise.Tests.RalleRel
             }
         }
 
+        [Fact]
+        public void OldTcp_ClientReadsMessagesWhoseBytesComeInOtherParts()
+        {
+            var clt = new MRTCPCLT();
+            var got = new ConcurrentQueue<string>();
+            clt.DataReceived += d => got.Enqueue(d);
+            WithPeer(clt, svr =>
+            {
+                SendInParts(svr, new[] { Globalclass.ToByte("invoice 42 total 500", 0, 0), Globalclass.ToByte("next", 0, 0) }, 10);
+                Until(() => got.Count >= 2, 2000);
+                Assert.Equal(new[] { "invoice 42 total 500", "next" }, got.OrderBy(g => g));
+            });
+        }
+
         // a new packet size set on a connected client: the packet being read ends in its buffer, the next ones come in the new one
         [Fact]
         public void OldTcp_ClientKeepsReadingWhenPacketSizeIsSetWhileConnected()
         {
-            var peer = new TcpListener(IPAddress.Loopback, 0);
-            peer.Start();
             var clt = new MRTCPCLT();
             var got = new ConcurrentQueue<string>();
             clt.DataReceived += d => got.Enqueue(d);
-            try
+            WithPeer(clt, svr =>
             {
-                Assert.True(clt.Connect("127.0.0.1", ((IPEndPoint)peer.LocalEndpoint).Port));
-                using (Socket svr = peer.AcceptSocket())
-                {
-                    System.Threading.Thread.Sleep(300);
-                    clt.PacketSize = 8192;
-                    foreach (string m in new[] { "one", "two", "three" }) { svr.Send(Globalclass.ToByte(m, 0, 0)); System.Threading.Thread.Sleep(200); }
-                    Until(() => got.Count >= 3, 2000);
-                    Assert.Equal(new[] { "one", "two", "three" }, got.ToArray());
-                }
-            }
-            finally
-            {
-                clt.Disconnect();
-                peer.Stop();
-            }
+                Thread.Sleep(300);
+                clt.PacketSize = 8192;
+                foreach (string m in new[] { "one", "two", "three" }) { svr.Send(Globalclass.ToByte(m, 0, 0)); Thread.Sleep(200); }
+                Until(() => got.Count >= 3, 2000);
+                Assert.Equal(new[] { "one", "two", "three" }, got.ToArray());
+            });
         }
 
         // the packets MRTCPSVR.SendFiles sends for one file, coming in parts of one network segment each
@@ -287,27 +285,16 @@ namespace Enterprise.Tests.RalleRel
             }
             packets.Add(Globalclass.ToByte("~FLEND~stock.txt", 1, 0));
             packets.Add(Globalclass.ToByte("~FLEVENT~stock.txt", 1, 0));
-            var peer = new TcpListener(IPAddress.Loopback, 0);
-            peer.Start();
             var clt = new MRTCPCLT { ReceiveFileFolder = folder };
             var got = new ConcurrentQueue<string>();
             clt.DataReceived += d => got.Enqueue(d);
-            try
+            WithPeer(clt, svr =>
             {
-                Assert.True(clt.Connect("127.0.0.1", ((IPEndPoint)peer.LocalEndpoint).Port));
-                using (Socket svr = peer.AcceptSocket())
-                {
-                    SendInParts(svr, packets.ToArray(), Enumerable.Range(1, 10).Select(i => i * 1460).ToArray());
-                    Until(() => got.Count >= 1, 2000);
-                }
-                Assert.Equal("~FLEVENT~stock.txt", got.SingleOrDefault());
-                Assert.Equal(content, File.ReadAllBytes(Path.Combine(folder, "stock.txt")));
-            }
-            finally
-            {
-                clt.Disconnect();
-                peer.Stop();
-            }
+                SendInParts(svr, packets.ToArray(), Enumerable.Range(1, 10).Select(i => i * 1460).ToArray());
+                Until(() => got.Count >= 1, 2000);
+            });
+            Assert.Equal("~FLEVENT~stock.txt", got.SingleOrDefault());
+            Assert.Equal(content, File.ReadAllBytes(Path.Combine(folder, "stock.txt")));
         }
 
         [Fact]
