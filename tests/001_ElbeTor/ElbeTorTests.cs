@@ -63,6 +63,17 @@ namespace Enterprise.Tests.ElbeTor
             }
         }
 
+        /// <summary>A company folder whose WifiUser.xml holds the given users (name, mobile, IMEI, rights, mode).</summary>
+        static SyncConfig WifiUsers(string dir, params string[][] rows)
+        {
+            DataSet ds = new DataSet();
+            DataTable users = ds.Tables.Add("User");
+            foreach (string c in new[] { "Uname", "Mobile", "Imei", "Allow", "Mode" }) users.Columns.Add(c);
+            foreach (string[] r in rows) users.Rows.Add(r);
+            ds.WriteXml(Path.Combine(dir, "WifiUser.xml"));
+            return new SyncConfig { CompanyPath = dir, CompanyName = "Test Co" };
+        }
+
         [Fact]
         public void FrmSecurity_RightsEditedInGridAreSavedAndReadBack()
         {
@@ -70,13 +81,7 @@ namespace Enterprise.Tests.ElbeTor
             Directory.CreateDirectory(dir);
             try
             {
-                DataSet ds = new DataSet();
-                DataTable users = ds.Tables.Add("User");
-                foreach (string c in new[] { "Uname", "Mobile", "Imei", "Allow", "Mode" }) users.Columns.Add(c);
-                users.Rows.Add("Ravi", "9800000001", "111", "LS", "A");
-                users.Rows.Add("Mala", "9800000002", "222", "", "M");
-                ds.WriteXml(Path.Combine(dir, "WifiUser.xml"));
-                SyncConfig cfg = new SyncConfig { CompanyPath = dir, CompanyName = "Test Co" };
+                SyncConfig cfg = WifiUsers(dir, new[] { "Ravi", "9800000001", "111", "LS", "A" }, new[] { "Mala", "9800000002", "222", "", "M" });
 
                 using (FrmSecurity f = new FrmSecurity(cfg, new WifiSetup(cfg)))
                 {
@@ -118,14 +123,8 @@ namespace Enterprise.Tests.ElbeTor
             Directory.CreateDirectory(dir);
             try
             {
-                DataSet ds = new DataSet();
-                DataTable users = ds.Tables.Add("User");
-                foreach (string c in new[] { "Uname", "Mobile", "Imei", "Allow", "Mode" }) users.Columns.Add(c);
-                users.Rows.Add("Ravi", "9800000001", "111", "L", "A");
-                users.Rows.Add("Mala", "9800000002", "222", "", "A");
-                users.Rows.Add("Anil", "9800000003", "333", "S", "M");
-                ds.WriteXml(Path.Combine(dir, "WifiUser.xml"));
-                SyncConfig cfg = new SyncConfig { CompanyPath = dir, CompanyName = "Test Co" };
+                SyncConfig cfg = WifiUsers(dir, new[] { "Ravi", "9800000001", "111", "L", "A" }, new[] { "Mala", "9800000002", "222", "", "A" },
+                    new[] { "Anil", "9800000003", "333", "S", "M" });
 
                 using (FrmSecurity f = new FrmSecurity(cfg, new WifiSetup(cfg)))
                 {
