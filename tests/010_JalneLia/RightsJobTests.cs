@@ -46,15 +46,21 @@ namespace Enterprise.Tests.JalneLia
             Assert.Equal("PHONE3", m.dtSalesUser.Rows.Cast<DataRow>().Single()["Field09"].ToString());
         }
 
+        /// <summary>The software and company, with one sales order user field (Remark) in the year's setup records.</summary>
+        void SeedRemarkField(string moreTags = "")
+        {
+            env.SeedSoftware();
+            env.SeedCompany();
+            string xml = "<RKM41U><OS><A1>" + SyncEnv.Hidden("REMARK01RKACCT41OS01C200") + "</A1><A3>[Remark]</A3><A7>[H]</A7><B0>[1]</B0>" + moreTags + "</OS></RKM41U>";
+            SyncEnv.Sql(env.YrDir, "CREATE TABLE rkyrxml (FIELD01 C(8), FIELD02 C(10), FIELD03 M)",
+                "INSERT INTO rkyrxml (FIELD01, FIELD02, FIELD03) VALUES ('YM41', 'RKM41U', '" + xml + "')");
+        }
+
         // The sales order user fields chosen are kept in MsyncUf.XML and a version request queued.
         [Fact]
         public void UserFieldSetup_WritesStoreAndRequest()
         {
-            env.SeedSoftware();
-            env.SeedCompany();
-            string xml = "<RKM41U><OS><A1>" + SyncEnv.Hidden("REMARK01RKACCT41OS01C200") + "</A1><A3>[Remark]</A3><A7>[H]</A7><B0>[1]</B0></OS></RKM41U>";
-            SyncEnv.Sql(env.YrDir, "CREATE TABLE rkyrxml (FIELD01 C(8), FIELD02 C(10), FIELD03 M)",
-                "INSERT INTO rkyrxml (FIELD01, FIELD02, FIELD03) VALUES ('YM41', 'RKM41U', '" + xml + "')");
+            SeedRemarkField();
             SyncConfig sc = Config();
             Ui.Drive(() => new frmUserField(env.Cmp, SyncEnv.Yr, sc).ShowDialog(),
                 Ui.On<frmUserField>(x =>
@@ -79,11 +85,7 @@ namespace Enterprise.Tests.JalneLia
         [Fact]
         public void UserFieldDetail_EmptyValuesLeftUnset()
         {
-            env.SeedSoftware();
-            env.SeedCompany();
-            string xml = "<RKM41U><OS><A1>" + SyncEnv.Hidden("REMARK01RKACCT41OS01C200") + "</A1><A3>[Remark]</A3><A7>[H]</A7><B0>[1]</B0><B2>[]</B2><C2>[]</C2></OS></RKM41U>";
-            SyncEnv.Sql(env.YrDir, "CREATE TABLE rkyrxml (FIELD01 C(8), FIELD02 C(10), FIELD03 M)",
-                "INSERT INTO rkyrxml (FIELD01, FIELD02, FIELD03) VALUES ('YM41', 'RKM41U', '" + xml + "')");
+            SeedRemarkField("<B2>[]</B2><C2>[]</C2>");
             DataRow r = new UserFieldDetail().GenerateUserFieldDetail(new CompanySetup(SyncEnv.Yr), new DbHandler(env.Cmp), SyncEnv.Yr, Config()).Rows.Cast<DataRow>().Single();
             Assert.Equal("REMARK01", r["FIELD01"]);
             Assert.Equal(DBNull.Value, r["FIELD12"]);
@@ -95,11 +97,7 @@ namespace Enterprise.Tests.JalneLia
         [Fact]
         public void OldVersionUnderGermanCulture_TakesTheSetupRecords()
         {
-            env.SeedSoftware();
-            env.SeedCompany();
-            string xml = "<RKM41U><OS><A1>" + SyncEnv.Hidden("REMARK01RKACCT41OS01C200") + "</A1><A3>[Remark]</A3><A7>[H]</A7><B0>[1]</B0></OS></RKM41U>";
-            SyncEnv.Sql(env.YrDir, "CREATE TABLE rkyrxml (FIELD01 C(8), FIELD02 C(10), FIELD03 M)",
-                "INSERT INTO rkyrxml (FIELD01, FIELD02, FIELD03) VALUES ('YM41', 'RKM41U', '" + xml + "')");
+            SeedRemarkField();
             SyncConfig sc = Config();
             sc.MiracleVersionNo = "9.5";
             sc._mSetup = new CompanySetup(SyncEnv.Yr);
